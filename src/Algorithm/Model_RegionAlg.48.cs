@@ -1,0 +1,551 @@
+using System.Linq;
+using HalconDotNet;
+
+namespace LFAOIRecipe.Algorithm
+{
+    public partial class Model_RegionAlg
+    {
+        /// <summary>
+        /// Inspects every bond object in turn. For object i it maps the model regions into the
+        /// image with that object's homography, subtracts the reject regions, and runs one check
+        /// per bond region. Results go into slot i of each output vector. ErrCode is 0 on success.
+        /// A homography failure returns early with that error code. An all-invalid matrix returns
+        /// 1. HALCON exceptions free the locals and are rethrown.
+        /// </summary>
+        public static void HTV_bonds_inspect(HObject ho_i_Imgs, HObjectVector hvec_i_BondObjs, out HObjectVector hvec_o_BondContours,
+        out HObjectVector hvec_o_PadRegions, out HObjectVector hvec_o_PadRejectRegions, out HObjectVector hvec_o_FailRegs, HTuple hv_i_ObjNum, HTupleVector hvec_i_ObjOnWhatName,
+        HTupleVector hvec_i_RefHomMatMod2ImgFrame, HTupleVector hvec_i_RefHomMatMod2ImgIc, HTupleVector hvec_i_BondInspectParas,
+        out HTupleVector hvec_o_BallType, out HTupleVector hvec_o_DefectTypes, out HTupleVector hvec_o_DefectValue, out HTupleVector hvec_o_DefectImgIdx,
+        out HTupleVector hvec_o_RefValue, out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
+        {
+            // Local iconic variables 
+
+            HObject ho_f_FailRegs = null, ho_i_BondObj = null, ho_i_RejectObj = null;
+            HObject ho_r_CurPadRegion = null, ho__PadRegion = null, ho_d_BondContour = null;
+            HObject ho_u_BondOnOriImg = null, ho_r_UnionRejectRegion = null;
+            HObject ho__RejectRegionAffinTrans = null, ho__BondContours = null;
+            HObject ho__EmptyFailReg = null, ho__CurBondRegion = null;
+            HObject ho__CurFailRegion = null, ho__EmptyRegion = null;
+            HObject ho__CurBondContour = null, ho__CurPadRegion = null;
+
+            HObjectVector hvec_ZthBondObjs = new HObjectVector(1);
+            HObjectVector hvec_ZthFailRegs = new HObjectVector(1);
+            // Local control variables 
+
+            HTuple hv_Index = null, hv_MeasureBondNo = null, hv_MatchBondNo = null;
+            HTuple hv_Bond_Type = new HTuple(), hv_ZthBondUsedHomMatOnWhatName = new HTuple();
+            HTuple hv_ZthBondHomMatMod2FrameTotal = new HTuple(), hv_ZthBondHomMatMod2FrameTotal_Err = new HTuple();
+            HTuple hv_ZthBondHomMatMod2FrameTotal_Err_Str = new HTuple(), hv_HomMatSum = new HTuple();
+            HTuple hv_BondInspectMethod = new HTuple(), hv_Bond_DetectionType = new HTuple();
+            HTuple hv_MeasureBondBallLineOn = new HTuple(), hv_MatchBondBallLineOn = new HTuple();
+            HTuple hv_ZthBond_MatchBondBallLineOn = new HTuple(), hv_ZthBond_BondBallLine = new HTuple();
+            HTuple hv_ZthBond_PadOnOriImgInspectRegionNum = new HTuple(), hv_DetectionNum = new HTuple();
+            HTuple hv_DefectType = new HTuple(), hv_DefectImgIdx = new HTuple();
+            HTuple hv_InspectMethod = new HTuple(), hv_InspectImgIdx = new HTuple();
+            HTuple hv_InspectMaskDilationRadius = new HTuple(), hv_BondRegionFailAreaThreshold = new HTuple();
+            HTuple hv_BondRegionFailDistanceThreshold = new HTuple(), hv_IthBigContourRegentCenterMap = new HTuple();
+            HTuple hv_FailRegionReVerifyUnJudgeRegionChoose = new HTuple(), hv_StatusCode = new HTuple();
+            HTuple hv_StatusDescription = new HTuple(), hv_ZthPadOnOriImgBond_Limit = new HTuple();
+            HTuple hv_MinHorizonOrVerticalLength = new HTuple(), hv_BeAboveGrayMinuUpCompromiseGrayPer100 = new HTuple();
+            HTuple hv_BeAboveAreaCompromise = new HTuple(), hv_BeOnAndAboveAreaCompromise = new HTuple();
+            HTuple hv_BeBelowGrayMinuUpCompromiseGrayPer100 = new HTuple(), hv_BeBelowAreaCompromise = new HTuple();
+            HTuple hv_BeOnAndBelowAreaCompromise = new HTuple(), hv_ConstWidth = new HTuple();
+            HTuple hv_FixedLengthHeightRatio = new HTuple(), hv_BrokenDistIntercept = new HTuple();
+
+            HTupleVector hvec_ZthBondInspectParas = new HTupleVector(1);
+            HTupleVector hvec_ZthBondDefectParas = new HTupleVector(2);
+            HTupleVector hvec_DefectImgIdx = new HTupleVector(1);
+            HTupleVector hvec_DefectTypes = new HTupleVector(1);
+            HTupleVector hvec_DefectValue = new HTupleVector(3);
+            HTupleVector hvec_RefValue = new HTupleVector(3);
+            HTupleVector hvec_CurDefectParas = new HTupleVector(1);
+            HTupleVector hvec_CurDefectValues = new HTupleVector(1);
+            HTupleVector hvec_CurRefValues = new HTupleVector(1);
+            // Initialize local and output iconic variables 
+            HOperatorSet.GenEmptyObj(out ho_f_FailRegs);
+            HOperatorSet.GenEmptyObj(out ho_i_BondObj);
+            HOperatorSet.GenEmptyObj(out ho_i_RejectObj);
+            HOperatorSet.GenEmptyObj(out ho_r_CurPadRegion);
+            HOperatorSet.GenEmptyObj(out ho__PadRegion);
+            HOperatorSet.GenEmptyObj(out ho_d_BondContour);
+            HOperatorSet.GenEmptyObj(out ho_u_BondOnOriImg);
+            HOperatorSet.GenEmptyObj(out ho_r_UnionRejectRegion);
+            HOperatorSet.GenEmptyObj(out ho__RejectRegionAffinTrans);
+            HOperatorSet.GenEmptyObj(out ho__BondContours);
+            HOperatorSet.GenEmptyObj(out ho__EmptyFailReg);
+            HOperatorSet.GenEmptyObj(out ho__CurBondRegion);
+            HOperatorSet.GenEmptyObj(out ho__CurFailRegion);
+            HOperatorSet.GenEmptyObj(out ho__EmptyRegion);
+            HOperatorSet.GenEmptyObj(out ho__CurBondContour);
+            HOperatorSet.GenEmptyObj(out ho__CurPadRegion);
+            hvec_o_BondContours = new HObjectVector(1);
+            hvec_o_PadRegions = new HObjectVector(1);
+            hvec_o_PadRejectRegions = new HObjectVector(1);
+            hvec_o_FailRegs = new HObjectVector(2);
+            try
+            {
+                // Nesting depths here set the shape callers index: types and image indices by
+                // [object][region], and values by [object][region][..][..].
+                hvec_o_DefectTypes = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple())));
+                hvec_o_DefectImgIdx = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple())));
+                hvec_o_DefectValue = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple())))));
+                hvec_o_RefValue = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple())))));
+                
+                // This empty object is the template copied into every output slot. Each slot
+                // receives its own copy, so disposing locals does not affect the outputs.
+                ho_f_FailRegs.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_f_FailRegs);
+                
+                using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                {
+                    // Fail regions are two levels deep, one vector per object holding one object
+                    // per region.
+                    hvec_o_FailRegs = dh.Take(dh.Add(new HObjectVector(2)).Insert(0, dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_f_FailRegs)))));
+                }
+
+                using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                {
+                    hvec_o_BondContours = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_f_FailRegs))));
+                }
+
+                using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                {
+                    hvec_o_PadRegions = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_f_FailRegs))));
+                }
+
+                using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                {
+                    hvec_o_PadRejectRegions = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_f_FailRegs))));
+                }
+                // Every object slot is pre-filled with empty entries before any inspection. This
+                // way an early return still leaves outputs indexable for all hv_i_ObjNum objects.
+                HTuple end_val9 = hv_i_ObjNum - 1;
+                HTuple step_val9 = 1;
+                for (hv_Index = 0; hv_Index.Continue(end_val9, step_val9); hv_Index = hv_Index.TupleAdd(step_val9))
+                {
+                    using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                    {
+                        hvec_o_FailRegs[hv_Index] = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_f_FailRegs))));
+                    }
+                    hvec_o_BondContours[hv_Index] = new HObjectVector(ho_f_FailRegs.CopyObj(1, -1));
+                    hvec_o_PadRegions[hv_Index] = new HObjectVector(ho_f_FailRegs.CopyObj(1, -1));
+                    hvec_o_PadRejectRegions[hv_Index] = new HObjectVector(ho_f_FailRegs.CopyObj(1, -1));
+                    
+                    hvec_o_DefectTypes[hv_Index] = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
+                    hvec_o_DefectImgIdx[hv_Index] = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
+                    
+                    hvec_o_DefectValue[hv_Index] = new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()))));
+                }
+
+                hvec_o_BallType = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
+
+                // ErrCode remains -2 until all objects finish. Only a full pass sets 0.
+                hv_o_ErrCode = -2;
+                hv_o_ErrStr = "initializing";
+
+                hv_MeasureBondNo = 1;
+                hv_MatchBondNo = 1;
+
+                HTuple end_val32 = hv_i_ObjNum - 1;
+                HTuple step_val32 = 1;
+                for (hv_Index = 0; hv_Index.Continue(end_val32, step_val32); hv_Index = hv_Index.TupleAdd(step_val32))
+                {
+                    using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                    {
+                        hvec_ZthBondObjs = hvec_i_BondObjs.At(hv_Index).Clone();
+                    }
+                    ho_i_BondObj.Dispose();
+                    using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                    {
+                        ho_i_BondObj = hvec_ZthBondObjs[0].O.CopyObj(1, -1);
+                    }
+
+                    // Index [0][0][i] holds the per-object inspect parameters, and [1][i] holds
+                    // the per-region defect parameters. Entry 0 is the bond type, and entry 1 is
+                    // the bond inspect method.
+                    hvec_ZthBondInspectParas = hvec_i_BondInspectParas[0][0][hv_Index];
+
+                    hv_Bond_Type = hvec_ZthBondInspectParas[0].T.Clone();
+                    // The full hvec_i_ObjOnWhatName vector is flattened and passed for every
+                    // object. The bond type selects which mapping applies.
+                    hv_ZthBondUsedHomMatOnWhatName = hvec_i_ObjOnWhatName.ConvertVectorToTuple();
+
+                    HTV_Gen_HomMat_onWhat(hv_Bond_Type, hv_ZthBondUsedHomMatOnWhatName, hvec_i_RefHomMatMod2ImgFrame,
+                        hvec_i_RefHomMatMod2ImgIc, out hv_ZthBondHomMatMod2FrameTotal, out hv_ZthBondHomMatMod2FrameTotal_Err,
+                        out hv_ZthBondHomMatMod2FrameTotal_Err_Str);
+
+                    // A negative error from HTV_Gen_HomMat_onWhat aborts the whole call, not just
+                    // this object. Results already written for earlier objects stay in the
+                    // outputs.
+                    if ((int)(new HTuple(hv_ZthBondHomMatMod2FrameTotal_Err.TupleLess(0))) != 0)
+                    {
+                        hv_o_ErrCode = hv_ZthBondHomMatMod2FrameTotal_Err.Clone();
+                        hv_o_ErrStr = hv_ZthBondHomMatMod2FrameTotal_Err_Str.Clone();
+                        ho_f_FailRegs.Dispose();
+                        ho_i_BondObj.Dispose();
+                        ho_i_RejectObj.Dispose();
+                        ho_r_CurPadRegion.Dispose();
+                        ho__PadRegion.Dispose();
+                        ho_d_BondContour.Dispose();
+                        ho_u_BondOnOriImg.Dispose();
+                        ho_r_UnionRejectRegion.Dispose();
+                        ho__RejectRegionAffinTrans.Dispose();
+                        ho__BondContours.Dispose();
+                        ho__EmptyFailReg.Dispose();
+                        ho__CurBondRegion.Dispose();
+                        ho__CurFailRegion.Dispose();
+                        ho__EmptyRegion.Dispose();
+                        ho__CurBondContour.Dispose();
+                        ho__CurPadRegion.Dispose();
+                        hvec_ZthBondObjs.Dispose();
+                        hvec_ZthFailRegs.Dispose();
+
+                        return;
+                    }
+
+
+                    HOperatorSet.TupleSum(hv_ZthBondHomMatMod2FrameTotal, out hv_HomMatSum);
+                    
+                    // A matrix whose entries sum to exactly -12 is treated as an invalid mapping.
+                    // The method stops with error code 1, and objects not yet reached keep the
+                    // empty placeholders filled in earlier.
+                    if ((int)(new HTuple(hv_HomMatSum.TupleEqual(-12))) != 0)
+                    {
+                        hv_o_ErrCode = 1;
+                        hv_o_ErrStr = "mapping matrix is invalid!";
+                        ho_f_FailRegs.Dispose();
+                        ho_i_BondObj.Dispose();
+                        ho_i_RejectObj.Dispose();
+                        ho_r_CurPadRegion.Dispose();
+                        ho__PadRegion.Dispose();
+                        ho_d_BondContour.Dispose();
+                        ho_u_BondOnOriImg.Dispose();
+                        ho_r_UnionRejectRegion.Dispose();
+                        ho__RejectRegionAffinTrans.Dispose();
+                        ho__BondContours.Dispose();
+                        ho__EmptyFailReg.Dispose();
+                        ho__CurBondRegion.Dispose();
+                        ho__CurFailRegion.Dispose();
+                        ho__EmptyRegion.Dispose();
+                        ho__CurBondContour.Dispose();
+                        ho__CurPadRegion.Dispose();
+                        hvec_ZthBondObjs.Dispose();
+                        hvec_ZthFailRegs.Dispose();
+
+                        return;
+                    }
+
+                    hv_BondInspectMethod = hvec_ZthBondInspectParas[1].T.Clone();
+
+
+                    // Method 1 uses a different object layout: [0] bond regions, [1] reject
+                    // regions. Any other method expects [0] bond, [1] pad, [2] reject and [3] bond
+                    // contour. The inspect parameters at [2] and [3] also change meaning between
+                    // the two branches.
+                    if ((int)(new HTuple(hv_BondInspectMethod.TupleEqual(1))) != 0)
+                    {
+                        ho_i_RejectObj.Dispose();
+                        using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                        {
+                            ho_i_RejectObj = hvec_ZthBondObjs[1].O.CopyObj(1, -1);
+                        }
+
+                        // Measure bonds and match bonds are numbered separately from 1. For
+                        // example, the third method-1 object becomes "BondMeasure3" even if match
+                        // bonds came in between.
+                        hv_Bond_DetectionType = "BondMeasure" + hv_MeasureBondNo;
+                        hv_MeasureBondNo = hv_MeasureBondNo + 1;
+                        hv_MeasureBondBallLineOn = hvec_ZthBondInspectParas[2].T.Clone();
+                        hv_MatchBondBallLineOn = hvec_ZthBondInspectParas[3].T.Clone();
+                    }
+                    else
+                    {
+                        hv_Bond_DetectionType = "BondMatch" + hv_MatchBondNo;
+                        hv_MatchBondNo = hv_MatchBondNo + 1;
+
+                        ho_r_CurPadRegion.Dispose();
+                        using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                        {
+                            ho_r_CurPadRegion = hvec_ZthBondObjs[1].O.CopyObj(1, -1);
+                        }
+
+                        // The pad region is produced only in this branch. Case 0 reads it by
+                        // region index only when the bond inspect method is 0.
+                        ho__PadRegion.Dispose();
+                        HOperatorSet.AffineTransRegion(ho_r_CurPadRegion, out ho__PadRegion,
+                            hv_ZthBondHomMatMod2FrameTotal, "nearest_neighbor");
+                        ho_i_RejectObj.Dispose();
+                        using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                        {
+                            ho_i_RejectObj = hvec_ZthBondObjs[2].O.CopyObj(1, -1);
+                        }
+
+                        ho_d_BondContour.Dispose();
+                        using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                        {
+                            ho_d_BondContour = hvec_ZthBondObjs[3].O.CopyObj(1, -1);
+                        }
+
+                        hv_ZthBond_MatchBondBallLineOn = hvec_ZthBondInspectParas[2].T.Clone();
+                        hv_ZthBond_BondBallLine = hvec_ZthBondInspectParas[3].T.Clone();
+                    }
+
+                    hvec_ZthBondDefectParas = hvec_i_BondInspectParas[1][hv_Index];
+                    ho_u_BondOnOriImg.Dispose();
+                    HOperatorSet.AffineTransRegion(ho_i_BondObj, out ho_u_BondOnOriImg, hv_ZthBondHomMatMod2FrameTotal,
+                        "nearest_neighbor");
+                    // The number of mapped bond regions drives the inner loop.
+                    // hvec_i_BondInspectParas[1][i] must hold at least this many detection
+                    // parameter sets, one per region, in the same order.
+                    HOperatorSet.CountObj(ho_u_BondOnOriImg, out hv_ZthBond_PadOnOriImgInspectRegionNum);
+
+                    ho_r_UnionRejectRegion.Dispose();
+                    // The reject regions are merged before mapping, so each bond region needs only
+                    // one Difference against a single region.
+                    HOperatorSet.Union1(ho_i_RejectObj, out ho_r_UnionRejectRegion);
+                    ho__RejectRegionAffinTrans.Dispose();
+                    HOperatorSet.AffineTransRegion(ho_r_UnionRejectRegion, out ho__RejectRegionAffinTrans, hv_ZthBondHomMatMod2FrameTotal,
+                        "nearest_neighbor");
+
+
+                    // Per-object accumulators are reset for each object so regions from the
+                    // previous object do not carry over.
+                    hvec_DefectImgIdx = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
+                    hvec_DefectTypes = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
+                    hvec_DefectValue = new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()))));
+                    hvec_RefValue = new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()))));
+                    ho__BondContours.Dispose();
+                    HOperatorSet.GenEmptyObj(out ho__BondContours);
+                    ho__EmptyFailReg.Dispose();
+                    HOperatorSet.GenEmptyObj(out ho__EmptyFailReg);
+                    using (HDevDisposeHelper dh = new HDevDisposeHelper())
+                    {
+                        // The fail-region vector starts with an empty object in slot 0. It is
+                        // overwritten as soon as one region is processed.
+                        hvec_ZthFailRegs = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho__EmptyFailReg))));
+                    }
+                    HTuple end_val106 = hv_ZthBond_PadOnOriImgInspectRegionNum - 1;
+                    HTuple step_val106 = 1;
+                    for (hv_DetectionNum = 0; hv_DetectionNum.Continue(end_val106, step_val106); hv_DetectionNum = hv_DetectionNum.TupleAdd(step_val106))
+                    {
+                        ho__CurBondRegion.Dispose();
+                        // SelectObj indices are 1-based, while the loop counter and the parameter
+                        // vectors are 0-based.
+                        HOperatorSet.SelectObj(ho_u_BondOnOriImg, out ho__CurBondRegion, hv_DetectionNum + 1);
+                        {
+                            HObject ExpTmpOutVar_0;
+                            HOperatorSet.Difference(ho__CurBondRegion, ho__RejectRegionAffinTrans, out ExpTmpOutVar_0);
+                            ho__CurBondRegion.Dispose();
+                            ho__CurBondRegion = ExpTmpOutVar_0;
+                        }
+
+                        hvec_CurDefectParas = hvec_ZthBondDefectParas[hv_DetectionNum];
+                        // An image index of -1 in a detection's parameters skips inspection. The
+                        // whole bond region, after rejects are removed, is reported as the fail
+                        // region with defect type 32 and defect value -1. An empty contour is
+                        // returned for it.
+                        if ((int)(new HTuple(hvec_CurDefectParas[1].T.TupleEqual(-1))) != 0)
+                        {
+                            hv_DefectType = 32;
+                            hv_DefectImgIdx = hvec_CurDefectParas[1].T.Clone();
+                            hvec_CurDefectValues = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple(-1)));
+                            ho__CurFailRegion.Dispose();
+                            ho__CurFailRegion = ho__CurBondRegion.CopyObj(1, -1);
+                            ho__EmptyRegion.Dispose();
+                            HOperatorSet.GenEmptyRegion(out ho__EmptyRegion);
+                            ho__CurBondContour.Dispose();
+                            ho__CurBondContour = ho__EmptyRegion.CopyObj(1, -1);
+                        }
+                        else
+                        {
+                            hv_InspectMethod = hvec_CurDefectParas[0].T.Clone();
+                            // The inspect method must be an integer: 0 threshold, 1 measure, 2
+                            // model. The parameter positions read below differ for each method.
+                            switch (hv_InspectMethod.I)
+                            {
+                                case 0:
+                                    hv_InspectImgIdx = hvec_CurDefectParas[1].T.Clone();
+                                    hv_InspectMaskDilationRadius = hvec_CurDefectParas[2].T.Clone();
+                                    hv_BondRegionFailAreaThreshold = hvec_CurDefectParas[3].T.Clone();
+                                    hv_BondRegionFailDistanceThreshold = hvec_CurDefectParas[4].T.Clone();
+                                    hv_IthBigContourRegentCenterMap = hvec_CurDefectParas[5].T.Clone();
+                                    hv_FailRegionReVerifyUnJudgeRegionChoose = hvec_CurDefectParas[6].T.Clone();
+                                    // With bond inspect method 0, the threshold check runs on the
+                                    // pad region that has the same index as the bond region. The
+                                    // pad regions must therefore line up one-to-one with the bond
+                                    // regions.
+                                    if ((int)(new HTuple(hv_BondInspectMethod.TupleEqual(0))) != 0)
+                                    {
+                                        ho__CurPadRegion.Dispose();
+                                        HOperatorSet.SelectObj(ho__PadRegion, out ho__CurPadRegion, hv_DetectionNum + 1);
+                                        {
+                                            HObject ExpTmpOutVar_0;
+                                            HOperatorSet.Difference(ho__CurPadRegion, ho__RejectRegionAffinTrans, out ExpTmpOutVar_0);
+                                            ho__CurPadRegion.Dispose();
+                                            ho__CurPadRegion = ExpTmpOutVar_0;
+                                        }
+                                        ho__CurBondContour.Dispose();
+                                        ho__CurFailRegion.Dispose();
+                                        HTV_Bond_Inspect_threshold(ho_i_Imgs, ho__CurPadRegion, out ho__CurBondContour,
+                                            out ho__CurFailRegion, hv_InspectImgIdx, hv_InspectMaskDilationRadius,
+                                            hv_BondRegionFailAreaThreshold, hv_BondRegionFailDistanceThreshold, hv_IthBigContourRegentCenterMap,
+                                            hv_FailRegionReVerifyUnJudgeRegionChoose, out hv_DefectType, out hv_DefectImgIdx,
+                                            out hvec_CurDefectValues, out hvec_CurRefValues, out hv_StatusCode,
+                                            out hv_StatusDescription);
+                                    }
+                                    else
+                                    {
+                                        ho__CurBondContour.Dispose();
+                                        ho__CurFailRegion.Dispose();
+                                        HTV_Bond_Inspect_threshold(ho_i_Imgs, ho__CurBondRegion, out ho__CurBondContour,
+                                            out ho__CurFailRegion, hv_InspectImgIdx, hv_InspectMaskDilationRadius,
+                                            hv_BondRegionFailAreaThreshold, hv_BondRegionFailDistanceThreshold, hv_IthBigContourRegentCenterMap,
+                                            hv_FailRegionReVerifyUnJudgeRegionChoose, out hv_DefectType, out hv_DefectImgIdx,
+                                            out hvec_CurDefectValues, out hvec_CurRefValues, out hv_StatusCode,
+                                            out hv_StatusDescription);
+                                    }
+
+                                    break;
+                                case 1:
+                                    hv_InspectImgIdx = hvec_CurDefectParas[1].T.Clone();
+                                    hv_IthBigContourRegentCenterMap = hvec_CurDefectParas[2].T.Clone();
+                                    hv_FailRegionReVerifyUnJudgeRegionChoose = hvec_CurDefectParas[3].T.Clone();
+                                    hv_ZthPadOnOriImgBond_Limit = hvec_CurDefectParas[4].T.Clone();
+                                    hv_BondRegionFailAreaThreshold = hvec_CurDefectParas[5].T.Clone();
+                                    hv_MinHorizonOrVerticalLength = hvec_CurDefectParas[6].T.Clone();
+                                    ho__CurBondContour.Dispose();
+                                    ho__CurFailRegion.Dispose();
+                                    // Measure inspection also receives the homography and the
+                                    // region index, plus the two ball-line switches taken from
+                                    // this object's method-1 parameters.
+                                    HTV_Bond_Inspect_measure(ho_i_Imgs, ho__CurBondRegion, out ho__CurBondContour,
+                                        out ho__CurFailRegion, hv_ZthBondHomMatMod2FrameTotal, hv_DetectionNum, hv_InspectImgIdx,
+                                        hv_MeasureBondBallLineOn, hv_MatchBondBallLineOn, hv_IthBigContourRegentCenterMap,
+                                        hv_FailRegionReVerifyUnJudgeRegionChoose, hv_ZthPadOnOriImgBond_Limit, hv_BondRegionFailAreaThreshold,
+                                        hv_MinHorizonOrVerticalLength, out hv_DefectType, out hv_DefectImgIdx,
+                                        out hvec_CurDefectValues, out hvec_CurRefValues, out hv_StatusCode,
+                                        out hv_StatusDescription);
+                                    break;
+                                case 2:
+                                    hv_InspectImgIdx = hvec_CurDefectParas[1].T.Clone();
+                                    hv_BeAboveGrayMinuUpCompromiseGrayPer100 = hvec_CurDefectParas[2].T.Clone();
+                                    hv_BeAboveAreaCompromise = hvec_CurDefectParas[3].T.Clone();
+                                    hv_BeOnAndAboveAreaCompromise = hvec_CurDefectParas[4].T.Clone();
+                                    hv_BeBelowGrayMinuUpCompromiseGrayPer100 = hvec_CurDefectParas[5].T.Clone();
+                                    hv_BeBelowAreaCompromise = hvec_CurDefectParas[6].T.Clone();
+                                    hv_BeOnAndBelowAreaCompromise = hvec_CurDefectParas[7].T.Clone();
+                                    hv_ConstWidth = hvec_CurDefectParas[8].T.Clone();
+                                    hv_FixedLengthHeightRatio = hvec_CurDefectParas[9].T.Clone();
+                                    hv_BrokenDistIntercept = hvec_CurDefectParas[10].T.Clone();
+                                    ho__CurBondContour.Dispose();
+                                    ho__CurFailRegion.Dispose();
+                                    // Model inspection compares against this object's model bond
+                                    // contour ([3]). It uses the ball-line settings taken in the
+                                    // non-measure branch.
+                                    HTV_Bond_Inspect_model(ho_i_Imgs, ho_d_BondContour, ho__CurBondRegion, out ho__CurBondContour,
+                                        out ho__CurFailRegion, hv_InspectImgIdx, hv_BeAboveGrayMinuUpCompromiseGrayPer100,
+                                        hv_ZthBond_MatchBondBallLineOn, hv_ZthBond_BondBallLine, hv_BeAboveAreaCompromise,
+                                        hv_BeOnAndAboveAreaCompromise, hv_BeBelowGrayMinuUpCompromiseGrayPer100, hv_BeBelowAreaCompromise,
+                                        hv_BeOnAndBelowAreaCompromise, hv_ConstWidth, hv_FixedLengthHeightRatio, hv_BrokenDistIntercept,
+                                        out hv_DefectType, out hv_DefectImgIdx, out hvec_CurDefectValues, out hvec_CurRefValues,
+                                        out hv_StatusCode, out hv_StatusDescription);
+                                    break;
+                            }
+                        }
+
+                        // Results are stored by detection index, so entry k of each per-object
+                        // vector describes bond region k+1.
+                        hvec_DefectTypes[hv_DetectionNum] = new HTupleVector(hv_DefectType).Clone();
+                        hvec_DefectImgIdx[hv_DetectionNum] = new HTupleVector(hv_DefectImgIdx).Clone();
+                        hvec_DefectValue[hv_DetectionNum] = new HTupleVector(2).Insert(0, hvec_CurDefectValues);
+                        hvec_RefValue[hv_DetectionNum] = new HTupleVector(2).Insert(0, hvec_CurRefValues);
+                        {
+                            HObject ExpTmpOutVar_0;
+                            // Contours from all regions of one object are gathered into a single
+                            // object tuple.
+                            HOperatorSet.ConcatObj(ho__BondContours, ho__CurBondContour, out ExpTmpOutVar_0);
+                            ho__BondContours.Dispose();
+                            ho__BondContours = ExpTmpOutVar_0;
+                        }
+                        // Each fail region gets a copy so that the next iteration can dispose the
+                        // current one.
+                        hvec_ZthFailRegs[hv_DetectionNum] = new HObjectVector(ho__CurFailRegion.CopyObj(1, -1));
+                    }
+                    // Fail regions stay one vector entry per region, while contours are flattened
+                    // into one tuple per object.
+                    hvec_o_FailRegs[hv_Index] = hvec_ZthFailRegs.Clone();
+                    hvec_o_BondContours[hv_Index] = new HObjectVector(ho__BondContours.CopyObj(1, -1));
+                    // The pad-region output holds the mapped pad regions for method 0, and the
+                    // mapped bond regions otherwise.
+                    if ((int)(new HTuple(hv_BondInspectMethod.TupleEqual(0))) != 0)
+                    {
+                        hvec_o_PadRegions[hv_Index] = new HObjectVector(ho__PadRegion.CopyObj(1, -1));
+                    }
+                    else
+                    {
+                        hvec_o_PadRegions[hv_Index] = new HObjectVector(ho_u_BondOnOriImg.CopyObj(1, -1));
+                    }
+
+                    hvec_o_PadRejectRegions[hv_Index] = new HObjectVector(ho__RejectRegionAffinTrans.CopyObj(1, -1));
+                    hvec_o_DefectTypes[hv_Index] = hvec_DefectTypes.Clone();
+                    hvec_o_DefectValue[hv_Index] = hvec_DefectValue.Clone();
+                    hvec_o_DefectImgIdx[hv_Index] = hvec_DefectImgIdx.Clone();
+                    hvec_o_RefValue[hv_Index] = hvec_RefValue.Clone();
+                    // The ball type joins the generated detection name and the bond type. An
+                    // example is "BondMatch2" followed by the values of
+                    // hvec_ZthBondInspectParas[0].
+                    hvec_o_BallType[hv_Index] = new HTupleVector(hv_Bond_DetectionType.TupleConcat(hv_Bond_Type));
+
+                }
+
+                hv_o_ErrCode = 0;
+                hv_o_ErrStr = "bonds inspect successful";
+
+                ho_f_FailRegs.Dispose();
+                ho_i_BondObj.Dispose();
+                ho_i_RejectObj.Dispose();
+                ho_r_CurPadRegion.Dispose();
+                ho__PadRegion.Dispose();
+                ho_d_BondContour.Dispose();
+                ho_u_BondOnOriImg.Dispose();
+                ho_r_UnionRejectRegion.Dispose();
+                ho__RejectRegionAffinTrans.Dispose();
+                ho__BondContours.Dispose();
+                ho__EmptyFailReg.Dispose();
+                ho__CurBondRegion.Dispose();
+                ho__CurFailRegion.Dispose();
+                ho__EmptyRegion.Dispose();
+                ho__CurBondContour.Dispose();
+                ho__CurPadRegion.Dispose();
+                hvec_ZthBondObjs.Dispose();
+                hvec_ZthFailRegs.Dispose();
+
+                return;
+            }
+            catch (HalconException HDevExpDefaultException)
+            {
+                ho_f_FailRegs.Dispose();
+                ho_i_BondObj.Dispose();
+                ho_i_RejectObj.Dispose();
+                ho_r_CurPadRegion.Dispose();
+                ho__PadRegion.Dispose();
+                ho_d_BondContour.Dispose();
+                ho_u_BondOnOriImg.Dispose();
+                ho_r_UnionRejectRegion.Dispose();
+                ho__RejectRegionAffinTrans.Dispose();
+                ho__BondContours.Dispose();
+                ho__EmptyFailReg.Dispose();
+                ho__CurBondRegion.Dispose();
+                ho__CurFailRegion.Dispose();
+                ho__EmptyRegion.Dispose();
+                ho__CurBondContour.Dispose();
+                ho__CurPadRegion.Dispose();
+                hvec_ZthBondObjs.Dispose();
+                hvec_ZthFailRegs.Dispose();
+
+                // All locals are freed before the HALCON exception is rethrown unchanged.
+                throw HDevExpDefaultException;
+            }
+        }
+    }
+}
