@@ -2,7 +2,7 @@ using HalconDotNet;
 
 namespace LFAOIRecipe.Algorithm
 {
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         /// <summary>
         /// Extracts candidate defect blobs from the segmented image within the inspect region. Each

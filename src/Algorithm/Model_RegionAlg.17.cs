@@ -1,7 +1,5 @@
 using HalconDotNet;
 using System;
-using LFAOIRecipe.Models;
-using LFAOIRecipe.Enums;
 
 namespace LFAOIRecipe.Algorithm
 {

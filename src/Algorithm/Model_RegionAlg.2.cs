@@ -6,7 +6,7 @@ namespace LFAOIRecipe.Algorithm
     /// Static HALCON routines that build the reference mean and standard-deviation images used by
     /// region inspection.
     /// </summary>
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         /// <summary>
         /// Builds the mean and std reference images from the running sums ho_i_ImgSum and

@@ -1,8 +1,5 @@
-using LFAOIRecipe.AOI;
-using LFAOIRecipe.Base;
 using HalconDotNet;
 using System.Linq;
-using System.Windows.Shapes;
 
 namespace LFAOIRecipe.Algorithm
 {
@@ -386,7 +383,7 @@ namespace LFAOIRecipe.Algorithm
 
                         return;
                     }
-                    HTV_clear_model(hv_ModelID, hv_Model_Type);
+                    PRITAVEL_clear_model(hv_ModelID, hv_Model_Type);
                 }
                 else if ((int)(hv_IsIC) != 0)
                 {
@@ -566,8 +563,8 @@ namespace LFAOIRecipe.Algorithm
                         return;
                     }
                     //
-                    HTV_clear_model(hv_ModelID, hv_Model_Type);
-                    HTV_clear_model(hv_PosModelID, hv_PosModel_Type);
+                    PRITAVEL_clear_model(hv_ModelID, hv_Model_Type);
+                    PRITAVEL_clear_model(hv_PosModelID, hv_PosModel_Type);
                 }
                 else
                 {

@@ -1,5 +1,4 @@
 using HalconDotNet;
-using System.Windows;
 
 namespace LFAOIRecipe.Algorithm
 {

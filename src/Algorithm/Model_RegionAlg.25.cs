@@ -2,7 +2,7 @@ using HalconDotNet;
 
 namespace LFAOIRecipe.Algorithm
 {
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         // Procedures 
         public static void HTV_Bond_Inspect_threshold(HObject ho_i_Imgs, HObject ho_i_BondInspectReg,

@@ -1,9 +1,8 @@
 using HalconDotNet;
-using LFAOIRecipe.AlgJob;
 
 namespace LFAOIRecipe.Algorithm
 {
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         public static void HTV_Create_Metrology_Model(HTuple hv_i_MetrologyType, HTuple hv_i_MeasureContrast,
                     HTuple hv_i_MeasureExpand, HTuple hv_i_MetrologyWideth, HTuple hv_i_MetrologyTransition,

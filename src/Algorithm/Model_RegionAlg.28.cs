@@ -7,7 +7,7 @@ namespace LFAOIRecipe.Algorithm
     /// error code and string instead of throwing for bad input: -2 while initializing, -1 for
     /// rejected input, 1 for a failed measurement or invalid matrix, 0 for success.
     /// </summary>
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         /********************
          * 名称:HTV_Apply_Measurement

@@ -303,7 +303,7 @@ namespace LFAOIRecipe.Algorithm
                                     0, new HTupleVector(hv_WireRefValue));
 
                                 ho_TmpWire.Dispose();
-                                HTV_WireSeg_Inspect_guass_pro(ho_Img, ho_TransWireReg, ho_StartReg,
+                                PRITAVEL_WireSeg_Inspect_guass_pro(ho_Img, ho_TransWireReg, ho_StartReg,
                                     ho_RefPoint, out ho_TmpWire, hv_Angle, hv_GaussMethod,
                                     hv_GaussThreshold, hv_GaussDysonRadius, hv_GaussFilterSigma,
                                     hv_GaussMinSize, hv_GaussMaxSize, hv_FillUpMinSize, hv_WireRefValue,

@@ -2,7 +2,7 @@ using HalconDotNet;
 
 namespace LFAOIRecipe.Algorithm
 {
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         public static void obtain_reference_point_direction(HObject ho_i_InspectReg, HObject ho_i_StartReg, out HObject ho_o_RefEdges, HTuple hv_i_Regidx, HTuple hv_i_RefEndRow, HTuple hv_i_RefEndCol, out HTuple hv_o_RefEndRow, out HTuple hv_o_RefEndCol, out HTuple hv_o_RegStartRow, out HTuple hv_o_RegStartCol, out HTuple hv_o_RegPhi)
         {

@@ -2,7 +2,7 @@ using HalconDotNet;
 
 namespace LFAOIRecipe.Algorithm
 {
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         /// <summary>
         /// Checks one bonding wire inside ho_i_InspectReg. The codes are -1 for bad input, 1 for a

@@ -3,7 +3,7 @@ using HalconDotNet;
 
 namespace LFAOIRecipe.Algorithm
 {
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         /// <summary>
         /// Flattens the per-group results of every die image into one result per die. Only die

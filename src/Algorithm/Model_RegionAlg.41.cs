@@ -5,7 +5,7 @@ namespace LFAOIRecipe.Algorithm
     /// <summary>
     /// store model region and other regions
     /// </summary>
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         public static void HTV_read_ic_model(out HObjectVector hvec_o_IcObjs, HTuple hv_i_IcModelPath,
             HTuple hv_i_GoldenImgPath, out HTupleVector hvec_o_IcModels, out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)

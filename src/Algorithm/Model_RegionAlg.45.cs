@@ -274,7 +274,7 @@ namespace LFAOIRecipe.Algorithm
                             ho_Img.Dispose();
                             HOperatorSet.SelectObj(ho_i_Imgs, out ho_Img, hv_ImageIndexs.TupleSelect(1));
                             ho_PegReg.Dispose();
-                            HTV_PegRack_Inspect(ho_Img, ho_PegShow1, ho_i_RejectReg, out ho_PegReg, hv_HomMat2DSum,
+                            PRITAVEL_PegRack_Inspect(ho_Img, ho_PegShow1, ho_i_RejectReg, out ho_PegReg, hv_HomMat2DSum,
                                 hvec_CheckPara, hv_Smooth, hv_Light, hv_Grays,
                                 hv_ImageIndex, hv_iiOpEnable, hv_ImageIndexs.TupleSelect(1), out hv_iiMethod, out hv_iiAbsTh,
                                 out hvec_iiDefectValue, out hv_iiSmooth, out hv_iiLight);
@@ -345,7 +345,7 @@ namespace LFAOIRecipe.Algorithm
                             ho_Img.Dispose();
                             HOperatorSet.SelectObj(ho_i_Imgs, out ho_Img, hv_ImageIndexs.TupleSelect(2));
                             ho_BridgeReg.Dispose();
-                            HTV_Bridge_Inspect(ho_Img, ho_BridgeShow1, ho_i_RejectReg, out ho_BridgeReg, hv_HomMat2DSum,
+                            PRITAVEL_Bridge_Inspect(ho_Img, ho_BridgeShow1, ho_i_RejectReg, out ho_BridgeReg, hv_HomMat2DSum,
                                 hvec_CheckPara, hv_Smooth, hv_Light, hv_Grays,
                                 hv_ImageIndex, hv_iiOpEnable, hv_ImageIndexs.TupleSelect(2), out hv_iiMethod, out hv_iiAbsTh,
                                 out hvec_iiDefectValue, out hv_iiSmooth, out hv_iiLight);

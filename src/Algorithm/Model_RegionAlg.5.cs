@@ -229,7 +229,7 @@ namespace LFAOIRecipe.Algorithm
                     return;
                 }
                 // Handles are released only after a successful location.
-                HTV_clear_model(hv_ModelHandle, hv_ModelType);
+                PRITAVEL_clear_model(hv_ModelHandle, hv_ModelType);
 
             }
             else if ((int)(hv_IcModel) != 0)
@@ -436,8 +436,8 @@ namespace LFAOIRecipe.Algorithm
                 }
 
                 // Both the frame and IC handles are released only on the success path.
-                HTV_clear_model(hv_ModelHandle, hv_ModelType);
-                HTV_clear_model(hv_IcModelHandle, hv_IcModelType);
+                PRITAVEL_clear_model(hv_ModelHandle, hv_ModelType);
+                PRITAVEL_clear_model(hv_IcModelHandle, hv_IcModelType);
 
             }
             else

@@ -7,7 +7,7 @@ namespace LFAOIRecipe.Algorithm
     /// ErrCode/ErrStr pair and disposes its temporary iconic objects on every return path,
     /// including before rethrowing a HalconException.
     /// </summary>
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
 {
   /// <summary>
   /// Inspects each bond in ho_i_RefBondRegs against the pad of the same index in ho_i_RefPadRegs,

@@ -1,7 +1,7 @@
 using HalconDotNet;
 namespace LFAOIRecipe.Algorithm
 {
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         public static void HTV_clear_model_recipe(HTuple hv_i_ModelID, HTuple hv_i_ModelType)
         {

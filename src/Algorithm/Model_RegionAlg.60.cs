@@ -99,7 +99,7 @@ namespace LFAOIRecipe.Algorithm
             ho_o_AvoidReg.Dispose();
             // This replaces the empty avoid region set earlier, so the output reflects only the
             // wire contours dilated by the second offset.
-            HTV_dilation_reject_contour(hvec_i_WireContours, out ho_o_AvoidReg, hv_ExpandOffset2);
+            PRITAVEL_dilation_reject_contour(hvec_i_WireContours, out ho_o_AvoidReg, hv_ExpandOffset2);
 
 
             hv_o_ErrCode = 0;

@@ -2,7 +2,7 @@ using HalconDotNet;
 
 namespace LFAOIRecipe.Algorithm
 {
-    public class Model_RegionAlg
+    public partial class Model_RegionAlg
     {
         /// <summary>
         /// Thresholds an image by an inner gray range or by its two outer tails, then opens the

@@ -385,7 +385,7 @@ namespace LFAOIRecipe.Algorithm
             ho_WireRegs.Dispose();
             // Wires are contours rather than regions, so a contour-specific helper turns them into
             // regions.
-            HTV_dilation_reject_contour(hvec_i_WireContours, out ho_WireRegs, hv_WireDilationSize);
+            PRITAVEL_dilation_reject_contour(hvec_i_WireContours, out ho_WireRegs, hv_WireDilationSize);
             ho_TempReg.Dispose();
             HOperatorSet.GenEmptyObj(out ho_TempReg);
             {

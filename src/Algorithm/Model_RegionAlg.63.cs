@@ -66,7 +66,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_Contours.Dispose();
                     // The dilation size is picked per contour, so hv_i_DilationSize must hold at
                     // least as many values as there are contours, or TupleSelect throws.
-                    PRITAVEL_contours_to_region(ho_TempReg, out ho_Contours, hv_i_DilationSize.TupleSelect(
+                    HTV_contours_to_region(ho_TempReg, out ho_Contours, hv_i_DilationSize.TupleSelect(
                         hv_i), out hv_JointNum, out hv_LineNum);
                 }
                 else
@@ -254,7 +254,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "initializing";
                 ho_Test_Regs.Dispose();
-                PRITAVEL_Region_Surface_Inspect(ho_i_Image, ho_i_PegRackReg, ho_i_RejectReg, out ho_Test_Regs,
+                HTV_Region_Surface_Inspect(ho_i_Image, ho_i_PegRackReg, ho_i_RejectReg, out ho_Test_Regs,
                     hv_i_FrameHomMat2D, hvec_i_RegSegParas, hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth,
                     hv_i_MinArea, hv_i_SelOperation, out hv_Number, out hv_o_ErrStr);
                 //
@@ -358,7 +358,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "initializing";
                 ho_Test_Regs.Dispose();
-                PRITAVEL_Region_Surface_Inspect(ho_i_Image, ho_i_BridgeReg, ho_i_RejectReg, out ho_Test_Regs,
+                HTV_Region_Surface_Inspect(ho_i_Image, ho_i_BridgeReg, ho_i_RejectReg, out ho_Test_Regs,
                     hv_i_FrameHomMat2D, hvec_i_RegSegParas, hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth,
                     hv_i_MinArea, hv_i_SelOperation, out hv_Number, out hv_o_ErrStr);
                 //
@@ -481,7 +481,7 @@ namespace LFAOIRecipe.Algorithm
                 HalconDotNet.HOperatorSet.AffineTransRegion(ho_i_InspectRegs, out ho_BondRegs,
                     hv_i_HomMatMod2Img, "nearest_neighbor");
                 ho_o_BondContours.Dispose();
-                PRITAVEL_Bond_Region_Location(ho_i_Image, ho_BondRegs, out ho_o_BondContours, hv_i_BondNum,
+                HTV_Bond_Region_Location(ho_i_Image, ho_BondRegs, out ho_o_BondContours, hv_i_BondNum,
                     hv_i_ModelType, hv_i_ModelID, hv_i_Score, hv_i_AngleStart, hv_i_AngleExt, hv_i_BondSize,
                     out hv_Num, out hv_o_BondRows, out hv_o_BondCols, out hv_o_BondAngles, out hv_Err,
                     out hv_Err2);

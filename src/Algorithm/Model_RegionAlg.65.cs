@@ -140,7 +140,7 @@ namespace LFAOIRecipe.Algorithm
                 // threshold ho_i_Imgs as passed in.
                 HOperatorSet.SelectObj(ho_i_Imgs, out ho_Img_Region, hv_i_ImgIdx);
                 ho_MetContour.Dispose();
-                PRITAVEL_Apply_Measurement(ho_Img_Region, ho_i_InspectReg, out ho_MetContour, hv_i_MetrologyHandle,
+                HTV_Apply_Measurement(ho_Img_Region, ho_i_InspectReg, out ho_MetContour, hv_i_MetrologyHandle,
                     hv_i_HomMatMod2Img, hv_i_MeasureIndex, hv_i_MeasureType, out hv_Is_Inspect_Bond, out hv_Metrologytmp,
                     out hv_ErrCode, out hv_ErrStr);
                 // A negative error code from the measurement aborts the method. The empty contour

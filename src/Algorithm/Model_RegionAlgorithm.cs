@@ -1,5 +1,3 @@
-using System.Windows;
-using System.Windows.Controls;
 using HalconDotNet;
 
 namespace LFAOIRecipe.Algorithm
@@ -152,7 +150,7 @@ namespace LFAOIRecipe.Algorithm
                 // as tails.
                 HOperatorSet.TupleGenConst(hv_WireNum, 2.5, out hv_DilationSizes);
                 ho_WorkReg.Dispose();
-                HTV_dilation_reject_contour(hvec_i_WireContours, out ho_WorkReg, hv_DilationSizes);
+                PRITAVEL_dilation_reject_contour(hvec_i_WireContours, out ho_WorkReg, hv_DilationSizes);
 
                 //*遍历所有金线检测区域
                 HOperatorSet.CountObj(ho_i_RefInspectReg, out hv_Number);

@@ -356,7 +356,7 @@ namespace LFAOIRecipe.Algorithm
                                     // model ID from the last model without it. This is only
                                     // consistent when the bond type matches the model's
                                     // inspectType.
-                                    HTV_Gen_Bond_measure(ho_i_Imgs, ho_SelectedReg, out ho_BondContour,
+                                    PRITAVEL_Gen_Bond_measure(ho_i_Imgs, ho_SelectedReg, out ho_BondContour,
                                         hv_AffineTrans, hv_regIdx, hv_ImgIdx, hv_MetrologyInfo, hv_MetrologyHandle,
                                         hv_EdgeThres, hv_SizeThres, hv_BondWidth, out hv_RegBondRows,
                                         out hv_RegBondCols, out hv_measureErrCode, out hv_measureErrStr);
@@ -393,7 +393,7 @@ namespace LFAOIRecipe.Algorithm
                         }
                         else
                         {
-                            HTV_clear_model(hv_ModelID, hv_MatchModelType);
+                            PRITAVEL_clear_model(hv_ModelID, hv_MatchModelType);
                         }
                     }
                 }
