@@ -8,77 +8,39 @@ namespace HalconDotNet
 {
     public static partial class HOperatorSet
     {
-        private static RegionData UnionAll(HObject regions) => new RegionData(regions.Regions.SelectMany(x => x.Runs));
-
-        private static HObject EachRegion(HObject regions, Func<RegionData, RegionData> f)
-            => new HObject(regions.Regions.Select(f).ToList());
-
-        public static void Union1(HObject region, out HObject regionUnion) { regionUnion = new HObject(UnionAll(region)); }
+        public static void Union1(HObject region, out HObject regionUnion) { regionUnion = new HObject(RegionOps.UnionAll(region)); }
 
         /// <summary>Each region of the first input united with all regions of the second.</summary>
         public static void Union2(HObject region1, HObject region2, out HObject regionUnion)
         {
-            RegionData other = UnionAll(region2);
-            regionUnion = EachRegion(region1, x => x.Union(other));
+            RegionData other = RegionOps.UnionAll(region2);
+            regionUnion = RegionOps.EachRegion(region1, x => x.Union(other));
         }
 
         /// <summary>Each region of the first input minus all regions of the second.</summary>
         public static void Difference(HObject region, HObject sub, out HObject regionDifference)
         {
-            RegionData other = UnionAll(sub);
-            regionDifference = EachRegion(region, x => x.Difference(other));
+            RegionData other = RegionOps.UnionAll(sub);
+            regionDifference = RegionOps.EachRegion(region, x => x.Difference(other));
         }
 
         /// <summary>Each region of the first input cut with the union of the second.</summary>
         public static void Intersection(HObject region1, HObject region2, out HObject regionIntersection)
         {
-            RegionData other = UnionAll(region2);
-            regionIntersection = EachRegion(region1, x => x.Intersection(other));
+            RegionData other = RegionOps.UnionAll(region2);
+            regionIntersection = RegionOps.EachRegion(region1, x => x.Intersection(other));
         }
 
         /// <summary>8-connected components of each region, ordered by their first pixel (row, then column).</summary>
         public static void Connection(HObject region, out HObject connectedRegions)
         {
-            connectedRegions = new HObject(region.Regions.SelectMany(Components).ToList());
-        }
-
-        private static List<RegionData> Components(RegionData region)
-        {
-            Run[] runs = region.Runs;
-            int n = runs.Length;
-            var parent = Enumerable.Range(0, n).ToArray();
-            int Find(int i) { while (parent[i] != i) i = parent[i] = parent[parent[i]]; return i; }
-            int prevStart = 0, prevEnd = 0;
-            for (int i = 0; i < n;)
-            {
-                int j = i;
-                while (j < n && runs[j].R == runs[i].R) j++;
-                if (prevEnd > prevStart && runs[prevStart].R == runs[i].R - 1)
-                {
-                    int p = prevStart;
-                    for (int k = i; k < j; k++)
-                    {
-                        while (p < prevEnd && runs[p].C2 < runs[k].C1 - 1) p++;
-                        for (int q = p; q < prevEnd && runs[q].C1 <= runs[k].C2 + 1; q++) parent[Find(q)] = Find(k);
-                    }
-                }
-                prevStart = i; prevEnd = j; i = j;
-            }
-            var groups = new Dictionary<int, List<Run>>();
-            var order = new List<int>();
-            for (int i = 0; i < n; i++)
-            {
-                int root = Find(i);
-                if (!groups.TryGetValue(root, out var list)) { groups[root] = list = new List<Run>(); order.Add(root); }
-                list.Add(runs[i]);
-            }
-            return order.Select(root => new RegionData(groups[root])).ToList();
+            connectedRegions = new HObject(region.Regions.SelectMany(RegionOps.Components).ToList());
         }
 
         /// <summary>Fills the holes: background parts not 4-connected to the outside.</summary>
         public static void FillUp(HObject region, out HObject regionFillUp)
         {
-            regionFillUp = EachRegion(region, x =>
+            regionFillUp = RegionOps.EachRegion(region, x =>
             {
                 var g = new RegionGrid(x, 1);
                 var outside = new bool[g.H * g.W];
@@ -102,8 +64,8 @@ namespace HalconDotNet
 
         public static void MoveRegion(HObject region, out HObject regionMoved, HTuple row, HTuple column)
         {
-            int dr = Round(row.D), dc = Round(column.D);
-            regionMoved = EachRegion(region, x => x.Move(dr, dc));
+            int dr = RegionOps.Round(row.D), dc = RegionOps.Round(column.D);
+            regionMoved = RegionOps.EachRegion(region, x => x.Move(dr, dc));
         }
 
         /// <summary>
@@ -120,95 +82,63 @@ namespace HalconDotNet
             if (a == 1 && b == 0 && d == 0 && e == 1)
             {
                 int dr = (int)Math.Ceiling(c - 0.5), dc = (int)Math.Ceiling(f - 0.5);
-                regionAffineTrans = EachRegion(region, x => x.Move(dr, dc));
+                regionAffineTrans = RegionOps.EachRegion(region, x => x.Move(dr, dc));
                 return;
             }
-            regionAffineTrans = EachRegion(region, x =>
+            regionAffineTrans = RegionOps.EachRegion(region, x =>
             {
                 if (x.IsEmpty) return RegionData.Empty;
                 var g = new RegionGrid(x, 0);
                 var bb = x.Bounds;
                 var corners = new[] { (bb.r1 - 0.5, bb.c1 - 0.5), (bb.r1 - 0.5, bb.c2 + 0.5), (bb.r2 + 0.5, bb.c1 - 0.5), (bb.r2 + 0.5, bb.c2 + 0.5) }
                     .Select(p => (r: a * p.Item1 + b * p.Item2 + c, c: d * p.Item1 + e * p.Item2 + f)).ToList();
-                return Scan(Math.Floor(corners.Min(p => p.r)), Math.Ceiling(corners.Max(p => p.r)),
+                return RegionOps.Scan(Math.Floor(corners.Min(p => p.r)), Math.Ceiling(corners.Max(p => p.r)),
                     Math.Floor(corners.Min(p => p.c)), Math.Ceiling(corners.Max(p => p.c)), (r, col) =>
                     {
                         double ur = r - c, uc = col - f;
-                        return g[Round((e * ur - b * uc) / det), Round((a * uc - d * ur) / det)];
+                        return g[RegionOps.Round((e * ur - b * uc) / det), RegionOps.Round((a * uc - d * ur) / det)];
                     });
             });
         }
 
-        /// <summary>Circle structuring element: the offsets within the radius.</summary>
-        private static RegionData CircleElement(HTuple radius)
-        {
-            double rad = radius.D;
-            NotNegative(rad, "Radius");
-            var runs = new List<Run>();
-            for (int dr = -(int)Math.Floor(rad); dr <= (int)Math.Floor(rad); dr++)
-            {
-                int half = (int)Math.Floor(Math.Sqrt(Math.Max(0, rad * rad - dr * dr)) + Eps);
-                runs.Add(new Run(dr, -half, half));
-            }
-            return new RegionData(runs);
-        }
-
-        /// <summary>Minkowski addition: every pixel of the region moved by every offset of the element.</summary>
-        private static RegionData Dilate(RegionData region, RegionData element)
-            => new RegionData(element.Runs.SelectMany(o => region.Runs.Select(x => new Run(x.R + o.R, x.C1 + o.C1, x.C2 + o.C2))));
-
-        /// <summary>The pixels z for which z plus every offset of the element lies in the region.</summary>
-        private static RegionData Erode(RegionData region, RegionData element)
-        {
-            if (element.IsEmpty) throw new HalconException("Empty structuring element");
-            RegionData result = null;
-            foreach (Run o in element.Runs)
-            {
-                var part = new RegionData(region.Runs.Select(x => new Run(x.R - o.R, x.C1 - o.C1, x.C2 - o.C2)));
-                result = result == null ? part : result.Intersection(part);
-                if (result.IsEmpty) break;
-            }
-            return result;
-        }
-
         public static void DilationCircle(HObject region, out HObject regionDilation, HTuple radius)
         {
-            RegionData se = CircleElement(radius);
-            regionDilation = EachRegion(region, x => Dilate(x, se));
+            RegionData se = RegionOps.CircleElement(radius);
+            regionDilation = RegionOps.EachRegion(region, x => RegionOps.Dilate(x, se));
         }
 
         public static void ErosionCircle(HObject region, out HObject regionErosion, HTuple radius)
         {
-            RegionData se = CircleElement(radius);
-            regionErosion = EachRegion(region, x => Erode(x, se));
+            RegionData se = RegionOps.CircleElement(radius);
+            regionErosion = RegionOps.EachRegion(region, x => RegionOps.Erode(x, se));
         }
 
         public static void OpeningCircle(HObject region, out HObject regionOpening, HTuple radius)
         {
-            RegionData se = CircleElement(radius);
-            regionOpening = EachRegion(region, x => Dilate(Erode(x, se), se));
+            RegionData se = RegionOps.CircleElement(radius);
+            regionOpening = RegionOps.EachRegion(region, x => RegionOps.Dilate(RegionOps.Erode(x, se), se));
         }
 
         public static void ClosingCircle(HObject region, out HObject regionClosing, HTuple radius)
         {
-            RegionData se = CircleElement(radius);
-            regionClosing = EachRegion(region, x => Erode(Dilate(x, se), se));
+            RegionData se = RegionOps.CircleElement(radius);
+            regionClosing = RegionOps.EachRegion(region, x => RegionOps.Erode(RegionOps.Dilate(x, se), se));
         }
 
         /// <summary>Dilation with a width x height rectangle; a size of 0 leaves the region as it is.</summary>
         public static void DilationRectangle1(HObject region, out HObject regionDilation, HTuple width, HTuple height)
         {
             if (width.D < 0 || height.D < 0) throw new HalconException("Wrong rectangle size in DilationRectangle1: " + width.D + " x " + height.D);
-            int w = Math.Max(1, Round(width.D)), h = Math.Max(1, Round(height.D));
+            int w = Math.Max(1, RegionOps.Round(width.D)), h = Math.Max(1, RegionOps.Round(height.D));
             RegionData se = RegionData.Rectangle(-(h - 1) / 2, -(w - 1) / 2, h / 2, w / 2);
-            regionDilation = EachRegion(region, x => Dilate(x, se));
+            regionDilation = RegionOps.EachRegion(region, x => RegionOps.Dilate(x, se));
         }
 
         /// <summary>Dilation then erosion with the structuring region (its position does not matter).</summary>
         public static void Closing(HObject region, HObject structElement, out HObject regionClosing)
         {
-            RegionData se = UnionAll(structElement);
-            regionClosing = EachRegion(region, x => Erode(Dilate(x, se), se));
+            RegionData se = RegionOps.UnionAll(structElement);
+            regionClosing = RegionOps.EachRegion(region, x => RegionOps.Erode(RegionOps.Dilate(x, se), se));
         }
 
         /// <summary>
@@ -217,7 +147,7 @@ namespace HalconDotNet
         /// </summary>
         public static void Skeleton(HObject region, out HObject skeleton)
         {
-            skeleton = EachRegion(region, x =>
+            skeleton = RegionOps.EachRegion(region, x =>
             {
                 var g = new RegionGrid(x, 1);
                 bool[] px = g.Bits;
@@ -256,6 +186,79 @@ namespace HalconDotNet
                 }
                 return g.ToRegion();
             });
+        }
+    }
+
+    internal static partial class RegionOps
+    {
+        internal static RegionData UnionAll(HObject regions) => new RegionData(regions.Regions.SelectMany(x => x.Runs));
+
+        internal static HObject EachRegion(HObject regions, Func<RegionData, RegionData> f)
+            => new HObject(regions.Regions.Select(f).ToList());
+
+        internal static List<RegionData> Components(RegionData region)
+        {
+            Run[] runs = region.Runs;
+            int n = runs.Length;
+            var parent = Enumerable.Range(0, n).ToArray();
+            int Find(int i) { while (parent[i] != i) i = parent[i] = parent[parent[i]]; return i; }
+            int prevStart = 0, prevEnd = 0;
+            for (int i = 0; i < n;)
+            {
+                int j = i;
+                while (j < n && runs[j].R == runs[i].R) j++;
+                if (prevEnd > prevStart && runs[prevStart].R == runs[i].R - 1)
+                {
+                    int p = prevStart;
+                    for (int k = i; k < j; k++)
+                    {
+                        while (p < prevEnd && runs[p].C2 < runs[k].C1 - 1) p++;
+                        for (int q = p; q < prevEnd && runs[q].C1 <= runs[k].C2 + 1; q++) parent[Find(q)] = Find(k);
+                    }
+                }
+                prevStart = i; prevEnd = j; i = j;
+            }
+            var groups = new Dictionary<int, List<Run>>();
+            var order = new List<int>();
+            for (int i = 0; i < n; i++)
+            {
+                int root = Find(i);
+                if (!groups.TryGetValue(root, out var list)) { groups[root] = list = new List<Run>(); order.Add(root); }
+                list.Add(runs[i]);
+            }
+            return order.Select(root => new RegionData(groups[root])).ToList();
+        }
+
+        /// <summary>Circle structuring element: the offsets within the radius.</summary>
+        internal static RegionData CircleElement(HTuple radius)
+        {
+            double rad = radius.D;
+            NotNegative(rad, "Radius");
+            var runs = new List<Run>();
+            for (int dr = -(int)Math.Floor(rad); dr <= (int)Math.Floor(rad); dr++)
+            {
+                int half = (int)Math.Floor(Math.Sqrt(Math.Max(0, rad * rad - dr * dr)) + Eps);
+                runs.Add(new Run(dr, -half, half));
+            }
+            return new RegionData(runs);
+        }
+
+        /// <summary>Minkowski addition: every pixel of the region moved by every offset of the element.</summary>
+        internal static RegionData Dilate(RegionData region, RegionData element)
+            => new RegionData(element.Runs.SelectMany(o => region.Runs.Select(x => new Run(x.R + o.R, x.C1 + o.C1, x.C2 + o.C2))));
+
+        /// <summary>The pixels z for which z plus every offset of the element lies in the region.</summary>
+        internal static RegionData Erode(RegionData region, RegionData element)
+        {
+            if (element.IsEmpty) throw new HalconException("Empty structuring element");
+            RegionData result = null;
+            foreach (Run o in element.Runs)
+            {
+                var part = new RegionData(region.Runs.Select(x => new Run(x.R - o.R, x.C1 - o.C1, x.C2 - o.C2)));
+                result = result == null ? part : result.Intersection(part);
+                if (result.IsEmpty) break;
+            }
+            return result;
         }
     }
 
