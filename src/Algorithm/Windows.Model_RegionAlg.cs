@@ -291,7 +291,7 @@ namespace LFAOIRecipe.Algorithm
                         hv_inspectType = hvec_ModelRecipe[1].T.Clone();
                         // inspectType 1 means slots 2 and 3 of the model recipe are a metrology
                         // info and handle. Any other value means a match model type and model ID,
-                        // plus a model image in the object slot 1.
+                        // plus a model image in the object slot 3.
                         if ((int)(new HTuple(hv_inspectType.TupleEqual(1))) != 0)
                         {
                             hv_MetrologyInfo = hvec_ModelRecipe[2].T.Clone();
@@ -302,7 +302,7 @@ namespace LFAOIRecipe.Algorithm
                             ho_UserModelImage.Dispose();
                             using (HDevDisposeHelper dh = new HDevDisposeHelper())
                             {
-                                ho_UserModelImage = hvec_ModelObj[1].O.CopyObj(1, -1);
+                                ho_UserModelImage = hvec_ModelObj[3].O.CopyObj(1, -1);
                             }
                             hv_MatchModelType = hvec_ModelRecipe[2].T.Clone();
                             hv_ModelID = hvec_ModelRecipe[3].T.Clone();
