@@ -163,12 +163,22 @@ namespace HalconDotNet
             }
         }
 
+        /// <summary>
+        /// Without "replace_all" only the first match that is not empty is replaced: the callers
+        /// strip a leading and then a trailing '\' with two calls of the pattern "\\*" (36.cs).
+        /// </summary>
         public static void TupleRegexpReplace(HTuple data, HTuple expression, HTuple replace, out HTuple result)
         {
             Regex re = Pattern(expression, out var options);
             string with = replace.S;
             bool all = options.Contains("replace_all");
-            result = HTuple.Of(data.V.Select(o => all ? re.Replace(HTuple.Str(o), with) : re.Replace(HTuple.Str(o), with, 1)));
+            string First(string s)
+            {
+                Match m = re.Match(s);
+                while (m.Success && m.Length == 0) m = m.NextMatch();
+                return m.Success ? s.Substring(0, m.Index) + m.Result(with) + s.Substring(m.Index + m.Length) : s;
+            }
+            result = HTuple.Of(data.V.Select(o => all ? re.Replace(HTuple.Str(o), with) : First(HTuple.Str(o))));
         }
 
         public static void TupleRegexpSelect(HTuple data, HTuple expression, out HTuple selection)
