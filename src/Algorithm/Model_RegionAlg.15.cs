@@ -274,7 +274,7 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.SelectObj(ho_RegionTwo, out ho_ObjectSelected1, hv_Number + 1);
 
                     ho_ConnectedRegions.Dispose();
-                    HOperatorSet.GenEmptyObj(out ho_ConnectedRegions);
+                    HOperatorSet.GenEmptyRegion(out ho_ConnectedRegions);
                     for (hv_Index = 1; hv_Index.Continue(hv_Number2, 1); hv_Index = hv_Index.TupleAdd(
                         1))
                     {
