@@ -12,16 +12,18 @@ namespace LFAOIRecipe.Tests
     /// </summary>
     public class IcInspectionTests
     {
-        // The IC is a bright 60 x 80 block with a dark marking, on a dark lead frame.
-        private static HObject Paint(int dr, int dc, bool ic = true, bool dirt = false)
+        // The IC is a bright 60 x 80 block with a dark marking, on a dark lead frame; "shifted"
+        // moves it by (6, 8), "reversed" turns its marking half a turn, "dirt" adds a dark spot.
+        private static HObject Paint(string part)
         {
+            int dr = part == "shifted" ? 6 : 0, dc = part == "shifted" ? 8 : 0;
             HOperatorSet.GenImageConst(out HObject img, "byte", 180, 160);
             img = Fill(img, 0, 0, 159, 179, 40);
-            if (!ic) return img;
+            if (part == "missing") return img;
             img = Fill(img, 50 + dr, 40 + dc, 109 + dr, 119 + dc, 180);
-            img = Fill(img, 60 + dr, 50 + dc, 69 + dr, 69 + dc, 90);
-            if (!dirt) return img;
-            HOperatorSet.GenCircle(out HObject spot, 80 + dr, 95 + dc, 4);
+            img = part == "reversed" ? Fill(img, 90, 90, 99, 109, 90) : Fill(img, 60 + dr, 50 + dc, 69 + dr, 69 + dc, 90);
+            if (part != "dirt") return img;
+            HOperatorSet.GenCircle(out HObject spot, 80, 95, 4);
             HOperatorSet.PaintRegion(spot, img, out HObject dirty, 60, "fill");
             return dirty;
         }
@@ -45,7 +47,7 @@ namespace LFAOIRecipe.Tests
             string model = Path.Combine(root, "Models", "IC1") + "/", recipe = Path.Combine(root, "Recipe", "IC1") + "/";
             Directory.CreateDirectory(model);
             Directory.CreateDirectory(recipe);
-            HObject mean = Paint(0, 0);
+            HObject mean = Paint("match");
             Region(model + "Inspect_Region.reg", 50, 40, 109, 119);
             Region(model + "Match_Region.reg", 40, 30, 119, 129);
             Region(model + "Sub_Region.reg", 75, 80, 104, 114);
@@ -65,7 +67,7 @@ namespace LFAOIRecipe.Tests
             File.WriteAllText(recipe + "IcRecipe.xml", string.Join("\n",
                 "<GoldenModelInspectParameter>", "<ThreshGray>128</ThreshGray>", "<LightOrDark>light</LightOrDark>",
                 "<CloseSize>2</CloseSize>", "<IcSizeTh>2000</IcSizeTh>", "<DilationSize>30</DilationSize>",
-                "<MinMatchScore>0.7</MinMatchScore>", "<AngleStart>-0.1</AngleStart>", "<AngleExt>0.2</AngleExt>",
+                "<MinMatchScore>0.97</MinMatchScore>", "<AngleStart>-0.1</AngleStart>", "<AngleExt>0.2</AngleExt>",
                 "<MatchNum>1</MatchNum>", "<RowDiffTh>3</RowDiffTh>", "<ColDiffTh>3</ColDiffTh>",
                 "<AngleDiffTh>0.1</AngleDiffTh>", "<GrayContrast>15</GrayContrast>", "<GrayContrast>15</GrayContrast>",
                 "<MinLength>3</MinLength>", "<MinLength>3</MinLength>", "<MinWidth>3</MinWidth>", "<MinWidth>3</MinWidth>",
@@ -110,16 +112,14 @@ namespace LFAOIRecipe.Tests
         [InlineData("match", 0)]
         [InlineData("missing", 1)]
         [InlineData("shifted", 2)]
+        [InlineData("reversed", 4)]
         [InlineData("dirt", 7)]
         public void GoldenModel_ReportsTheIcDefect(string part, int defect)
         {
             string root = Directory.CreateTempSubdirectory().FullName;
             try
             {
-                HObject image = part == "missing" ? Paint(0, 0, ic: false)
-                    : part == "shifted" ? Paint(6, 8) : Paint(0, 0, dirt: part == "dirt");
-
-                Inspect(root, image, out HTuple types, out HTupleVector values);
+                Inspect(root, Paint(part), out HTuple types, out HTupleVector values);
 
                 Assert.Equal(defect.ToString(), types.ToString());
                 HTupleVector v = values[0][0];
