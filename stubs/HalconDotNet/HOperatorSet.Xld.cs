@@ -12,9 +12,10 @@ namespace HalconDotNet
         /// Lines in the first channel of the first image, on its domain. The image is smoothed with
         /// a Gaussian of the given sigma; a pixel is a line pixel when the second derivative across
         /// the line (the Hessian eigenvalue of largest magnitude: negative for light lines, positive
-        /// for dark ones) reaches Low in magnitude and the slope across the line vanishes inside the
-        /// pixel. Line pixels connected to one reaching High are kept, thinned to one pixel and
-        /// chained: one contour per branch, points at pixel centres.
+        /// for dark ones) reaches Low in magnitude and the slope across the line vanishes within the
+        /// pixel (0.6 pixel either way, so that a line of even width, centred between two pixels,
+        /// keeps both). Line pixels connected to one reaching High are kept, thinned to one pixel
+        /// and chained: one contour per branch, points at pixel centres.
         /// </summary>
         public static void LinesGauss(HObject image, out HObject lines, HTuple sigma, HTuple low, HTuple high,
             HTuple lightDark, HTuple extractWidth, HTuple lineModel, HTuple completeJunctions)
@@ -38,9 +39,13 @@ namespace HalconDotNet
             double lo = XldOps.Real(min1, "Min1"), hi = XldOps.Real(max1, "Max1");
             XldOps.Real(min2, "Min2");
             XldOps.Real(max2, "Max2");
-            selectedContours = new HObject(contours.Xlds.Where(c => f == "contour_length"
-                ? XldOps.ArcLength(c) >= lo && XldOps.ArcLength(c) <= hi
-                : XldOps.InAngleRange(XldOps.Direction(c), lo, hi)));
+            bool Keep(ContourData c)
+            {
+                if (f == "direction") return XldOps.InAngleRange(XldOps.Direction(c), lo, hi);
+                double length = XldOps.ArcLength(c);
+                return length >= lo && length <= hi;
+            }
+            selectedContours = new HObject(contours.Xlds.Where(Keep));
         }
 
         /// <summary>
@@ -92,38 +97,28 @@ namespace HalconDotNet
         {
             int n = XldOps.Int(numRegPoints, "NumRegPoints");
             if (n < 3 || n % 2 == 0) throw new HalconException("Wrong value of control parameter NumRegPoints: " + n);
-            smoothedContours = new HObject(contours.Xlds.Select(c =>
-            {
-                var rows = new double[c.Length];
-                var cols = new double[c.Length];
-                for (int i = 0; i < c.Length; i++)
-                {
-                    int h = Math.Min(n / 2, Math.Min(i, c.Length - 1 - i));
-                    for (int k = i - h; k <= i + h; k++) { rows[i] += c.Rows[k]; cols[i] += c.Cols[k]; }
-                    rows[i] /= 2 * h + 1;
-                    cols[i] /= 2 * h + 1;
-                }
-                return new ContourData(rows, cols);
-            }));
+            smoothedContours = new HObject(contours.Xlds.Select(c => XldOps.Smooth(c, n)));
         }
 
         /// <summary>
-        /// Splits each contour into straight pieces: a polyline approximation that splits at the point
-        /// farthest from the chord while it is more than MaxLineDist1 away. Circular arcs are split
-        /// into lines too. Neighbouring pieces share their split point.
+        /// Splits each contour into straight pieces: the contour, smoothed over SmoothCont points
+        /// (rounded up to an odd number), is split at the point farthest from the chord while that
+        /// is more than MaxLineDist1 away. Circular arcs are split into lines too. The pieces keep
+        /// the original points; neighbouring pieces share their split point.
         /// </summary>
         public static void SegmentContoursXld(HObject contours, out HObject contoursSplit, HTuple mode,
             HTuple smoothCont, HTuple maxLineDist1, HTuple maxLineDist2)
         {
             XldOps.Choice(mode, "Mode", "lines", "lines_circles");
             double tol = XldOps.Real(maxLineDist1, "MaxLineDist1");
-            if (XldOps.Int(smoothCont, "SmoothCont") < 0 || tol < 0 || XldOps.Real(maxLineDist2, "MaxLineDist2") < 0)
+            int smooth = XldOps.Int(smoothCont, "SmoothCont");
+            if (smooth < 0 || tol < 0 || XldOps.Real(maxLineDist2, "MaxLineDist2") < 0)
                 throw new HalconException("Wrong value of control parameter in SegmentContoursXld");
             var result = new List<ContourData>();
             foreach (ContourData c in contours.Xlds)
             {
                 var breaks = new SortedSet<int> { 0, Math.Max(0, c.Length - 1) };
-                XldOps.Split(c, 0, c.Length - 1, tol, breaks);
+                XldOps.Split(XldOps.Smooth(c, smooth | 1), 0, c.Length - 1, tol, breaks);
                 int[] b = breaks.ToArray();
                 if (b.Length == 1) result.Add(c);
                 for (int k = 0; k + 1 < b.Length; k++)
@@ -146,7 +141,7 @@ namespace HalconDotNet
                 .Where(c => c.Length >= min));
         }
 
-        /// <summary>Removes Length points at each end ("num_points"); a contour left with fewer than two points is dropped.</summary>
+        /// <summary>Removes Length points at each end ("num_points"); a clipped contour left with fewer than two points is dropped.</summary>
         public static void ClipEndPointsContoursXld(HObject contours, out HObject clippedContours, HTuple mode, HTuple length)
         {
             XldOps.Choice(mode, "Mode", "num_points");
@@ -326,6 +321,21 @@ namespace HalconDotNet
             return Dist(p, (a.r + t * dr, a.c + t * dc));
         }
 
+        /// <summary>Moving average over n (odd) points; near the ends the window shrinks symmetrically.</summary>
+        internal static ContourData Smooth(ContourData c, int n)
+        {
+            var rows = new double[c.Length];
+            var cols = new double[c.Length];
+            for (int i = 0; i < c.Length; i++)
+            {
+                int h = Math.Min(n / 2, Math.Min(i, c.Length - 1 - i));
+                for (int k = i - h; k <= i + h; k++) { rows[i] += c.Rows[k]; cols[i] += c.Cols[k]; }
+                rows[i] /= 2 * h + 1;
+                cols[i] /= 2 * h + 1;
+            }
+            return new ContourData(rows, cols);
+        }
+
         internal static double ArcLength(ContourData c)
         {
             double s = 0;
@@ -435,7 +445,7 @@ namespace HalconDotNet
                 if (nr * nr + nc * nc < (lambda - d) * (lambda - d) + b * b) { nr = lambda - d; nc = b; }
                 double len = Math.Sqrt(nr * nr + nc * nc);
                 if (len == 0) { nr = 1; nc = 0; } else { nr /= len; nc /= len; }
-                // Offset to where the slope across the line is zero; it must lie inside the pixel.
+                // Offset to where the slope across the line is zero; it must lie within the pixel.
                 double t = -(gr[p] * nr + gc[p] * nc) / lambda;
                 if (Math.Abs(t * nr) <= 0.6 && Math.Abs(t * nc) <= 0.6) strength[(r, c)] = s;
             }
@@ -448,7 +458,7 @@ namespace HalconDotNet
                 foreach (var (dr, dc) in Ring)
                     if (strength.ContainsKey((r + dr, c + dc)) && result.Add((r + dr, c + dc))) stack.Push((r + dr, c + dc));
             }
-            return Thin(result);
+            return Thin(Prune(Thin(result, p => strength[p])), p => strength[p]);
         }
 
         /// <summary>Correlates with a symmetric or antisymmetric kernel along the columns (vertical) or rows; borders repeat.</summary>
@@ -474,18 +484,20 @@ namespace HalconDotNet
             => Ring.Select(d => (p.r + d.dr, p.c + d.dc)).Where(set.Contains);
 
         /// <summary>
-        /// Removes, in raster order until nothing changes, every corner pixel (one with a
-        /// horizontal and a vertical neighbour) whose removal keeps its neighbours connected
-        /// (8-connectivity number 1). This takes out the corners of staircases and one-pixel
-        /// spurs, and thins bands to one pixel, without shortening line ends.
+        /// Removes, weakest first (or in raster order) until nothing changes, every corner pixel
+        /// (one with a horizontal and a vertical neighbour) whose removal keeps its neighbours
+        /// connected (8-connectivity number 1); when no corner is left, also every pixel whose only
+        /// two neighbours touch each other. This takes out the corners of staircases and thins
+        /// bands to one pixel without shortening line ends.
         /// </summary>
-        internal static HashSet<(int, int)> Thin(HashSet<(int, int)> set)
+        internal static HashSet<(int, int)> Thin(HashSet<(int, int)> set, Func<(int, int), double> weight = null)
         {
             bool changed = true;
             while (changed)
             {
                 changed = false;
-                foreach (var p in set.OrderBy(x => x.Item1).ThenBy(x => x.Item2).ToList())
+                var order = set.OrderBy(x => weight == null ? 0 : weight(x)).ThenBy(x => x.Item1).ThenBy(x => x.Item2).ToList();
+                foreach (var p in order)
                 {
                     bool Has(int k) => set.Contains((p.Item1 + Ring[k % 8].dr, p.Item2 + Ring[k % 8].dc));
                     if (!(Has(0) || Has(4)) || !(Has(2) || Has(6))) continue;
@@ -494,6 +506,37 @@ namespace HalconDotNet
                         if (!Has(k) && (Has(k + 1) || Has(k + 2))) n++;
                     if (n == 1) { set.Remove(p); changed = true; }
                 }
+                if (changed) continue;
+                foreach (var p in order)
+                {
+                    var n = Neighbours(set, p).ToList();
+                    if (n.Count == 2 && Math.Abs(n[0].Item1 - n[1].Item1) <= 1 && Math.Abs(n[0].Item2 - n[1].Item2) <= 1)
+                    {
+                        set.Remove(p);
+                        changed = true;
+                    }
+                }
+            }
+            return set;
+        }
+
+        /// <summary>Removes branches of one or two pixels that run from an end point into a junction.</summary>
+        private static HashSet<(int, int)> Prune(HashSet<(int, int)> set)
+        {
+            foreach (var end in set.Where(x => Degree(set, x) == 1).ToList())
+            {
+                if (!set.Contains(end) || Degree(set, end) != 1) continue;
+                var spur = new List<(int, int)> { end };
+                var prev = end;
+                var cur = Neighbours(set, end).First();
+                while (Degree(set, cur) == 2 && spur.Count < 2)
+                {
+                    spur.Add(cur);
+                    var next = Neighbours(set, cur).First(x => x != prev);
+                    prev = cur;
+                    cur = next;
+                }
+                if (Degree(set, cur) >= 3) set.ExceptWith(spur);
             }
             return set;
         }
