@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using HalconDotNet;
+using LFAOIRecipe.Algorithm;
+using Xunit;
+
+namespace LFAOIRecipe.Tests
+{
+    /// <summary>J1 (golden image and models for an IC) and J2 (training and FOV image lists).</summary>
+    public class GoldenImageTests : IDisposable
+    {
+        private readonly string dir = Directory.CreateTempSubdirectory().FullName + "/";
+
+        public void Dispose() => Directory.Delete(dir, true);
+
+        private static HObject Rect(int r1, int c1, int r2, int c2)
+        {
+            HOperatorSet.GenRectangle1(out HObject r, r1, c1, r2, c2);
+            return r;
+        }
+
+        /// <summary>A 200 x 200 byte image: background bg, IC (rows 70..129, cols 60..139) of gray ic moved by (dr, dc).</summary>
+        private static HObject Painted(int bg, int ic, int dr, int dc)
+        {
+            HOperatorSet.GenImageConst(out HObject img, "byte", 200, 200);
+            HOperatorSet.PaintRegion(Rect(0, 0, 199, 199), img, out HObject back, bg, "fill");
+            HOperatorSet.PaintRegion(Rect(70 + dr, 60 + dc, 129 + dr, 139 + dc), back, out HObject res, ic, "fill");
+            return res;
+        }
+
+        private static double Mean(HObject img, HObject region)
+        {
+            HOperatorSet.Intensity(region, img, out HTuple mean, out _);
+            return mean.D;
+        }
+
+        // Training set: IC shifts, and the golden channel's IC and background grays per image.
+        private static readonly int[,] Train = { { 0, 0, 170, 40 }, { 3, -2, 180, 42 }, { -2, 4, 190, 38 }, { 1, 1, 180, 40 } };
+        private static readonly HObject IcInner = Rect(75, 65, 124, 134), BackRing = Rect(52, 42, 62, 157);
+
+        /// <summary>
+        /// Writes the training images: image k has a locating channel (IC 200 on 20) and a golden
+        /// channel (the grays of Train), both with the IC moved by Train's shift. As one
+        /// two-channel file per image (v2 false) or as a set of two files per image (v2 true).
+        /// </summary>
+        private (HTuple files, HTupleVector sets) WriteTraining()
+        {
+            var files = new HTuple();
+            var sets = new HTupleVector(1);
+            for (int k = 0; k < Train.GetLength(0); k++)
+            {
+                HObject locate = Painted(20, 200, Train[k, 0], Train[k, 1]);
+                HObject golden = Painted(Train[k, 3], Train[k, 2], Train[k, 0], Train[k, 1]);
+                HOperatorSet.AppendChannel(locate, golden, out HObject two);
+                string f = dir + "train" + k + ".tiff", l = dir + "loc" + k + ".tiff", g = dir + "gold" + k + ".tiff";
+                HOperatorSet.WriteImage(two, "tiff", 0, f);
+                HOperatorSet.WriteImage(locate, "tiff", 0, l);
+                HOperatorSet.WriteImage(golden, "tiff", 0, g);
+                files = files.TupleConcat(f);
+                sets[k].T = new HTuple(l).TupleConcat(g);
+            }
+            return (files, sets);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void GenModels_MeanAndStdFromAlignedTrainingImages(bool v2)
+        {
+            var (files, sets) = WriteTraining();
+            HObject template = Painted(20, 200, 0, 0);
+            HObject match = Rect(60, 50, 139, 149), inspect = Rect(50, 40, 149, 159), die = Rect(0, 0, 199, 199);
+            HOperatorSet.GenImageConst(out HObject meanAll, "byte", 200, 200);
+            HOperatorSet.GenImageConst(out HObject stdAll, "real", 200, 200);
+            HOperatorSet.GenEmptyObj(out HObject none);
+
+            HObject mean, std;
+            HTuple ids, err, errStr;
+            if (v2)
+                Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe_V2(template, meanAll, stdAll, die, match, inspect, none, none,
+                    out mean, out std, sets, dir, dir, "Identity", 0, 0, 1, 2, 3, 0, 3, 0, out ids, out err, out errStr);
+            else
+                Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe(template, meanAll, stdAll, die, match, inspect, none, none,
+                    out mean, out std, files, dir, dir, "Identity", 0, 0, 1, 2, 3, 0, 3, 0, out ids, out err, out errStr);
+
+            Assert.Equal(0, err.I);
+            Assert.Equal(180, Mean(mean, IcInner), 0);
+            Assert.Equal(40, Mean(mean, BackRing), 0);
+            Assert.Equal(Math.Sqrt(50), Mean(std, IcInner), 1);
+            Assert.Equal(Math.Sqrt(2), Mean(std, BackRing), 1);
+            HOperatorSet.MinMaxGray(inspect, std, 0, out _, out HTuple maxStd, out _);
+            Assert.True(maxStd.D < 7.1, "aligned: no edge spread, max std " + maxStd.D);
+            Assert.Equal(0, Mean(mean, Rect(0, 0, 30, 199)));
+
+            // The model finds the IC of training image 3 at its shift.
+            Assert.Equal(1, ids.TupleLength().I);
+            HOperatorSet.FindNccModel(Painted(20, 200, -2, 4), ids, -0.26, 0.52, 0.6, 1, 0.5, "true", 0,
+                out HTuple row, out HTuple col, out _, out HTuple score);
+            Assert.Equal(new[] { -2.0, 4.0, 1.0 }, new[] { row.D, col.D, Math.Round(score.D, 3) });
+        }
+    }
+}
