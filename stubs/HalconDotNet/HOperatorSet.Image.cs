@@ -95,9 +95,14 @@ namespace HalconDotNet
             }));
         }
 
-        /// <summary>The channels of the second image are appended to the first; the first's domain is kept.</summary>
+        /// <summary>
+        /// The channels of the second image are appended to the first; the first's domain is kept.
+        /// An empty first object has no channels yet: the result is the second image (callers
+        /// start a multichannel image from GenEmptyObj and append one file after another).
+        /// </summary>
         public static void AppendChannel(HObject multiChannelImage, HObject image, out HObject imageExtended)
         {
+            if (multiChannelImage.Count == 0) { imageExtended = new HObject(image); return; }
             imageExtended = new HObject(ImageOps.Pairs(multiChannelImage, image, "AppendChannel").Select(p =>
             {
                 var (a, b) = p;

@@ -98,5 +98,74 @@ namespace LFAOIRecipe.Tests
                 out HTuple row, out HTuple col, out _, out HTuple score);
             Assert.Equal(new[] { -2.0, 4.0, 1.0 }, new[] { row.D, col.D, Math.Round(score.D, 3) });
         }
+    
+
+        // ---- J2: training and FOV image lists ----
+
+        /// <summary>Writes a 20 x 10 byte image of one gray value (or one channel per gray) under dir.</summary>
+        private void Img(string path, params int[] grays)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(dir + path));
+            HObject img = null;
+            foreach (int g in grays)
+            {
+                HOperatorSet.GenImageConst(out HObject c, "byte", 20, 10);
+                HOperatorSet.PaintRegion(Rect(0, 0, 9, 19), c, out HObject ch, g, "fill");
+                if (img == null) img = ch;
+                else { HOperatorSet.AppendChannel(img, ch, out HObject more); img = more; }
+            }
+            HOperatorSet.WriteImage(img, "tiff", 0, dir + path);
+        }
+
+        /// <summary>Two lots, FOVs 1 and 2; FOV 1 of lot 1 has an image in a subfolder and a non-image file.</summary>
+        private void FovTree()
+        {
+            Img("Lot1-Fov_1/a.tiff", 50);
+            Img("Lot1-Fov_1/sub/b.tif", 120);
+            File.WriteAllText(dir + "Lot1-Fov_1/notes.txt", "x");
+            Img("Lot1-Fov_2/c.tiff", 70);
+            Img("Lot2-Fov_1/d.tiff", 90);
+        }
+
+        [Fact]
+        public void FovClassify_OneFileListPerFovFolder()
+        {
+            FovTree();
+            Model_RegionAlg.HTV_Fov_ImageFiles_Classify(dir, "1", out HTupleVector lists, out HTuple err, out _);
+
+            Assert.Equal(0, err.I);
+            Assert.Equal(2, lists.Length);
+            Assert.Equal(dir + "Lot1-Fov_1/a.tiff," + dir + "Lot1-Fov_1/sub/b.tif", lists[0].T.ToString());
+            Assert.Equal(dir + "Lot2-Fov_1/d.tiff", lists[1].T.ToString());
+        }
+
+        [Fact]
+        public void MultichannelImage_OneChannelPerFileOfTheChosenFolder()
+        {
+            FovTree();
+            Model_RegionAlg.HTV_Create_Multichannel_Image(out HObject multi, dir, "1", 0, out HTuple folders,
+                out HTuple files, out HTuple err, out _);
+
+            Assert.Equal(0, err.I);
+            Assert.Equal(2, folders.I);
+            Assert.Equal(dir + "Lot1-Fov_1/a.tiff," + dir + "Lot1-Fov_1/sub/b.tif", files.ToString());
+            HOperatorSet.CountChannels(multi, out HTuple channels);
+            Assert.Equal(2, channels.I);
+            HOperatorSet.AccessChannel(multi, out HObject second, 2);
+            Assert.Equal(120, Mean(second, Rect(0, 0, 9, 19)));
+        }
+
+        [Fact]
+        public void FovFromGoldenImgs_TaskImgBecomesOneFilePerChannel()
+        {
+            Directory.CreateDirectory(dir + "Lot-Fov_1");
+            Img("GoldenImgs/1/Lot-Fov_1/Die1_TaskImg.tiff", 10, 20, 30);
+            Model_RegionAlg.HTV_Fov_ImageFiles_Frome_GoldenImgs(dir, "1", out HTupleVector sets, out HTuple err, out _);
+
+            Assert.Equal(0, err.I);
+            Assert.Equal(1, sets.Length);
+            string task = dir + "Lot-Fov_1/Die1_Task";
+            Assert.Equal(task + "0.tiff," + task + "1.tiff," + task + "2.tiff", sets[0].T.ToString());
+        }
     }
 }
