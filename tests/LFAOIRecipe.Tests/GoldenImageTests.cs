@@ -34,23 +34,27 @@ namespace LFAOIRecipe.Tests
             return mean.D;
         }
 
-        // Training set: IC shifts, and the golden channel's IC and background grays per image.
+        // Training images: IC shift (row, column), golden channel's IC and background grays.
         private static readonly int[,] Train = { { 0, 0, 170, 40 }, { 3, -2, 180, 42 }, { -2, 4, 190, 38 }, { 1, 1, 180, 40 } };
         private static readonly HObject IcInner = Rect(75, 65, 124, 134), BackRing = Rect(52, 42, 62, 157);
+        private static readonly HObject Match = Rect(60, 50, 139, 149), Inspect = Rect(50, 40, 149, 159), Die = Rect(0, 0, 199, 199);
 
         /// <summary>
         /// Writes the training images: image k has a locating channel (IC 200 on 20) and a golden
-        /// channel (the grays of Train), both with the IC moved by Train's shift. As one
-        /// two-channel file per image (v2 false) or as a set of two files per image (v2 true).
+        /// channel (the grays of spec; IC gray 0: no IC at all), both with the IC moved by spec's
+        /// shift. Each image once as a two-channel file and once as a set of two files. A blob of
+        /// gray 255 (rows 90..97, cols 90..97 of the unmoved IC) is painted into image blobIn.
         /// </summary>
-        private (HTuple files, HTupleVector sets) WriteTraining()
+        private (HTuple files, HTupleVector sets) WriteTraining(int[,] spec, int blobIn = -1)
         {
             var files = new HTuple();
             var sets = new HTupleVector(1);
-            for (int k = 0; k < Train.GetLength(0); k++)
+            for (int k = 0; k < spec.GetLength(0); k++)
             {
-                HObject locate = Painted(20, 200, Train[k, 0], Train[k, 1]);
-                HObject golden = Painted(Train[k, 3], Train[k, 2], Train[k, 0], Train[k, 1]);
+                int dr = spec[k, 0], dc = spec[k, 1], ic = spec[k, 2], bg = spec[k, 3];
+                HObject locate = Painted(20, ic == 0 ? 20 : 200, dr, dc);
+                HObject golden = Painted(bg, ic == 0 ? bg : ic, dr, dc);
+                if (k == blobIn) HOperatorSet.PaintRegion(Rect(90 + dr, 90 + dc, 97 + dr, 97 + dc), golden, out golden, 255, "fill");
                 HOperatorSet.AppendChannel(locate, golden, out HObject two);
                 string f = dir + "train" + k + ".tiff", l = dir + "loc" + k + ".tiff", g = dir + "gold" + k + ".tiff";
                 HOperatorSet.WriteImage(two, "tiff", 0, f);
@@ -62,33 +66,38 @@ namespace LFAOIRecipe.Tests
             return (files, sets);
         }
 
+        /// <summary>Calls either entry as the recipe editor would: NCC models, pooled mode, locating image 1, golden image 2.</summary>
+        private HTuple GenModels(bool v2, int[,] spec, out HObject mean, out HObject std, out HTuple ids,
+            int minTrainSet = 3, int isRefine = 0, int blobIn = -1)
+        {
+            var (files, sets) = WriteTraining(spec, blobIn);
+            HObject template = Painted(20, 200, 0, 0);
+            HOperatorSet.GenImageConst(out HObject meanAll, "byte", 200, 200);
+            HOperatorSet.GenImageConst(out HObject stdAll, "real", 200, 200);
+            HOperatorSet.GenEmptyObj(out HObject none);
+            HTuple err;
+            if (v2)
+                Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe_V2(template, meanAll, stdAll, Die, Match, Inspect, none, none,
+                    out mean, out std, sets, dir, dir, "Identity", 0, 0, 1, 2, minTrainSet, isRefine, 1, 0, out ids, out err, out _);
+            else
+                Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe(template, meanAll, stdAll, Die, Match, Inspect, none, none,
+                    out mean, out std, files, dir, dir, "Identity", 0, 0, 1, 2, minTrainSet, isRefine, 1, 0, out ids, out err, out _);
+            return err;
+        }
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
         public void GenModels_MeanAndStdFromAlignedTrainingImages(bool v2)
         {
-            var (files, sets) = WriteTraining();
-            HObject template = Painted(20, 200, 0, 0);
-            HObject match = Rect(60, 50, 139, 149), inspect = Rect(50, 40, 149, 159), die = Rect(0, 0, 199, 199);
-            HOperatorSet.GenImageConst(out HObject meanAll, "byte", 200, 200);
-            HOperatorSet.GenImageConst(out HObject stdAll, "real", 200, 200);
-            HOperatorSet.GenEmptyObj(out HObject none);
-
-            HObject mean, std;
-            HTuple ids, err, errStr;
-            if (v2)
-                Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe_V2(template, meanAll, stdAll, die, match, inspect, none, none,
-                    out mean, out std, sets, dir, dir, "Identity", 0, 0, 1, 2, 3, 0, 3, 0, out ids, out err, out errStr);
-            else
-                Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe(template, meanAll, stdAll, die, match, inspect, none, none,
-                    out mean, out std, files, dir, dir, "Identity", 0, 0, 1, 2, 3, 0, 3, 0, out ids, out err, out errStr);
+            HTuple err = GenModels(v2, Train, out HObject mean, out HObject std, out HTuple ids);
 
             Assert.Equal(0, err.I);
             Assert.Equal(180, Mean(mean, IcInner), 0);
             Assert.Equal(40, Mean(mean, BackRing), 0);
             Assert.Equal(Math.Sqrt(50), Mean(std, IcInner), 1);
             Assert.Equal(Math.Sqrt(2), Mean(std, BackRing), 1);
-            HOperatorSet.MinMaxGray(inspect, std, 0, out _, out HTuple maxStd, out _);
+            HOperatorSet.MinMaxGray(Inspect, std, 0, out _, out HTuple maxStd, out _);
             Assert.True(maxStd.D < 7.1, "aligned: no edge spread, max std " + maxStd.D);
             Assert.Equal(0, Mean(mean, Rect(0, 0, 30, 199)));
 
@@ -98,7 +107,41 @@ namespace LFAOIRecipe.Tests
                 out HTuple row, out HTuple col, out _, out HTuple score);
             Assert.Equal(new[] { -2.0, 4.0, 1.0 }, new[] { row.D, col.D, Math.Round(score.D, 3) });
         }
-    
+
+        /// <summary>An image without the IC is not matched and not counted: 4 of 5 images pass MinTrainSet 4, not 5.</summary>
+        [Theory]
+        [InlineData(false, 4, 0)]
+        [InlineData(false, 5, -1)]
+        [InlineData(true, 4, 0)]
+        [InlineData(true, 5, -1)]
+        public void GenModels_ImageWithoutIcIsNotCounted(bool v2, int minTrainSet, int expected)
+        {
+            int[,] spec = { { 0, 0, 170, 40 }, { 3, -2, 180, 42 }, { 0, 0, 0, 90 }, { -2, 4, 190, 38 }, { 1, 1, 180, 40 } };
+            HTuple err = GenModels(v2, spec, out HObject mean, out _, out _, minTrainSet);
+
+            Assert.Equal(expected, err.I);
+            if (expected == 0) Assert.Equal(40, Mean(mean, BackRing), 0);
+            else { HOperatorSet.CountObj(mean, out HTuple n); Assert.Equal(0, n.I); }
+        }
+
+        /// <summary>
+        /// Six images, one with a bright blob on the IC: the plain mean takes it in (192.5 as byte), the refined
+        /// mean leaves it out (trimmed ranks, then the blob masked as outlier).
+        /// </summary>
+        [Theory]
+        [InlineData(false, 0, 193)]
+        [InlineData(false, 1, 180)]
+        [InlineData(true, 0, 193)]
+        [InlineData(true, 1, 180)]
+        public void GenModels_RefineDropsAnOutlierBlob(bool v2, int isRefine, double blobMean)
+        {
+            int[,] spec = { { 0, 0, 180, 40 }, { 2, -1, 180, 40 }, { -1, 2, 180, 40 }, { 1, 1, 180, 40 }, { -2, -2, 180, 40 }, { 0, 3, 180, 40 } };
+            HTuple err = GenModels(v2, spec, out HObject mean, out _, out _, 3, isRefine, blobIn: 3);
+
+            Assert.Equal(0, err.I);
+            Assert.Equal(blobMean, Mean(mean, Rect(91, 91, 96, 96)), 0);
+            Assert.Equal(180, Mean(mean, IcInner), 0);
+        }
 
         // ---- J2: training and FOV image lists ----
 
