@@ -143,6 +143,110 @@ namespace LFAOIRecipe.Tests
             Assert.Equal(180, Mean(mean, IcInner), 0);
         }
 
+        // Two dies per image (columns 0..159 and 160..319): frame shift (row, column), IC shift on
+        // the frame, IC gray; die 1 (image 0) is the template.
+        private static readonly int[][,] Dies =
+        {
+            new[,] { { 0, 0, 0, 0, 180 }, { 2, -3, 1, 0, 170 } },
+            new[,] { { -2, 2, 0, 1, 190 }, { 1, 1, -1, -1, 180 } },
+            new[,] { { 3, 0, -1, 0, 175 }, { 0, 4, 0, 2, 185 } },
+        };
+
+        /// <summary>160 x 320 image of two dies: background 40, a frame mark of 230 and an IC, each die moved as given.</summary>
+        private static HObject TwoDies(int[,] d)
+        {
+            HOperatorSet.GenImageConst(out HObject img, "byte", 320, 160);
+            HOperatorSet.PaintRegion(Rect(0, 0, 159, 319), img, out img, 40, "fill");
+            for (int k = 0; k < 2; k++)
+            {
+                int r = d[k, 0], c = d[k, 1] + 160 * k;
+                HOperatorSet.PaintRegion(Rect(10 + r, 10 + c, 29 + r, 29 + c), img, out img, 230, "fill");
+                HOperatorSet.PaintRegion(Rect(50 + r + d[k, 2], 50 + c + d[k, 3], 109 + r + d[k, 2], 119 + c + d[k, 3]), img, out img, d[k, 4], "fill");
+            }
+            return img;
+        }
+
+        /// <summary>
+        /// Writes the teaching folders the mapping reads: Models/Frame1 (frame mark model and
+        /// regions), Recipe/Frame1/FrameRecipe.xml and, for the IC route, Models/IC1 (the IC as
+        /// position mark, on Frame1) and Recipe/IC1/IcRecipe.xml.
+        /// </summary>
+        private void WriteMappingFolders(HObject template, HObject icMatch)
+        {
+            string models = dir + "Models/", recipe = dir + "Recipe/";
+            foreach (string d in new[] { "Frame1", "IC1" })
+            {
+                Directory.CreateDirectory(models + d);
+                Directory.CreateDirectory(recipe + d);
+                HOperatorSet.WriteTuple(1, models + d + "/Image_Index.tup");
+                HOperatorSet.WriteTuple("ncc", models + d + "/Model_Type.tup");
+            }
+            HObject mark = Rect(5, 5, 34, 34);
+            HOperatorSet.WriteRegion(mark, models + "Frame1/Match_Region.reg");
+            HOperatorSet.WriteRegion(Rect(0, 0, 159, 159), models + "Frame1/FrameRegion.reg");
+            Model_RegionAlg.HTV_create_model_recipe(template, mark, 0, -0.2, 0.4, out HTuple frameModel);
+            HOperatorSet.WriteNccModel(frameModel, models + "Frame1/PosModel.ncm");
+            File.WriteAllText(recipe + "Frame1/FrameRecipe.xml", "<FrameLocateParameter>\n<MinMatchScore>0.5</MinMatchScore>\n" +
+                "<AngleStart>-0.2</AngleStart>\n<AngleExt>0.4</AngleExt>\n<MatchNum>1</MatchNum>\n<DilationSize>5</DilationSize>\n</FrameLocateParameter>\n");
+
+            HOperatorSet.WriteRegion(icMatch, models + "IC1/Match_Region.reg");
+            HOperatorSet.WriteTuple("Frame1", models + "IC1/OnWhat.tup");
+            Model_RegionAlg.HTV_create_model_recipe(template, icMatch, 0, -0.2, 0.4, out HTuple icModel);
+            HOperatorSet.WriteNccModel(icModel, models + "IC1/PosModel.dat");
+            File.WriteAllText(recipe + "IC1/IcRecipe.xml", "<GoldenModelInspectParameter>\n<DilationSize>20</DilationSize>\n" +
+                "<MinMatchScore>0.5</MinMatchScore>\n<AngleStart>-0.2</AngleStart>\n<AngleExt>0.4</AngleExt>\n<MatchNum>1</MatchNum>\n</GoldenModelInspectParameter>\n");
+        }
+
+        /// <summary>
+        /// Several dies per image (TarRegs): each die is found through the frame mapping (the IC
+        /// route first finds the IC as position mark on its frame), then aligned onto die 1.
+        /// Pooled mode gives one mean of all dies, multi-model mode one mean per die.
+        /// </summary>
+        [Theory]
+        [InlineData(false, "Frame1", 0)]
+        [InlineData(true, "Frame1", 1)]
+        [InlineData(false, "IC1", 1)]
+        [InlineData(true, "IC1", 0)]
+        public void GenModels_MultiDie_DiesFoundThroughTheirFrame(bool v2, string onWhat, int multiModelMode)
+        {
+            HObject template = TwoDies(Dies[0]);
+            HObject icMatch = Rect(40, 40, 119, 129), inspect = Rect(45, 45, 114, 124), ic = Rect(55, 55, 104, 114);
+            WriteMappingFolders(template, icMatch);
+            var files = new HTuple();
+            var sets = new HTupleVector(1);
+            for (int k = 0; k < Dies.Length; k++)
+            {
+                string f = dir + "dies" + k + ".tiff";
+                HOperatorSet.WriteImage(TwoDies(Dies[k]), "tiff", 0, f);
+                files = files.TupleConcat(f);
+                sets[k].T = new HTuple(f);
+            }
+            HOperatorSet.ConcatObj(Rect(0, 0, 159, 159), Rect(0, 160, 159, 319), out HObject tarRegs);
+            HOperatorSet.GenImageConst(out HObject meanAll, "byte", 320, 160);
+            HOperatorSet.GenImageConst(out HObject stdAll, "real", 320, 160);
+            HOperatorSet.GenEmptyObj(out HObject none);
+
+            HObject mean;
+            HTuple err;
+            if (v2)
+                Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe_V2(template, meanAll, stdAll, tarRegs, icMatch, inspect, none, none,
+                    out mean, out _, sets, dir + "Models/", dir + "Recipe/", onWhat, 0, multiModelMode, 1, 1, 3, 0, 1, 0, out _, out err, out _);
+            else
+                Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe(template, meanAll, stdAll, tarRegs, icMatch, inspect, none, none,
+                    out mean, out _, files, dir + "Models/", dir + "Recipe/", onWhat, 0, multiModelMode, 1, 1, 3, 0, 1, 0, out _, out err, out _);
+
+            Assert.Equal(0, err.I);
+            HOperatorSet.CountObj(mean, out HTuple n);
+            Assert.Equal(multiModelMode == 0 ? 1 : 2, n.I);
+            double[] expected = multiModelMode == 0 ? new[] { 180.0 } : new[] { 545 / 3.0, 535 / 3.0 };
+            for (int k = 0; k < n.I; k++)
+            {
+                HOperatorSet.SelectObj(mean, out HObject m, k + 1);
+                Assert.Equal(Math.Round(expected[k]), Mean(m, ic));
+                Assert.Equal(40, Mean(m, Rect(46, 46, 48, 123)));
+            }
+        }
+
         // ---- J2: training and FOV image lists ----
 
         /// <summary>Writes a 20 x 10 byte image of one gray value (or one channel per gray) under dir.</summary>
