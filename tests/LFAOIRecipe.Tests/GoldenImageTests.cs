@@ -143,6 +143,68 @@ namespace LFAOIRecipe.Tests
             Assert.Equal(180, Mean(mean, IcInner), 0);
         }
 
+        /// <summary>
+        /// The golden images made from the mean and std: light = mean + Light*(std + Sobel*edge),
+        /// dark = mean - Dark*(...), with the sub-region's own light factor and the dark factor
+        /// padded from the last one; a location model made on the mean finds the IC.
+        /// </summary>
+        [Fact]
+        public void GoldenImage_LightAndDarkTolerancesFromMeanAndStd()
+        {
+            Assert.Equal(0, GenModels(false, Train, out HObject mean, out HObject std, out _).I);
+            HOperatorSet.GenImageConst(out HObject zero, "byte", 200, 200);
+            HOperatorSet.PaintRegion(Die, zero, out HObject lightAll, 255, "fill");
+            HObject sub = Rect(80, 70, 99, 89), rest = Rect(105, 95, 124, 134);
+
+            Model_RegionAlg.HTV_CreateGoldenImage(mean, std, lightAll, zero, Inspect, sub, out HObject light, out HObject dark,
+                new HTuple(2, 4), 2, 0.1, out HTuple err, out _);
+
+            Assert.Equal(0, err.I);
+            double s = Math.Sqrt(50);
+            Assert.Equal(Math.Round(180 + 2 * s), Mean(light, rest));
+            Assert.Equal(Math.Round(180 - 2 * s), Mean(dark, rest));
+            Assert.Equal(Math.Round(180 + 4 * s), Mean(light, sub));
+            Assert.Equal(Math.Round(180 - 2 * s), Mean(dark, sub));
+            Assert.Equal(Math.Round(40 + 2 * Math.Sqrt(2)), Mean(light, BackRing));
+            Assert.True(Mean(light, Rect(69, 80, 69, 120)) > 40 + 2 * Math.Sqrt(2) + 10, "the IC edge gets the Sobel allowance");
+            Assert.Equal(255, Mean(light, Rect(0, 0, 30, 199)));
+            Assert.Equal(0, Mean(dark, Rect(0, 0, 30, 199)));
+
+            Model_RegionAlg.HTV_CreateLocModel(mean, Match, 0, -15, 30, out HTuple ids);
+            HOperatorSet.FindNccModel(Painted(38, 190, -2, 4), ids, -0.26, 0.52, 0.6, 1, 0.5, "true", 0,
+                out HTuple row, out HTuple col, out _, out _);
+            Assert.Equal(new[] { -2.0, 4.0 }, new[] { row.D, col.D });
+        }
+
+        /// <summary>
+        /// Scoring a batch list: per batch the golden image (second file) with its path, the best
+        /// score and the inspect region moved onto the IC found; a batch without the IC scores 0.
+        /// </summary>
+        [Fact]
+        public void GoldenImagePathScore_PerBatchGoldenImageScoreAndMovedInspectRegion()
+        {
+            int[,] spec = { { 3, -2, 180, 42 }, { 0, 0, 0, 90 }, { -2, 4, 190, 38 } };
+            var (_, sets) = WriteTraining(spec);
+            Model_RegionAlg.HTV_CreateLocModel(Painted(20, 200, 0, 0), Match, 0, -15, 30, out HTuple ids);
+
+            Model_RegionAlg.HTV_get_goldenMoldeImage_Path_Score(Die, Match, Inspect, out HObject golden, out HObjectVector regs,
+                sets, dir, dir, "Identity", 0, ids, 10, 1, -0.26, 0.52, 1, 2, out HTupleVector scores, out _,
+                out HTuple paths, out HTuple err, out _);
+
+            Assert.Equal(0, err.I);
+            Assert.Equal(dir + "gold0.tiff," + dir + "gold1.tiff," + dir + "gold2.tiff", paths.ToString());
+            HOperatorSet.SelectObj(golden, out HObject third, 3);
+            Assert.Equal(190, Mean(third, IcInner), 0);
+            HOperatorSet.AreaCenter(Inspect, out _, out HTuple r0, out HTuple c0);
+            foreach (int k in new[] { 0, 2 })
+            {
+                Assert.Equal(1, scores[k].T.D, 3);
+                HOperatorSet.AreaCenter(regs[k].O, out _, out HTuple r, out HTuple c);
+                Assert.Equal(new[] { (double)spec[k, 0], spec[k, 1] }, new[] { r.D - r0.D, c.D - c0.D });
+            }
+            Assert.Equal(0, scores[1].T.D);
+        }
+
         // Two dies per image (columns 0..159 and 160..319): frame shift (row, column), IC shift on
         // the frame, IC gray; die 1 (image 0) is the template.
         private static readonly int[][,] Dies =
