@@ -376,5 +376,29 @@ namespace LFAOIRecipe.Tests
             string task = dir + "Lot-Fov_1/Die1_Task";
             Assert.Equal(task + "0.tiff," + task + "1.tiff," + task + "2.tiff", sets[0].T.ToString());
         }
+    
+
+        /// <summary>A FOV name no folder carries, a root without "-Fov_" folders, or a folder index out of range: ErrCode -1.</summary>
+        [Theory]
+        [InlineData("classify", "", "3", 0, "fovName is illegal")]
+        [InlineData("classify", "plain/", "1", 0, "imageFile format is error")]
+        [InlineData("golden", "", "3", 0, "fovName is illegal")]
+        [InlineData("golden", "plain/", "1", 0, "imageFile format is error")]
+        [InlineData("multichannel", "", "3", 0, "fovName is illegal")]
+        [InlineData("multichannel", "plain/", "1", 0, "imageFile format is error")]
+        [InlineData("multichannel", "", "1", 2, "para i_ImageIdx is illegal")]
+        [InlineData("multichannel", "", "1", -1, "para i_ImageIdx is illegal")]
+        public void FovLists_BadFovOrFolder_ErrCodeMinus1(string proc, string sub, string fov, int imageIdx, string message)
+        {
+            FovTree();
+            Directory.CreateDirectory(dir + "plain/Images");
+            HTuple err, errStr;
+            if (proc == "classify") Model_RegionAlg.HTV_Fov_ImageFiles_Classify(dir + sub, fov, out _, out err, out errStr);
+            else if (proc == "golden") Model_RegionAlg.HTV_Fov_ImageFiles_Frome_GoldenImgs(dir + sub, fov, out _, out err, out errStr);
+            else Model_RegionAlg.HTV_Create_Multichannel_Image(out _, dir + sub, fov, imageIdx, out _, out _, out err, out errStr);
+
+            Assert.Equal(-1, err.I);
+            Assert.Equal(message, errStr.S);
+        }
     }
 }
