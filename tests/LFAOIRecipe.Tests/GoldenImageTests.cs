@@ -66,13 +66,15 @@ namespace LFAOIRecipe.Tests
             return (files, sets);
         }
 
-        /// <summary>Calls either entry as the recipe editor would: NCC models, pooled mode, locating image 1, golden image 2.</summary>
+        /// <summary>
+        /// Calls either entry (one die, Identity mapping): NCC models, pooled mode, locating image
+        /// 1, golden image 2, no refine; the mean image outside the inspect region stays 7.
+        /// </summary>
         private HTuple GenModels(bool v2, int[,] spec, out HObject mean, out HObject std, out HTuple ids,
             int minTrainSet = 3, int isRefine = 0, int blobIn = -1)
         {
             var (files, sets) = WriteTraining(spec, blobIn);
-            HObject template = Painted(20, 200, 0, 0);
-            HOperatorSet.GenImageConst(out HObject meanAll, "byte", 200, 200);
+            HObject template = Painted(20, 200, 0, 0), meanAll = Painted(7, 7, 0, 0);
             HOperatorSet.GenImageConst(out HObject stdAll, "real", 200, 200);
             HOperatorSet.GenEmptyObj(out HObject none);
             HTuple err;
@@ -99,7 +101,7 @@ namespace LFAOIRecipe.Tests
             Assert.Equal(Math.Sqrt(2), Mean(std, BackRing), 1);
             HOperatorSet.MinMaxGray(Inspect, std, 0, out _, out HTuple maxStd, out _);
             Assert.True(maxStd.D < 7.1, "aligned: no edge spread, max std " + maxStd.D);
-            Assert.Equal(0, Mean(mean, Rect(0, 0, 30, 199)));
+            Assert.Equal(7, Mean(mean, Rect(0, 0, 30, 199)));
 
             // The model finds the IC of training image 3 at its shift.
             Assert.Equal(1, ids.TupleLength().I);
@@ -206,7 +208,7 @@ namespace LFAOIRecipe.Tests
         }
 
         // Two dies per image (columns 0..159 and 160..319): frame shift (row, column), IC shift on
-        // the frame, IC gray; die 1 (image 0) is the template.
+        // the frame, IC gray; image 0 is the template, its first die the reference position.
         private static readonly int[][,] Dies =
         {
             new[,] { { 0, 0, 0, 0, 180 }, { 2, -3, 1, 0, 170 } },
@@ -261,7 +263,7 @@ namespace LFAOIRecipe.Tests
 
         /// <summary>
         /// Several dies per image (TarRegs): each die is found through the frame mapping (the IC
-        /// route first finds the IC as position mark on its frame), then aligned onto die 1.
+        /// route first finds the IC as position mark on its frame), then aligned onto the first die.
         /// Pooled mode gives one mean of all dies, multi-model mode one mean per die.
         /// </summary>
         [Theory]
