@@ -421,8 +421,8 @@ namespace LFAOIRecipe.Algorithm
                 // piece alone.
                 HOperatorSet.Connection(ho_ConnectedBondRegions, out ho_SelectedBondRegs);
                 HOperatorSet.AreaCenter(ho_SelectedBondRegs, out hv_Area, out HTuple hv_I, out HTuple hv_J);
-                // If no pixel passes the threshold, Connection yields no regions and Area is an
-                // empty tuple, so the max and find see no entries.
+                // If no pixel passes the threshold, Connection gives one empty region, so Area is
+                // [0] and the check below returns code 1 (bond missing).
                 HOperatorSet.TupleMax(hv_Area, out HTuple hv_MaxArea);
                 HOperatorSet.TupleFind(hv_Area, hv_MaxArea, out HTuple hv_Indices);
                 ho_MaxBondReg.Dispose();
