@@ -156,12 +156,12 @@ namespace LFAOIRecipe.Algorithm
                                     // The blobs are merged so that each pad holds a single fail
                                     // region, while the measurements below still come from the
                                     // separate blobs.
-                                    hvec_o_FailReg[hv_I] = new HObjectVector(ho_RegionUnion.CopyObj(1, -1));
+                                    hvec_o_FailReg[hv_I - 1] = new HObjectVector(ho_RegionUnion.CopyObj(1, -1));
                                     // Code 31 is the only non-zero type written here. The summing
                                     // pass later turns any pad carrying 31 into the "dirty"
                                     // result, while empty tuples add 0.
-                                    hvec_o_DefectType[hv_I] = new HTupleVector(new HTuple(31));
-                                    hvec_o_DefectImgIdx[hv_I] = new HTupleVector(hv_i_ImgIdx).Clone();
+                                    hvec_o_DefectType[hv_I - 1] = new HTupleVector(new HTuple(31));
+                                    hvec_o_DefectImgIdx[hv_I - 1] = new HTupleVector(hv_i_ImgIdx).Clone();
                                     HOperatorSet.AreaCenter(ho_RegionBlob, out hv_Area1, out hv_Row1, out hv_Column1);
                                     hvec_o_DefectValue[hv_I - 1][3] = new HTupleVector(1).Insert(0, new HTupleVector(hv_Area1))
                                         .Insert(1, new HTupleVector(hv_Row1)).Insert(2, new HTupleVector(hv_Column1));
@@ -169,10 +169,10 @@ namespace LFAOIRecipe.Algorithm
                                 else if ((int)((new HTuple(hv_BlobErrCode.TupleEqual(0))).TupleAnd(new HTuple(
                                     hv_DefectNum.TupleEqual(0)))) != 0)
                                 {
-                                    hvec_o_FailReg[hv_I] = new HObjectVector(ho_R_Foregin.CopyObj(1, -1));
+                                    hvec_o_FailReg[hv_I - 1] = new HObjectVector(ho_R_Foregin.CopyObj(1, -1));
                                     //仍然需要把它们保存进去，因为后面要对  0个 的缺陷数量做统计
-                                    hvec_o_DefectType[hv_I] = new HTupleVector(new HTuple());
-                                    hvec_o_DefectImgIdx[hv_I] = new HTupleVector(new HTuple());
+                                    hvec_o_DefectType[hv_I - 1] = new HTupleVector(new HTuple());
+                                    hvec_o_DefectImgIdx[hv_I - 1] = new HTupleVector(new HTuple());
                                     // Zeros are written instead of leaving the slot untouched, so
                                     // that later counting sees an explicit zero-defect entry for
                                     // this pad.
@@ -214,10 +214,10 @@ namespace LFAOIRecipe.Algorithm
                         else
                         {
                             //包含了bond球丢失，即没有ball，pad大小大于阈值，但是比例大于阈值的情况
-                            hvec_o_FailReg[hv_I] = new HObjectVector(ho_R_Foregin.CopyObj(1, -1));
+                            hvec_o_FailReg[hv_I - 1] = new HObjectVector(ho_R_Foregin.CopyObj(1, -1));
                             //仍然需要把它们保存进去，因为后面要对  0个 的缺陷数量做统计
-                            hvec_o_DefectType[hv_I] = new HTupleVector(new HTuple());
-                            hvec_o_DefectImgIdx[hv_I] = new HTupleVector(new HTuple());
+                            hvec_o_DefectType[hv_I - 1] = new HTupleVector(new HTuple());
+                            hvec_o_DefectImgIdx[hv_I - 1] = new HTupleVector(new HTuple());
                             hvec_o_DefectValue[hv_I - 1][3] = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple(0))).Insert(1,
                                 new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
                         }
