@@ -107,7 +107,7 @@ namespace LFAOIRecipe.Tests
 
         /// <summary>The line-based XML the recipe readers scan: one block, one "key value" tag a line.</summary>
         static void Xml(string file, string block, params string[] keyValues) =>
-            File.WriteAllLines(file, keyValues.Select(kv => kv.Split(' ')).Select(p => $"<{p[0]}>{p[1]}</{p[0]}>")
+            System.IO.File.WriteAllLines(file, keyValues.Select(kv => kv.Split(' ')).Select(p => $"<{p[0]}>{p[1]}</{p[0]}>")
                 .Prepend($"<{block}>").Append($"</{block}>"));
 
         static string Box(HObject regions)

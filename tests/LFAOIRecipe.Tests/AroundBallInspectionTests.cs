@@ -71,7 +71,7 @@ namespace LFAOIRecipe.Tests
             WireScene.Wires wires = s.InspectWires(img, bonds, WireScene.Method("threshold"));
             Assert.Equal(0, wires.Types[0][0].T.I);
             string dir = s.Dir("Recipe", "AroundBallRegion");
-            File.WriteAllLines(dir + "AroundBallRegionRecipe.xml", Region(surfaceMethod));
+            System.IO.File.WriteAllLines(dir + "AroundBallRegionRecipe.xml", Region(surfaceMethod));
             Model_RegionAlg.HTV_read_AroundBall_recipe(dir, 1, out HTupleVector paras, out HTuple err, out _);
             Assert.Equal(0, err.I);
             Model_RegionAlg.PRITAVEL_dilation_reject_contour(wires.Contours, out HObject rejectReg, 1);

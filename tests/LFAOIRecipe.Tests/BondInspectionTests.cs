@@ -67,7 +67,7 @@ namespace LFAOIRecipe.Tests
 
         /// <summary>One BondVerifyParameter block per item, one tag per line.</summary>
         public static void Recipe(string dir, string file, params string[] items) =>
-            File.WriteAllLines(dir + file, items.SelectMany(i =>
+            System.IO.File.WriteAllLines(dir + file, items.SelectMany(i =>
                 new[] { "<BondVerifyParameter>" }.Concat(i.Split(' ')).Concat(new[] { "</BondVerifyParameter>" })));
 
         public const string Threshold = "<Name>threshold</Name> <ImageIndex>0</ImageIndex> <IsCircleBond>1</IsCircleBond> " +

@@ -70,7 +70,7 @@ namespace LFAOIRecipe.Tests
             HOperatorSet.WriteRegion(Rect(Body), frame + "FrameRegion.reg");
             HOperatorSet.WriteTuple(1, frame + "Image_Index.tup");
             HOperatorSet.WriteTuple("ncc", frame + "Model_Type.tup");
-            File.WriteAllLines(frameRecipe + "FrameRecipe.xml", new[] { "<FrameLocateParameter>", "<MinMatchScore>0.7</MinMatchScore>",
+            System.IO.File.WriteAllLines(frameRecipe + "FrameRecipe.xml", new[] { "<FrameLocateParameter>", "<MinMatchScore>0.7</MinMatchScore>",
                 "<AngleStart>-0.1</AngleStart>", "<AngleExt>0.2</AngleExt>", "<MatchNum>1</MatchNum>", "<DilationSize>5</DilationSize>",
                 "</FrameLocateParameter>" });
             MatchFolder(Dir(root, "Models", "BondMatch1"), "Frame1");

@@ -40,7 +40,7 @@ namespace LFAOIRecipe.Tests
             string set = string.Join("\n", "<EpoxyVerifyParameterSet>", "<ThreshGray>150</ThreshGray>", "<ThreshGray>255</ThreshGray>",
                 "<LightOrDark>light</LightOrDark>", "<OpeningSize>2</OpeningSize>", "<EpoxyLenTh>0.6</EpoxyLenTh>",
                 "<EpoxyHeiTh>4</EpoxyHeiTh>", "</EpoxyVerifyParameterSet>");
-            File.WriteAllText(recipe + "EpoxyRecipe.xml", set + "\n" + set + "\n");
+            System.IO.File.WriteAllText(recipe + "EpoxyRecipe.xml", set + "\n" + set + "\n");
 
             Model_RegionAlg.HTV_read_epoxy_model(out HObjectVector objs, model, out HTupleVector models, out HTuple err, out _);
             Assert.Equal(0, err.I);

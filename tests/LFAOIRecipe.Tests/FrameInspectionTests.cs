@@ -86,13 +86,13 @@ namespace LFAOIRecipe.Tests
             HOperatorSet.WriteTuple("ncc", models + "Model_Type.tup");
             HOperatorSet.WriteTuple(new HTuple(1, 1, 1), models + "TaskEnable.tup");
 
-            File.WriteAllLines(recipe + "FrameRecipe.xml", new[]
+            System.IO.File.WriteAllLines(recipe + "FrameRecipe.xml", new[]
             {
                 "<FrameLocateParameter>", "<MinMatchScore>0.7</MinMatchScore>", "<AngleStart>-0.1</AngleStart>",
                 "<AngleExt>0.2</AngleExt>", "<MatchNum>1</MatchNum>", "<DilationSize>5</DilationSize>", "</FrameLocateParameter>",
             });
             // Frame and peg rack use the adaptive threshold, the bridge the global one.
-            File.WriteAllLines(recipe + "SurfaceDetectionRecipe.xml", Adaptive("FrameInspectParameter")
+            System.IO.File.WriteAllLines(recipe + "SurfaceDetectionRecipe.xml", Adaptive("FrameInspectParameter")
                 .Concat(Adaptive("PegRackInspectParameter")).Concat(new[]
                 {
                     "<BridgeInspectParameter>", "<RegSegMethod>Global</RegSegMethod>", "<ThreshGray>0</ThreshGray>",

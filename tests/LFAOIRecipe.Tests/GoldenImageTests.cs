@@ -250,14 +250,14 @@ namespace LFAOIRecipe.Tests
             HOperatorSet.WriteRegion(Rect(0, 0, 159, 159), models + "Frame1/FrameRegion.reg");
             Model_RegionAlg.HTV_create_model_recipe(template, mark, 0, -0.2, 0.4, out HTuple frameModel);
             HOperatorSet.WriteNccModel(frameModel, models + "Frame1/PosModel.ncm");
-            File.WriteAllText(recipe + "Frame1/FrameRecipe.xml", "<FrameLocateParameter>\n<MinMatchScore>0.5</MinMatchScore>\n" +
+            System.IO.File.WriteAllText(recipe + "Frame1/FrameRecipe.xml", "<FrameLocateParameter>\n<MinMatchScore>0.5</MinMatchScore>\n" +
                 "<AngleStart>-0.2</AngleStart>\n<AngleExt>0.4</AngleExt>\n<MatchNum>1</MatchNum>\n<DilationSize>5</DilationSize>\n</FrameLocateParameter>\n");
 
             HOperatorSet.WriteRegion(icMatch, models + "IC1/Match_Region.reg");
             HOperatorSet.WriteTuple("Frame1", models + "IC1/OnWhat.tup");
             Model_RegionAlg.HTV_create_model_recipe(template, icMatch, 0, -0.2, 0.4, out HTuple icModel);
             HOperatorSet.WriteNccModel(icModel, models + "IC1/PosModel.dat");
-            File.WriteAllText(recipe + "IC1/IcRecipe.xml", "<GoldenModelInspectParameter>\n<DilationSize>20</DilationSize>\n" +
+            System.IO.File.WriteAllText(recipe + "IC1/IcRecipe.xml", "<GoldenModelInspectParameter>\n<DilationSize>20</DilationSize>\n" +
                 "<MinMatchScore>0.5</MinMatchScore>\n<AngleStart>-0.2</AngleStart>\n<AngleExt>0.4</AngleExt>\n<MatchNum>1</MatchNum>\n</GoldenModelInspectParameter>\n");
         }
 
@@ -333,7 +333,7 @@ namespace LFAOIRecipe.Tests
         {
             Img("Lot1-Fov_1/a.tiff", 50);
             Img("Lot1-Fov_1/sub/b.tif", 120);
-            File.WriteAllText(dir + "Lot1-Fov_1/notes.txt", "x");
+            System.IO.File.WriteAllText(dir + "Lot1-Fov_1/notes.txt", "x");
             Img("Lot1-Fov_2/c.tiff", 70);
             Img("Lot2-Fov_1/d.tiff", 90);
         }

@@ -64,7 +64,7 @@ namespace LFAOIRecipe.Tests
             HOperatorSet.WriteImage(light, "tiff", 0, model + "Light_Image.tiff");
             HOperatorSet.ScaleImage(mean, out HObject dark, 1, -25);
             HOperatorSet.WriteImage(dark, "tiff", 0, model + "Dark_Image.tiff");
-            File.WriteAllText(recipe + "IcRecipe.xml", string.Join("\n",
+            System.IO.File.WriteAllText(recipe + "IcRecipe.xml", string.Join("\n",
                 "<GoldenModelInspectParameter>", "<ThreshGray>128</ThreshGray>", "<LightOrDark>light</LightOrDark>",
                 "<CloseSize>2</CloseSize>", "<IcSizeTh>2000</IcSizeTh>", "<DilationSize>30</DilationSize>",
                 "<MinMatchScore>0.97</MinMatchScore>", "<AngleStart>-0.1</AngleStart>", "<AngleExt>0.2</AngleExt>",

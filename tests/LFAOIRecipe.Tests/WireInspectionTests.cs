@@ -103,7 +103,7 @@ namespace LFAOIRecipe.Tests
             Model_RegionAlg.HTV_create_model_recipe(model, around, 0, -0.1, 0.2, out HTuple id);
             HOperatorSet.WriteNccModel(id, models + "PosModel.dat");
             HOperatorSet.ClearNccModel(id);
-            File.WriteAllLines(recipe + "BondMatchRecipe.xml", new[]
+            System.IO.File.WriteAllLines(recipe + "BondMatchRecipe.xml", new[]
             {
                 "<BondVerifyParameter>", "<Name>threshold</Name>", "<ImageIndex>0</ImageIndex>", "<IsCircleBond>1</IsCircleBond>",
                 "<BondSize>11</BondSize>", "<ThreshGray>215</ThreshGray>", "<ThreshGray>255</ThreshGray>", "<ClosingSize>2</ClosingSize>",
@@ -143,7 +143,7 @@ namespace LFAOIRecipe.Tests
             HOperatorSet.WriteTuple("Frame1", models + "StopRegBelongToWhat.tup");
             HOperatorSet.WriteTuple(1, models + "InspectRegNum.tup");
             HOperatorSet.WriteTuple(1, recipe + "InspectRegNum.tup");
-            File.WriteAllLines(recipe + "WireRecipe.xml", new[] { "<Parameter>" }.Concat(parameter).Concat(new[] { "</Parameter>" }));
+            System.IO.File.WriteAllLines(recipe + "WireRecipe.xml", new[] { "<Parameter>" }.Concat(parameter).Concat(new[] { "</Parameter>" }));
             Model_RegionAlg.HTV_read_wire_model(out HObjectVector objs, models, out HTupleVector wireModels, out HTuple err, out _);
             Assert.Equal(0, err.I);
             Model_RegionAlg.HTV_read_wire_recipe(recipe, out HTupleVector wireParameters, out err, out _);
