@@ -254,7 +254,8 @@ namespace LFAOIRecipe
 
                 XMLHelper.AddRegion(bond2_ModelsForSave, rejectUserRegions, "Reject_Regions");
                 //存拒绝区域
-                HOperatorSet.WriteRegion(Region.Union1Region(rejectUserRegions), ModelsBondDirectory + "Reject_" + "Regions.reg");
+                // Written to the save folder like the other outputs: the bond reader requires it there.
+                HOperatorSet.WriteRegion(Region.Union1Region(rejectUserRegions), SaveModelsBondDirectory + "Reject_" + "Regions.reg");
                 bond2_ModelsForSave.Add(BondWireGroupsXElement);
 
 

@@ -46,6 +46,23 @@ namespace LFAOIRecipe
             this._executeCommand = executeCommand;
             this._canExecuteCommand = canExecuteCommand;
         }
+        /// <summary>
+        /// A command whose errors are shown to the user instead of ending the program.
+        /// </summary>
+        public static CommandBase Guarded(Action executeMethod)
+        {
+            return new CommandBase(() =>
+            {
+                try
+                {
+                    executeMethod();
+                }
+                catch (Exception ex)
+                {
+                    System.Windows.MessageBox.Show(ex.ToString());
+                }
+            });
+        }
         #endregion // Constructors
 
         #region ICommand Members

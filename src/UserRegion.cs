@@ -1,5 +1,6 @@
 using HalconDotNet;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
@@ -85,7 +86,7 @@ namespace LFAOIRecipe
                 rowOffset = (double)element.Attribute("ImageRow");
                 columnOffset = (double)element.Attribute("ImageColumn");
             }
-            var region = new UserRegion
+            return new UserRegion
             {
                 RegionType = (RegionType)Enum.Parse(typeof(RegionType), (string)element.Attribute("RegionType")),
                 RegionParameters = ((string)element.Attribute("RegionParameters") ?? "")
@@ -94,11 +95,80 @@ namespace LFAOIRecipe
                 IsEnable = (bool?)element.Attribute("IsEnable") ?? true,
                 RegionPath = (string)element.Attribute("RegionPath"),
                 RecipeNames = (string)element.Attribute("RecipeNames")
-            };
-            region.CalculateRegion = region.GenRegion();
-            HOperatorSet.MoveRegion(region.CalculateRegion, out HObject displayRegion, -rowOffset, -columnOffset);
-            region.DisplayRegion = displayRegion;
-            return region;
+            }.WithRegions(rowOffset, columnOffset);
+        }
+
+        /// <summary>
+        /// A region of the window's RegionType drawn in the window (Rectangle1, Rectangle2 or
+        /// Circle; any other type draws nothing), moved back by the die-image offsets. Null when
+        /// nothing was drawn.
+        /// </summary>
+        internal static UserRegion GetHWindowRegion(HTHalControlWPF window, double rowOffset, double columnOffset)
+        {
+            HTuple handle = window.hTWindow.HalconWindow, a, b, c, d = 0, phi = null;
+            switch (window.RegionType)
+            {
+                case RegionType.Rectangle1: HOperatorSet.DrawRectangle1(handle, out a, out b, out c, out d); break;
+                case RegionType.Rectangle2: HOperatorSet.DrawRectangle2(handle, out a, out b, out phi, out c, out d); break;
+                case RegionType.Circle: HOperatorSet.DrawCircle(handle, out a, out b, out c); break;
+                default: return null;
+            }
+            return GetHWindowRegionUpdate(window, window.RegionType, a, b, c, d, rowOffset, columnOffset, phi);
+        }
+
+        /// <summary>
+        /// A region of the given type from a shape in window coordinates as the draw operators give
+        /// it: Rectangle1 (row1, column1, row2, column2), Rectangle2 (row, column, length1, length2,
+        /// phi), Circle (row, column, radius; d and phi unused). The offsets move it into full-image
+        /// coordinates. Null for another type or when the shape is missing (nothing was drawn); the
+        /// window itself is not read.
+        /// </summary>
+        internal static UserRegion GetHWindowRegionUpdate(HTHalControlWPF window, RegionType type, HTuple a, HTuple b, HTuple c, HTuple d,
+            double rowOffset, double columnOffset, HTuple phi = null)
+        {
+            HTuple[] shape;
+            switch (type)
+            {
+                case RegionType.Rectangle1: shape = new[] { a, b, c, d }; break;
+                case RegionType.Rectangle2: shape = new[] { a, b, phi, c, d }; break;
+                case RegionType.Circle: shape = new[] { a, b, c }; break;
+                default: return null;
+            }
+            if (shape.Any(t => t == null || t.TupleLength().I == 0))
+                return null;
+            double[] p = shape.Select(t => t.D).ToArray();
+            p[0] += rowOffset;
+            p[1] += columnOffset;
+            if (type == RegionType.Rectangle1)
+            {
+                p[2] += rowOffset;
+                p[3] += columnOffset;
+            }
+            return new UserRegion { RegionType = type, RegionParameters = p }.WithRegions(rowOffset, columnOffset);
+        }
+
+        /// <summary>
+        /// Removes the selected regions and numbers the others 1, 2, ... in their order.
+        /// </summary>
+        public static void RemoveSelected(IList<UserRegion> regions)
+        {
+            for (int i = regions.Count - 1; i >= 0; i--)
+                if (regions[i].IsSelected)
+                    regions.RemoveAt(i);
+            for (int i = 0; i < regions.Count; i++)
+                regions[i].Index = i + 1;
+        }
+
+        /// <summary>
+        /// Builds CalculateRegion from the parameters and DisplayRegion from it, moved by minus the
+        /// offsets.
+        /// </summary>
+        private UserRegion WithRegions(double rowOffset, double columnOffset)
+        {
+            CalculateRegion = GenRegion();
+            HOperatorSet.MoveRegion(CalculateRegion, out HObject displayRegion, -rowOffset, -columnOffset);
+            DisplayRegion = displayRegion;
+            return this;
         }
 
         private HObject GenRegion()
