@@ -97,7 +97,6 @@ namespace LFAOIRecipe
 
         public void Initial()
         {
-            htWindow.ClearSelection();
             htWindow.DisplayMultiRegion(Regions, bond2ModelObject.ChannelImage);
         }
 

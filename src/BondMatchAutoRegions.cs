@@ -133,14 +133,12 @@ namespace LFAOIRecipe
                 ball.Index = i + 1;
                 Bond2AutoUserRegions.Add(ball);
             }
-            htWindow.ClearSelection();
             htWindow.DisplayMultiRegion(Regions, null);
         }
 
         private void ExecuteRemoveBallsCommand()
         {
             UserRegion.RemoveSelected(Bond2AutoUserRegions);
-            htWindow.ClearSelection();
             htWindow.DisplayMultiRegion(Regions, null);
         }
 
@@ -158,7 +156,6 @@ namespace LFAOIRecipe
         /// </summary>
         public void Initial()
         {
-            htWindow.ClearSelection();
             htWindow.DisplayMultiRegion(Regions, bond2ModelObject.ChannelImage);
             string[] onRecipes = System.IO.Directory.Exists(modelsDirectory)
                 ? System.IO.Directory.GetDirectories(modelsDirectory).Select(System.IO.Path.GetFileName).Where(n => n.StartsWith("Frame") || n.StartsWith("IC")).ToArray()

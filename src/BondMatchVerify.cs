@@ -95,7 +95,6 @@ namespace LFAOIRecipe
         private void ExecuteRemovePadRegionCommand()
         {
             UserRegion.RemoveSelected(BondVerifyUserRegions);
-            htWindow.ClearSelection();
             htWindow.DisplayMultiRegion(Regions, null);
         }
 
@@ -141,7 +140,6 @@ namespace LFAOIRecipe
 
         public void Initial()
         {
-            htWindow.ClearSelection();
             htWindow.DisplayMultiRegion(Regions, bond2ModelObject.ChannelImage);
         }
 

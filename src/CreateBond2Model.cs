@@ -178,7 +178,6 @@ namespace LFAOIRecipe
 
         public void Initial()
         {
-            htWindow.ClearSelection();
             htWindow.DisplayMultiRegion(ModelRegions, bond2ModelObject.ChannelImage);
             OnPropertyChanged(nameof(ImageIndex));
         }

@@ -47,7 +47,7 @@ namespace LFAOIRecipe
 
         /// <summary>
         /// Shows the regions in color ("" is green) over the image, or over the image shown before
-        /// when image is null.
+        /// when image is null. The marks go: they belonged to the regions shown before.
         /// </summary>
         public void DisplayMultiRegion(IEnumerable<HObject> regions, HObject image, string color = "")
         {
@@ -55,6 +55,7 @@ namespace LFAOIRecipe
                 this.image = image;
             this.regions = regions.ToList();
             this.color = color == "" ? "green" : color;
+            marks = null;
             Render();
         }
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using Xunit;
 
@@ -179,6 +180,35 @@ namespace LFAOIRecipe.Tests
             Assert.Equal(2, count.I);
             HOperatorSet.CountObj(Algorithm.Region.ConcatRegion((UserRegion)null), out count);
             Assert.Equal(0, count.I);
+        }
+
+        /// <summary>
+        /// The reference die is the box of the first CoarseReference region cut from every channel of
+        /// the reference image; its corner is the die-image offset and the task names become the channels.
+        /// </summary>
+        [Fact]
+        public void ReferenceDieIsCutAtTheFirstCoarseRegion()
+        {
+            string reference = dir + Path.DirectorySeparatorChar;
+            HOperatorSet.GenImageConst(out HObject top, "byte", 40, 30);
+            HOperatorSet.PaintRegion(Rectangle(10, 20, 12, 22), top, out top, 200, "fill");
+            HOperatorSet.GenImageConst(out HObject side, "byte", 40, 30);
+            HOperatorSet.AppendChannel(top, side, out HObject image);
+            HOperatorSet.WriteImage(image, "tiff", 0, reference + "ReferenceImage.tiff");
+            HOperatorSet.WriteTuple(new HTuple("Top").TupleConcat("Side"), reference + "TaskName.tup");
+            HOperatorSet.ConcatObj(Rectangle(5, 15, 24, 34), Rectangle(0, 0, 3, 3), out HObject dies);
+            HOperatorSet.WriteRegion(dies, reference + "CoarseReference.reg");
+            var images = new IniObjects();
+            var names = new ObservableCollection<ChannelName> { new ChannelName { Name = "old" } };
+
+            var (row, column) = ReferenceRecipe.LoadDie(reference, images, names);
+
+            Assert.Equal((5.0, 15.0), (row, column));
+            Assert.Equal(new[] { "Top", "Side" }, names.Select(n => n.Name));
+            HOperatorSet.GetImageSize(images.DieImage, out HTuple width, out HTuple height);
+            HOperatorSet.CountChannels(images.DieImage, out HTuple channels);
+            HOperatorSet.Intensity(Rectangle(5, 5, 7, 7), Algorithm.Region.GetChannnelImageUpdate(images.DieImage, 0), out HTuple spot, out _);
+            Assert.Equal((20, 20, 2, 200.0), (width.I, height.I, channels.I, spot.D));
         }
     }
 }
