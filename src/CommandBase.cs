@@ -46,6 +46,7 @@ namespace LFAOIRecipe
             this._executeCommand = executeCommand;
             this._canExecuteCommand = canExecuteCommand;
         }
+
         /// <summary>
         /// A command whose errors are shown to the user instead of ending the program.
         /// </summary>
