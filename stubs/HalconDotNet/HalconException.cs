@@ -8,7 +8,7 @@ namespace HalconDotNet
     /// <summary>An operator error; element 0 of ToHTuple is its numeric code.</summary>
     public class HalconException : Exception
     {
-        public int ErrorCode { get; }
+        internal int ErrorCode { get; }
 
         public HalconException(string message) : this(9000, message) { }
         public HalconException(HTuple message) : this(9000, message.ToString()) { }
