@@ -137,9 +137,10 @@ namespace HalconDotNet
         }
 
         /// <summary>
-        /// Normalized cross-correlation at every whole-pixel translation that keeps all model
-        /// pixels inside the search domain; local maxima at or above minScore, best first, each
-        /// overlapping the better ones kept by at most maxOverlap (shared area of the placed
+        /// Normalized cross-correlation at every whole-pixel translation that puts the reference
+        /// point in the search domain and the whole model inside the image, with the image's gray
+        /// values under the model (inside the domain or not); local maxima at or above minScore,
+        /// best first, each overlapping the better ones kept by at most maxOverlap (shared area of the placed
         /// bounding boxes over the box area).
         /// </summary>
         public void Find(HObject image, HTuple minScore, HTuple numMatches, HTuple maxOverlap,
@@ -154,17 +155,16 @@ namespace HalconDotNet
             ImageData img = image.Images.FirstOrDefault() ?? throw new HalconException("No search image");
             int w = img.Width, h = img.Height, w1 = w + 1;
             double[] g = img.Channels[0];
-            // Row-wise running sums of the gray values, their squares and the domain mask.
-            var sum = new double[w1 * h]; var sum2 = new double[w1 * h]; var inside = new int[w1 * h];
+            // Row-wise running sums of the gray values and their squares; the domain as a mask.
+            var sum = new double[w1 * h]; var sum2 = new double[w1 * h]; var inside = new bool[w * h];
             RegionData domain = img.ClippedDomain;
-            foreach (var (r, c) in domain.Points) inside[r * w1 + c + 1] = 1;
+            foreach (var (r, c) in domain.Points) inside[r * w + c] = true;
             for (int r = 0; r < h; r++)
                 for (int c = 0; c < w; c++)
                 {
                     int k = r * w1 + c, v = r * w + c;
                     sum[k + 1] = sum[k] + g[v];
                     sum2[k + 1] = sum2[k] + g[v] * g[v];
-                    inside[k + 1] += inside[k];
                 }
 
             Run[] runs = Pixels.Runs;
@@ -174,7 +174,9 @@ namespace HalconDotNet
             double varT = t.Sum(v => v * v);
             var (br1, bc1, br2, bc2) = Pixels.Bounds;
             var (dr1, dc1, dr2, dc2) = domain.Bounds;
-            int r0 = dr1 - br1, rn = dr2 - br2 - r0 + 1, c0 = dc1 - bc1, cn = dc2 - bc2 - c0 + 1;
+            // Anchor (reference point) positions in the domain's box that keep the model in the image.
+            int r0 = Math.Max(dr1, -br1), rn = Math.Min(dr2, h - 1 - br2) - r0 + 1;
+            int c0 = Math.Max(dc1, -bc1), cn = Math.Min(dc2, w - 1 - bc2) - c0 + 1;
             var scores = new double[Math.Max(0, rn) * Math.Max(0, cn)];
             // Sum of image times zero-mean template, model pixel by model pixel over all translations.
             var dots = new double[scores.Length];
@@ -193,16 +195,14 @@ namespace HalconDotNet
                 for (int j = 0; j < cn; j++)
                 {
                     int ar = r0 + i, ac = c0 + j;
+                    if (!inside[ar * w + ac]) { scores[i * cn + j] = double.NaN; continue; }
                     double s1 = 0, s2 = 0, dot = dots[i * cn + j];
-                    bool ok = true;
                     foreach (Run x in runs)
                     {
-                        int k = (ar + x.R) * w1 + ac, len = x.C2 - x.C1 + 1;
-                        if (inside[k + x.C2 + 1] - inside[k + x.C1] != len) { ok = false; break; }
+                        int k = (ar + x.R) * w1 + ac;
                         s1 += sum[k + x.C2 + 1] - sum[k + x.C1];
                         s2 += sum2[k + x.C2 + 1] - sum2[k + x.C1];
                     }
-                    if (!ok) { scores[i * cn + j] = double.NaN; continue; }
                     double varI = s2 - s1 * s1 / n;
                     double ncc = varT > 0 && varI > 1e-9 * n ? Math.Max(-1, Math.Min(1, dot / Math.Sqrt(varT * varI))) : 0;
                     scores[i * cn + j] = Metric == "ignore_global_polarity" ? Math.Abs(ncc) : Math.Max(0, ncc);

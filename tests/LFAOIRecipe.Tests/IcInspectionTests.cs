@@ -66,7 +66,7 @@ namespace LFAOIRecipe.Tests
             HOperatorSet.WriteImage(dark, "tiff", 0, model + "Dark_Image.tiff");
             System.IO.File.WriteAllText(recipe + "IcRecipe.xml", string.Join("\n",
                 "<GoldenModelInspectParameter>", "<ThreshGray>128</ThreshGray>", "<LightOrDark>light</LightOrDark>",
-                "<CloseSize>2</CloseSize>", "<IcSizeTh>2000</IcSizeTh>", "<DilationSize>30</DilationSize>",
+                "<CloseSize>2</CloseSize>", "<IcSizeTh>2000</IcSizeTh>", "<DilationSize>10</DilationSize>",
                 "<MinMatchScore>0.97</MinMatchScore>", "<AngleStart>-0.1</AngleStart>", "<AngleExt>0.2</AngleExt>",
                 "<MatchNum>1</MatchNum>", "<RowDiffTh>3</RowDiffTh>", "<ColDiffTh>3</ColDiffTh>",
                 "<AngleDiffTh>0.1</AngleDiffTh>", "<GrayContrast>15</GrayContrast>", "<GrayContrast>15</GrayContrast>",
