@@ -167,7 +167,7 @@ namespace LFAOIRecipe
                 var Bond2ModelParameterXElement = new XElement("Bond2ModelParameter");
                 var BondAutoRegionsParameterXElement = new XElement("BondAutoRegionsParameter");
                 var BondWireParameterXElement = new XElement("BondWireParameter");
-                var BondVerifyModelParaXElement = new XElement("BondVerifyModelPara");
+                var BondVerifyModelParaXElement = new XElement("BondVerifyParameter");
 
                 XMLHelper.AddParameters(Bond2ModelParameterXElement, bond2ModelParameter, IdentifyString);
                 XMLHelper.AddParameters(BondWireParameterXElement, bondWireParameter, IdentifyString);
@@ -177,7 +177,10 @@ namespace LFAOIRecipe
                 bond2_ModelsForSave.Add(Bond2ModelsXElement);
                 bond2_ModelsForSave.Add(Bond2ModelParameterXElement);
                 bond2_ModelsForSave.Add(BondWireParameterXElement);
-                bond2_ModelsForSave.Add(BondVerifyModelParaXElement);
+                // The bond reader takes one verify block per inspect region (one per wire group); one is
+                // written when there is no group, so the parameters reopen.
+                for (int i = 0; i < Math.Max(1, bondWireRegionGroups.Count); i++)
+                    bond2_ModelsForSave.Add(new XElement(BondVerifyModelParaXElement));
                 bond2_ModelsForSave.Add(BondAutoRegionsParameterXElement);
 
                 //存线
@@ -385,7 +388,7 @@ namespace LFAOIRecipe
                     XMLHelper.ReadRegion(bondForModels, BondVerifyUserRegions, "BondVerifyUserRegions", bond2ModelParameter.DieImageRowOffset
                                 , bond2ModelParameter.DieImageColumnOffset, false, false, false, false, true);
 
-                    var BondVerifyModelParaXElement = bondForModels.Element("BondVerifyModelPara");
+                    var BondVerifyModelParaXElement = bondForModels.Element("BondVerifyParameter");
                     XMLHelper.ReadParameters(BondVerifyModelParaXElement, this.BondVerifyModelPara);
 
                     // Verify regions saved without channel names take the channel list of the

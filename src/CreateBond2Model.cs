@@ -79,20 +79,21 @@ namespace LFAOIRecipe
             DrawModelRegionCommand = CommandBase.Guarded(ExecuteDrawModelRegionCommand);
             AddRefineRegionCommand = CommandBase.Guarded(ExecuteAddRefineRegionCommand);
             CreateModelCommand = CommandBase.Guarded(ExecuteCreateModelCommand);
-            LoadReferenceData();
+            LoadReferenceData(readModel: false);
         }
 
         /// <summary>
         /// Reads the reference die into the model object, its offsets and channel names into the
         /// parameters, extracts the chosen channel, and reads the model saved in the models folder
-        /// when none is in memory.
+        /// when none is in memory. The constructor leaves the model out: its type is known only once
+        /// LoadXML has read the saved parameters.
         /// </summary>
-        public void LoadReferenceData()
+        public void LoadReferenceData(bool readModel = true)
         {
             (Bond2ModelParameter.DieImageRowOffset, Bond2ModelParameter.DieImageColumnOffset) =
                 ReferenceRecipe.LoadDie(referenceDirectory, bond2ModelObject, Bond2ModelParameter.ChannelNames);
             bond2ModelObject.ChannelImage = Region.GetChannnelImageUpdate(bond2ModelObject.DieImage, Bond2ModelParameter.ImageChannelIndex);
-            if (bond2ModelObject.ModelID == null && System.IO.File.Exists(modelsDirectory + "PosModel.dat"))
+            if (readModel && bond2ModelObject.ModelID == null && System.IO.File.Exists(modelsDirectory + "PosModel.dat"))
                 bond2ModelObject.ModelID = File.ReadModel(modelsDirectory + "PosModel.dat", Bond2ModelParameter.ModelType);
         }
 
