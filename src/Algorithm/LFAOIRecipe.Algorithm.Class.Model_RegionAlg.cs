@@ -130,8 +130,10 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.GenEmptyObj(out ho_ImageAll);
                         using (HDevDisposeHelper dh = new HDevDisposeHelper())
                         {
-                            hvec_images = dh.Add(new HObjectVector(1));
+                            hvec_images = dh.Take(dh.Add(new HObjectVector(1)));
                         }
+                        hvec_ThreadIds = new HTupleVector(1);
+                        HalconException readError = null;
 
                         // Each file in the batch gets its own thread. The files are not read one
                         // after another.
@@ -151,9 +153,10 @@ namespace LFAOIRecipe.Algorithm
                                 catch (HalconException HDevExpDefaultException1)
                                 {
                                     // On a read failure the thread still exits and disposes
-                                    // itself. The exception is rethrown only when the body ran as
-                                    // a direct call rather than as a parallel thread.
+                                    // itself. A direct call rethrows at once; a parallel thread
+                                    // records the error, which is rethrown after the join.
                                     bool isDirectCall = devThreadCB.IsDirectCall();
+                                    readError = HDevExpDefaultException1;
                                     devThreadCB.Exit();
                                     devThreadCB.Dispose();
                                     if (isDirectCall)
@@ -179,6 +182,8 @@ namespace LFAOIRecipe.Algorithm
                         // This blocks until every read in the batch has finished. hvec_images must
                         // not be used before that point.
                         HDevThread.ParJoin(hv_Len1);
+                        if (readError != null)
+                            throw readError;
                         ho_ImageAll.Dispose();
                         //变换检测框(定位识别)
                         HTV_Vector_to_ObjectConcat_1d(hvec_images, out ho_ImageAll, out hv_AreaAll, out hv_PointOrder);
@@ -267,14 +272,15 @@ namespace LFAOIRecipe.Algorithm
 
                                 // A result is taken only if something was found and it beats the
                                 // best so far. The comparison is strict, so on a tie the earlier
-                                // model keeps its pose.
+                                // model keeps its pose. Of several matches only the first, best
+                                // one is kept.
                                 if ((int)(new HTuple(new HTuple(hv_Score.TupleLength()).TupleGreater(0)).TupleAnd(
                                     new HTuple(hv_Score.TupleGreater(hv_MatchScore_Max)))) != 0)
                                 {
-                                    hv_MatchScore_Max = hv_Score.Clone();
-                                    hv_MatchRow_Diff = hv_MatchRow.Clone();
-                                    hv_MatchCol_Diff = hv_MatchCol.Clone();
-                                    hv_RotationAngle_Diff = hv_MatchRotationAngle.Clone();
+                                    hv_MatchScore_Max = hv_Score.TupleSelect(0);
+                                    hv_MatchRow_Diff = hv_MatchRow.TupleSelect(0);
+                                    hv_MatchCol_Diff = hv_MatchCol.TupleSelect(0);
+                                    hv_RotationAngle_Diff = hv_MatchRotationAngle.TupleSelect(0);
                                 }
                             }
                         }
