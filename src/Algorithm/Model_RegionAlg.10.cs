@@ -197,6 +197,7 @@ namespace LFAOIRecipe.Algorithm
 
                     // Sets are 0-based here, but the die loop further down walks them 1-based and
                     // subtracts one. Both loops must cover the same number of sets.
+                    HalconException readError = null;
                     HTuple end_val_Set = new HTuple(hvec_i_ImageFiles.Length) - 1;
                     HTuple step_val_Set = 1;
                     for (hv_SetIndex = 0; hv_SetIndex.Continue(end_val_Set, step_val_Set); hv_SetIndex = hv_SetIndex.TupleAdd(step_val_Set))
@@ -212,6 +213,7 @@ namespace LFAOIRecipe.Algorithm
                             // leak into the next.
                             hvec_ReadImages = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_GrayImages))));
                         }
+                        hvec_ThreadIDs = new HTupleVector(1);
 
                         // One thread is started per file in the set. Each thread writes its image
                         // into the vector slot equal to its file index, so the final order matches
@@ -233,9 +235,10 @@ namespace LFAOIRecipe.Algorithm
                                     catch (HalconException cbExc)
                                     {
                                         // A thread that runs directly in the caller rethrows a
-                                        // read error. A thread that runs in parallel only ends
-                                        // itself, which leaves its slot unfilled.
+                                        // read error. A thread that runs in parallel records the
+                                        // error, which is rethrown after the join.
                                         bool isDirectCall = devThreadCB.IsDirectCall();
+                                        readError = cbExc;
                                         devThreadCB.Exit();
                                         devThreadCB.Dispose();
                                         if (isDirectCall)
@@ -262,6 +265,8 @@ namespace LFAOIRecipe.Algorithm
                         // All reads of the set must finish before the vector is accessed. Reading
                         // earlier could pick up empty slots.
                         HDevThread.ParJoin(hv_ThreadIDs);
+                        if (readError != null)
+                            throw readError;
                         using (HDevDisposeHelper dh = new HDevDisposeHelper())
                         {
                             HObject ExpTmpOutVar_0;
@@ -316,7 +321,7 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.GenEmptyObj(out ho_SqSumImages);
                     using (HDevDisposeHelper dh = new HDevDisposeHelper())
                     {
-                        hvec_AffineImages = dh.Add(new HObjectVector(1));
+                        hvec_AffineImages = dh.Take(dh.Add(new HObjectVector(1)));
                     }
                     HOperatorSet.CountObj(ho_i_TarRegs, out hv_TarRegsNum);
                     // There is one accepted-sample counter per target region, starting at zero.
