@@ -331,6 +331,10 @@ namespace LFAOIRecipe.Algorithm
                 // used later to put the results back at full-image position.
                 HOperatorSet.SmallestRectangle1(ho_i_InspectRegs, out hv_GoldROIRow1, out hv_GoldROICol1,
                     out hv_GoldROIRow2, out hv_GoldROICol2);
+                hv_GoldROIRow1 = hv_GoldROIRow1.TupleMin();
+                hv_GoldROICol1 = hv_GoldROICol1.TupleMin();
+                hv_GoldROIRow2 = hv_GoldROIRow2.TupleMax();
+                hv_GoldROICol2 = hv_GoldROICol2.TupleMax();
                 ho_GoldMean.Dispose();
                 HOperatorSet.CropRectangle1(ho_i_MeanImage, out ho_GoldMean, hv_GoldROIRow1,
                     hv_GoldROICol1, hv_GoldROIRow2, hv_GoldROICol2);
