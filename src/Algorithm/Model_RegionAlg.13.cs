@@ -410,7 +410,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_i_HomMatMod2Img, hv_i_GrayThresh, hv_i_CloseOrOpenSize, hv_i_AdaptiveMethod, hv_i_BlockSize, hv_i_Contrast,
                 hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth, hv_i_MinArea, hv_i_SelOperation, hv_i_LightOrDark, out hv_Bridging_Status,
                 out hv_Bridging_Caller);
-            if ((int)(new HTuple(hv_Bridging_Status.TupleLess(1))) != 0)
+            if ((int)(new HTuple(hv_Bridging_Status.TupleLess(0))) != 0)
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = hv_Bridging_Caller;
