@@ -156,8 +156,8 @@ namespace LFAOIRecipe.Algorithm
 
 
             ho_RegionThreshold.Dispose();
-            // This selects pixels with gray values from 0 up to hv_i_GrayThresh.
-            HOperatorSet.Threshold(ho_ImageInspect, out ho_RegionThreshold, 0, hv_i_GrayThresh);
+            // This selects pixels with gray values from hv_GrayThresh up to hv_GrayThresh2.
+            HOperatorSet.Threshold(ho_ImageInspect, out ho_RegionThreshold, hv_GrayThresh, hv_GrayThresh2);
 
             ho_RegionOpening.Dispose();
             // Opening with radius r drops thresholded specks narrower than about 2r. The closing
