@@ -110,7 +110,7 @@ namespace LFAOIRecipe.Algorithm
                     hvec_oriRefIc = hvec_i_RefValueIc[(int)hv_i];
                     using (HDevDisposeHelper dh = new HDevDisposeHelper())
                     {
-                        hvec_TmpRegion = dh.Take(hvec_i_ResultRegsIc[(int)hv_i]);
+                        hvec_TmpRegion = dh.Take(hvec_i_ResultRegsIc[(int)hv_i].Clone());
                     }
                     // "None" components keep their whole per-component vectors, copied at their
                     // own input index rather than into a group slot.
