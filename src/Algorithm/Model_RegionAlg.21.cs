@@ -538,7 +538,7 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
           // Closing with the same radius as the opening fills small gaps between the kept parts.
           HOperatorSet.ClosingCircle(ho_Union, out ho_RegionClosing, hv_i_OpeningSize.TupleSelect(
               hv_Index1));
-          HOperatorSet.CountObj(ho_Union, out hv_Number1);
+          HOperatorSet.CountObj(ho_Epoxys, out hv_Number1);
           if ((int)(hv_Number1) != 0)
           {
             hv_o_EpoxyExtractResult = hv_o_EpoxyExtractResult.TupleConcat(
