@@ -151,10 +151,9 @@ namespace LFAOIRecipe.Algorithm
                 {
                     //灰階處理
                     ho_ImagePart.Dispose();
-                    // GrayImg is overwritten here and used as input on the next pass. Gamma and
-                    // scaling therefore build up across the regions rather than starting fresh
-                    // from the original each time.
-                    HOperatorSet.PowImage(ho_GrayImg, out ho_ImagePart, hv_i_Gamma);
+                    // GrayImg is overwritten here, but each pass starts fresh from the original
+                    // image, so gamma and scaling are applied once per region.
+                    HOperatorSet.PowImage(ho_i_Image, out ho_ImagePart, hv_i_Gamma);
                     HOperatorSet.MinMaxGray(ho_TmpRegion, ho_ImagePart, 0, out hv_Min, out hv_Max,
                         out hv_Range);
                     ho_ImageScal.Dispose();
