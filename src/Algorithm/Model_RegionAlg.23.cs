@@ -43,6 +43,7 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_N, hv_R1 = new HTuple(), hv_C1 = new HTuple();
             HTuple hv_Norder_out = new HTuple(), hv_MinorRadius = new HTuple();
             HTuple hv_MajoRadius = new HTuple();
+            HTuple hv_Kept = new HTuple();
 
             HOperatorSet.GenEmptyObj(out ho_o_BondContour);
             HOperatorSet.GenEmptyObj(out ho_ModelCircle);
@@ -196,6 +197,7 @@ namespace LFAOIRecipe.Algorithm
                     if ((int)new HTuple(hv_metric.TupleGreater(hv_i_MinHistScore)) != 0)
                     {
                         hv_TolScores = hv_TolScores.TupleConcat(hv_metric);
+                        hv_Kept = hv_Kept.TupleConcat(hv_i);
                     }
                 }
 
@@ -205,11 +207,11 @@ namespace LFAOIRecipe.Algorithm
 
                 ho_SelectReg.Dispose();
                 // SelectObj counts objects from 1 while tuple indices start at 0, hence the +1.
-                HOperatorSet.SelectObj(ho_BondReg, out ho_SelectReg, hv_Index + 1);
+                HOperatorSet.SelectObj(ho_BondReg, out ho_SelectReg, hv_Kept.TupleSelect(hv_Index) + 1);
                 HOperatorSet.TupleSelect(hv_TolScores, hv_Index, out hv_SelectScores);
-                HOperatorSet.TupleSelect(hv_RowC, hv_Index, out hv_BondRowBetter);
-                HOperatorSet.TupleSelect(hv_ColC, hv_Index, out hv_BondColBetter);
-                HOperatorSet.TupleSelect(hv_Phi, hv_Index, out hv_BondAngleBetter);
+                HOperatorSet.TupleSelect(hv_RowC, hv_Kept.TupleSelect(hv_Index), out hv_BondRowBetter);
+                HOperatorSet.TupleSelect(hv_ColC, hv_Kept.TupleSelect(hv_Index), out hv_BondColBetter);
+                HOperatorSet.TupleSelect(hv_Phi, hv_Kept.TupleSelect(hv_Index), out hv_BondAngleBetter);
 
                 hv_CandNum = new HTuple(hv_Index.TupleLength());
                 // With more than one candidate, the best one is taken BondNum times. Each pass
@@ -294,6 +296,7 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.TupleInverse(hv_xSorted_indices, out hv_Norder);
                         hv_RowC = hv_RowC.TupleSelect(hv_Norder);
                         hv_ColC = hv_ColC.TupleSelect(hv_Norder);
+                        hv_Phi = hv_Phi.TupleSelect(hv_Norder);
                     }
                     hv_o_BondRows = hv_o_BondRows.TupleConcat(hv_RowC);
                     hv_o_BondCols = hv_o_BondCols.TupleConcat(hv_ColC);
@@ -317,6 +320,7 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.TupleInverse(hv_xSorted_indices, out hv_Norder);
                         hv_RowC = hv_RowC.TupleSelect(hv_Norder);
                         hv_ColC = hv_ColC.TupleSelect(hv_Norder);
+                        hv_Phi = hv_Phi.TupleSelect(hv_Norder);
                     }
 
                     hv_o_BondRows = hv_o_BondRows.TupleConcat(hv_RowC);
