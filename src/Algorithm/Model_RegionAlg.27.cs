@@ -341,9 +341,9 @@ namespace LFAOIRecipe.Algorithm
                         hv_Mea_Ell_phi = hv_Mea_OutLine_Radius[2];
                         hv_Mea_Ell_lenA = hv_Mea_OutLine_Radius[3];
                         hv_Mea_Ell_lenB = hv_Mea_OutLine_Radius[4];
-                        // The size check uses the second measured length alone, compared with the
-                        // mean reference radius.
-                        hv_Mea_Radius = hv_Mea_Ell_lenB.Clone();
+                        // The size check uses the mean of the two measured lengths, compared with
+                        // the mean reference radius.
+                        hv_Mea_Radius = (hv_Mea_Ell_lenA + hv_Mea_Ell_lenB) / 2;
                         // The ellipse pre-judge has only the area-ratio test; there is no middle
                         // band or re-measure as for circles.
                         if ((int)hv_i_isPreJudge != 0)
