@@ -195,8 +195,8 @@ namespace LFAOIRecipe.Algorithm
 
                             //7.add circle tools
                             case 3:
-                                HOperatorSet.AddMetrologyObjectCircleMeasure(hv_TempHandle, hv_SrcPara,
-                                    hv_SrcPara, hv_SrcPara, hv_Length1, hv_Length2, 1, hv_Threshold,
+                                HOperatorSet.AddMetrologyObjectCircleMeasure(hv_TempHandle, hv_SrcPara.TupleSelect(0),
+                                    hv_SrcPara.TupleSelect(1), hv_SrcPara.TupleSelect(2), hv_Length1, hv_Length2, 1, hv_Threshold,
                                     (new HTuple("measure_transition")).TupleConcat("measure_distance").TupleConcat(
                                     "min_score"), (hv_Transition.TupleConcat((2 * hv_Length2))).TupleConcat((new HTuple(0.5)))
                                     , out hv_MeasureTempIndex);
@@ -210,8 +210,8 @@ namespace LFAOIRecipe.Algorithm
                             //8.add ellipse tool
 
                             case 4:
-                                HOperatorSet.AddMetrologyObjectEllipseMeasure(hv_TempHandle, hv_SrcPara,
-                                    hv_SrcPara, hv_SrcPara, hv_SrcPara, hv_SrcPara, hv_Length1, hv_Length2, 1, hv_Threshold,
+                                HOperatorSet.AddMetrologyObjectEllipseMeasure(hv_TempHandle, hv_SrcPara.TupleSelect(0),
+                                    hv_SrcPara.TupleSelect(1), hv_SrcPara.TupleSelect(2), hv_SrcPara.TupleSelect(3), hv_SrcPara.TupleSelect(4), hv_Length1, hv_Length2, 1, hv_Threshold,
                                     (new HTuple("measure_transition")).TupleConcat("measure_distance").TupleConcat(
                                     "min_score"), (hv_Transition.TupleConcat((2 * hv_Length2))).TupleConcat((new HTuple(0.5)))
                                     , out hv_MeasureTempIndex);
@@ -249,6 +249,7 @@ namespace LFAOIRecipe.Algorithm
                         // Replace the copy handle with a copy of the rebuilt model, so the result
                         // read below uses whichever model was applied last. The temporary model is
                         // cleared right away because only the copy is used from here on.
+                        HOperatorSet.ClearMetrologyModel(hv_CopyHandle);
                         HOperatorSet.CopyMetrologyModel(hv_TempHandle, "all", out hv_CopyHandle);
                         HOperatorSet.ClearMetrologyModel(hv_TempHandle);
                     }
