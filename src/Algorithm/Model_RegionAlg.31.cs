@@ -200,13 +200,14 @@ namespace LFAOIRecipe.Algorithm
             if ((int)(new HTuple(hv_i_ClosingSize.TupleNotEqual(0))) != 0)
             {
                 ho_RegionOpening.Dispose();
-                // The radius is half of hv_i_ClosingSize; with integer input, 5 gives 2. Opening
-                // runs first to drop specks thinner than the radius. Closing then bridges gaps of
+                // The radius is half of hv_i_ClosingSize; with integer input, 5 gives 2, and 1
+                // gives 0, raised to 0.5, the smallest radius the operators take. Opening runs
+                // first to drop specks thinner than the radius. Closing then bridges gaps of
                 // similar size, so swapping the two steps would let the specks be joined to the
                 // wire.
-                HOperatorSet.OpeningCircle(ho_Regions, out ho_RegionOpening, hv_i_ClosingSize / 2);
+                HOperatorSet.OpeningCircle(ho_Regions, out ho_RegionOpening, (hv_i_ClosingSize / 2).TupleMax2(0.5));
                 ho_RegionClosing.Dispose();
-                HOperatorSet.ClosingCircle(ho_RegionOpening, out ho_RegionClosing, hv_i_ClosingSize / 2);
+                HOperatorSet.ClosingCircle(ho_RegionOpening, out ho_RegionClosing, (hv_i_ClosingSize / 2).TupleMax2(0.5));
             }
             else
             {
