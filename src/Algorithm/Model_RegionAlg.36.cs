@@ -379,7 +379,17 @@ namespace LFAOIRecipe.Algorithm
 
                 hv_FilePath = hv_RegionName + "TaskName.tup";
                 HOperatorSet.FileExists(hv_FilePath, out hv_Exist);
-                HOperatorSet.ReadTuple(hv_FilePath, out hv_TaskName);
+                if ((int)(hv_Exist) != 0)
+                {
+                    HOperatorSet.ReadTuple(hv_FilePath, out hv_TaskName);
+                }
+                else
+                {
+                    // Without the file the list is left empty, so the image index mapping finds
+                    // more task names than entries and the parameters are used as they are.
+                    hv_TaskName = new HTuple();
+                    hvec_o_TaskNameList = new HTupleVector(1);
+                }
                 // The loop runs from 1 to the task count. Entry i-1 becomes [i, name]. For
                 // example, names ["A","B"] give [1,"A"] and [2,"B"]. An empty tuple adds nothing,
                 // so the empty default at index 0 remains.
