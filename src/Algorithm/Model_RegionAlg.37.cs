@@ -350,6 +350,13 @@ public partial class Model_RegionAlg
              {
                  ho_DieGroupReg = hvec_i_DieGroupRegs[(int)(hv_J)].O.CopyObj(1, -1);
              }
+             {
+                 HalconDotNet.HObject ExpTmpOutVar_0;
+                 HalconDotNet.HOperatorSet.MoveRegion(ho_DieGroupReg, out ExpTmpOutVar_0,
+                     hv_DieRowOffset.TupleNeg(), hv_DieColumnOffset.TupleNeg());
+                 ho_DieGroupReg.Dispose();
+                 ho_DieGroupReg = ExpTmpOutVar_0;
+             }
 
 
              hv_InspectItemIdx = hvec_i_InspectItemNum[(int)(hv_J)].T.Clone();

@@ -187,6 +187,7 @@ namespace HalconDotNet
         // ---- Tuple* methods ----
         public HTuple TupleAdd(HTuple b) => this + b;
         public HTuple TupleAbs() => Map(o => o is long l ? (object)Math.Abs(l) : Math.Abs(Num(o, "number")));
+        public HTuple TupleNeg() => -this;
         public HTuple TupleFabs() => MapD(Math.Abs);
         public HTuple TupleCos() => MapD(Math.Cos);
         public HTuple TupleSin() => MapD(Math.Sin);
