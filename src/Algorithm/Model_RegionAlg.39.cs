@@ -182,10 +182,10 @@ namespace LFAOIRecipe.Algorithm
                     hvec_DefectImgIdxDieImg = hvec_i_DefectImgIdxDieImgs[hv_Index];
                     using (HDevDisposeHelper dh = new HDevDisposeHelper())
                     {
-                        // dh.Take keeps the indexed sub-vector after the helper is disposed.
-                        // Ownership passes to this local, which is disposed at the end of the
-                        // method.
-                        hvec_ResultRegDieImg = dh.Take(hvec_i_ResultRegDieImgs[hv_Index]);
+                        // dh.Take keeps a copy of the indexed sub-vector after the helper is
+                        // disposed. The copy belongs to this local, which is disposed at the end
+                        // of the method; the caller's regions are left as they are.
+                        hvec_ResultRegDieImg = dh.Take(hvec_i_ResultRegDieImgs[hv_Index].Clone());
                     }
                     hvec_DefectValueFrameDieImg = hvec_i_DefectValueFrameDieImgs[hv_Index];
                     hvec_DefectValueIcDieImg = hvec_i_DefectValueIcDieImgs[hv_Index];
@@ -198,20 +198,20 @@ namespace LFAOIRecipe.Algorithm
                     // The group loop below then appends every later entry onto this seed. Group 0
                     // is also visited by that loop, so its entries from index 1 on are appended as
                     // well.
-                    hvec_DefectTypeDie = hvec_DefectTypeDieImg[0][0];
-                    hvec_DefectImgIdxDie = hvec_DefectImgIdxDieImg[0][0];
+                    hvec_DefectTypeDie = hvec_DefectTypeDieImg[0][0].Clone();
+                    hvec_DefectImgIdxDie = hvec_DefectImgIdxDieImg[0][0].Clone();
                     using (HDevDisposeHelper dh = new HDevDisposeHelper())
                     {
-                        hvec_ResultRegDie = dh.Take(hvec_ResultRegDieImg[0][0]);
+                        hvec_ResultRegDie = dh.Take(hvec_ResultRegDieImg[0][0].Clone());
                     }
-                    hvec_DefectValueFrameDie = hvec_DefectValueFrameDieImg[0][0];
-                    hvec_DefectValueIcDie = hvec_DefectValueIcDieImg[0][0];
-                    hvec_DefectValueEpoxyDie = hvec_DefectValueEpoxyDieImg[0][0];
-                    hvec_DefectValueBondDie = hvec_DefectValueBondDieImg[0][0];
-                    hvec_DefectValueWireDie = hvec_DefectValueWireDieImg[0][0];
+                    hvec_DefectValueFrameDie = hvec_DefectValueFrameDieImg[0][0].Clone();
+                    hvec_DefectValueIcDie = hvec_DefectValueIcDieImg[0][0].Clone();
+                    hvec_DefectValueEpoxyDie = hvec_DefectValueEpoxyDieImg[0][0].Clone();
+                    hvec_DefectValueBondDie = hvec_DefectValueBondDieImg[0][0].Clone();
+                    hvec_DefectValueWireDie = hvec_DefectValueWireDieImg[0][0].Clone();
                     // Reference values are seeded from the whole of group 0, one level less deep
                     // than the other seeds.
-                    hvec_RefValueDie = hvec_RefValueDieImg[0];
+                    hvec_RefValueDie = hvec_RefValueDieImg[0].Clone();
 
                     // Groups are read from the same die image vector that provided the seed, and
                     // in ascending order. That order fixes the order of the concatenated results.
