@@ -126,6 +126,8 @@ namespace LFAOIRecipe.Algorithm {
                             // indices this die does not fill.
                             hvec_ImagesOfDie = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_EmptyImage))));
                         }
+                        hvec_ThreadIDs = new HTupleVector(1);
+                        HalconException readError = null;
                         // One reader thread per image path; thread k writes its image into
                         // hvec_ImagesOfDie at index k, so the vector keeps the path order
                         // regardless of which thread finishes first.
@@ -138,13 +140,13 @@ namespace LFAOIRecipe.Algorithm {
                                     devThreadCB.StoreOutputIconicParamObject(0, ho_Image);
                                     devThreadCB.Exit();
                                     // The thread context is exited and disposed on both success
-                                    // and failure; a failure is rethrown only when the procedure
-                                    // ran as a direct call, otherwise the failed slot just stays
-                                    // unfilled.
+                                    // and failure; a failure is rethrown at once when the procedure
+                                    // ran as a direct call, otherwise it is rethrown after the join.
                                     devThreadCB.Dispose();
                                 }
                                 catch (HalconException HDevExpDefaultException) {
                                     bool directCall = devThreadCB.IsDirectCall();
+                                    readError = HDevExpDefaultException;
                                     devThreadCB.Exit();
                                     devThreadCB.Dispose();
                                     if (directCall)
@@ -156,14 +158,15 @@ namespace LFAOIRecipe.Algorithm {
                             devThread.BindOutputIconicParamVector(0, false, hvec_ImagesOfDie, hv_ParIndex);
                             HTuple hv_ThreadID;
                             devThread.ParStart(out hv_ThreadID);
-                            // Thread IDs are stored by image index; hvec_ThreadIDs is not cleared
-                            // between dies, so a die with fewer images than an earlier one still
-                            // joins the earlier IDs.
+                            // Thread IDs are stored by image index; hvec_ThreadIDs is cleared for
+                            // every die, so only this die's threads are joined.
                             hvec_ThreadIDs[(int)hv_k].T = hv_ThreadID;
                         }
                         hv_ThreadIDs = hvec_ThreadIDs.ConvertVectorToTuple();
                         // All reads for this die must finish before the images are selected below.
                         HDevThread.ParJoin(hv_ThreadIDs);
+                        if (readError != null)
+                            throw readError;
                         {
                             HObject ExpTmpOutVar_0;
                             // The index parameters are 1-based; for example hv_i_FindIcImgIdx = 2
@@ -272,14 +275,14 @@ namespace LFAOIRecipe.Algorithm {
                                             0, 0.9, out hv_Row, out hv_Column, out hv_Angle, out hv_Score);
                                     }
                                     // Only the first score returned is compared to the maximum
-                                    // when several matches are found, yet all returned rows,
-                                    // columns and angles are kept.
+                                    // when several matches are found, and only that first row,
+                                    // column and angle are kept.
                                     if ((int)((new HTuple((new HTuple(hv_Score.TupleLength())).TupleGreater(
                                         0))).TupleAnd(new HTuple(hv_Score.TupleGreater(hv_MaxScore)))) != 0) {
-                                        hv_MaxScore = hv_Score.Clone();
-                                        hv_MatchRow = hv_Row.Clone();
-                                        hv_MatchColumn = hv_Column.Clone();
-                                        hv_MatchAngle = hv_Angle.Clone();
+                                        hv_MaxScore = hv_Score.TupleSelect(0);
+                                        hv_MatchRow = hv_Row.TupleSelect(0);
+                                        hv_MatchColumn = hv_Column.TupleSelect(0);
+                                        hv_MatchAngle = hv_Angle.TupleSelect(0);
                                     }
                                 }
                             }
