@@ -133,6 +133,8 @@ namespace LFAOIRecipe.Algorithm
                     // Element [0] of the object's image-group entry is the image index; -1 means
                     // no image is assigned, and the object is passed through without thresholding.
                     hv_ImgIdx = hvec_i_EpoxyInspectParas[0][0][(int)hv_i][0].T.Clone();
+                    // Reference values are rebuilt for each object; a -1 object reports none.
+                    hvec_RefValue_i = new HTupleVector(3);
                     //未指定图像(量测中Source指定analysis)
                     if ((int)(new HTuple(hv_ImgIdx.TupleEqual(-1))) != 0)
                     {
@@ -142,6 +144,11 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.CountObj(ho_Search_Region, out hv_NumObj_Region);
                         ho_Epoxys_i.Dispose();
                         HOperatorSet.GenEmptyObj(out ho_Epoxys_i);
+                        hvec_DefectTypes = new HTupleVector(1);
+                        hvec_DefectImgIdx = new HTupleVector(1);
+                        hvec_DefectValue_i = new HTupleVector(3);
+                        hvec_inspect_region_i.Dispose();
+                        hvec_inspect_region_i = new HObjectVector(1);
                         for (hv_j = 0; hv_j.Continue(hv_NumObj_Region-1, 1); hv_j = hv_j.TupleAdd(1))
                         {
                             hvec_DefectTypes[(int)hv_j] = new HTupleVector(new HTuple(32));
@@ -245,8 +252,6 @@ namespace LFAOIRecipe.Algorithm
                     hvec_o_DefectTypes[(int)hv_i] = hvec_DefectTypes.Clone();
                     hvec_o_DefectImgIdx[(int)hv_i] = hvec_DefectImgIdx.Clone();
                     hvec_o_DefectValue[(int)hv_i] = hvec_DefectValue_i.Clone();
-                    // In the -1 path hvec_RefValue_i is not refreshed, so this slot holds whatever
-                    // the last thresholded object left there.
                     hvec_o_RefValue[(int)hv_i] = hvec_RefValue_i.Clone();
                 }
                 // Success is reported only after every object has been processed without a matrix
