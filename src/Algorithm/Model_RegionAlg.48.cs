@@ -135,6 +135,7 @@ namespace LFAOIRecipe.Algorithm
                     hvec_o_DefectImgIdx[hv_Index] = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
                     
                     hvec_o_DefectValue[hv_Index] = new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()))));
+                    hvec_o_RefValue[hv_Index] = new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()))));
                 }
 
                 hvec_o_BallType = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
