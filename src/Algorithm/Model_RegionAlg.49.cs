@@ -392,6 +392,10 @@ namespace LFAOIRecipe.Algorithm
                                     break;
                                 }
                             }
+                            if ((int)(new HTuple(hv_Errcode_HomMat2D.TupleLength())) != 0 && (int)(new HTuple(hv_Errcode_HomMat2D.TupleLess(0))) != 0)
+                            {
+                                break;
+                            }
                         }
                     }
                     // An empty error code means no transform was computed for any start name. Slot
@@ -404,7 +408,8 @@ namespace LFAOIRecipe.Algorithm
                     }
                     else
                     {
-                        // Only the code of the last HTV_Gen_HomMat_onWhat call is tested here.
+                        // The loop above stops at the first failed HTV_Gen_HomMat_onWhat call, so
+                        // a failure of any start name is tested here.
                         if ((int)(new HTuple(hv_Errcode_HomMat2D.TupleLess(0))) != 0)
                         {
                             hv_o_ErrCode = hv_Errcode_HomMat2D.Clone();
@@ -528,6 +533,10 @@ namespace LFAOIRecipe.Algorithm
                                     }
                                     break;
                                 }
+                            }
+                            if ((int)(new HTuple(hv_Errcode_HomMat2D.TupleLength())) != 0 && (int)(new HTuple(hv_Errcode_HomMat2D.TupleLess(0))) != 0)
+                            {
+                                break;
                             }
                         }
                     }
