@@ -215,6 +215,7 @@ namespace LFAOIRecipe.Algorithm
                 // so on failure they hold whatever it produced and not the -2 sentinels.
                 if ((int)(new HTuple(hv_err.TupleNotEqual(0))) != 0)
                 {
+                    PRITAVEL_clear_model(hv_ModelHandle, hv_ModelType);
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "Pos location is fail!";
                     ho_regionFrame.Dispose();
@@ -228,7 +229,7 @@ namespace LFAOIRecipe.Algorithm
 
                     return;
                 }
-                // Handles are released only after a successful location.
+                // Handles are released here after a successful location.
                 PRITAVEL_clear_model(hv_ModelHandle, hv_ModelType);
 
             }
@@ -405,6 +406,8 @@ namespace LFAOIRecipe.Algorithm
                     }
                     else
                     {
+                        PRITAVEL_clear_model(hv_ModelHandle, hv_ModelType);
+                        PRITAVEL_clear_model(hv_IcModelHandle, hv_IcModelType);
                         hv_o_ErrCode = 1;
                         hv_o_ErrStr = "Pos location is fail!";
                         ho_regionFrame.Dispose();
@@ -421,6 +424,8 @@ namespace LFAOIRecipe.Algorithm
                 }
                 else
                 {
+                    PRITAVEL_clear_model(hv_ModelHandle, hv_ModelType);
+                    PRITAVEL_clear_model(hv_IcModelHandle, hv_IcModelType);
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "Pos location is fail!";
                     ho_regionFrame.Dispose();
@@ -435,7 +440,7 @@ namespace LFAOIRecipe.Algorithm
                     return;
                 }
 
-                // Both the frame and IC handles are released only on the success path.
+                // On the success path both the frame and IC handles are released here.
                 PRITAVEL_clear_model(hv_ModelHandle, hv_ModelType);
                 PRITAVEL_clear_model(hv_IcModelHandle, hv_IcModelType);
 
