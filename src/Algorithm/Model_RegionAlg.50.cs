@@ -211,6 +211,7 @@ namespace LFAOIRecipe.Algorithm
                     //**设置参数
                     hvec_InspectParas = hvec_i_AroundBallRegInspectParas[hv_i];
                     hvec_DefectValue = hvec_i_DefectValue[hv_i];
+                    hvec_RefValue = new HTupleVector(3);
                     // 读取参数
                     hv_AroundBallInspect = hvec_InspectParas[0][0].T.Clone();
                     // When this is zero, all three zones are skipped and the else branch at the
