@@ -9,8 +9,9 @@ namespace LFAOIRecipe.Algorithm
         /// <summary>
         /// Inspects the ring around each bond ball on its own pad for foreign matter. The pad and
         /// bond region counts must match, and ball i is paired with pad i by order. ErrCode is 0
-        /// when all pads are clean and 1 when any pad is dirty. It is -1 on a count mismatch or a
-        /// threshold failure, and HALCON errors are rethrown.
+        /// when all pads are clean and 1 when any pad is dirty. It is -1 on a count mismatch, a
+        /// threshold failure or, when no pad is dirty, a blob-extraction failure, and HALCON errors
+        /// are rethrown.
         /// </summary>
         public static void HTV_AroundBallSeg_Inspect_Global(HObject ho_i_Image, HObject ho_i_PadContours,
             HObject ho_i_BondContours, HObject ho_i_RejectReg, HObject ho_i_TailReg, out HObjectVector hvec_o_FailReg,
@@ -278,8 +279,11 @@ namespace LFAOIRecipe.Algorithm
                 }
                 else
                 {
-                    hv_o_ErrCode = 0;
-                    hv_o_ErrStr = "AroundBond is clear";
+                    if ((int)(new HTuple(hv_o_ErrCode.TupleNotEqual(-1))) != 0)
+                    {
+                        hv_o_ErrCode = 0;
+                        hv_o_ErrStr = "AroundBond is clear";
+                    }
                     ho_Rectangle.Dispose();
                     ho_R_Foregin.Dispose();
                     ho_RegionSelect.Dispose();
