@@ -216,7 +216,7 @@ namespace LFAOIRecipe.Algorithm
     }
     // Sums every per-bond defect type across all bonds; a total above zero is what flags the
     // image. This assumes defect type codes are non-negative, otherwise they could cancel out.
-    hv_DefectType = new HTuple();
+    hv_DefectType = 0;
     HTuple end_val73 = (new HTuple(hvec_o_DefectType.Length)) - 1;
     HTuple step_val73 = 1;
     for (hv_i=0; hv_i.Continue(end_val73, step_val73); hv_i = hv_i.TupleAdd(step_val73))
