@@ -215,7 +215,6 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.ApplyMetrologyModel(ho_i_Image, hv_MetrologyHandle);
                             HOperatorSet.GetMetrologyObjectResult(hv_MetrologyHandle, hv_Index,
                                 "all", "result_type", "all_param", out hv_MetrologyResult);
-                            HOperatorSet.ClearMetrologyModel(hv_MetrologyHandle);
                             // A circle result has 3 values: row, column, radius. An ellipse result
                             // has 5: row, column, phi, and the two radii. Any other count keeps
                             // the blob outline, and the radius stays -1.
@@ -290,6 +289,14 @@ namespace LFAOIRecipe.Algorithm
                                     hv_o_BallRadius = hv_o_BallRadius.TupleConcat(hv_Length2);
                                 }
                             }
+                            else
+                            {
+                                throw HDevExpDefaultException1;
+                            }
+                        }
+                        finally
+                        {
+                            HOperatorSet.ClearMetrologyModel(hv_MetrologyHandle);
                         }
                         //***计算中心偏移
                         HOperatorSet.AreaCenter(ho_i_InspectReg, out hv_Area, out hv_Row, out hv_Column);
