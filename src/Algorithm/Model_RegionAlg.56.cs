@@ -307,9 +307,9 @@ namespace LFAOIRecipe.Algorithm
                 //图形消除 防止图片噪点，wire全断开
                 HObject ho_RegionOpening;
                 // Opening radius is a third of the line width, e.g. 9 gives 3, so specks thinner
-                // than about the wire are removed. A larger radius could also cut a thin wire
-                // apart.
-                HOperatorSet.OpeningCircle(ho_WireReg, out ho_RegionOpening, hv_i_LineWidth / 3);
+                // than about the wire are removed; 1 and 2 give 0.5, the smallest radius the
+                // operator takes. A larger radius could also cut a thin wire apart.
+                HOperatorSet.OpeningCircle(ho_WireReg, out ho_RegionOpening, (hv_i_LineWidth / 3).TupleMax2(0.5));
                 ho_WireReg.Dispose();
                 ho_WireReg = ho_RegionOpening;
                 ho_o_WireReg.Dispose();
