@@ -66,12 +66,12 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.ConcatObj(ho_o_FailRegs, ho_ObjectSelected, out OTemp[0]);
                             ho_o_FailRegs.Dispose();
                             ho_o_FailRegs = OTemp[0];
+                            // Types and image indices are appended in object order, so the output tuples
+                            // follow the same object sequence as the input vectors.
+                            hv_o_DefectType = hv_o_DefectType.TupleConcat(hv_DefectType.TupleSelect(hv_j));
+                            hv_o_DefectImgIdx = hv_o_DefectImgIdx.TupleConcat(hv_DefectImgIdx.TupleSelect(hv_j));
                         }
                     }//for
-                    // Types and image indices are appended in object order, so the output tuples
-                    // follow the same object sequence as the input vectors.
-                    hv_o_DefectType = hv_o_DefectType.TupleConcat(hv_DefectType);
-                    hv_o_DefectImgIdx = hv_o_DefectImgIdx.TupleConcat(hv_DefectImgIdx);
                 }
 
                 hv_o_ErrCode = new HTuple(0);

@@ -209,10 +209,12 @@ namespace LFAOIRecipe.Tests
             var idx = new HTupleVector(1).Insert(0, r.LocImgIdx[0][0]).Insert(1, r.ImgIdx[0][0]);
 
             Model_RegionAlg.HTV_Select_Result(regs, out HObject fail, 2, types, idx, out HTuple defectTypes,
-                out _, out HTuple err, out _);
+                out HTuple imgIdx, out HTuple err, out _);
 
             Assert.Equal(0, err.I);
-            Assert.Equal(new double[] { 0, 30, 29 }, Nums(defectTypes));
+            // One type and one image index per kept region: the located frame (type 0) is left out.
+            Assert.Equal(new double[] { 30, 29 }, Nums(defectTypes));
+            Assert.Equal(new double[] { 1, 1 }, Nums(imgIdx));
             Assert.Equal(new double[] { Area(Stains[0]), Area(Stains[2]) }, Areas(fail));
         }
 
