@@ -114,8 +114,8 @@ public partial class Model_RegionAlg {
       HTuple end_val52 = hv_i_icObjNum - 1;
       HTuple step_val52 = 1;
       for (hv_kk = 0; hv_kk.Continue(end_val52, step_val52); hv_kk = hv_kk.TupleAdd(step_val52)) {
-        // Parameter set 1 holds per-chip values. Indices 13 to 16 are pad size X/Y and max shift
-        // X/Y, and each is expected to hold at least two elements for the selections below.
+        // Parameter set 1 holds per-chip values. Indices 13 to 15 are MinLength, MinWidth and
+        // MinArea with two elements each; index 16 is the single SelOperation value.
         hvec_IcInspectPara = hvec_i_IcInspectParas[1][hv_kk];
         hv_i_padSizeX = hvec_IcInspectPara[13].T.Clone();
         hv_i_padSizeY = hvec_IcInspectPara[14].T.Clone();
@@ -154,8 +154,8 @@ public partial class Model_RegionAlg {
             hv_j_DefectImgIdx = hv_i_DefectImgIdx.TupleSelect(hv_jj);
             if ((int)(new HTuple(hv_j_DefectAfterCut.TupleEqual(7))) != 0) {
               ho_rgnCut.Dispose();
-              // Type 7 uses element 1 of the pad half-size and the X shift tuples, and type 8 uses
-              // element 0. The whole maxShiftY tuple is passed here without selecting an element.
+              // Type 7 uses element 1 of the length, width and area tuples, and type 8 uses
+              // element 0. The single SelOperation value is passed whole.
               HTV_cut_region(ho_ObjectSelected, ho_rgnRejGlue, ho_rgnPad, ho_rgnRejVia, out ho_rgnCut,
                   hv_i_padHalfX.TupleSelect(1), hv_i_padHalfY.TupleSelect(1), hv_i_maxShiftX.TupleSelect(
                   1), hv_i_maxShiftY, out hv_cutErrCode, out hv_cutErrStr);
@@ -199,10 +199,9 @@ public partial class Model_RegionAlg {
                     ho_rgn_o_FailRegsIc = ExpTmpOutVar_0;
                   }
                   ho_tempConnectedRegions.Dispose();
-                  // This measures the whole accumulated output region, including earlier kept
-                  // defects of any type, not just the newly cut piece. The slot-4 values therefore
-                  // differ in scope from the slot-3 values, which use only ho_rgnCut.
-                  HOperatorSet.Connection(ho_rgn_o_FailRegsIc, out ho_tempConnectedRegions);
+                  // This measures only the newly cut piece, so the slot-4 values match the
+                  // slot-3 values in scope, which also use only ho_rgnCut.
+                  HOperatorSet.Connection(ho_rgnCut, out ho_tempConnectedRegions);
                   HOperatorSet.AreaCenter(ho_tempConnectedRegions, out hv_area1, out hv_row1, out hv_column1);
                   hvec_o_DefectValueIc[hv_kk][0][4] = new HTupleVector(1).Insert(0, new HTupleVector(
                       hv_area1)).Insert(1, new HTupleVector(hv_row1)).Insert(2, new HTupleVector(hv_column1));
