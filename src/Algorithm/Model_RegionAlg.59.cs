@@ -99,8 +99,8 @@ namespace LFAOIRecipe.Algorithm
             {
                 // Initializing outpur 
                 hv_o_DefectType = new HTuple();
-                // -2 stays the reported code until every inspect step has returned. It becomes 0
-                // only after the wire regions are built.
+                // -2 stays the reported code until every inspect step has returned or one reports
+                // an error. It becomes 0 only after the wire regions are built.
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "initializing";
 
@@ -207,6 +207,12 @@ namespace LFAOIRecipe.Algorithm
                     hv_FrameNum, hvec_i_FrameInspectParas, out hvec_FramePosition, out hvec_FrameMapping,
                     out hvec_FrameOut3, out hvec_FrameOut4, out hvec_FrameOut5, out hvec_FrameOut6,
                     out hv_FrameErrCode, out hv_FrameErrStr);
+                if ((int)(new HTuple(hv_FrameErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_FrameErrCode;
+                    hv_o_ErrStr = hv_FrameErrStr;
+                    goto ReleaseLocals;
+                }
 
                 //IcInspect
                 hv_IcNum = hv_i_InspectItemNum.TupleSelect(1);
@@ -218,6 +224,12 @@ namespace LFAOIRecipe.Algorithm
                     hv_IcNum, hvec_i_InspectItemName, hvec_FrameMapping, hvec_FramePosition,
                     hvec_i_IcInspectParas, out hvec_IcMapping, out hvec_IcOut2, out hvec_IcOut3,
                     out hvec_IcOut4, out hvec_IcOut5, out hv_IcErrCode, out hv_IcErrStr);
+                if ((int)(new HTuple(hv_IcErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_IcErrCode;
+                    hv_o_ErrStr = hv_IcErrStr;
+                    goto ReleaseLocals;
+                }
                 // Cloned because the local IC vector is disposed before return. The output must
                 // not share its objects.
                 hvec_o_IcRegs = hvec_IcRegs.Clone();
@@ -231,6 +243,12 @@ namespace LFAOIRecipe.Algorithm
                     hv_EpoxyNum, hvec_i_InspectItemName, hvec_IcMapping, hvec_i_EpoxyInspectParas,
                     out hvec_EpoxyOut1, out hvec_EpoxyResults, out hvec_EpoxyOut3, out hvec_EpoxyOut4,
                     out hv_EpoxyErrCode, out hv_EpoxyErrStr);
+                if ((int)(new HTuple(hv_EpoxyErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_EpoxyErrCode;
+                    hv_o_ErrStr = hv_EpoxyErrStr;
+                    goto ReleaseLocals;
+                }
                 // Cloned for the same reason as the IC regions, since the local vector is disposed
                 // at the end.
                 hvec_o_EpoxyRegs = hvec_EpoxyRegs.Clone();
@@ -248,6 +266,12 @@ namespace LFAOIRecipe.Algorithm
                     hvec_FrameMapping, hvec_IcMapping, hvec_i_BondInspectParas, out hvec_BondMapping,
                     out hvec_BondOut2, out hvec_BondOut3, out hvec_BondOut4, out hvec_BondOut5,
                     out hv_BondErrCode, out hv_BondErrStr);
+                if ((int)(new HTuple(hv_BondErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_BondErrCode;
+                    hv_o_ErrStr = hv_BondErrStr;
+                    goto ReleaseLocals;
+                }
                 // Cloned before the local bond regions are passed on to wire inspection and later
                 // disposed.
                 hvec_o_BondRegs = hvec_BondRegs.Clone();
@@ -263,6 +287,15 @@ namespace LFAOIRecipe.Algorithm
                     hvec_IcMapping, hvec_i_WireInspectParas, hvec_BondMapping, out hvec_WireOut1,
                     out hvec_WireResults, out hvec_WireOut3, out hvec_WireOut4, out hv_WireErrCode,
                     out hv_WireErrStr);
+                // Without wires the wire step still returns -1 when there are no bond balls, which
+                // is no error here.
+                if ((int)((new HTuple(hv_WireNum.TupleGreater(0))).TupleAnd(new HTuple(
+                    hv_WireErrCode.TupleLess(0)))) != 0)
+                {
+                    hv_o_ErrCode = hv_WireErrCode;
+                    hv_o_ErrStr = hv_WireErrStr;
+                    goto ReleaseLocals;
+                }
 
                 // The loop runs once per wire, indices 0 to WireNum-1. With WireNum = 3 it covers
                 // 0, 1 and 2; with 0 it does not run and the output vector stays empty.
@@ -286,6 +319,12 @@ namespace LFAOIRecipe.Algorithm
                         // Converts the wire's contour objects into a region.
                         HTV_contours_to_region(ho_WireContour, out ho_WireRegion, 1, out hv_RegionErrCode,
                             out hv_RegionErrStr);
+                        if ((int)(new HTuple(hv_RegionErrCode.TupleLess(0))) != 0)
+                        {
+                            hv_o_ErrCode = hv_RegionErrCode;
+                            hv_o_ErrStr = hv_RegionErrStr;
+                            goto ReleaseLocals;
+                        }
                     }
                     else
                     {
@@ -299,7 +338,8 @@ namespace LFAOIRecipe.Algorithm
                 //
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "inspect all items suceessful";
-                // All local iconic objects are released on success. The outputs hold only clones
+            ReleaseLocals:
+                // All local iconic objects are released before return. The outputs hold only clones
                 // or copies, so they stay valid.
                 ho_WireContour.Dispose();
                 ho_WireRegion.Dispose();
@@ -457,6 +497,12 @@ namespace LFAOIRecipe.Algorithm
                     hv_FrameNum, hvec_i_FrameInspectParas, out hvec_FramePosition, out hvec_FrameMapping,
                     out hvec_FrameOut3, out hvec_FrameOut4, out hvec_FrameOut5, out hvec_FrameOut6,
                     out hv_FrameErrCode, out hv_FrameErrStr);
+                if ((int)(new HTuple(hv_FrameErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_FrameErrCode;
+                    hv_o_ErrStr = hv_FrameErrStr;
+                    goto ReleaseLocals;
+                }
 
                 //IcInspect
                 hv_IcNum = hv_i_InspectItemNum.TupleSelect(1);
@@ -468,6 +514,12 @@ namespace LFAOIRecipe.Algorithm
                     hv_IcNum, hvec_i_InspectItemName, hvec_FrameMapping, hvec_FramePosition,
                     hvec_i_IcInspectParas, out hvec_IcMapping, out hvec_IcOut2, out hvec_IcOut3,
                     out hvec_IcOut4, out hvec_IcOut5, out hv_IcErrCode, out hv_IcErrStr);
+                if ((int)(new HTuple(hv_IcErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_IcErrCode;
+                    hv_o_ErrStr = hv_IcErrStr;
+                    goto ReleaseLocals;
+                }
 
                 //EpoxyInspect
                 hv_EpoxyNum = hv_i_InspectItemNum.TupleSelect(2);
@@ -478,6 +530,12 @@ namespace LFAOIRecipe.Algorithm
                     hv_EpoxyNum, hvec_i_InspectItemName, hvec_IcMapping, hvec_i_EpoxyInspectParas,
                     out hvec_EpoxyOut1, out hvec_EpoxyOut2, out hvec_EpoxyOut3, out hvec_EpoxyOut4,
                     out hv_EpoxyErrCode, out hv_EpoxyErrStr);
+                if ((int)(new HTuple(hv_EpoxyErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_EpoxyErrCode;
+                    hv_o_ErrStr = hv_EpoxyErrStr;
+                    goto ReleaseLocals;
+                }
 
                 //BondInspect
                 hv_BondNum = hv_i_InspectItemNum.TupleSelect(3);
@@ -492,6 +550,12 @@ namespace LFAOIRecipe.Algorithm
                     hvec_FrameMapping, hvec_IcMapping, hvec_i_BondInspectParas, out hvec_BondMapping,
                     out hvec_BondOut2, out hvec_BondOut3, out hvec_BondOut4, out hvec_BondOut5,
                     out hv_BondErrCode, out hv_BondErrStr);
+                if ((int)(new HTuple(hv_BondErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_BondErrCode;
+                    hv_o_ErrStr = hv_BondErrStr;
+                    goto ReleaseLocals;
+                }
 
                 //wireInspect
                 hv_WireNum = hv_i_InspectItemNum.TupleSelect(4);
@@ -504,6 +568,15 @@ namespace LFAOIRecipe.Algorithm
                     hvec_IcMapping, hvec_i_WireInspectParas, hvec_BondMapping, out hvec_WireOut1,
                     out hvec_WireOut2, out hvec_WireOut3, out hvec_WireOut4, out hv_WireErrCode,
                     out hv_WireErrStr);
+                // Without wires the wire step still returns -1 when there are no bond balls, which
+                // is no error here.
+                if ((int)((new HTuple(hv_WireNum.TupleGreater(0))).TupleAnd(new HTuple(
+                    hv_WireErrCode.TupleLess(0)))) != 0)
+                {
+                    hv_o_ErrCode = hv_WireErrCode;
+                    hv_o_ErrStr = hv_WireErrStr;
+                    goto ReleaseLocals;
+                }
                 // Cloned because the local contour vector is still passed to the around-ball step
                 // and then disposed.
                 hvec_o_WireContours = hvec_WireContours.Clone();
@@ -516,6 +589,12 @@ namespace LFAOIRecipe.Algorithm
                 HTV_gen_inspect_AroundBallReg(hvec_IcRegs, hvec_EpoxyRegs, hvec_BondRegs, hvec_WireContours,
                     out hvec_o_RefBondRegs, out ho_o_RejectReg, hvec_i_CutRegionParas,
                     out hv_AroundBallErrCode, out hv_AroundBallErrStr);
+                if ((int)(new HTuple(hv_AroundBallErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_AroundBallErrCode;
+                    hv_o_ErrStr = hv_AroundBallErrStr;
+                    goto ReleaseLocals;
+                }
                 // Cloned from the bond step output because the local vectors are disposed just
                 // below.
                 hvec_o_RefPadRegs = hvec_RefPadRegs.Clone();
@@ -523,7 +602,8 @@ namespace LFAOIRecipe.Algorithm
                 //
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "inspect all items suceessful";
-                // Local objects are released on success. Every output holds its own clone or copy.
+            ReleaseLocals:
+                // Local objects are released before return. Every output holds its own clone or copy.
                 ho_EmptyObj.Dispose();
                 hvec_FrameObjs.Dispose();
                 hvec_IcObjs.Dispose();
