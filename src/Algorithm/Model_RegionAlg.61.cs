@@ -50,9 +50,9 @@ namespace LFAOIRecipe.Algorithm
             //:o_ErrCode:0表示正确；-1表示参数输入错误；
             //:o_ErrStr:具体错误描述；
             //*i_ThreshGray参数检查；
-            //i_ThreshGray需为一个tuple长度至少为1
+            //i_ThreshGray需为一个tuple长度至少为2
             if ((int)(new HTuple(hv_i_ThreshGray.TupleLength()).TupleLess(
-                1)) != 0)
+                2)) != 0)
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_ThreshGray paras illegal";
@@ -90,9 +90,8 @@ namespace LFAOIRecipe.Algorithm
             //*灰度值阈值确认；
             if ((int)(new HTuple(hv_i_ThresholdInorOut.TupleEqual(0))) != 0)
             {
-                // Inner mode reads index 1 as well, although the length check above only requires
-                // one element; a one-element i_ThreshGray therefore fails here instead of
-                // returning ErrCode -1.
+                // Inner mode reads index 1 as well; the length check above requires two
+                // elements, so a one-element i_ThreshGray returns ErrCode -1 before this point.
                 hv_ThrLowGray = hv_i_ThreshGray[0];
                 hv_ThrHighGray = hv_i_ThreshGray[1];
                 ho_TmpLowRegion.Dispose();
