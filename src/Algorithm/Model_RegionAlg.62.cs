@@ -176,13 +176,44 @@ namespace LFAOIRecipe.Algorithm
             HTV_gen_inspect_cutReg(hvec_o_IcInspectRegs, hvec_o_EpoxyRegs, hvec_o_BondRegs, hvec_o_WireContours,
                 out ho_AvoidReg, out hvec_o_RejectRegs, hvec_i_CutRegionParas, out hv_CutErrCode,
                 out hv_CutErrStr);
-            // The error codes returned by the sub-steps are not checked here. Code 0 only means
-            // that no HalconException was raised along the way.
+            // The error code of the first sub-step that returned a negative code is passed on to
+            // the caller. Without wires the wire step's -1 for missing bond balls is no error.
             ho_o_RejectReg.Dispose();
             //downsample_reject_region
             ho_o_RejectReg = ho_AvoidReg.CopyObj(1, -1);
             hv_o_ErrCode = 0;
             hv_o_ErrStr = "inspect all items suceessful";
+            if ((int)(new HTuple(hv_FrameErrCode.TupleLess(0))) != 0)
+            {
+                hv_o_ErrCode = hv_FrameErrCode.Clone();
+                hv_o_ErrStr = hv_FrameErrStr.Clone();
+            }
+            else if ((int)(new HTuple(hv_IcErrCode.TupleLess(0))) != 0)
+            {
+                hv_o_ErrCode = hv_IcErrCode.Clone();
+                hv_o_ErrStr = hv_IcErrStr.Clone();
+            }
+            else if ((int)(new HTuple(hv_EpoxyErrCode.TupleLess(0))) != 0)
+            {
+                hv_o_ErrCode = hv_EpoxyErrCode.Clone();
+                hv_o_ErrStr = hv_EpoxyErrStr.Clone();
+            }
+            else if ((int)(new HTuple(hv_BondErrCode.TupleLess(0))) != 0)
+            {
+                hv_o_ErrCode = hv_BondErrCode.Clone();
+                hv_o_ErrStr = hv_BondErrStr.Clone();
+            }
+            else if ((int)((new HTuple(hv_i_InspectWireNum.TupleGreater(0))).TupleAnd(
+                new HTuple(hv_WireErrCode.TupleLess(0)))) != 0)
+            {
+                hv_o_ErrCode = hv_WireErrCode.Clone();
+                hv_o_ErrStr = hv_WireErrStr.Clone();
+            }
+            else if ((int)(new HTuple(hv_CutErrCode.TupleLess(0))) != 0)
+            {
+                hv_o_ErrCode = hv_CutErrCode.Clone();
+                hv_o_ErrStr = hv_CutErrStr.Clone();
+            }
 
             ho_AvoidReg.Dispose();
             hvec_o_FrameRegs.Dispose();
