@@ -113,8 +113,8 @@ namespace LFAOIRecipe.Algorithm
 
                         }
 
-                        // HTV_Arrange_Pos gives the rows and columns in its own order, but the
-                        // angles appended below keep the match order.
+                        // HTV_Arrange_Pos gives the rows and columns in the match order, so the
+                        // angles appended below stay paired with them.
                         HTV_Arrange_Pos(hv_i_ModelID, hv_i_ModelType, hv_Row, hv_Col, hv_Angle,
                             out hv_Rows, out hv_Cols);
                         hv_o_BondRows = hv_o_BondRows.TupleConcat(hv_Rows);
