@@ -521,7 +521,14 @@ namespace LFAOIRecipe.Algorithm
             ho_ImageTemp.Dispose();
             HOperatorSet.ReadImage(out ho_ImageTemp, hv_Exception.TupleSelect(hv_Index));
             HObject temp;
-            HOperatorSet.AppendChannel(ho_MultiImageTemp, ho_ImageTemp, out temp);
+            if ((int)hv_Index == 0)
+            {
+              temp = ho_ImageTemp.CopyObj(1, -1);
+            }
+            else
+            {
+              HOperatorSet.AppendChannel(ho_MultiImageTemp, ho_ImageTemp, out temp);
+            }
             ho_MultiImageTemp.Dispose();
             ho_MultiImageTemp = temp;
           }
