@@ -905,14 +905,20 @@ namespace LFAOIRecipe.Algorithm
                     }
                     {
                         HObject ExpTmpOutVar_0;
-                        // The paint covers the full image size, so the base copy is replaced by
-                        // this iteration's result.
+                        // The paint covers only the inspection region, so pixels outside it keep
+                        // the base copy values.
+                        HOperatorSet.ReduceDomain(ho_iModMean, ho_i_InspectRegs, out ExpTmpOutVar_0);
+                        ho_iModMean.Dispose();
+                        ho_iModMean = ExpTmpOutVar_0;
                         HOperatorSet.PaintGray(ho_iModMean, ho_WLreg, out ExpTmpOutVar_0);
                         ho_WLreg.Dispose();
                         ho_WLreg = ExpTmpOutVar_0;
                     }
                     {
                         HObject ExpTmpOutVar_0;
+                        HOperatorSet.ReduceDomain(ho_stdMImage, ho_i_InspectRegs, out ExpTmpOutVar_0);
+                        ho_stdMImage.Dispose();
+                        ho_stdMImage = ExpTmpOutVar_0;
                         HOperatorSet.PaintGray(ho_stdMImage, ho_MeanImage, out ExpTmpOutVar_0);
                         ho_MeanImage.Dispose();
                         ho_MeanImage = ExpTmpOutVar_0;
