@@ -241,7 +241,7 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.GenEmptyObj(out ho_SumSqImages);
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
-                    hvec_TrainImages = dh.Add(new HObjectVector(1));
+                    hvec_TrainImages = dh.Take(dh.Add(new HObjectVector(1)));
                 }
                 HOperatorSet.CountObj(ho_i_TarRegs, out hv_NumTarRegs);
                 // One acceptance counter per target region, all starting at 0. Entry k-1 counts
