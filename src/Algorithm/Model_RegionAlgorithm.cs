@@ -504,7 +504,7 @@ namespace LFAOIRecipe.Algorithm
                 }
                 // Defect types are positive codes (12 or 24), so the summed value is above 0
                 // exactly when at least one slot holds a defect. Empty slots add nothing.
-                hv_Problem = new HTuple();
+                hv_Problem = 0;
                 HTuple end_val290 = new HTuple(hvec_o_DefectType.Length) - 1;
                 HTuple step_val290 = 1;
                 for (hv_Index = 0; hv_Index.Continue(end_val290, step_val290); hv_Index = hv_Index.TupleAdd(step_val290))
