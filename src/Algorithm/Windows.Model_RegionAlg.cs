@@ -262,10 +262,9 @@ namespace LFAOIRecipe.Algorithm
                     out hv_ReadRecipeErrStr);
                 hvec_BondRecipe = new HTupleVector(4).Insert(0,
                     new HTupleVector(3).Insert(0, hvec_BondModel)).Insert(1, hvec_BondParam);
-                // The loop runs once per BelongTo entry, but the model vectors hold one entry per
-                // matched folder. The two counts only line up when each entry matches exactly one
-                // folder.
-                HTuple end_val1 = hv_UserBallBelongCount - 1;
+                // The loop runs once per matched folder, the same count as the entries held in the
+                // model vectors.
+                HTuple end_val1 = (new HTuple(hv_ModelFolders.TupleLength())) - 1;
                 HTuple step_val1 = 1;
                 for (hv_modelIdx = 0; hv_modelIdx.Continue(end_val1, step_val1); hv_modelIdx = hv_modelIdx.TupleAdd(step_val1))
                 {
