@@ -172,6 +172,14 @@ namespace LFAOIRecipe.Tests
             Assert.Equal(255, Mean(light, Rect(0, 0, 30, 199)));
             Assert.Equal(0, Mean(dark, Rect(0, 0, 30, 199)));
 
+            // The inspect area given as two regions gives the same images.
+            HOperatorSet.ConcatObj(Rect(50, 40, 149, 99), Rect(50, 100, 149, 159), out HObject halves);
+            Model_RegionAlg.HTV_CreateGoldenImage(mean, std, lightAll, zero, halves, sub, out HObject light2, out HObject dark2,
+                new HTuple(2, 4), 2, 0.1, out err, out _);
+            Assert.Equal(0, err.I);
+            Assert.Equal(Mean(light, Inspect), Mean(light2, Inspect));
+            Assert.Equal(Mean(dark, Inspect), Mean(dark2, Inspect));
+
             Model_RegionAlg.HTV_CreateLocModel(mean, Match, 0, -15, 30, out HTuple ids);
             HOperatorSet.FindNccModel(Painted(38, 190, -2, 4), ids, -0.26, 0.52, 0.6, 1, 0.5, "true", 0,
                 out HTuple row, out HTuple col, out _, out _);
