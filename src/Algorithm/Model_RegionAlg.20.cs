@@ -372,6 +372,7 @@ namespace LFAOIRecipe.Algorithm
                     // immediately.
                     if ((int)(new HTuple(hv_LocErrCode.TupleNotEqual(0))) != 0)
                     {
+                        PRITAVEL_clear_model(hv_ModelID, hv_Model_Type);
                         hv_o_ErrCode = 1;
                         hv_o_ErrStr = "Pos location is fail!";
                         ho_MulAreaRegion.Dispose();
@@ -537,6 +538,8 @@ namespace LFAOIRecipe.Algorithm
                         }
                         else
                         {
+                            PRITAVEL_clear_model(hv_ModelID, hv_Model_Type);
+                            PRITAVEL_clear_model(hv_PosModelID, hv_PosModel_Type);
                             hv_o_ErrCode = 1;
                             hv_o_ErrStr = "Pos location is fail!";
                             ho_MulAreaRegion.Dispose();
@@ -551,6 +554,8 @@ namespace LFAOIRecipe.Algorithm
                     }
                     else
                     {
+                        PRITAVEL_clear_model(hv_ModelID, hv_Model_Type);
+                        PRITAVEL_clear_model(hv_PosModelID, hv_PosModel_Type);
                         hv_o_ErrCode = 1;
                         hv_o_ErrStr = "Pos location is fail!";
                         ho_MulAreaRegion.Dispose();
