@@ -26,8 +26,13 @@ namespace LFAOIRecipe.Tests
             return result;
         }
 
-        /// <summary>Writes the epoxy folders and runs the readers and the inspection.</summary>
-        private static void Inspect(string root, HObject image, out HTupleVector types, out HTupleVector values)
+        /// <summary>
+        /// Writes the epoxy folders and runs the readers and the inspection. With unassigned, a
+        /// second object Epoxy2 (the top strip only, no image: Image_Index -1) follows Epoxy1 and
+        /// its results are returned.
+        /// </summary>
+        private static void Inspect(string root, HObject image, out HTupleVector types, out HTupleVector values,
+            bool unassigned = false)
         {
             string model = Path.Combine(root, "Models", "Epoxy1") + "/", recipe = Path.Combine(root, "Recipe", "Epoxy1") + "/";
             Directory.CreateDirectory(model);
@@ -41,10 +46,24 @@ namespace LFAOIRecipe.Tests
                 "<LightOrDark>light</LightOrDark>", "<OpeningSize>2</OpeningSize>", "<EpoxyLenTh>0.6</EpoxyLenTh>",
                 "<EpoxyHeiTh>4</EpoxyHeiTh>", "</EpoxyVerifyParameterSet>");
             System.IO.File.WriteAllText(recipe + "EpoxyRecipe.xml", set + "\n" + set + "\n");
+            HTuple models2 = model, recipes2 = recipe;
+            if (unassigned)
+            {
+                string m2 = Path.Combine(root, "Models", "Epoxy2") + "/", r2 = Path.Combine(root, "Recipe", "Epoxy2") + "/";
+                Directory.CreateDirectory(m2);
+                Directory.CreateDirectory(r2);
+                HOperatorSet.WriteRegion(Rect(40, 60, 59, 139), m2 + "Inspect_Regions.reg");
+                HOperatorSet.WriteRegion(Rect(60, 60, 139, 139), m2 + "Reference_Region.reg");
+                HOperatorSet.WriteTuple(-1, m2 + "Image_Index.tup");
+                HOperatorSet.WriteTuple("IC1", m2 + "OnWhat.tup");
+                System.IO.File.WriteAllText(r2 + "EpoxyRecipe.xml", set + "\n");
+                models2 = models2.TupleConcat(m2);
+                recipes2 = recipes2.TupleConcat(r2);
+            }
 
-            Model_RegionAlg.HTV_read_epoxy_model(out HObjectVector objs, model, out HTupleVector models, out HTuple err, out _);
+            Model_RegionAlg.HTV_read_epoxy_model(out HObjectVector objs, models2, out HTupleVector models, out HTuple err, out _);
             Assert.Equal(0, err.I);
-            Model_RegionAlg.HTV_read_epoxy_recipe(recipe, out HTupleVector paras, out err, out _);
+            Model_RegionAlg.HTV_read_epoxy_recipe(recipes2, out HTupleVector paras, out err, out _);
             Assert.Equal(0, err.I);
             var epoxyParas = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, models)).Insert(1, paras);
             // As the unit inspection passes them: all item names and the ICs' matrices.
@@ -53,11 +72,11 @@ namespace LFAOIRecipe.Tests
             HOperatorSet.VectorAngleToRigid(0, 0, 0, Dr, Dc, 0, out HTuple icMat);
             var icMats = new HTupleVector(1).Insert(0, new HTupleVector(icMat));
 
-            Model_RegionAlg.HTV_epoxys_inspect(image, objs, out _, out _, 1, names, icMats, epoxyParas,
+            Model_RegionAlg.HTV_epoxys_inspect(image, objs, out _, out _, unassigned ? 2 : 1, names, icMats, epoxyParas,
                 out HTupleVector allTypes, out HTupleVector allValues, out _, out _, out err, out HTuple msg);
             Assert.True(err.I == 0, msg.S);
-            types = allTypes[0];
-            values = allValues[0];
+            types = allTypes[unassigned ? 1 : 0];
+            values = allValues[unassigned ? 1 : 0];
         }
 
         [Theory]
@@ -86,6 +105,30 @@ namespace LFAOIRecipe.Tests
                 Assert.InRange(values[0][1][0].T.D, 7.0, 8.0);
                 Assert.InRange(values[1][0][0].T.D, (bottomLength - 2) / 80.0, bottomLength / 80.0);
                 Assert.InRange(values[1][1][0].T.D, 7.0, 8.0);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void UnassignedObject_AfterAnInspectedOne_ReportsOnlyItsOwnStrip()
+        {
+            string root = Directory.CreateTempSubdirectory().FullName;
+            try
+            {
+                HOperatorSet.GenImageConst(out HObject image, "byte", 220, 200);
+                image = Paint(image, Rect(0, 0, 199, 219), 40);
+
+                Inspect(root, image, out HTupleVector types, out HTupleVector values, unassigned: true);
+
+                // Epoxy2 has no image: its one strip is reported as type 32 with values -1, and
+                // nothing is left over from Epoxy1's two strips.
+                Assert.Equal(1, types.Length);
+                Assert.Equal(32, types[0].T.I);
+                Assert.Equal(1, values.Length);
+                Assert.Equal(-1, values[0][0][0].T.I);
             }
             finally
             {
