@@ -105,6 +105,8 @@ namespace LFAOIRecipe.Algorithm
                     hvec_o_Epoxys[(int)hv_i] = new HObjectVector(ho_EmptyObj.CopyObj(1, -1));
                     hvec_o_DefectTypes[(int)hv_i] = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
                     hvec_o_DefectImgIdx[(int)hv_i] = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
+                    hvec_o_DefectValue[(int)hv_i] = new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()))));
+                    hvec_o_RefValue[(int)hv_i] = new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()))));
                 }
                 //errCode初始为-2
                 hv_o_ErrCode = -2;
