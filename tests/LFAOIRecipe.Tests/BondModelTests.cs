@@ -94,6 +94,28 @@ namespace LFAOIRecipe.Tests
             }
         }
 
+        /// <summary>
+        /// The refined locator asks for one ball more than it needs and keeps the hits whose grey values
+        /// match the model's: ball 2 (dull, 190) matches best by correlation but fails the histogram,
+        /// so the scratched bright ball 1 is the one returned.
+        /// </summary>
+        [Fact]
+        public void Bond_Location_Refine_returns_the_ball_that_passes_the_histogram()
+        {
+            Model_RegionAlg.HTV_create_model_recipe(Image(0, 0, BallRadius, BallRadius), AroundBall(0, 12), 0, -0.1, 0.2, out HTuple id);
+            HObject img = Image(Dr, Dc, BallRadius, BallRadius);
+            HOperatorSet.PaintRegion(Rect(new[] { 89, 54, 90, 66 }, Dr, Dc), img, out img, 90, "fill");
+            HOperatorSet.GenCircle(out HObject dull, Balls[1][0] + Dr, Balls[1][1] + Dc, BallRadius);
+            HOperatorSet.PaintRegion(dull, img, out img, 190, "fill");
+
+            Model_RegionAlg.HTV_Bond_Location_Refine(img, Image(0, 0, BallRadius, BallRadius), Rect(new[] { 60, 30, 120, 170 }, Dr, Dc),
+                out _, 1, "ncc", id, 0.5, 0.5, -0.1, 0.2, BallRadius, 1, 0.5, out HTuple rows, out HTuple cols, out HTuple err, out _);
+
+            Assert.Equal(0, err.I);
+            Assert.Equal(1, rows.TupleLength().I);
+            AssertAt(rows.D, cols.D, Balls[0][0] + Dr, Balls[0][1] + Dc);
+        }
+
         /// <summary>Four strips of the epoxy height around a turned die, each the offset away from its side.</summary>
         [Fact]
         public void Gen_Epoxy_InspectReg_lays_a_strip_along_each_side()
