@@ -365,12 +365,17 @@ public static void HTV_pad_measure_location (HObject ho_i_Image, HObject ho_i_Me
     HOperatorSet.ReduceDomain(ho_i_Image, ho_i_MeasureReg, out ho_ImageReduced
         );
 
-    HOperatorSet.ApplyMetrologyModel(ho_ImageReduced, hv_MetrologyHandle);
-    HOperatorSet.GetMetrologyObjectResult(hv_MetrologyHandle, hv_Index, "all", "result_type", 
-        "all_param", out hv_Parameter);
-    // The handle is cleared right after reading results; if an earlier operator throws, the handle
-    // is not released.
-    HOperatorSet.ClearMetrologyModel(hv_MetrologyHandle);
+    try
+    {
+      HOperatorSet.ApplyMetrologyModel(ho_ImageReduced, hv_MetrologyHandle);
+      HOperatorSet.GetMetrologyObjectResult(hv_MetrologyHandle, hv_Index, "all", "result_type", 
+          "all_param", out hv_Parameter);
+    }
+    finally
+    {
+      // The handle is released after reading results, also when one of the operators throws.
+      HOperatorSet.ClearMetrologyModel(hv_MetrologyHandle);
+    }
 
     // The length check treats a missing or ambiguous fit as a failure and falls through to the
     // input region.
