@@ -92,6 +92,12 @@ namespace LFAOIRecipe.Tests
                 AssertAt(rows[k].D, cols[k].D, Balls[ball[k]][0] + Dr, Balls[ball[k]][1] + Dc);
                 Assert.InRange(area[k].D, Math.PI * 100 * 0.9, Math.PI * 100 * 1.1);
             }
+            // An entry is a pattern: one entry that selects both folders gives the same balls.
+            Model_RegionAlg.HTV_Gen_Ball_UserRegion(Image(Dr, Dc, BallRadius, BallRadius), Rect(new[] { 0, 0, 199, 199 }),
+                out _, T("BondM.*"), Path.Combine(root, "Models") + sep, Path.Combine(root, "Recipe") + sep, 10,
+                out HTuple rows2, out _, out err, out _);
+            Assert.Equal(0, err.I);
+            Assert.Equal(Nums(rows), Nums(rows2));
         }
 
         /// <summary>
