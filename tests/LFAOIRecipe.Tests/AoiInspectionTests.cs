@@ -120,9 +120,13 @@ namespace LFAOIRecipe.Tests
         [Theory]
         [InlineData(true, 0, "0@2")]
         [InlineData(false, 1, "1@2")]
-        public void InspectDie_FromRecipeFolder_GivesVerdictAndEachPartsDefect(bool withIc, int verdict, string icDefect)
+        [InlineData(false, 1, "1@2", false)]
+        public void InspectDie_FromRecipeFolder_GivesVerdictAndEachPartsDefect(bool withIc, int verdict, string icDefect, bool taskNames = true)
         {
-            Model_RegionAlg.SELBEMEX_AOI_Read_ConfigFiles(out HObjectVector regions, out HObjectVector objs, WriteDieRecipe(root),
+            string die = WriteDieRecipe(root);
+            // Without TaskName.tup the images are taken in the recipe's own order.
+            if (!taskNames) System.IO.File.Delete(Path.Combine(root, "Die1", "Recipe", "Reference1", "TaskName.tup"));
+            Model_RegionAlg.SELBEMEX_AOI_Read_ConfigFiles(out HObjectVector regions, out HObjectVector objs, die,
                 out HTupleVector offset, out HTupleVector taskMap, out HTupleVector itemNum, out HTupleVector itemName,
                 out HTupleVector paras, out HTuple readErr, out _);
             Model_RegionAlg.SELBEMEX_AOI_Inspect(Images(6, -4, withIc), Rect(0, 0, 199, 199), regions, objs, out _, out _,
