@@ -143,6 +143,32 @@ namespace LFAOIRecipe.Tests
         }
 
         [Fact]
+        public void InspectDie_InspectsEachDieRegionAtItsOwnPlace()
+        {
+            // Two dies side by side in 400 x 200 images: the first without its IC, the second with it.
+            HObject bad = Images(6, -4, false), good = Images(6, -4, true), images = null;
+            for (int k = 1; k <= 2; k++)
+            {
+                HOperatorSet.SelectObj(bad, out HObject b, k);
+                HOperatorSet.SelectObj(good, out HObject g, k);
+                HOperatorSet.ConcatObj(b, g, out HObject pair);
+                HOperatorSet.TileImagesOffset(pair, out HObject tiled, new HTuple(0, 0), new HTuple(0, 200), -1, -1, -1, -1, 400, 200);
+                if (images == null) images = tiled; else HOperatorSet.ConcatObj(images, tiled, out images);
+            }
+            HOperatorSet.ConcatObj(Rect(0, 0, 199, 199), Rect(0, 200, 199, 399), out HObject dies);
+            Model_RegionAlg.SELBEMEX_AOI_Read_ConfigFiles(out HObjectVector regions, out HObjectVector objs, WriteDieRecipe(root),
+                out HTupleVector offset, out HTupleVector taskMap, out HTupleVector itemNum, out HTupleVector itemName,
+                out HTupleVector paras, out _, out _);
+            Model_RegionAlg.SELBEMEX_AOI_Inspect(images, dies, regions, objs, out _, out _,
+                out _, new HTuple("Task1").TupleConcat("Task2"), taskMap, offset, itemNum, itemName, paras,
+                out _, out _, out _, out _, out _, out _, out _, out _, out HTuple verdicts, out _);
+            Model_RegionAlg.SELBEMEX_AOI_clear_all_model(itemNum[0].T, paras[0][0][0][0], paras[0][1][0][0], paras[0][3][0][0],
+                out _, out _);
+
+            Assert.Equal(new[] { 1, 0 }, Enumerable.Range(0, 2).Select(d => verdicts[d].I));
+        }
+
+        [Fact]
         public void RegionUnits_GiveTheRecipeRegionsMovedWithTheLocatedFrame()
         {
             Model_RegionAlg.SELBEMEX_AOI_Read_ConfigFiles(out HObjectVector regions, out HObjectVector objs, WriteDieRecipe(root),
