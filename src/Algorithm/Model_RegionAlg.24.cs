@@ -422,8 +422,8 @@ namespace LFAOIRecipe.Algorithm
                   // by row follows the searched orientation. TupleInverse reverses the ascending
                   // sort index, so bonds end up ordered from the largest rotated row down. For
                   // example, with AngleStart 0 and rows [10,30,20], the sort index is [0,2,1], the
-                  // inverse is [1,2,0] and the rows become [30,20,10]. The angles are not
-                  // reordered here, so hv_BondAngles keeps the order from before the sort.
+                  // inverse is [1,2,0] and the rows become [30,20,10]. The angles are
+                  // reordered the same way, so each keeps its bond.
                   HOperatorSet.HomMat2dRotate(hv_HomMat2DIdentity, -hv_SortAngle, 0, 0, out hv_HomMat2DRotate);
                   HOperatorSet.AffineTransPoint2d(hv_HomMat2DRotate, hv_BondRows_T, hv_BondCols_T,
                       out hv_TransRows, out hv_TransCols);
@@ -431,6 +431,7 @@ namespace LFAOIRecipe.Algorithm
                   HOperatorSet.TupleInverse(hv_SortIndx, out hv_InverseSortIndx);
                   hv_BondRows_T = hv_BondRows_T.TupleSelect(hv_InverseSortIndx);
                   hv_BondCols_T = hv_BondCols_T.TupleSelect(hv_InverseSortIndx);
+                  hv_BondAngles_T = hv_BondAngles_T.TupleSelect(hv_InverseSortIndx);
               }
               hv_o_BondRows = hv_o_BondRows.TupleConcat(hv_BondRows_T);
               hv_o_BondCols = hv_o_BondCols.TupleConcat(hv_BondCols_T);
@@ -465,6 +466,7 @@ namespace LFAOIRecipe.Algorithm
                   HOperatorSet.TupleInverse(hv_SortIndx, out hv_InverseSortIndx);
                   hv_BondRows_T = hv_BondRows_T.TupleSelect(hv_InverseSortIndx);
                   hv_BondCols_T = hv_BondCols_T.TupleSelect(hv_InverseSortIndx);
+                  hv_BondAngles_T = hv_BondAngles_T.TupleSelect(hv_InverseSortIndx);
               }
               hv_o_BondRows = hv_o_BondRows.TupleConcat(hv_BondRows_T);
               hv_o_BondCols = hv_o_BondCols.TupleConcat(hv_BondCols_T);
@@ -523,9 +525,8 @@ namespace LFAOIRecipe.Algorithm
                   }
                 }
                 ho_BondReg.Dispose();
-                // hv_BondAngles is indexed with the same index as the rows. The ellipse angle
-                // therefore follows the unsorted match order whenever sorting reordered the
-                // points.
+                // hv_BondAngles is indexed with the same index as the rows, as both were sorted
+                // together.
                 HOperatorSet.GenEllipse(out ho_BondReg, hv_o_BondRows.TupleSelect(hv_i1),
                     hv_o_BondCols.TupleSelect(hv_i1), hv_BondAngles.TupleSelect(hv_i1), hv_Bond_R1,
                     hv_Bond_R2);
