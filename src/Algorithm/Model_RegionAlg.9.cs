@@ -233,8 +233,10 @@ namespace LFAOIRecipe.Algorithm
                             {
                                 // Fresh vector per set, so images from the previous set cannot
                                 // remain in unfilled slots.
-                                hvec_ReadImages = dh1.Add(new HObjectVector(1));
+                                hvec_ReadImages = dh1.Take(dh1.Add(new HObjectVector(1)));
                             }
+                            hvec_ThreadHandles = new HTupleVector(1);
+                            HalconException readError = null;
 
                             //***************************************
                             //Read Image in Parallel
@@ -261,8 +263,10 @@ namespace LFAOIRecipe.Algorithm
                                     catch (HalconException HDevEx)
                                     {
                                         // A direct (non-parallel) call rethrows read errors. A
-                                        // parallel thread swallows them, and its slot stays unset.
+                                        // parallel thread records them, and they are rethrown
+                                        // after the join.
                                         bool toBeRePropagated = devThreadCB.IsDirectCall();
+                                        readError = HDevEx;
                                         devThreadCB.Exit();
                                         devThreadCB.Dispose();
                                         if (toBeRePropagated)
@@ -288,6 +292,8 @@ namespace LFAOIRecipe.Algorithm
                             // Must complete before concatenation. Otherwise slots could still be
                             // empty when they are read.
                             HDevThread.ParJoin(hv_ThreadHandles);
+                            if (readError != null)
+                                throw readError;
 
                             //***************************************
                             //Read Image in Parallel End
