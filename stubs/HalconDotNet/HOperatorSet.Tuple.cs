@@ -165,7 +165,7 @@ namespace HalconDotNet
 
         /// <summary>
         /// Without "replace_all" only the first match that is not empty is replaced: the callers
-        /// strip a leading and then a trailing '\' with two calls of the pattern "\\*" (36.cs).
+        /// strip a leading and then a trailing '\' with two calls of the pattern "\\*" (SELBEMEX_AOI_read_all_model).
         /// </summary>
         public static void TupleRegexpReplace(HTuple data, HTuple expression, HTuple replace, out HTuple result)
         {
