@@ -43,7 +43,7 @@ namespace LFAOIRecipe {
         // 更新进度条(model_current：当前进度值)
         public void Window_Update(int model_current) {
             // 修改进度条
-            double cc = System.Math.Round((double)((model_current + 1) * (this.pbStatus.Maximum / this.process_all)), 4);
+            double cc = System.Math.Round((model_current + 1) * (this.pbStatus.Maximum / this.process_all), 4);
             this.pbStatus.Dispatcher.Invoke(new System.Action<System.Windows.DependencyProperty, System.Object>(this.pbStatus.SetValue), System.Windows.Threading.DispatcherPriority.Background, new object[] {
                         System.Windows.Controls.Primitives.RangeBase.ValueProperty,
                         cc});
