@@ -19,20 +19,20 @@ public partial class Model_RegionAlg
     HalconDotNet.HObject[] OTemp = new HalconDotNet.HObject[20];
     // Local iconic variables 
 
-    HalconDotNet.HObject ho_DieRectFullReg, ho_BondContours, ho_Wires;
+    HalconDotNet.HObject ho_EmptyReg, ho_BondContours, ho_Wires;
     HalconDotNet.HObject ho_DieReg = null, ho_DieGroupReg = null;
     HalconDotNet.HObject ho_DieBondContours = null, ho_DieWires = null;
 
     HalconDotNet.HObjectVector hvec_ResultRegsTemp = new HalconDotNet.HObjectVector(6);
-    HalconDotNet.HObjectVector hvec_DieRectFullRegs = new HalconDotNet.HObjectVector(5);
-    HalconDotNet.HObjectVector hvec_ResultIcsInsideRegs = new HalconDotNet.HObjectVector(2);
-    HalconDotNet.HObjectVector hvec_ResultBondsInsideRegs = new HalconDotNet.HObjectVector(
+    HalconDotNet.HObjectVector hvec_DieResultRegs = new HalconDotNet.HObjectVector(5);
+    HalconDotNet.HObjectVector hvec_FrameObjs = new HalconDotNet.HObjectVector(2);
+    HalconDotNet.HObjectVector hvec_IcObjs = new HalconDotNet.HObjectVector(
         2);
-    HalconDotNet.HObjectVector hvec_ResultEpoxysInsideRegs = new HalconDotNet.HObjectVector(
+    HalconDotNet.HObjectVector hvec_EpoxyObjs = new HalconDotNet.HObjectVector(
         2);
-    HalconDotNet.HObjectVector hvec_ResultWiresInsideRegs = new HalconDotNet.HObjectVector(
+    HalconDotNet.HObjectVector hvec_BondObjs = new HalconDotNet.HObjectVector(
         2);
-    HalconDotNet.HObjectVector hvec_ResultBoardsInsideRegs = new HalconDotNet.HObjectVector(
+    HalconDotNet.HObjectVector hvec_WireObjs = new HalconDotNet.HObjectVector(
         2);
     HalconDotNet.HObjectVector hvec_ResultCombine = new HalconDotNet.HObjectVector(4);
 
@@ -48,11 +48,11 @@ public partial class Model_RegionAlg
     HalconDotNet.HTuple hv_J = new HalconDotNet.HTuple();
     HalconDotNet.HTuple hv_DieRowOffset = new HalconDotNet.HTuple();
     HalconDotNet.HTuple hv_DieColumnOffset = new HalconDotNet.HTuple();
-    HalconDotNet.HTuple hv_InspectItemIdx = new HalconDotNet.HTuple();
-    HalconDotNet.HTuple hv_ReferenceGrayScale = new HalconDotNet.HTuple();
-    HalconDotNet.HTuple hv_MinNumberOfImagesAgreed = new HalconDotNet.HTuple();
+    HalconDotNet.HTuple hv_InspectItemNum = new HalconDotNet.HTuple();
+    HalconDotNet.HTuple hv_ErrCodeMapping = new HalconDotNet.HTuple();
+    HalconDotNet.HTuple hv_ErrStrMapping = new HalconDotNet.HTuple();
     HalconDotNet.HTuple hv_InspectResult = new HalconDotNet.HTuple();
-    HalconDotNet.HTuple hv_ErrorCodeTemp = new HalconDotNet.HTuple();
+    HalconDotNet.HTuple hv_DieErrStr = new HalconDotNet.HTuple();
     HalconDotNet.HTuple hv_InspectResultsAll = new HalconDotNet.HTuple();
     HalconDotNet.HTuple hv_InspectResultsSum = new HalconDotNet.HTuple();
     HalconDotNet.HTuple hv_DieErrCode = new HalconDotNet.HTuple();
@@ -78,21 +78,21 @@ public partial class Model_RegionAlg
     HalconDotNet.HTupleVector hvec_DefectType = new HalconDotNet.HTupleVector(5);
     HalconDotNet.HTupleVector hvec_InspectResults = new HalconDotNet.HTupleVector(1);
     HalconDotNet.HTupleVector hvec_InspectItemName = new HalconDotNet.HTupleVector(1);
-    HalconDotNet.HTupleVector hvec_ImageHasVariationCompensateDefault = new HalconDotNet.HTupleVector(
+    HalconDotNet.HTupleVector hvec_FrameInspectParas = new HalconDotNet.HTupleVector(
         3);
-    HalconDotNet.HTupleVector hvec_ReferenceGrayScaleCompensateDefault = new HalconDotNet.HTupleVector(
+    HalconDotNet.HTupleVector hvec_IcInspectParas = new HalconDotNet.HTupleVector(
         3);
-    HalconDotNet.HTupleVector hvec_ParasChipThreshSetting = new HalconDotNet.HTupleVector(
+    HalconDotNet.HTupleVector hvec_EpoxyInspectParas = new HalconDotNet.HTupleVector(
         4);
-    HalconDotNet.HTupleVector hvec_ParasBondThreshSetting = new HalconDotNet.HTupleVector(
+    HalconDotNet.HTupleVector hvec_BondInspectParas = new HalconDotNet.HTupleVector(
         4);
-    HalconDotNet.HTupleVector hvec_ParasEpoxyThreshSetting = new HalconDotNet.HTupleVector(
+    HalconDotNet.HTupleVector hvec_WireInspectParas = new HalconDotNet.HTupleVector(
         4);
-    HalconDotNet.HTupleVector hvec_ParasWireThreshSetting = new HalconDotNet.HTupleVector(
+    HalconDotNet.HTupleVector hvec_AroundBallParas = new HalconDotNet.HTupleVector(
         3);
-    HalconDotNet.HTupleVector hvec_ParasBoardThreshSetting = new HalconDotNet.HTupleVector(
+    HalconDotNet.HTupleVector hvec_CutRegionParas = new HalconDotNet.HTupleVector(
         1);
-    HalconDotNet.HTupleVector hvec_ErrorCombinationMode = new HalconDotNet.HTupleVector(
+    HalconDotNet.HTupleVector hvec_TaskNameMap = new HalconDotNet.HTupleVector(
         1);
     HalconDotNet.HTupleVector hvec_DefectValueFrameTemp = new HalconDotNet.HTupleVector(
         5);
@@ -112,7 +112,7 @@ public partial class Model_RegionAlg
     // Initialize local and output iconic variables 
     HalconDotNet.HOperatorSet.GenEmptyObj(out ho_o_BondContours);
     HalconDotNet.HOperatorSet.GenEmptyObj(out ho_o_Wires);
-    HalconDotNet.HOperatorSet.GenEmptyObj(out ho_DieRectFullReg);
+    HalconDotNet.HOperatorSet.GenEmptyObj(out ho_EmptyReg);
     HalconDotNet.HOperatorSet.GenEmptyObj(out ho_BondContours);
     HalconDotNet.HOperatorSet.GenEmptyObj(out ho_Wires);
     HalconDotNet.HOperatorSet.GenEmptyObj(out ho_DieReg);
@@ -140,8 +140,8 @@ public partial class Model_RegionAlg
      HalconDotNet.HOperatorSet.GenEmptyObj(out ho_o_Wires);
 
 
-     ho_DieRectFullReg.Dispose();
-     HalconDotNet.HOperatorSet.GenEmptyObj(out ho_DieRectFullReg);
+     ho_EmptyReg.Dispose();
+     HalconDotNet.HOperatorSet.GenEmptyObj(out ho_EmptyReg);
 
 
      using (HalconDotNet.HDevDisposeHelper dh = new HalconDotNet.HDevDisposeHelper())
@@ -151,7 +151,7 @@ public partial class Model_RegionAlg
          hvec_o_ResultRegs = dh.Take(dh.Add(new HalconDotNet.HObjectVector(4)).Insert(0,
              dh.Add(new HalconDotNet.HObjectVector(3)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(2)).Insert(0,
              dh.Add(new HalconDotNet.HObjectVector(1)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(
-             ho_DieRectFullReg)))))));
+             ho_EmptyReg)))))));
      }
 
      // The outputs are pre-built as empty nested vectors with the same depth the reduction
@@ -204,7 +204,7 @@ public partial class Model_RegionAlg
              dh.Add(new HalconDotNet.HObjectVector(5)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(
              4)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(3)).Insert(0, dh.Add(
              new HalconDotNet.HObjectVector(2)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(
-             1)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(ho_DieRectFullReg)))))))));
+             1)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(ho_EmptyReg)))))))));
      }
 
 
@@ -280,11 +280,11 @@ public partial class Model_RegionAlg
          {
              // Reset for each die so that one die's group results do not leak into the next. Its
              // slots are filled by index J in the group loop.
-             hvec_DieRectFullRegs = dh.Take(dh.Add(new HalconDotNet.HObjectVector(5)).Insert(0,
+             hvec_DieResultRegs = dh.Take(dh.Add(new HalconDotNet.HObjectVector(5)).Insert(0,
                  dh.Add(new HalconDotNet.HObjectVector(4)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(
                  3)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(2)).Insert(0, dh.Add(
                  new HalconDotNet.HObjectVector(1)).Insert(0, dh.Add(new HalconDotNet.HObjectVector(
-                 ho_DieRectFullReg))))))));
+                 ho_EmptyReg))))))));
          }
 
          // The per-die defect containers are rebuilt for each die for the same reason: each die
@@ -359,22 +359,22 @@ public partial class Model_RegionAlg
              }
 
 
-             hv_InspectItemIdx = hvec_i_InspectItemNum[(int)(hv_J)].T.Clone();
+             hv_InspectItemNum = hvec_i_InspectItemNum[(int)(hv_J)].T.Clone();
              hvec_InspectItemName = hvec_i_InspectItemName[(int)(hv_J)];
 
              // Parameter layout per group: [0][0] image-variation compensation, [1][0] reference
              // gray compensation, [2] chip, [3] bond and [4] epoxy thresholds. Slot [5] holds both
              // board ([5][0][0][0]) and wire ([5][1]) settings. Any change to this nesting in the
              // recipe has to be mirrored here.
-             hvec_ImageHasVariationCompensateDefault = hvec_i_DieRegInspectParas[(int)(hv_J)][0][0];
-             hvec_ReferenceGrayScaleCompensateDefault = hvec_i_DieRegInspectParas[(int)(hv_J)][1][0];
-             hvec_ParasChipThreshSetting = hvec_i_DieRegInspectParas[(int)(hv_J)][2];
-             hvec_ParasBondThreshSetting = hvec_i_DieRegInspectParas[(int)(hv_J)][3];
-             hvec_ParasEpoxyThreshSetting = hvec_i_DieRegInspectParas[(int)(hv_J)][4];
-             hvec_ParasWireThreshSetting = hvec_i_DieRegInspectParas[(int)(hv_J)][5][1];
+             hvec_FrameInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][0][0];
+             hvec_IcInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][1][0];
+             hvec_EpoxyInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][2];
+             hvec_BondInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][3];
+             hvec_WireInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][4];
+             hvec_AroundBallParas = hvec_i_DieRegInspectParas[(int)(hv_J)][5][1];
              // The board settings are read four levels deep, unlike the others, and are not passed
              // to the mapping call below, so they reach the die inspection unmapped.
-             hvec_ParasBoardThreshSetting = hvec_i_DieRegInspectParas[(int)(hv_J)][5][0][0][0];
+             hvec_CutRegionParas = hvec_i_DieRegInspectParas[(int)(hv_J)][5][0][0][0];
 
 
              using (new HalconDotNet.HDevDisposeHelper())
@@ -382,61 +382,61 @@ public partial class Model_RegionAlg
                  // Inspect-object slots per group: [0] chip, [1] bond, [2] epoxy, [3] wire and [4]
                  // board regions. They are cloned so the caller's vectors are not disposed with
                  // the locals.
-                 hvec_ResultIcsInsideRegs = hvec_i_DieRegInspectObjs[(int)(hv_J)][0].Clone();
+                 hvec_FrameObjs = hvec_i_DieRegInspectObjs[(int)(hv_J)][0].Clone();
              }
 
 
              using (new HalconDotNet.HDevDisposeHelper())
              {
-                 hvec_ResultBondsInsideRegs = hvec_i_DieRegInspectObjs[(int)(hv_J)][1].Clone();
+                 hvec_IcObjs = hvec_i_DieRegInspectObjs[(int)(hv_J)][1].Clone();
              }
 
 
              using (new HalconDotNet.HDevDisposeHelper())
              {
-                 hvec_ResultEpoxysInsideRegs = hvec_i_DieRegInspectObjs[(int)(hv_J)][2].Clone();
+                 hvec_EpoxyObjs = hvec_i_DieRegInspectObjs[(int)(hv_J)][2].Clone();
              }
 
 
              using (new HalconDotNet.HDevDisposeHelper())
              {
-                 hvec_ResultWiresInsideRegs = hvec_i_DieRegInspectObjs[(int)(hv_J)][3].Clone();
+                 hvec_BondObjs = hvec_i_DieRegInspectObjs[(int)(hv_J)][3].Clone();
              }
 
 
              using (new HalconDotNet.HDevDisposeHelper())
              {
-                 hvec_ResultBoardsInsideRegs = hvec_i_DieRegInspectObjs[(int)(hv_J)][4].Clone();
+                 hvec_WireObjs = hvec_i_DieRegInspectObjs[(int)(hv_J)][4].Clone();
              }
 
-             hvec_ErrorCombinationMode = hvec_i_TaskNameMap[(int)(hv_J)];
+             hvec_TaskNameMap = hvec_i_TaskNameMap[(int)(hv_J)];
              //!
              //! get inspect paras in the die image inside!
              //!
-             SELBEMEX_AOI_ImgIndex_Mapping(ho_i_Imgs, hvec_ResultWiresInsideRegs, hvec_ResultBoardsInsideRegs,
-                 hv_InspectItemIdx, hv_i_TaskName, hvec_ErrorCombinationMode, hvec_ImageHasVariationCompensateDefault,
-                 hvec_ReferenceGrayScaleCompensateDefault, hvec_ParasChipThreshSetting, hvec_ParasBondThreshSetting,
-                 hvec_ParasEpoxyThreshSetting, hvec_ParasWireThreshSetting,
-                 out hvec_ImageHasVariationCompensateDefault, out hvec_ReferenceGrayScaleCompensateDefault,
-                 out hvec_ParasChipThreshSetting, out hvec_ParasBondThreshSetting, out hvec_ParasEpoxyThreshSetting,
-                 out hvec_ParasWireThreshSetting, out hv_ReferenceGrayScale,
-                 out hv_MinNumberOfImagesAgreed);
+             SELBEMEX_AOI_ImgIndex_Mapping(ho_i_Imgs, hvec_BondObjs, hvec_WireObjs,
+                 hv_InspectItemNum, hv_i_TaskName, hvec_TaskNameMap, hvec_FrameInspectParas,
+                 hvec_IcInspectParas, hvec_EpoxyInspectParas, hvec_BondInspectParas,
+                 hvec_WireInspectParas, hvec_AroundBallParas,
+                 out hvec_FrameInspectParas, out hvec_IcInspectParas,
+                 out hvec_EpoxyInspectParas, out hvec_BondInspectParas, out hvec_WireInspectParas,
+                 out hvec_AroundBallParas, out hv_ErrCodeMapping,
+                 out hv_ErrStrMapping);
              //!
              //!!inspect now
              //!
              ho_DieBondContours.Dispose();
              ho_DieWires.Dispose();
              hvec_ResultCombine.Dispose();
-             SELBEMEX_AOI_Inspect_Die(ho_i_Imgs, ho_DieGroupReg, hvec_ResultIcsInsideRegs,
-                 hvec_ResultBondsInsideRegs, hvec_ResultEpoxysInsideRegs, hvec_ResultWiresInsideRegs,
-                 hvec_ResultBoardsInsideRegs, out ho_DieBondContours, out ho_DieWires, out hvec_ResultCombine,
-                 hv_InspectItemIdx, hvec_InspectItemName, hvec_ImageHasVariationCompensateDefault,
-                 hvec_ReferenceGrayScaleCompensateDefault, hvec_ParasChipThreshSetting,
-                 hvec_ParasBondThreshSetting, hvec_ParasEpoxyThreshSetting, hvec_ParasBoardThreshSetting,
-                 hvec_ParasWireThreshSetting, out hvec_DefectValueFrameTemp, out hvec_DefectValueIcTemp,
+             SELBEMEX_AOI_Inspect_Die(ho_i_Imgs, ho_DieGroupReg, hvec_FrameObjs,
+                 hvec_IcObjs, hvec_EpoxyObjs, hvec_BondObjs,
+                 hvec_WireObjs, out ho_DieBondContours, out ho_DieWires, out hvec_ResultCombine,
+                 hv_InspectItemNum, hvec_InspectItemName, hvec_FrameInspectParas,
+                 hvec_IcInspectParas, hvec_EpoxyInspectParas,
+                 hvec_BondInspectParas, hvec_WireInspectParas, hvec_CutRegionParas,
+                 hvec_AroundBallParas, out hvec_DefectValueFrameTemp, out hvec_DefectValueIcTemp,
                  out hvec_DefectValueEpoxyTemp, out hvec_DefectValueBondTemp, out hvec_DefectValueWireTemp,
                  out hvec_DefectImgIdxTemp, out hvec_DefectTypeTemp, out hvec_RefValueTemp,
-                 out hv_InspectResult, out hv_ErrorCodeTemp);
+                 out hv_InspectResult, out hv_DieErrStr);
 
              //!
              //! concat all the defect ana result
@@ -459,7 +459,7 @@ public partial class Model_RegionAlg
              //!
              //!
              //!final result save,prepare for output
-             hvec_DieRectFullRegs[(int)(hv_J)] = hvec_ResultCombine.Clone();
+             hvec_DieResultRegs[(int)(hv_J)] = hvec_ResultCombine.Clone();
 
              hvec_DefectValueFrame[(int)(hv_J)] = hvec_DefectValueFrameTemp.Clone();
 
@@ -477,7 +477,7 @@ public partial class Model_RegionAlg
              hvec_InspectResults[(int)(hv_J)] = new HalconDotNet.HTupleVector(hv_InspectResult).Clone();
          }
          //end for loop
-         hvec_ResultRegsTemp[(int)(hv_I)] = hvec_DieRectFullRegs.Clone();
+         hvec_ResultRegsTemp[(int)(hv_I)] = hvec_DieResultRegs.Clone();
          hvec_DefectValueFrames[(int)(hv_I)] = hvec_DefectValueFrame.Clone();
          hvec_DefectValueIcs[(int)(hv_I)] = hvec_DefectValueIc.Clone();
          hvec_DefectValueEpoxys[(int)(hv_I)] = hvec_DefectValueEpoxy.Clone();
@@ -547,7 +547,7 @@ public partial class Model_RegionAlg
      hv_o_ErrStr = "Complete all Dies tests";
 
 
-     ho_DieRectFullReg.Dispose();
+     ho_EmptyReg.Dispose();
      ho_BondContours.Dispose();
      ho_Wires.Dispose();
      ho_DieReg.Dispose();
@@ -556,17 +556,17 @@ public partial class Model_RegionAlg
      ho_DieWires.Dispose();
 
      hvec_ResultRegsTemp.Dispose();
-     hvec_DieRectFullRegs.Dispose();
-     hvec_ResultIcsInsideRegs.Dispose();
-     hvec_ResultBondsInsideRegs.Dispose();
-     hvec_ResultEpoxysInsideRegs.Dispose();
-     hvec_ResultWiresInsideRegs.Dispose();
-     hvec_ResultBoardsInsideRegs.Dispose();
+     hvec_DieResultRegs.Dispose();
+     hvec_FrameObjs.Dispose();
+     hvec_IcObjs.Dispose();
+     hvec_EpoxyObjs.Dispose();
+     hvec_BondObjs.Dispose();
+     hvec_WireObjs.Dispose();
      hvec_ResultCombine.Dispose();
     }
     catch (HalconDotNet.HalconException HDevExpDefaultException)
     {
-     ho_DieRectFullReg.Dispose();
+     ho_EmptyReg.Dispose();
      ho_BondContours.Dispose();
      ho_Wires.Dispose();
      ho_DieReg.Dispose();
@@ -575,12 +575,12 @@ public partial class Model_RegionAlg
      ho_DieWires.Dispose();
 
      hvec_ResultRegsTemp.Dispose();
-     hvec_DieRectFullRegs.Dispose();
-     hvec_ResultIcsInsideRegs.Dispose();
-     hvec_ResultBondsInsideRegs.Dispose();
-     hvec_ResultEpoxysInsideRegs.Dispose();
-     hvec_ResultWiresInsideRegs.Dispose();
-     hvec_ResultBoardsInsideRegs.Dispose();
+     hvec_DieResultRegs.Dispose();
+     hvec_FrameObjs.Dispose();
+     hvec_IcObjs.Dispose();
+     hvec_EpoxyObjs.Dispose();
+     hvec_BondObjs.Dispose();
+     hvec_WireObjs.Dispose();
      hvec_ResultCombine.Dispose();
 
      throw HDevExpDefaultException;
