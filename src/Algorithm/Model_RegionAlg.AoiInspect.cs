@@ -362,25 +362,25 @@ public partial class Model_RegionAlg
              hv_InspectItemNum = hvec_i_InspectItemNum[(int)(hv_J)].T.Clone();
              hvec_InspectItemName = hvec_i_InspectItemName[(int)(hv_J)];
 
-             // Parameter layout per group: [0][0] image-variation compensation, [1][0] reference
-             // gray compensation, [2] chip, [3] bond and [4] epoxy thresholds. Slot [5] holds both
-             // board ([5][0][0][0]) and wire ([5][1]) settings. Any change to this nesting in the
-             // recipe has to be mirrored here.
+             // Parameter layout per group: [0][0] frame, [1][0] IC, [2] epoxy, [3] bond and [4]
+             // wire parameters. Slot [5] holds both the cut-region models ([5][0][0][0]) and the
+             // around-ball parameters ([5][1]). Any change to this nesting in the recipe has to be
+             // mirrored here.
              hvec_FrameInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][0][0];
              hvec_IcInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][1][0];
              hvec_EpoxyInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][2];
              hvec_BondInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][3];
              hvec_WireInspectParas = hvec_i_DieRegInspectParas[(int)(hv_J)][4];
              hvec_AroundBallParas = hvec_i_DieRegInspectParas[(int)(hv_J)][5][1];
-             // The board settings are read four levels deep, unlike the others, and are not passed
-             // to the mapping call below, so they reach the die inspection unmapped.
+             // The cut-region models are read four levels deep, unlike the others, and are not
+             // passed to the mapping call below, so they reach the die inspection unmapped.
              hvec_CutRegionParas = hvec_i_DieRegInspectParas[(int)(hv_J)][5][0][0][0];
 
 
              using (new HalconDotNet.HDevDisposeHelper())
              {
-                 // Inspect-object slots per group: [0] chip, [1] bond, [2] epoxy, [3] wire and [4]
-                 // board regions. They are cloned so the caller's vectors are not disposed with
+                 // Inspect-object slots per group: [0] frame, [1] IC, [2] epoxy, [3] bond and [4]
+                 // wire objects. They are cloned so the caller's vectors are not disposed with
                  // the locals.
                  hvec_FrameObjs = hvec_i_DieRegInspectObjs[(int)(hv_J)][0].Clone();
              }
