@@ -41,10 +41,10 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_ObjectConnected = null;
-            HObject ho_RegionClipped = null;
-            HObject ho_Objec1 = null;
-            HObject ho_DefObjs = null;
+            HObject ho_EmptyReg = null;
+            HObject ho_SearchReg = null;
+            HObject ho_UnitBalls = null;
+            HObject ho_UnitWires = null;
             HObject ho_FailRegsConcat = null;
             HObject[] OTemp = new HObject[20];
 
@@ -52,7 +52,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_ImgCount = null;
+            HTuple hv_SearchRegCount = null;
             HTuple hv_Index = null, hv_Number = new HTuple();
             HTuple hv_ErrCodeOfImg = new HTuple(), hv_UnitErrCode = new HTuple();
             HTuple hv_UnitErrStr = new HTuple(), hv_DefowsofOneImg = new HTuple();
@@ -69,10 +69,10 @@ namespace LFAOIRecipe.Algorithm
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_BondContours);
             HOperatorSet.GenEmptyObj(out ho_o_Wires);
-            HOperatorSet.GenEmptyObj(out ho_ObjectConnected);
-            HOperatorSet.GenEmptyObj(out ho_RegionClipped);
-            HOperatorSet.GenEmptyObj(out ho_Objec1);
-            HOperatorSet.GenEmptyObj(out ho_DefObjs);
+            HOperatorSet.GenEmptyObj(out ho_EmptyReg);
+            HOperatorSet.GenEmptyObj(out ho_SearchReg);
+            HOperatorSet.GenEmptyObj(out ho_UnitBalls);
+            HOperatorSet.GenEmptyObj(out ho_UnitWires);
             HOperatorSet.GenEmptyObj(out ho_FailRegsConcat);
             hvec_o_FailRegs = new HObjectVector(4);
 
@@ -90,17 +90,17 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.GenEmptyObj(out ho_o_BondContours);
                 ho_o_Wires.Dispose();
                 HOperatorSet.GenEmptyObj(out ho_o_Wires);
-                ho_ObjectConnected.Dispose();
-                HOperatorSet.GenEmptyObj(out ho_ObjectConnected);
+                ho_EmptyReg.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_EmptyReg);
 
 
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
                     // Builds a nested five-level fail-region vector whose single innermost entry
-                    // is ho_ObjectConnected, giving the output a fixed depth before per-region
+                    // is ho_EmptyReg, giving the output a fixed depth before per-region
                     // entries are written.
                     hvec_o_FailRegs = dh.Take(dh.Add(new HObjectVector(4)).Insert(0, dh.Add(new HObjectVector(3)).Insert(0,
-                        dh.Add(new HObjectVector(2)).Insert(0, dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_ObjectConnected)))))));
+                        dh.Add(new HObjectVector(2)).Insert(0, dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_EmptyReg)))))));
                 }
 
                 // Each defect value output gets the same five-level shape with one empty tuple at
@@ -135,19 +135,19 @@ namespace LFAOIRecipe.Algorithm
 
                 // The loop runs once per search region, so an empty ho_i_SearchRegs leaves every
                 // output at its initial single empty entry and hv_o_ErrCode as an empty tuple.
-                HOperatorSet.CountObj(ho_i_SearchRegs, out hv_ImgCount);
+                HOperatorSet.CountObj(ho_i_SearchRegs, out hv_SearchRegCount);
 
                 //進料了幾張照片就跑幾次
-                for (hv_Index = 0; (int)hv_Index <= (int)(hv_ImgCount - 1); hv_Index = (int)hv_Index + 1)
+                for (hv_Index = 0; (int)hv_Index <= (int)(hv_SearchRegCount - 1); hv_Index = (int)hv_Index + 1)
                 {
-                    ho_RegionClipped.Dispose();
+                    ho_SearchReg.Dispose();
                     // SelectObj counts from 1 while the loop index counts from 0, hence the +1;
                     // with three regions the loop runs 0..2 and selects objects 1..3.
-                    HOperatorSet.SelectObj(ho_i_SearchRegs, out ho_RegionClipped, hv_Index + 1);
+                    HOperatorSet.SelectObj(ho_i_SearchRegs, out ho_SearchReg, hv_Index + 1);
 
 
-                    ho_Objec1.Dispose();
-                    ho_DefObjs.Dispose();
+                    ho_UnitBalls.Dispose();
+                    ho_UnitWires.Dispose();
 
                     // The previous region's fail regions are released before the unit call writes
                     // new ones, so the objects of every pass are freed.
@@ -155,8 +155,8 @@ namespace LFAOIRecipe.Algorithm
 
                     // hvec_o_RefValue is replaced on every pass, so after the loop it holds only
                     // the values from the last search region.
-                    SELBEMEX_AOI_Inspect_Unit(ho_i_Imgs, ho_RegionClipped, hvec_i_FrameObjs, hvec_i_IcObjs,
-                        hvec_i_EpoxyObjs, hvec_i_BondObjs, hvec_i_WireObjs, out ho_Objec1, out ho_DefObjs,
+                    SELBEMEX_AOI_Inspect_Unit(ho_i_Imgs, ho_SearchReg, hvec_i_FrameObjs, hvec_i_IcObjs,
+                        hvec_i_EpoxyObjs, hvec_i_BondObjs, hvec_i_WireObjs, out ho_UnitBalls, out ho_UnitWires,
                         out hvec_FailRegsOfImg, hv_i_InspectItemNum, hvec_i_InspectItemName,
                         hvec_i_FrameInspectParas, hvec_i_IcInspectParas, hvec_i_EpoxyInspectParas, hvec_i_BondInspectParas,
                         hvec_i_WireInspectParas, hvec_i_CutRegionParas, hvec_i_AroundBallParas, out hv_ErrCodeOfImg,
@@ -191,12 +191,12 @@ namespace LFAOIRecipe.Algorithm
                     HObject ExpTmpOutVar_0;
                     // Bond contours of every region are appended to one flat object, so the
                     // per-region boundaries are not kept in ho_o_BondContours.
-                    HOperatorSet.ConcatObj(ho_o_BondContours, ho_Objec1, out ExpTmpOutVar_0);
+                    HOperatorSet.ConcatObj(ho_o_BondContours, ho_UnitBalls, out ExpTmpOutVar_0);
                     ho_o_BondContours.Dispose();
                     ho_o_BondContours = ExpTmpOutVar_0;
                     HObject ExpTmpOutVar_1;
                     // Wire objects from all regions are gathered the same way into ho_o_Wires.
-                    HOperatorSet.ConcatObj(ho_o_Wires, ho_DefObjs, out ExpTmpOutVar_1);
+                    HOperatorSet.ConcatObj(ho_o_Wires, ho_UnitWires, out ExpTmpOutVar_1);
                     ho_o_Wires.Dispose();
                     ho_o_Wires = ExpTmpOutVar_1;
 
@@ -220,10 +220,10 @@ namespace LFAOIRecipe.Algorithm
 
                 // Reached only after every search region has been processed.
                 hv_o_ErrStr = "Complete all Die area tests";
-                ho_ObjectConnected.Dispose();
-                ho_RegionClipped.Dispose();
-                ho_Objec1.Dispose();
-                ho_DefObjs.Dispose();
+                ho_EmptyReg.Dispose();
+                ho_SearchReg.Dispose();
+                ho_UnitBalls.Dispose();
+                ho_UnitWires.Dispose();
                 ho_FailRegsConcat.Dispose();
                 hvec_FailRegsOfImg.Dispose();
 
@@ -231,10 +231,10 @@ namespace LFAOIRecipe.Algorithm
             }
             catch (HalconException HDevExpDefaultException)
             {
-                ho_ObjectConnected.Dispose();
-                ho_RegionClipped.Dispose();
-                ho_Objec1.Dispose();
-                ho_DefObjs.Dispose();
+                ho_EmptyReg.Dispose();
+                ho_SearchReg.Dispose();
+                ho_UnitBalls.Dispose();
+                ho_UnitWires.Dispose();
                 ho_FailRegsConcat.Dispose();
                 hvec_FailRegsOfImg.Dispose();
 
