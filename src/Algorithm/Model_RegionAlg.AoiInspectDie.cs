@@ -137,7 +137,7 @@ namespace LFAOIRecipe.Algorithm
                 // output at its initial single empty entry and hv_o_ErrCode as an empty tuple.
                 HOperatorSet.CountObj(ho_i_SearchRegs, out hv_SearchRegCount);
 
-                //進料了幾張照片就跑幾次
+                //每個搜尋區域跑一次
                 for (hv_Index = 0; (int)hv_Index <= (int)(hv_SearchRegCount - 1); hv_Index = (int)hv_Index + 1)
                 {
                     ho_SearchReg.Dispose();
