@@ -19,7 +19,7 @@ namespace LFAOIRecipe.Algorithm
 
             HTuple hv_HelpDir = null, hv_OS = null, hv_Directories = null;
 
-            HTuple hv_Index = null, hv_Length = null, hv_HelpDirFlag = null;
+            HTuple hv_Index = null, hv_Length = null, hv_NetworkDrive = null;
 
             HTuple hv_FileExists = null, hv_AllFiles = null, hv_e = null;
 
@@ -108,7 +108,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.TupleStrlen(hv_Directories, out hv_Length);
             // The flags must have one entry per candidate directory, because the file loop selects
             // a flag by the same index. Zero means the path is not a network share.
-            HOperatorSet.TupleGenConst(new HTuple(hv_Length.TupleLength()), 0, out hv_HelpDirFlag);
+            HOperatorSet.TupleGenConst(new HTuple(hv_Length.TupleLength()), 0, out hv_NetworkDrive);
             if ((int)((hv_OS.TupleSubstr(0, 2)).TupleEqual("Win")) != 0)
             {
                 for (hv_Index = 0; (int)hv_Index <= (int)((new HTuple(hv_Length.TupleLength()
@@ -125,9 +125,9 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.TupleStrFirstN(hv_Directories.TupleSelect(hv_Index), 1, out hv_Len);
                         if ((int)(hv_Len.TupleEqual("//")) != 0)
                         {
-                            if (hv_HelpDirFlag == null)
-                                hv_HelpDirFlag = new HTuple();
-                            hv_HelpDirFlag[hv_Index] = 1;
+                            if (hv_NetworkDrive == null)
+                                hv_NetworkDrive = new HTuple();
+                            hv_NetworkDrive[hv_Index] = 1;
                         }
                     }
                 }
@@ -167,7 +167,7 @@ namespace LFAOIRecipe.Algorithm
                         "replace_all"), "/", out hv_ImageFiles);
                     // Collapsing "//" would also strip the leading double slash of a network path.
                     // For flagged directories one '/' is added back to keep the "//server" prefix.
-                    if ((int)(hv_HelpDirFlag.TupleSelect(hv_Index)) != 0)
+                    if ((int)(hv_NetworkDrive.TupleSelect(hv_Index)) != 0)
                     {
                         HOperatorSet.TupleRegexpReplace(hv_ImageFiles, (new HTuple("//")).TupleConcat(
                             "replace_all"), "/", out hv_ImageFiles);
@@ -194,16 +194,16 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_Hv;
+            HObject ho_AllResultRegs;
 
-            HObject ho_TempImage_cp2__edge = null, ho_TempImage_cp2__weekedge = null;
-            HObject ho_TempImage_cp2__small = null, ho_TempImage_cp2__unevbg = null;
-            HObject ho_TempImage_cp2__belowcorpart = null;
+            HObject ho_TempRegion_cp2__edge = null, ho_TempRegion_cp2__weekedge = null;
+            HObject ho_TempRegion_cp2__small = null, ho_TempRegion_cp2__unevbg = null;
+            HObject ho_TempRegion_cp2__belowcorpart = null;
             // Local control variables 
 
             HTuple hv_Dummy0 = null, hv_Dummy1 = null;
             HTuple hv_AllDefectTypes = null, hv_AllDefectImgIdxs = null;
-            HTuple hv_len1 = null, hv_len2 = null, hv_len3 = null;
+            HTuple hv_RegionCount = null, hv_TypeCount = null, hv_ImgIdxCount = null;
             HTuple hv_count = null, hv_SegmentIndex = null;
 
             HObjectVector hvec_j_Segments_in_image = new HObjectVector(3);
@@ -238,12 +238,12 @@ namespace LFAOIRecipe.Algorithm
             // The outputs are created here so that they exist even if the try block fails before
             // reassigning them.
             HOperatorSet.GenEmptyObj(out ho_o_NormalRegs);
-            HOperatorSet.GenEmptyObj(out ho_Hv);
-            HOperatorSet.GenEmptyObj(out ho_TempImage_cp2__edge);
-            HOperatorSet.GenEmptyObj(out ho_TempImage_cp2__weekedge);
-            HOperatorSet.GenEmptyObj(out ho_TempImage_cp2__small);
-            HOperatorSet.GenEmptyObj(out ho_TempImage_cp2__unevbg);
-            HOperatorSet.GenEmptyObj(out ho_TempImage_cp2__belowcorpart);
+            HOperatorSet.GenEmptyObj(out ho_AllResultRegs);
+            HOperatorSet.GenEmptyObj(out ho_TempRegion_cp2__edge);
+            HOperatorSet.GenEmptyObj(out ho_TempRegion_cp2__weekedge);
+            HOperatorSet.GenEmptyObj(out ho_TempRegion_cp2__small);
+            HOperatorSet.GenEmptyObj(out ho_TempRegion_cp2__unevbg);
+            HOperatorSet.GenEmptyObj(out ho_TempRegion_cp2__belowcorpart);
 
             try
             {
@@ -261,21 +261,21 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.GenEmptyObj(out ho_o_NormalRegs);
 
                 //******获得结果区域组********
-                ho_Hv.Dispose();
+                ho_AllResultRegs.Dispose();
                 // The flattened vectors are used only to compare total counts. The loops below
                 // walk the nested vectors directly.
-                HTV_Vector_to_ObjectConcat_4d(hvec_i_ResultRegs, out ho_Hv, out hv_Dummy0, out hv_Dummy1);
+                HTV_Vector_to_ObjectConcat_4d(hvec_i_ResultRegs, out ho_AllResultRegs, out hv_Dummy0, out hv_Dummy1);
 
                 HTV_Vector_to_Tuple_4d(hvec_i_DefectTypes, out hv_AllDefectTypes, out hv_Dummy0, out hv_Dummy1);
                 HTV_Vector_to_Tuple_4d(hvec_i_DefectImgIdxs, out hv_AllDefectImgIdxs, out hv_Dummy0, out hv_Dummy1);
-                HOperatorSet.CountObj(ho_Hv, out hv_len1);
-                HOperatorSet.TupleLength(hv_AllDefectTypes, out hv_len2);
-                HOperatorSet.TupleLength(hv_AllDefectImgIdxs, out hv_len3);
+                HOperatorSet.CountObj(ho_AllResultRegs, out hv_RegionCount);
+                HOperatorSet.TupleLength(hv_AllDefectTypes, out hv_TypeCount);
+                HOperatorSet.TupleLength(hv_AllDefectImgIdxs, out hv_ImgIdxCount);
 
                 // A length mismatch is recorded as -1 but does not stop the analysis. The loops
                 // still run, and the final status check keeps -1 instead of overwriting it with 0.
-                if ((int)(new HTuple(hv_len1.TupleNotEqual(hv_len2)).TupleOr(new HTuple(hv_len2.TupleNotEqual(
-                    hv_len3)))) != 0)
+                if ((int)(new HTuple(hv_RegionCount.TupleNotEqual(hv_TypeCount)).TupleOr(new HTuple(hv_TypeCount.TupleNotEqual(
+                    hv_ImgIdxCount)))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "The lengths of the input vectors are not equal!";
@@ -349,13 +349,13 @@ namespace LFAOIRecipe.Algorithm
                             HTuple DefectType = tmp_r_v[(int)(hv_ItemIndex)].T.Clone();
                             HTuple DefectId = tmp_i_v[(int)(hv_ItemIndex)].T.Clone();
 
-                            ho_TempImage_cp2__edge.Dispose();
+                            ho_TempRegion_cp2__edge.Dispose();
                             using (new HDevDisposeHelper())
                             {
                                 // CopyObj(1, -1) copies every object in the element, so one item
                                 // can add several regions to an output. The previous copy is
                                 // disposed first to avoid leaking it on each pass.
-                                ho_TempImage_cp2__edge = hvec_j_Segment_cp2__edge[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
+                                ho_TempRegion_cp2__edge = hvec_j_Segment_cp2__edge[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
                             }
 
                             // An item with an empty type tuple is dropped entirely. Its region
@@ -367,7 +367,7 @@ namespace LFAOIRecipe.Algorithm
                                 if ((int)(DefectType.TupleEqual(0)) != 0)
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempImage_cp2__edge, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempRegion_cp2__edge, out ExpTmpOutVar_0);
                                     ho_o_NormalRegs.Dispose();
                                     ho_o_NormalRegs = ExpTmpOutVar_0;
                                 }
@@ -381,7 +381,7 @@ namespace LFAOIRecipe.Algorithm
                                     hv_o_DefectImgIdxs = hv_o_DefectImgIdxs.TupleConcat(DefectId);
 
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempImage_cp2__edge, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempRegion_cp2__edge, out ExpTmpOutVar_0);
                                     ho_o_FailRegs.Dispose();
                                     ho_o_FailRegs = ExpTmpOutVar_0;
                                 }
@@ -409,10 +409,10 @@ namespace LFAOIRecipe.Algorithm
                             HTuple DefectType = tmp_r_v[(int)(hv_ItemIndex)].T.Clone();
                             HTuple DefectId = tmp_i_v[(int)(hv_ItemIndex)].T.Clone();
 
-                            ho_TempImage_cp2__weekedge.Dispose();
+                            ho_TempRegion_cp2__weekedge.Dispose();
                             using (new HDevDisposeHelper())
                             {
-                                ho_TempImage_cp2__weekedge = hvec_j_Segment_cp2__weekedge[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
+                                ho_TempRegion_cp2__weekedge = hvec_j_Segment_cp2__weekedge[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
                             }
 
                             if ((int)((new HTuple(DefectType.TupleLength())).TupleGreater(0)) != 0)
@@ -420,7 +420,7 @@ namespace LFAOIRecipe.Algorithm
                                 if ((int)(DefectType.TupleEqual(0)) != 0)
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempImage_cp2__weekedge, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempRegion_cp2__weekedge, out ExpTmpOutVar_0);
                                     ho_o_NormalRegs.Dispose();
                                     ho_o_NormalRegs = ExpTmpOutVar_0;
                                 }
@@ -430,7 +430,7 @@ namespace LFAOIRecipe.Algorithm
                                     hv_o_DefectImgIdxs = hv_o_DefectImgIdxs.TupleConcat(DefectId);
 
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempImage_cp2__weekedge, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempRegion_cp2__weekedge, out ExpTmpOutVar_0);
                                     ho_o_FailRegs.Dispose();
                                     ho_o_FailRegs = ExpTmpOutVar_0;
                                 }
@@ -456,10 +456,10 @@ namespace LFAOIRecipe.Algorithm
                             HTuple DefectType = tmp_r_v[(int)(hv_ItemIndex)].T.Clone();
                             HTuple DefectId = tmp_i_v[(int)(hv_ItemIndex)].T.Clone();
 
-                            ho_TempImage_cp2__small.Dispose();
+                            ho_TempRegion_cp2__small.Dispose();
                             using (new HDevDisposeHelper())
                             {
-                                ho_TempImage_cp2__small = hvec_j_Segment_cp2__small[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
+                                ho_TempRegion_cp2__small = hvec_j_Segment_cp2__small[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
                             }
 
                             if ((int)((new HTuple(DefectType.TupleLength())).TupleGreater(0)) != 0)
@@ -467,7 +467,7 @@ namespace LFAOIRecipe.Algorithm
                                 if ((int)(DefectType.TupleEqual(0)) != 0)
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempImage_cp2__small, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempRegion_cp2__small, out ExpTmpOutVar_0);
                                     ho_o_NormalRegs.Dispose();
                                     ho_o_NormalRegs = ExpTmpOutVar_0;
                                 }
@@ -477,7 +477,7 @@ namespace LFAOIRecipe.Algorithm
                                     hv_o_DefectImgIdxs = hv_o_DefectImgIdxs.TupleConcat(DefectId);
 
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempImage_cp2__small, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempRegion_cp2__small, out ExpTmpOutVar_0);
                                     ho_o_FailRegs.Dispose();
                                     ho_o_FailRegs = ExpTmpOutVar_0;
                                 }
@@ -503,10 +503,10 @@ namespace LFAOIRecipe.Algorithm
                             HTuple DefectType = tmp_r_v[(int)(hv_ItemIndex)].T.Clone();
                             HTuple DefectId = tmp_i_v[(int)(hv_ItemIndex)].T.Clone();
 
-                            ho_TempImage_cp2__unevbg.Dispose();
+                            ho_TempRegion_cp2__unevbg.Dispose();
                             using (new HDevDisposeHelper())
                             {
-                                ho_TempImage_cp2__unevbg = hvec_j_Segment_cp2__unevbg[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
+                                ho_TempRegion_cp2__unevbg = hvec_j_Segment_cp2__unevbg[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
                             }
 
                             if ((int)((new HTuple(DefectType.TupleLength())).TupleGreater(0)) != 0)
@@ -514,7 +514,7 @@ namespace LFAOIRecipe.Algorithm
                                 if ((int)(DefectType.TupleEqual(0)) != 0)
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempImage_cp2__unevbg, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempRegion_cp2__unevbg, out ExpTmpOutVar_0);
                                     ho_o_NormalRegs.Dispose();
                                     ho_o_NormalRegs = ExpTmpOutVar_0;
                                 }
@@ -524,7 +524,7 @@ namespace LFAOIRecipe.Algorithm
                                     hv_o_DefectImgIdxs = hv_o_DefectImgIdxs.TupleConcat(DefectId);
 
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempImage_cp2__unevbg, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempRegion_cp2__unevbg, out ExpTmpOutVar_0);
                                     ho_o_FailRegs.Dispose();
                                     ho_o_FailRegs = ExpTmpOutVar_0;
                                 }
@@ -551,10 +551,10 @@ namespace LFAOIRecipe.Algorithm
                             HTuple DefectType = tmp_r_v[(int)(hv_ItemIndex)].T.Clone();
                             HTuple DefectId = tmp_i_v[(int)(hv_ItemIndex)].T.Clone();
 
-                            ho_TempImage_cp2__belowcorpart.Dispose();
+                            ho_TempRegion_cp2__belowcorpart.Dispose();
                             using (new HDevDisposeHelper())
                             {
-                                ho_TempImage_cp2__belowcorpart = hvec_j_Segment_cp2__belowcorpart[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
+                                ho_TempRegion_cp2__belowcorpart = hvec_j_Segment_cp2__belowcorpart[(int)(hv_ItemIndex)].O.CopyObj(1, -1);
                             }
 
                             if ((int)((new HTuple(DefectType.TupleLength())).TupleGreater(0)) != 0)
@@ -562,7 +562,7 @@ namespace LFAOIRecipe.Algorithm
                                 if ((int)(DefectType.TupleEqual(0)) != 0)
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempImage_cp2__belowcorpart, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_NormalRegs, ho_TempRegion_cp2__belowcorpart, out ExpTmpOutVar_0);
                                     ho_o_NormalRegs.Dispose();
                                     ho_o_NormalRegs = ExpTmpOutVar_0;
                                 }
@@ -572,7 +572,7 @@ namespace LFAOIRecipe.Algorithm
                                     hv_o_DefectImgIdxs = hv_o_DefectImgIdxs.TupleConcat(DefectId);
 
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempImage_cp2__belowcorpart, out ExpTmpOutVar_0);
+                                    HOperatorSet.ConcatObj(ho_o_FailRegs, ho_TempRegion_cp2__belowcorpart, out ExpTmpOutVar_0);
                                     ho_o_FailRegs.Dispose();
                                     ho_o_FailRegs = ExpTmpOutVar_0;
                                 }
@@ -590,12 +590,12 @@ namespace LFAOIRecipe.Algorithm
 
                 // The temporary objects and vectors are released here, but not the outputs, which
                 // belong to the caller.
-                ho_Hv.Dispose();
-                ho_TempImage_cp2__edge.Dispose();
-                ho_TempImage_cp2__weekedge.Dispose();
-                ho_TempImage_cp2__small.Dispose();
-                ho_TempImage_cp2__unevbg.Dispose();
-                ho_TempImage_cp2__belowcorpart.Dispose();
+                ho_AllResultRegs.Dispose();
+                ho_TempRegion_cp2__edge.Dispose();
+                ho_TempRegion_cp2__weekedge.Dispose();
+                ho_TempRegion_cp2__small.Dispose();
+                ho_TempRegion_cp2__unevbg.Dispose();
+                ho_TempRegion_cp2__belowcorpart.Dispose();
                 hvec_j_Segments_in_image.Dispose();
                 hvec_j_Segments_cp2__edge.Dispose();
                 hvec_j_Segments_cp2__weekedge.Dispose();
@@ -612,12 +612,12 @@ namespace LFAOIRecipe.Algorithm
             {
                 // The same temporaries are released before rethrowing, so a HALCON error does not
                 // leak them. The caller does not receive the outputs in this case.
-                ho_Hv.Dispose();
-                ho_TempImage_cp2__edge.Dispose();
-                ho_TempImage_cp2__weekedge.Dispose();
-                ho_TempImage_cp2__small.Dispose();
-                ho_TempImage_cp2__unevbg.Dispose();
-                ho_TempImage_cp2__belowcorpart.Dispose();
+                ho_AllResultRegs.Dispose();
+                ho_TempRegion_cp2__edge.Dispose();
+                ho_TempRegion_cp2__weekedge.Dispose();
+                ho_TempRegion_cp2__small.Dispose();
+                ho_TempRegion_cp2__unevbg.Dispose();
+                ho_TempRegion_cp2__belowcorpart.Dispose();
                 hvec_j_Segments_in_image.Dispose();
                 hvec_j_Segments_cp2__edge.Dispose();
                 hvec_j_Segments_cp2__weekedge.Dispose();
