@@ -47,23 +47,23 @@ namespace LFAOIRecipe.Algorithm
             )
         {
             // Local iconic variables
-            HalconDotNet.HObject ho_EmptyObj, ho_InspectCutReg, ho_IcCutRegions;
-            HalconDotNet.HObject ho_cutReg = null;
+            HalconDotNet.HObject ho_EmptyObj, ho_InspectCutReg, ho_EmptySeedReg;
+            HalconDotNet.HObject ho_BondItemObjs = null;
 
             // Local control variables
-            HObjectVector hvec_Frameobj = new HObjectVector(2);
+            HObjectVector hvec_FrLocFailRegs = new HObjectVector(2);
             HObjectVector hvec_IcComb = new HObjectVector(2);
             HObjectVector hvec_Ic = new HObjectVector(1);
-            HObjectVector hvec_single = new HObjectVector(1);
+            HObjectVector hvec_Epoxy = new HObjectVector(1);
             HObjectVector hvec_epoxy_comb = new HObjectVector(2);
             HObjectVector hvec_Bond = new HObjectVector(1);
-            HObjectVector hvec_bondParts = new HObjectVector(1);
-            HObjectVector hvec_bondRefs = new HObjectVector(1);
+            HObjectVector hvec_BondPads = new HObjectVector(1);
+            HObjectVector hvec_BondRejectPads = new HObjectVector(1);
             HObjectVector hvec_bond_comb = new HObjectVector(2);
             HObjectVector hvec_Wire = new HObjectVector(1);
             HObjectVector hvec_wire_comb = new HObjectVector(2);
             HObjectVector hvec_CutReg = new HObjectVector(1);
-            HObjectVector hvec_Frameobj_temp = new HObjectVector(2);
+            HObjectVector hvec_FrInspFailRegs = new HObjectVector(2);
             HObjectVector hvec_FrameFailRegs = new HObjectVector(2);
             HObjectVector hvec_AroundBall = new HObjectVector(2);
             HObjectVector hvec_Ball = new HObjectVector(1);
@@ -93,13 +93,13 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_IcCombErrCode = null, hv_IcCombErrStr = null;
             HTuple hv_SelectErrCode = null, hv_SelectErrStr = null;
 
-            HTupleVector hvec_FrCompareRow = new HTupleVector(1);
-            HTupleVector hvec_FrCompareCol = new HTupleVector(1);
+            HTupleVector hvec_FrLocPara = new HTupleVector(1);
+            HTupleVector hvec_FrHomMatMod2Img = new HTupleVector(1);
             HTupleVector hvec_FrLocDefectType = new HTupleVector(2);
             HTupleVector hvec_FrLocDefectValue = new HTupleVector(3);
             HTupleVector hvec_FrLocDefectImgIdx = new HTupleVector(2);
             HTupleVector hvec_FrLocRefValue = new HTupleVector(3);
-            HTupleVector hvec_FrDefectNum = new HTupleVector(1);
+            HTupleVector hvec_IcHomMatMod2Img = new HTupleVector(1);
             HTupleVector hvec_IcDefectType = new HTupleVector(2);
             HTupleVector hvec_IcDefectValue = new HTupleVector(4);
             HTupleVector hvec_IcDefectImgIdx = new HTupleVector(2);
@@ -107,7 +107,7 @@ namespace LFAOIRecipe.Algorithm
             HTupleVector hvec_EpoxyDefectType = new HTupleVector(2);
             HTupleVector hvec_EpoxyDefectImgIdx = new HTupleVector(2);
             HTupleVector hvec_EpoxyRefValue = new HTupleVector(4);
-            HTupleVector hvec_BondLocInfo = new HTupleVector(1);
+            HTupleVector hvec_BallType = new HTupleVector(1);
             HTupleVector hvec_BondDefectType = new HTupleVector(2);
             HTupleVector hvec_BondDefectValue = new HTupleVector(4);
             HTupleVector hvec_BondDefectImgIdx = new HTupleVector(2);
@@ -140,8 +140,8 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_Wires);
             HOperatorSet.GenEmptyObj(out ho_EmptyObj);
             HOperatorSet.GenEmptyObj(out ho_InspectCutReg);
-            HOperatorSet.GenEmptyObj(out ho_IcCutRegions);
-            HOperatorSet.GenEmptyObj(out ho_cutReg);
+            HOperatorSet.GenEmptyObj(out ho_EmptySeedReg);
+            HOperatorSet.GenEmptyObj(out ho_BondItemObjs);
 
             hvec_o_FailRegs = new HObjectVector(3);
 
@@ -298,12 +298,12 @@ namespace LFAOIRecipe.Algorithm
 
                 //frame测量
                 hv_FrNum = (HTuple)hv_i_InspectItemNum[0];
-                hvec_Frameobj.Dispose();
+                hvec_FrLocFailRegs.Dispose();
                 // Locating runs first because its compare rows and columns serve as the reference
                 // for the IC, bond, wire and frame size steps.
                 HTV_frames_locate(ho_i_Imgs, ho_i_SearchReg, hvec_i_FrameObjs,
-                    out hvec_Frameobj, hv_FrNum, hvec_i_FrameInspectParas,
-                    out hvec_FrCompareRow, out hvec_FrCompareCol,
+                    out hvec_FrLocFailRegs, hv_FrNum, hvec_i_FrameInspectParas,
+                    out hvec_FrLocPara, out hvec_FrHomMatMod2Img,
                     out hvec_FrLocDefectType, out hvec_FrLocDefectValue,
                     out hvec_FrLocDefectImgIdx, out hvec_FrLocRefValue,
                     out hv_FrErrCode, out hv_FrErrStr);
@@ -313,21 +313,21 @@ namespace LFAOIRecipe.Algorithm
                 hvec_IcComb.Dispose();
                 hvec_Ic.Dispose();
                 // The IC step uses the frame compare rows and columns from the locate step. It
-                // produces hvec_FrDefectNum, which the epoxy, bond and wire steps consume.
+                // produces hvec_IcHomMatMod2Img, which the epoxy, bond and wire steps consume.
                 HTV_ics_inspect(ho_i_Imgs, hvec_i_IcObjs, out hvec_IcComb, out hvec_Ic,
-                    hv_IcNum, hvec_i_InspectItemName, hvec_FrCompareCol, hvec_FrCompareRow,
-                    hvec_i_IcInspectParas, out hvec_FrDefectNum, out hvec_IcDefectType,
+                    hv_IcNum, hvec_i_InspectItemName, hvec_FrHomMatMod2Img, hvec_FrLocPara,
+                    hvec_i_IcInspectParas, out hvec_IcHomMatMod2Img, out hvec_IcDefectType,
                     out hvec_IcDefectValue, out hvec_IcDefectImgIdx, out hvec_IcRefValue,
                     out hv_IcErrCode, out hv_IcErrStr);
 
                 //Epoxy检查
                 hv_EpoxyNum = (HTuple)hv_i_InspectItemNum[2];
-                hvec_single.Dispose();
+                hvec_Epoxy.Dispose();
                 hvec_epoxy_comb.Dispose();
                 // Epoxy results go straight into the output hvec_o_DefectValueEpoxy, replacing the
-                // placeholders built above. hvec_FrDefectNum comes from the IC step, so the IC
+                // placeholders built above. hvec_IcHomMatMod2Img comes from the IC step, so the IC
                 // step must run first.
-                HTV_epoxys_inspect(ho_i_Imgs, hvec_i_EpoxyObjs, out hvec_single, out hvec_epoxy_comb, hv_EpoxyNum, hvec_i_InspectItemName, hvec_FrDefectNum,
+                HTV_epoxys_inspect(ho_i_Imgs, hvec_i_EpoxyObjs, out hvec_Epoxy, out hvec_epoxy_comb, hv_EpoxyNum, hvec_i_InspectItemName, hvec_IcHomMatMod2Img,
                     hvec_i_EpoxyInspectParas, out hvec_EpoxyDefectType,
                     out hvec_o_DefectValueEpoxy, out hvec_EpoxyDefectImgIdx, out hvec_EpoxyRefValue,
                     out hv_EpoxyErrCode, out hv_EpoxyErrStr);
@@ -335,13 +335,13 @@ namespace LFAOIRecipe.Algorithm
                 //Bond检查
                 hv_BondNum = (HTuple)hv_i_InspectItemNum[3];
                 hvec_Bond.Dispose();
-                hvec_bondParts.Dispose();
-                hvec_bondRefs.Dispose();
+                hvec_BondPads.Dispose();
+                hvec_BondRejectPads.Dispose();
                 hvec_bond_comb.Dispose();
-                HTV_bonds_inspect(ho_i_Imgs, hvec_i_BondObjs, out hvec_Bond, out hvec_bondParts,
-                    out hvec_bondRefs, out hvec_bond_comb, hv_BondNum, hvec_i_InspectItemName,
-                    hvec_FrCompareCol, hvec_FrDefectNum, hvec_i_BondInspectParas,
-                    out hvec_BondLocInfo, out hvec_BondDefectType,
+                HTV_bonds_inspect(ho_i_Imgs, hvec_i_BondObjs, out hvec_Bond, out hvec_BondPads,
+                    out hvec_BondRejectPads, out hvec_bond_comb, hv_BondNum, hvec_i_InspectItemName,
+                    hvec_FrHomMatMod2Img, hvec_IcHomMatMod2Img, hvec_i_BondInspectParas,
+                    out hvec_BallType, out hvec_BondDefectType,
                     out hvec_BondDefectValue, out hvec_BondDefectImgIdx,
                     out hvec_BondRefValue, out hv_BondErrCode, out hv_BondErrStr);
 
@@ -349,12 +349,12 @@ namespace LFAOIRecipe.Algorithm
                 hv_WireNum = (HTuple)hv_i_InspectItemNum[4];
                 hvec_Wire.Dispose();
                 hvec_wire_comb.Dispose();
-                // Wire inspection needs hvec_Bond and hvec_BondLocInfo, so it must follow the bond
+                // Wire inspection needs hvec_Bond and hvec_BallType, so it must follow the bond
                 // step. It writes straight into hvec_o_DefectValueWire, replacing the pre-filled
                 // entries.
                 HTV_wires_inspect(ho_i_Imgs, hvec_i_WireObjs, hvec_Bond, out hvec_Wire,
-                    out hvec_wire_comb, hv_WireNum, hvec_i_InspectItemName, hvec_FrCompareCol,
-                    hvec_FrDefectNum, hvec_i_WireInspectParas, hvec_BondLocInfo,
+                    out hvec_wire_comb, hv_WireNum, hvec_i_InspectItemName, hvec_FrHomMatMod2Img,
+                    hvec_IcHomMatMod2Img, hvec_i_WireInspectParas, hvec_BallType,
                     out hvec_WireDefectType, out hvec_o_DefectValueWire,
                     out hvec_WireDefectImgIdx, out hvec_WireRefValue,
                     out hv_WireErrCode, out hv_WireErrStr);
@@ -365,21 +365,21 @@ namespace LFAOIRecipe.Algorithm
                 // The cut region is built from the IC, single epoxy, bond and wire results. That
                 // means all four inspections must finish first. Its outputs feed the frame size
                 // check, the ball check and the IC cut step.
-                HTV_gen_inspect_cutReg(hvec_Ic, hvec_single, hvec_Bond, hvec_Wire,
+                HTV_gen_inspect_cutReg(hvec_Ic, hvec_Epoxy, hvec_Bond, hvec_Wire,
                     out ho_InspectCutReg, out hvec_CutReg, hvec_i_CutRegionParas,
                     out hv_CutErrCode, out hv_CutErrStr);
 
                 //Frame尺寸测量
-                hvec_Frameobj_temp.Dispose();
+                hvec_FrInspFailRegs.Dispose();
                 // This call overwrites hv_FrErrCode and hv_FrErrStr from the locate step. It also
                 // needs ho_InspectCutReg, so it must run after the cut region is built.
-                HTV_frames_inspect(ho_i_Imgs, hvec_i_FrameObjs, ho_InspectCutReg, out hvec_Frameobj_temp,
-                    hv_FrNum, hvec_i_FrameInspectParas, hvec_FrCompareCol, out hvec_FrInspDefectType,
+                HTV_frames_inspect(ho_i_Imgs, hvec_i_FrameObjs, ho_InspectCutReg, out hvec_FrInspFailRegs,
+                    hv_FrNum, hvec_i_FrameInspectParas, hvec_FrHomMatMod2Img, out hvec_FrInspDefectType,
                     out hvec_FrInspDefectValue, out hvec_FrInspDefectImgIdx, out hvec_FrInspRefValue,
                     out hv_FrErrCode, out hv_FrErrStr);
 
-                ho_IcCutRegions.Dispose();
-                HOperatorSet.GenEmptyObj(out ho_IcCutRegions);
+                ho_EmptySeedReg.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_EmptySeedReg);
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
                     // Frame fail regions are a two-level vector (item, object), seeded with an
@@ -389,7 +389,7 @@ namespace LFAOIRecipe.Algorithm
                     0, dh.Add(
                     new HObjectVector(1)).Insert(
                         0, dh.Add(
-                            new HObjectVector(ho_IcCutRegions)))));
+                            new HObjectVector(ho_EmptySeedReg)))));
                 }
                 hvec_FrameDefectType = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple())));
                 hvec_FrameDefectImgIdx = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple())));
@@ -402,7 +402,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     // Each frame item starts its fail region empty, so only the objects chosen
                     // below end up in it.
-                    hvec_FrameFailRegs[hv_Index][0] = new HObjectVector(ho_IcCutRegions.CopyObj(1, -1));
+                    hvec_FrameFailRegs[hv_Index][0] = new HObjectVector(ho_EmptySeedReg.CopyObj(1, -1));
                     hvec_FrameDefectType[hv_Index][0] = new HTupleVector(hvec_FrLocDefectType[hv_Index][0].T.TupleConcat(hvec_FrInspDefectType[hv_Index][0].T));
                     hvec_FrameDefectImgIdx[hv_Index][0] = new HTupleVector(hvec_FrLocDefectImgIdx[hv_Index][0].T.TupleConcat(hvec_FrInspDefectImgIdx[hv_Index][0].T));
                     HOperatorSet.TupleLength(hvec_FrameDefectType[hv_Index][0].T, out hv_Length);
@@ -422,7 +422,7 @@ namespace LFAOIRecipe.Algorithm
                         using (HDevDisposeHelper dh = new HDevDisposeHelper())
                         {
                             HObject ho_Concat;
-                            HOperatorSet.ConcatObj(hvec_FrameFailRegs[hv_Index][0].O, hvec_Frameobj_temp[hv_Index][0].O, out ho_Concat);
+                            HOperatorSet.ConcatObj(hvec_FrameFailRegs[hv_Index][0].O, hvec_FrInspFailRegs[hv_Index][0].O, out ho_Concat);
                             hvec_FrameFailRegs[hv_Index][0].O = ho_Concat;
                             ho_Concat.Dispose();
                         }
@@ -434,14 +434,14 @@ namespace LFAOIRecipe.Algorithm
                         using (HDevDisposeHelper dh = new HDevDisposeHelper())
                         {
                             HObject ho_Concat;
-                            HOperatorSet.ConcatObj(hvec_FrameFailRegs[hv_Index][0].O, hvec_Frameobj[hv_Index][0].O, out ho_Concat);
+                            HOperatorSet.ConcatObj(hvec_FrameFailRegs[hv_Index][0].O, hvec_FrLocFailRegs[hv_Index][0].O, out ho_Concat);
                             hvec_FrameFailRegs[hv_Index][0].O = ho_Concat;
                             ho_Concat.Dispose();
                         }
                         using (HDevDisposeHelper dh = new HDevDisposeHelper())
                         {
                             HObject ho_Concat;
-                            HOperatorSet.ConcatObj(hvec_FrameFailRegs[hv_Index][0].O, hvec_Frameobj_temp[hv_Index][0].O, out ho_Concat);
+                            HOperatorSet.ConcatObj(hvec_FrameFailRegs[hv_Index][0].O, hvec_FrInspFailRegs[hv_Index][0].O, out ho_Concat);
                             hvec_FrameFailRegs[hv_Index][0].O = ho_Concat;
                             ho_Concat.Dispose();
                         }
@@ -470,15 +470,15 @@ namespace LFAOIRecipe.Algorithm
                     // inspection. This step writes hvec_o_DefectValueBond directly, replacing the
                     // placeholders built earlier. The plain bond values reach it only through
                     // hvec_BondDefectValue.
-                    HTV_aroundBalls_inspect(ho_i_Imgs, hvec_Bond, hvec_Wire, hvec_bondParts, hvec_bondRefs,
+                    HTV_aroundBalls_inspect(ho_i_Imgs, hvec_Bond, hvec_Wire, hvec_BondPads, hvec_BondRejectPads,
                         hvec_CutReg[3].O, out hvec_AroundBall, out hvec_Ball, out hvec_BallArea,
                         hv_BallNum, hvec_i_AroundBallParas, hvec_BondDefectValue, out hvec_BallDefectType,
                         out hvec_o_DefectValueBond, out hvec_BallDefectImgIdx, out hvec_BallRefValue,
                         out hv_BallErrCode, out hv_BallErrStr);
                 }
 
-                ho_IcCutRegions.Dispose();
-                HOperatorSet.GenEmptyObj(out ho_IcCutRegions);
+                ho_EmptySeedReg.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_EmptySeedReg);
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
                     // Bond fail regions use the same item-by-object layout, indexed by bond item
@@ -488,7 +488,7 @@ namespace LFAOIRecipe.Algorithm
                     0, dh.Add(
                     new HObjectVector(1)).Insert(
                         0, dh.Add(
-                            new HObjectVector(ho_IcCutRegions)))));
+                            new HObjectVector(ho_EmptySeedReg)))));
                 }
                 hvec_BondBallDefectType = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple())));
                 hvec_BondBallDefectImgIdx = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple())));
@@ -499,14 +499,14 @@ namespace LFAOIRecipe.Algorithm
                                 0, new HTupleVector(new HTuple())))));
                 for (hv_Index = 0; (int)hv_Index <= (int)(hv_BallNum - 1); hv_Index = (int)hv_Index + 1)
                 {
-                    ho_cutReg.Dispose();
+                    ho_BondItemObjs.Dispose();
                     using (HDevDisposeHelper dh = new HDevDisposeHelper())
                     {
                         // CopyObj(1, -1) copies every object of the bond item. It is only used
                         // here to count them.
-                        ho_cutReg = hvec_Bond[hv_Index].O.CopyObj(1, -1);
+                        ho_BondItemObjs = hvec_Bond[hv_Index].O.CopyObj(1, -1);
                     }
-                    HOperatorSet.CountObj(ho_cutReg, out hv_ObjNumber);
+                    HOperatorSet.CountObj(ho_BondItemObjs, out hv_ObjNumber);
                     // Each object inside one bond item gets its own slot in type, image index,
                     // reference value and fail region. Slots are indexed by the object's position
                     // in hvec_Bond. A bond item with zero objects adds no slots.
@@ -514,7 +514,7 @@ namespace LFAOIRecipe.Algorithm
                     {
                         // Each slot starts from an empty region, so the concatenations below never
                         // append to a region left from another item.
-                        hvec_BondFailRegs[hv_Index][hv_ObjIndex] = new HObjectVector(ho_IcCutRegions.CopyObj(1, -1));
+                        hvec_BondFailRegs[hv_Index][hv_ObjIndex] = new HObjectVector(ho_EmptySeedReg.CopyObj(1, -1));
                         hvec_BondBallDefectType[hv_Index][hv_ObjIndex] = new HTupleVector(hvec_BondDefectType[hv_Index][hv_ObjIndex].T.TupleConcat(hvec_BallDefectType[hv_Index][hv_ObjIndex].T));
                         hvec_BondBallDefectImgIdx[hv_Index][hv_ObjIndex] = new HTupleVector(hvec_BondDefectImgIdx[hv_Index][hv_ObjIndex].T.TupleConcat(hvec_BallDefectImgIdx[hv_Index][hv_ObjIndex].T));
                         HOperatorSet.TupleLength(hvec_BondBallDefectType[hv_Index][hv_ObjIndex].T, out hv_Length);
@@ -604,21 +604,21 @@ namespace LFAOIRecipe.Algorithm
 
                 ho_EmptyObj.Dispose();
                 ho_InspectCutReg.Dispose();
-                ho_IcCutRegions.Dispose();
-                ho_cutReg.Dispose();
-                hvec_Frameobj.Dispose();
+                ho_EmptySeedReg.Dispose();
+                ho_BondItemObjs.Dispose();
+                hvec_FrLocFailRegs.Dispose();
                 hvec_IcComb.Dispose();
                 hvec_Ic.Dispose();
-                hvec_single.Dispose();
+                hvec_Epoxy.Dispose();
                 hvec_epoxy_comb.Dispose();
                 hvec_Bond.Dispose();
-                hvec_bondParts.Dispose();
-                hvec_bondRefs.Dispose();
+                hvec_BondPads.Dispose();
+                hvec_BondRejectPads.Dispose();
                 hvec_bond_comb.Dispose();
                 hvec_Wire.Dispose();
                 hvec_wire_comb.Dispose();
                 hvec_CutReg.Dispose();
-                hvec_Frameobj_temp.Dispose();
+                hvec_FrInspFailRegs.Dispose();
                 hvec_FrameFailRegs.Dispose();
                 hvec_AroundBall.Dispose();
                 hvec_Ball.Dispose();
@@ -632,21 +632,21 @@ namespace LFAOIRecipe.Algorithm
             {
                 ho_EmptyObj.Dispose();
                 ho_InspectCutReg.Dispose();
-                ho_IcCutRegions.Dispose();
-                ho_cutReg.Dispose();
-                hvec_Frameobj.Dispose();
+                ho_EmptySeedReg.Dispose();
+                ho_BondItemObjs.Dispose();
+                hvec_FrLocFailRegs.Dispose();
                 hvec_IcComb.Dispose();
                 hvec_Ic.Dispose();
-                hvec_single.Dispose();
+                hvec_Epoxy.Dispose();
                 hvec_epoxy_comb.Dispose();
                 hvec_Bond.Dispose();
-                hvec_bondParts.Dispose();
-                hvec_bondRefs.Dispose();
+                hvec_BondPads.Dispose();
+                hvec_BondRejectPads.Dispose();
                 hvec_bond_comb.Dispose();
                 hvec_Wire.Dispose();
                 hvec_wire_comb.Dispose();
                 hvec_CutReg.Dispose();
-                hvec_Frameobj_temp.Dispose();
+                hvec_FrInspFailRegs.Dispose();
                 hvec_FrameFailRegs.Dispose();
                 hvec_AroundBall.Dispose();
                 hvec_Ball.Dispose();
