@@ -299,8 +299,8 @@ namespace LFAOIRecipe.Algorithm
                 //frame测量
                 hv_FrNum = (HTuple)hv_i_InspectItemNum[0];
                 hvec_FrLocFailRegs.Dispose();
-                // Locating runs first because its compare rows and columns serve as the reference
-                // for the IC, bond, wire and frame size steps.
+                // Locating runs first because its locate parameters and model-to-image matrices
+                // serve as the reference for the IC, bond, wire and frame size steps.
                 HTV_frames_locate(ho_i_Imgs, ho_i_SearchReg, hvec_i_FrameObjs,
                     out hvec_FrLocFailRegs, hv_FrNum, hvec_i_FrameInspectParas,
                     out hvec_FrLocPara, out hvec_FrHomMatMod2Img,
@@ -312,7 +312,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_IcNum = (HTuple)hv_i_InspectItemNum[1];
                 hvec_IcComb.Dispose();
                 hvec_Ic.Dispose();
-                // The IC step uses the frame compare rows and columns from the locate step. It
+                // The IC step uses the frame locate parameters and matrices from the locate step. It
                 // produces hvec_IcHomMatMod2Img, which the epoxy, bond and wire steps consume.
                 HTV_ics_inspect(ho_i_Imgs, hvec_i_IcObjs, out hvec_IcComb, out hvec_Ic,
                     hv_IcNum, hvec_i_InspectItemName, hvec_FrHomMatMod2Img, hvec_FrLocPara,
@@ -362,7 +362,7 @@ namespace LFAOIRecipe.Algorithm
                 //cut region 可调 
                 ho_InspectCutReg.Dispose();
                 hvec_CutReg.Dispose();
-                // The cut region is built from the IC, single epoxy, bond and wire results. That
+                // The cut region is built from the IC, epoxy, bond and wire results. That
                 // means all four inspections must finish first. Its outputs feed the frame size
                 // check, the ball check and the IC cut step.
                 HTV_gen_inspect_cutReg(hvec_Ic, hvec_Epoxy, hvec_Bond, hvec_Wire,
@@ -466,7 +466,7 @@ namespace LFAOIRecipe.Algorithm
                     hvec_AroundBall.Dispose();
                     hvec_Ball.Dispose();
                     hvec_BallArea.Dispose();
-                    // Element 3 of the cut region vector is passed as the area for the ball
+                    // Element 3 of the cut region vector is passed as the reject region of the ball
                     // inspection. This step writes hvec_o_DefectValueBond directly, replacing the
                     // placeholders built earlier. The plain bond values reach it only through
                     // hvec_BondDefectValue.
