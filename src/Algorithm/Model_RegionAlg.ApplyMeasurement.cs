@@ -22,14 +22,14 @@ namespace LFAOIRecipe.Algorithm
         {
 
             // Local iconic variables 
-            HObject ho_Roi, ho_ImageReduced, ho_Cross = null;
+            HObject ho_Roi, ho_ImageReduced, ho_EmptyReg = null;
             HObject ho_MeasureReg = null;
 
             // Local control variables 
             HTuple hv_Len = null;
             HTuple hv_SrcPara = new HTuple(), hv_CopyHandle = null;
-            HTuple hv_CountSum = null;
-            HTuple hv_j = null, hv_Indices = null, hv_k = null;
+            HTuple hv_NumAboveMax = null;
+            HTuple hv_AboveMax = null, hv_BelowMin = null, hv_NumBelowMin = null;
             HTuple hv_Sx = null, hv_Sy = null, hv_Phi = null;
             HTuple hv_Theta = null, hv_Tx = null, hv_Ty = null;
             HTuple hv_MeasureFlag = null, hv_MeasureResults = null;
@@ -49,7 +49,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_MeasureContour);
             HOperatorSet.GenEmptyObj(out ho_Roi);
             HOperatorSet.GenEmptyObj(out ho_ImageReduced);
-            HOperatorSet.GenEmptyObj(out ho_Cross);
+            HOperatorSet.GenEmptyObj(out ho_EmptyReg);
             HOperatorSet.GenEmptyObj(out ho_MeasureReg);
             try
             {
@@ -75,7 +75,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrStr = "input image is null";
                     ho_Roi.Dispose();
                     ho_ImageReduced.Dispose();
-                    ho_Cross.Dispose();
+                    ho_EmptyReg.Dispose();
                     ho_MeasureReg.Dispose();
 
                     return;
@@ -89,7 +89,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrStr = "inspect region is empty";
                     ho_Roi.Dispose();
                     ho_ImageReduced.Dispose();
-                    ho_Cross.Dispose();
+                    ho_EmptyReg.Dispose();
                     ho_MeasureReg.Dispose();
 
                     return;
@@ -102,7 +102,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrStr = "para i_MetrologyHandle is illegal";
                     ho_Roi.Dispose();
                     ho_ImageReduced.Dispose();
-                    ho_Cross.Dispose();
+                    ho_EmptyReg.Dispose();
                     ho_MeasureReg.Dispose();
 
                     return;
@@ -116,7 +116,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrStr = "para i_HomMatMod2Img is illegal";
                     ho_Roi.Dispose();
                     ho_ImageReduced.Dispose();
-                    ho_Cross.Dispose();
+                    ho_EmptyReg.Dispose();
                     ho_MeasureReg.Dispose();
 
                     return;
@@ -124,18 +124,18 @@ namespace LFAOIRecipe.Algorithm
                 // Every element of the measure type tuple must lie in 1..4. Each comparison yields
                 // 0 or 1 per element, so any sum above 0 rejects the call. For example, types [1,
                 // 5] give a sum of 1 and are rejected.
-                HOperatorSet.TupleGreaterElem(hv_i_MeasureType, 4, out hv_j);
-                HOperatorSet.TupleLessElem(hv_i_MeasureType, 1, out hv_Indices);
-                hv_CountSum = hv_j.TupleSum();
-                hv_k = hv_Indices.TupleSum();
-                if ((int)(new HTuple(hv_CountSum.TupleGreater(0))).TupleOr(new HTuple(hv_k.TupleGreater(
+                HOperatorSet.TupleGreaterElem(hv_i_MeasureType, 4, out hv_AboveMax);
+                HOperatorSet.TupleLessElem(hv_i_MeasureType, 1, out hv_BelowMin);
+                hv_NumAboveMax = hv_AboveMax.TupleSum();
+                hv_NumBelowMin = hv_BelowMin.TupleSum();
+                if ((int)(new HTuple(hv_NumAboveMax.TupleGreater(0))).TupleOr(new HTuple(hv_NumBelowMin.TupleGreater(
                     0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "measure tools unsupport!";
                     ho_Roi.Dispose();
                     ho_ImageReduced.Dispose();
-                    ho_Cross.Dispose();
+                    ho_EmptyReg.Dispose();
                     ho_MeasureReg.Dispose();
 
                     return;
@@ -254,8 +254,8 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.ClearMetrologyModel(hv_TempHandle);
                     }
                 }
-                ho_Cross.Dispose();
-                HOperatorSet.GenEmptyRegion(out ho_Cross);
+                ho_EmptyReg.Dispose();
+                HOperatorSet.GenEmptyRegion(out ho_EmptyReg);
                 // All result parameters of every object in the model are read at once. The length
                 // checks below decide whether a shape was found.
                 HOperatorSet.GetMetrologyObjectResult(hv_CopyHandle, "all", "all", "result_type",
@@ -276,7 +276,7 @@ namespace LFAOIRecipe.Algorithm
                             hv_MeasureResults[2] = -1;
                             hv_MeasureResults[3] = -1;
                             ho_MeasureReg.Dispose();
-                            ho_MeasureReg = ho_Cross.CopyObj(1, -1);
+                            ho_MeasureReg = ho_EmptyReg.CopyObj(1, -1);
 
                         }
                         else
@@ -305,7 +305,7 @@ namespace LFAOIRecipe.Algorithm
                             hv_MeasureResults[3] = -1;
                             hv_MeasureResults[4] = -1;
                             ho_MeasureReg.Dispose();
-                            ho_MeasureReg = ho_Cross.CopyObj(1, -1);
+                            ho_MeasureReg = ho_EmptyReg.CopyObj(1, -1);
                         }
                         else
                         {
@@ -332,7 +332,7 @@ namespace LFAOIRecipe.Algorithm
                             hv_MeasureResults[1] = -1;
                             hv_MeasureResults[2] = -1;
                             ho_MeasureReg.Dispose();
-                            ho_MeasureReg = ho_Cross.CopyObj(1, -1);
+                            ho_MeasureReg = ho_EmptyReg.CopyObj(1, -1);
                         }
                         else
                         {
@@ -392,7 +392,7 @@ namespace LFAOIRecipe.Algorithm
                             hv_MeasureResults[3] = -1;
                             hv_MeasureResults[4] = -1;
                             ho_MeasureReg.Dispose();
-                            ho_MeasureReg = ho_Cross.CopyObj(1, -1);
+                            ho_MeasureReg = ho_EmptyReg.CopyObj(1, -1);
                         }
                         else
                         {
@@ -419,7 +419,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrStr = " failed to one bond measure!";
                     ho_Roi.Dispose();
                     ho_ImageReduced.Dispose();
-                    ho_Cross.Dispose();
+                    ho_EmptyReg.Dispose();
                     ho_MeasureReg.Dispose();
 
                     return;
@@ -433,7 +433,7 @@ namespace LFAOIRecipe.Algorithm
 
                 ho_Roi.Dispose();
                 ho_ImageReduced.Dispose();
-                ho_Cross.Dispose();
+                ho_EmptyReg.Dispose();
                 ho_MeasureReg.Dispose();
 
                 return;
@@ -444,7 +444,7 @@ namespace LFAOIRecipe.Algorithm
                 // contour is not disposed here.
                 ho_Roi.Dispose();
                 ho_ImageReduced.Dispose();
-                ho_Cross.Dispose();
+                ho_EmptyReg.Dispose();
                 ho_MeasureReg.Dispose();
 
 
