@@ -26,28 +26,28 @@ namespace LFAOIRecipe.Algorithm
 
             HObject ho_BondContoursItem, ho_DefectRegion;
 
-            HObject ho_TailRegionExpansion, ho_DefectRegionReject;
-            HObject ho_DefectRegionReject1, ho_DefectRegionReject2;
-            HObject ho_DomainForThreshold, ho_DefectRegionExpand, ho_SurfaceBlob;
+            HObject ho_BallExpansion, ho_TailRegDilated;
+            HObject ho_PadItem, ho_PadMinusRejects;
+            HObject ho_DomainForThreshold, ho_InspectRing, ho_SurfaceBlob;
             HObject ho_DefectRegionU, ho_EmptyObj;
             // Local control variables 
 
             HTuple hv_AreaBond = null, hv_RowBond = null, hv_ColumnBond = null;
-            HTuple hv_ret1 = null, hv_ret2 = null, hv_AreaCenter_Row = new HTuple();
+            HTuple hv_ThreshErrCode = null, hv_ThreshErrStr = null, hv_AreaCenter_Row = new HTuple();
             HTuple hv_AreaCenter_Column = new HTuple(), hv_AreaCenter_Area = new HTuple();
             HTuple hv_BondNum = null, hv_PadNum = null, hv_Index_Ball = null;
             HTuple hv_Index = new HTuple(), hv_ErrCode1 = new HTuple();
             HTuple hv_ErrStr1 = new HTuple(), hv_DefectNum = new HTuple();
-            HTuple hv_Index3 = new HTuple(), hv_DefectValue_Temp = new HTuple();
+            HTuple hv_Index3 = new HTuple(), hv_DefectType_Temp = new HTuple();
             HTuple hv_Sum = new HTuple(), hv_Sum_Temp = new HTuple();
             HOperatorSet.GenEmptyObj(out ho_BondContoursItem);
             HOperatorSet.GenEmptyObj(out ho_DefectRegion);
-            HOperatorSet.GenEmptyObj(out ho_TailRegionExpansion);
-            HOperatorSet.GenEmptyObj(out ho_DefectRegionReject);
-            HOperatorSet.GenEmptyObj(out ho_DefectRegionReject1);
-            HOperatorSet.GenEmptyObj(out ho_DefectRegionReject2);
+            HOperatorSet.GenEmptyObj(out ho_BallExpansion);
+            HOperatorSet.GenEmptyObj(out ho_TailRegDilated);
+            HOperatorSet.GenEmptyObj(out ho_PadItem);
+            HOperatorSet.GenEmptyObj(out ho_PadMinusRejects);
             HOperatorSet.GenEmptyObj(out ho_DomainForThreshold);
-            HOperatorSet.GenEmptyObj(out ho_DefectRegionExpand);
+            HOperatorSet.GenEmptyObj(out ho_InspectRing);
             HOperatorSet.GenEmptyObj(out ho_SurfaceBlob);
             HOperatorSet.GenEmptyObj(out ho_DefectRegionU);
             HOperatorSet.GenEmptyObj(out ho_EmptyObj);
@@ -115,40 +115,40 @@ namespace LFAOIRecipe.Algorithm
                         // checked any further.
                         if ((int)(hv_AreaBond.TupleNotEqual(0)) != 0)
                         {
-                            ho_TailRegionExpansion.Dispose();
+                            ho_BallExpansion.Dispose();
                             //用于计算Model_RegionAlg检测区域,膨胀时需要考虑tailing区域，防止tailing区域比球外扩
-                            HOperatorSet.DilationCircle(ho_BondContoursItem, out ho_TailRegionExpansion,
+                            HOperatorSet.DilationCircle(ho_BondContoursItem, out ho_BallExpansion,
                                 hv_i_ballDilationSize);
-                            ho_DefectRegionReject.Dispose();
+                            ho_TailRegDilated.Dispose();
                             //选择的limit比threshold略高，所以在比较的时候，略微把膨胀的tail区域缩小了一下
-                            HOperatorSet.DilationCircle(ho_i_TailReg, out ho_DefectRegionReject, 0.5);
-                            ho_DefectRegionReject1.Dispose();
-                            HOperatorSet.SelectObj(ho_i_PadContours, out ho_DefectRegionReject1, hv_Index + 1);
-                            ho_DefectRegionReject2.Dispose();
+                            HOperatorSet.DilationCircle(ho_i_TailReg, out ho_TailRegDilated, 0.5);
+                            ho_PadItem.Dispose();
+                            HOperatorSet.SelectObj(ho_i_PadContours, out ho_PadItem, hv_Index + 1);
+                            ho_PadMinusRejects.Dispose();
                             // The inspected area is the pad minus the tail, minus the reject
                             // region, minus the dilated ball. What remains is the ring around the
                             // ball, for example a 3-pixel dilation excludes everything within 3
                             // pixels of the ball contour.
-                            HOperatorSet.Difference(ho_DefectRegionReject1, ho_DefectRegionReject, out ho_DefectRegionReject2);
+                            HOperatorSet.Difference(ho_PadItem, ho_TailRegDilated, out ho_PadMinusRejects);
                             {
                                 HObject ExpTmpOutVar_0;
-                                HOperatorSet.Difference(ho_DefectRegionReject2, ho_i_RejectReg, out ExpTmpOutVar_0);
-                                ho_DefectRegionReject2.Dispose();
-                                ho_DefectRegionReject2 = ExpTmpOutVar_0;
+                                HOperatorSet.Difference(ho_PadMinusRejects, ho_i_RejectReg, out ExpTmpOutVar_0);
+                                ho_PadMinusRejects.Dispose();
+                                ho_PadMinusRejects = ExpTmpOutVar_0;
                             }
-                            ho_DefectRegionExpand.Dispose();
-                            HOperatorSet.Difference(ho_DefectRegionReject2, ho_TailRegionExpansion, out ho_DefectRegionExpand);
+                            ho_InspectRing.Dispose();
+                            HOperatorSet.Difference(ho_PadMinusRejects, ho_BallExpansion, out ho_InspectRing);
                             ho_DomainForThreshold.Dispose();
                             //对检测区域进行范围的定义
-                            HOperatorSet.ReduceDomain(ho_i_Image, ho_DefectRegionExpand, out ho_DomainForThreshold);
+                            HOperatorSet.ReduceDomain(ho_i_Image, ho_InspectRing, out ho_DomainForThreshold);
                             ho_SurfaceBlob.Dispose();
                             //在检测区域进行Adaptive_Threshold 并求取阈值
                             HTV_Adaptive_Threshold_Opt(ho_DomainForThreshold, out ho_SurfaceBlob, hv_i_AdaptiveMethod,
-                                hv_i_BlockSize, hv_i_Contrast, hv_i_LightOrDark, out hv_ret1, out hv_ret2);
+                                hv_i_BlockSize, hv_i_Contrast, hv_i_LightOrDark, out hv_ThreshErrCode, out hv_ThreshErrStr);
 
-                            // hv_ret1 equal to 0 means the threshold succeeded. Any other value
-                            // aborts the whole call with hv_ret2 appended to the message.
-                            if ((int)(hv_ret1.TupleEqual(0)) != 0)
+                            // hv_ThreshErrCode equal to 0 means the threshold succeeded. Any other value
+                            // aborts the whole call with hv_ThreshErrStr appended to the message.
+                            if ((int)(hv_ThreshErrCode.TupleEqual(0)) != 0)
                             {
                                 ho_DefectRegion.Dispose();
                                 // Resets the input region for the blob extraction so that blobs
@@ -157,7 +157,7 @@ namespace LFAOIRecipe.Algorithm
                                 //对检测区域进行Blob_Extract
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HTV_BLOB_Extract(ho_SurfaceBlob, ho_DefectRegionExpand, ho_DefectRegion,
+                                    HTV_BLOB_Extract(ho_SurfaceBlob, ho_InspectRing, ho_DefectRegion,
                                         out ExpTmpOutVar_0, hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth,
                                         hv_i_MinArea, hv_i_SelOperation, out hv_ErrCode1, out hv_ErrStr1);
                                     ho_DefectRegion.Dispose();
@@ -214,7 +214,7 @@ namespace LFAOIRecipe.Algorithm
                             else
                             {
                                 hv_o_ErrCode = -1;
-                                hv_o_ErrStr = ("Fail to Surface threshold" + hv_ret2);
+                                hv_o_ErrStr = ("Fail to Surface threshold" + hv_ThreshErrStr);
                                 return;
                             }
                         }
@@ -243,8 +243,8 @@ namespace LFAOIRecipe.Algorithm
                 HTuple step_val103 = 1;
                 for (hv_Index3 = 0; hv_Index3.Continue(end_val103, step_val103); hv_Index3 = hv_Index3.TupleAdd(step_val103))
                 {
-                    hv_DefectValue_Temp = hvec_o_DefectType[hv_Index3].T.Clone();
-                    HOperatorSet.TupleSum(hv_DefectValue_Temp, out hv_Sum_Temp);
+                    hv_DefectType_Temp = hvec_o_DefectType[hv_Index3].T.Clone();
+                    HOperatorSet.TupleSum(hv_DefectType_Temp, out hv_Sum_Temp);
                     hv_Sum = hv_Sum + hv_Sum_Temp;
                 }
                 if ((int)(hv_Sum.TupleGreater(0)) != 0)
@@ -266,12 +266,12 @@ namespace LFAOIRecipe.Algorithm
                 // with CopyObj, so they remain valid after this cleanup.
                 ho_BondContoursItem.Dispose();
                 ho_DefectRegion.Dispose();
-                ho_TailRegionExpansion.Dispose();
-                ho_DefectRegionReject.Dispose();
-                ho_DefectRegionReject1.Dispose();
-                ho_DefectRegionReject2.Dispose();
+                ho_BallExpansion.Dispose();
+                ho_TailRegDilated.Dispose();
+                ho_PadItem.Dispose();
+                ho_PadMinusRejects.Dispose();
                 ho_DomainForThreshold.Dispose();
-                ho_DefectRegionExpand.Dispose();
+                ho_InspectRing.Dispose();
                 ho_SurfaceBlob.Dispose();
                 ho_DefectRegionU.Dispose();
                 ho_EmptyObj.Dispose();
