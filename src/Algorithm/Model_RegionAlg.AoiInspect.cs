@@ -273,7 +273,7 @@ public partial class Model_RegionAlg
              // The group count comes from the group vector and is the same for every die. It is
              // also passed to the reduction step, which relies on every die having the same number
              // of groups.
-             hv_NumGroupReg = new HalconDotNet.HTuple(((HalconDotNet.HVector)hvec_i_DieGroupRegs).Length);
+             hv_NumGroupReg = new HalconDotNet.HTuple(hvec_i_DieGroupRegs.Length);
          }
 
          using (HalconDotNet.HDevDisposeHelper dh = new HalconDotNet.HDevDisposeHelper())

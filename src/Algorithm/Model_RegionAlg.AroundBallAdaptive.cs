@@ -239,7 +239,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_Sum = 0;
                 // Sums the defect types of all slots. Empty slots contribute 0, so only a slot
                 // that recorded a defect can push the total above 0.
-                HTuple end_val103 = new HTuple(((HTupleVector)hvec_o_DefectType).Length) - 1;
+                HTuple end_val103 = new HTuple(hvec_o_DefectType.Length) - 1;
                 HTuple step_val103 = 1;
                 for (hv_Index3 = 0; hv_Index3.Continue(end_val103, step_val103); hv_Index3 = hv_Index3.TupleAdd(step_val103))
                 {
