@@ -23,31 +23,31 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_Rectangle, ho_R_Foregin;
-            HObject ho_R, ho_R1, ho_R1PlusTail = null, ho_R2 = null, ho_R3 = null;
+            HObject ho_Rectangle, ho_EmptyFailReg;
+            HObject ho_Pad, ho_BallDilated, ho_TailDilated = null, ho_R2 = null, ho_R3 = null;
             HObject ho_R4 = null, ho_Image_Reduced = null, ho_RegionSelect = null;
             HObject ho_RegionOR = null, ho_EmptyObj = null, ho_RegionBlob = null;
             HObject ho_RegionUnion = null;
 
             // Local control variables 
 
-            HTuple hv_NumCnt = new HTuple(), hv_I = new HTuple();
+            HTuple hv_PadNum = new HTuple(), hv_I = new HTuple();
             HTuple hv_BallNum = new HTuple(), hv_Area = new HTuple();
             HTuple hv_Row = new HTuple(), hv_Column = new HTuple();
             HTuple hv_ErrCode = new HTuple(), hv_ExceptionText = new HTuple();
             HTuple hv_BlobErrCode = new HTuple(), hv_BlobExceptionText = new HTuple();
             HTuple hv_DefectNum = new HTuple(), hv_Area1 = new HTuple();
             HTuple hv_Row1 = new HTuple(), hv_Column1 = new HTuple();
-            HTuple hv_NumSum = new HTuple(), hv_DefectType1_LineNum = new HTuple();
+            HTuple hv_NumSum = new HTuple(), hv_DefectTypeOfSlot = new HTuple();
             HTuple hv_Sum = new HTuple();
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_Rectangle);
-            HOperatorSet.GenEmptyObj(out ho_R_Foregin);
+            HOperatorSet.GenEmptyObj(out ho_EmptyFailReg);
             HOperatorSet.GenEmptyObj(out ho_RegionSelect);
-            HOperatorSet.GenEmptyObj(out ho_R);
-            HOperatorSet.GenEmptyObj(out ho_R1);
-            HOperatorSet.GenEmptyObj(out ho_R1PlusTail);
+            HOperatorSet.GenEmptyObj(out ho_Pad);
+            HOperatorSet.GenEmptyObj(out ho_BallDilated);
+            HOperatorSet.GenEmptyObj(out ho_TailDilated);
             HOperatorSet.GenEmptyObj(out ho_R2);
             HOperatorSet.GenEmptyObj(out ho_R3);
             HOperatorSet.GenEmptyObj(out ho_R4);
@@ -61,14 +61,14 @@ namespace LFAOIRecipe.Algorithm
             {
                 ho_Rectangle.Dispose();
                 HOperatorSet.GenEmptyRegion(out ho_Rectangle);
-                ho_R_Foregin.Dispose();
-                HOperatorSet.GenEmptyObj(out ho_R_Foregin);
+                ho_EmptyFailReg.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_EmptyFailReg);
                 //区域list，2维 1个 0个
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
                     // Outer vector with one inner vector holding an empty object, so slot 0 exists
                     // before the loop fills the rest.
-                    hvec_o_FailReg = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_R_Foregin))));
+                    hvec_o_FailReg = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_EmptyFailReg))));
                 }
 
                 //记录缺陷类型的tuple，和hvec_o_FailReg同一个层级
@@ -82,20 +82,20 @@ namespace LFAOIRecipe.Algorithm
                 {
                     // Every slot starts out as an empty region with empty type and index tuples,
                     // so pads that are skipped or clean still contribute a 0 to the final sum.
-                    hvec_o_FailReg[hv_I] = new HObjectVector(ho_R_Foregin.CopyObj(1, -1));
+                    hvec_o_FailReg[hv_I] = new HObjectVector(ho_EmptyFailReg.CopyObj(1, -1));
                     hvec_o_DefectType[hv_I] = new HTupleVector(new HTuple());
                     hvec_o_DefectImgIdx[hv_I] = new HTupleVector(new HTuple());
                 }
                 //***********正式开始********************
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "initializing";
-                HOperatorSet.CountObj(ho_i_PadContours, out hv_NumCnt);
+                HOperatorSet.CountObj(ho_i_PadContours, out hv_PadNum);
                 HOperatorSet.CountObj(ho_i_BondContours, out hv_BallNum);
                 // A count mismatch returns -1 before any pad is inspected, so every output keeps
                 // its empty initial state.
-                if ((int)(new HTuple(hv_BallNum.TupleEqual(hv_NumCnt))) != 0)
+                if ((int)(new HTuple(hv_BallNum.TupleEqual(hv_PadNum))) != 0)
                 {
-                    for (hv_I = 1; (int)hv_I <= (int)(hv_NumCnt); hv_I = (int)hv_I + 1)
+                    for (hv_I = 1; (int)hv_I <= (int)(hv_PadNum); hv_I = (int)hv_I + 1)
                     {
                         ho_RegionSelect.Dispose();
                         HOperatorSet.SelectObj(ho_i_BondContours, out ho_RegionSelect, hv_I);
@@ -104,27 +104,27 @@ namespace LFAOIRecipe.Algorithm
                         // as no defect, with zero measurements, instead of being inspected.
                         if ((int)(new HTuple(hv_Area.TupleNotEqual(0))) != 0)
                         {
-                            ho_R.Dispose();
-                            HOperatorSet.SelectObj(ho_i_PadContours, out ho_R, hv_I);
-                            ho_R1.Dispose();
+                            ho_Pad.Dispose();
+                            HOperatorSet.SelectObj(ho_i_PadContours, out ho_Pad, hv_I);
+                            ho_BallDilated.Dispose();
                             // The dilation size sets how wide a ring around the ball is ignored. A
                             // larger value excludes more of the pad near the ball.
-                            HOperatorSet.DilationCircle(ho_RegionSelect, out ho_R1, hv_i_ballDilationSize);
+                            HOperatorSet.DilationCircle(ho_RegionSelect, out ho_BallDilated, hv_i_ballDilationSize);
                             //                            *膨胀排除tail区域,膨胀0.5个像素，保证包含到端头上的球缺陷
-                            ho_R1PlusTail.Dispose();
+                            ho_TailDilated.Dispose();
                             // The tail is dilated by half a pixel so that ball defects sitting on
                             // the tail end stay inside the excluded part.
-                            HOperatorSet.DilationCircle(ho_i_TailReg, out ho_R1PlusTail, 0.5);
+                            HOperatorSet.DilationCircle(ho_i_TailReg, out ho_TailDilated, 0.5);
                             ho_R2.Dispose();
                             // Order of removal from the pad: first the tail, then the reject
                             // zones, then the dilated ball. What remains is the only area
                             // searched. Since these are pure set differences, changing the order
                             // gives the same region.
-                            HOperatorSet.Difference(ho_R, ho_R1PlusTail, out ho_R2);
+                            HOperatorSet.Difference(ho_Pad, ho_TailDilated, out ho_R2);
                             ho_R3.Dispose();
                             HOperatorSet.Difference(ho_R2, ho_i_RejectReg, out ho_R3);
                             ho_R4.Dispose();
-                            HOperatorSet.Difference(ho_R3, ho_R1, out ho_R4);
+                            HOperatorSet.Difference(ho_R3, ho_BallDilated, out ho_R4);
                             ho_Image_Reduced.Dispose();
                             // Restricting the image to R4 keeps the threshold from picking up ball
                             // or pad-edge pixels outside the search area.
@@ -170,7 +170,7 @@ namespace LFAOIRecipe.Algorithm
                                 else if ((int)((new HTuple(hv_BlobErrCode.TupleEqual(0))).TupleAnd(new HTuple(
                                     hv_DefectNum.TupleEqual(0)))) != 0)
                                 {
-                                    hvec_o_FailReg[hv_I - 1] = new HObjectVector(ho_R_Foregin.CopyObj(1, -1));
+                                    hvec_o_FailReg[hv_I - 1] = new HObjectVector(ho_EmptyFailReg.CopyObj(1, -1));
                                     //仍然需要把它们保存进去，因为后面要对  0个 的缺陷数量做统计
                                     hvec_o_DefectType[hv_I - 1] = new HTupleVector(new HTuple());
                                     hvec_o_DefectImgIdx[hv_I - 1] = new HTupleVector(new HTuple());
@@ -193,11 +193,11 @@ namespace LFAOIRecipe.Algorithm
                                 hv_o_ErrCode = -1;
                                 hv_o_ErrStr = "Fail to Surface threshold" + hv_ExceptionText;
                                 ho_Rectangle.Dispose();
-                                ho_R_Foregin.Dispose();
+                                ho_EmptyFailReg.Dispose();
                                 ho_RegionSelect.Dispose();
-                                ho_R.Dispose();
-                                ho_R1.Dispose();
-                                ho_R1PlusTail.Dispose();
+                                ho_Pad.Dispose();
+                                ho_BallDilated.Dispose();
+                                ho_TailDilated.Dispose();
                                 ho_R2.Dispose();
                                 ho_R3.Dispose();
                                 ho_R4.Dispose();
@@ -215,7 +215,7 @@ namespace LFAOIRecipe.Algorithm
                         else
                         {
                             //包含了bond球丢失，即没有ball，pad大小大于阈值，但是比例大于阈值的情况
-                            hvec_o_FailReg[hv_I - 1] = new HObjectVector(ho_R_Foregin.CopyObj(1, -1));
+                            hvec_o_FailReg[hv_I - 1] = new HObjectVector(ho_EmptyFailReg.CopyObj(1, -1));
                             //仍然需要把它们保存进去，因为后面要对  0个 的缺陷数量做统计
                             hvec_o_DefectType[hv_I - 1] = new HTupleVector(new HTuple());
                             hvec_o_DefectImgIdx[hv_I - 1] = new HTupleVector(new HTuple());
@@ -229,11 +229,11 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "ball number is not equal to pad number";
                     ho_Rectangle.Dispose();
-                    ho_R_Foregin.Dispose();
+                    ho_EmptyFailReg.Dispose();
                     ho_RegionSelect.Dispose();
-                    ho_R.Dispose();
-                    ho_R1.Dispose();
-                    ho_R1PlusTail.Dispose();
+                    ho_Pad.Dispose();
+                    ho_BallDilated.Dispose();
+                    ho_TailDilated.Dispose();
                     ho_R2.Dispose();
                     ho_R3.Dispose();
                     ho_R4.Dispose();
@@ -251,8 +251,8 @@ namespace LFAOIRecipe.Algorithm
                 // that got code 31 push the total above zero.
                 for (hv_I = 0; (int)hv_I <= (int)((new HTuple(hvec_o_DefectType.Length)) - 1); hv_I = (int)hv_I + 1)
                 {
-                    hv_DefectType1_LineNum = hvec_o_DefectType[hv_I].T.Clone();
-                    HOperatorSet.TupleSum(hv_DefectType1_LineNum, out hv_Sum);
+                    hv_DefectTypeOfSlot = hvec_o_DefectType[hv_I].T.Clone();
+                    HOperatorSet.TupleSum(hv_DefectTypeOfSlot, out hv_Sum);
                     hv_NumSum = hv_NumSum + hv_Sum;
                 }
                 // Any non-zero total means at least one pad was marked dirty.
@@ -261,11 +261,11 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "AroundBond is dirty";
                     ho_Rectangle.Dispose();
-                    ho_R_Foregin.Dispose();
+                    ho_EmptyFailReg.Dispose();
                     ho_RegionSelect.Dispose();
-                    ho_R.Dispose();
-                    ho_R1.Dispose();
-                    ho_R1PlusTail.Dispose();
+                    ho_Pad.Dispose();
+                    ho_BallDilated.Dispose();
+                    ho_TailDilated.Dispose();
                     ho_R2.Dispose();
                     ho_R3.Dispose();
                     ho_R4.Dispose();
@@ -285,11 +285,11 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrStr = "AroundBond is clear";
                     }
                     ho_Rectangle.Dispose();
-                    ho_R_Foregin.Dispose();
+                    ho_EmptyFailReg.Dispose();
                     ho_RegionSelect.Dispose();
-                    ho_R.Dispose();
-                    ho_R1.Dispose();
-                    ho_R1PlusTail.Dispose();
+                    ho_Pad.Dispose();
+                    ho_BallDilated.Dispose();
+                    ho_TailDilated.Dispose();
                     ho_R2.Dispose();
                     ho_R3.Dispose();
                     ho_R4.Dispose();
@@ -307,11 +307,11 @@ namespace LFAOIRecipe.Algorithm
                 // Local regions are freed before the HALCON error is passed on, so a failed call
                 // does not leak them.
                 ho_Rectangle.Dispose();
-                ho_R_Foregin.Dispose();
+                ho_EmptyFailReg.Dispose();
                 ho_RegionSelect.Dispose();
-                ho_R.Dispose();
-                ho_R1.Dispose();
-                ho_R1PlusTail.Dispose();
+                ho_Pad.Dispose();
+                ho_BallDilated.Dispose();
+                ho_TailDilated.Dispose();
                 ho_R2.Dispose();
                 ho_R3.Dispose();
                 ho_R4.Dispose();
