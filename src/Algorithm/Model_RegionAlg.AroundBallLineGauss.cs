@@ -43,8 +43,8 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_EmptyReg, ho_Rectangle, ho_WorkReg;
-            HObject ho_RefWireReg = null, ho_RefBackReg = null, ho_RefIndirectReg = null;
+            HObject ho_EmptyReg, ho_EmptyObj, ho_WorkReg;
+            HObject ho_RefWireReg = null, ho_RefBackReg = null, ho_RefNextReg = null;
             HObject ho_BackRefWireReg = null, ho_RefWireUnion = null, ho_RefReg = null;
             HObject ho_RefDilReg = null, ho_BackgroundArea = null, ho_InspectRegionI = null;
             HObject ho_OuterReg = null, ho_NeedCheckRegion = null, ho_RefConnect = null;
@@ -82,11 +82,11 @@ namespace LFAOIRecipe.Algorithm
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_TailReg);
             HOperatorSet.GenEmptyObj(out ho_EmptyReg);
-            HOperatorSet.GenEmptyObj(out ho_Rectangle);
+            HOperatorSet.GenEmptyObj(out ho_EmptyObj);
             HOperatorSet.GenEmptyObj(out ho_WorkReg);
             HOperatorSet.GenEmptyObj(out ho_RefWireReg);
             HOperatorSet.GenEmptyObj(out ho_RefBackReg);
-            HOperatorSet.GenEmptyObj(out ho_RefIndirectReg);
+            HOperatorSet.GenEmptyObj(out ho_RefNextReg);
             HOperatorSet.GenEmptyObj(out ho_BackRefWireReg);
             HOperatorSet.GenEmptyObj(out ho_RefWireUnion);
             HOperatorSet.GenEmptyObj(out ho_RefReg);
@@ -118,11 +118,11 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.GenEmptyObj(out ho_o_TailReg);
                 ho_EmptyReg.Dispose();
                 HOperatorSet.GenEmptyRegion(out ho_EmptyReg);
-                ho_Rectangle.Dispose();
-                HOperatorSet.GenEmptyObj(out ho_Rectangle);
+                ho_EmptyObj.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_EmptyObj);
 
                 //*目标个数默认为1
-                hvec_o_FailReg = new HObjectVector(1).Insert(0, new HObjectVector(ho_Rectangle));
+                hvec_o_FailReg = new HObjectVector(1).Insert(0, new HObjectVector(ho_EmptyObj));
                 hvec_o_DefectType = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));     //金线的失败类型
                 hvec_o_DefectImgIdx = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));  //金线失败图像序号
                 // The defect values are cloned so that writing tail lengths never changes the
@@ -133,7 +133,7 @@ namespace LFAOIRecipe.Algorithm
                 HTuple step_val108 = 1;
                 for (hv_Index = 0; hv_Index.Continue(end_val108, step_val108); hv_Index = hv_Index.TupleAdd(step_val108))
                 {
-                    hvec_o_FailReg[(int)(hv_Index)] = new HObjectVector(ho_Rectangle.CopyObj(1, -1 )
+                    hvec_o_FailReg[(int)(hv_Index)] = new HObjectVector(ho_EmptyObj.CopyObj(1, -1 )
                  );
                     hvec_o_DefectType[(int)(hv_Index)] = new HTupleVector(new HTuple() );
                     hvec_o_DefectImgIdx[(int)(hv_Index)] = new HTupleVector(new HTuple() );
@@ -174,8 +174,8 @@ namespace LFAOIRecipe.Algorithm
                             // When the first region is processed, its previous neighbour wraps
                             // around to the last region.
                             HOperatorSet.SelectObj(ho_i_RefInspectReg, out ho_RefBackReg, hv_Number);
-                            ho_RefIndirectReg.Dispose();
-                            HOperatorSet.SelectObj(ho_i_RefInspectReg, out ho_RefIndirectReg, 2);
+                            ho_RefNextReg.Dispose();
+                            HOperatorSet.SelectObj(ho_i_RefInspectReg, out ho_RefNextReg, 2);
                         }
                         else if ((int)(new HTuple(hv_Index.TupleEqual(hv_Number - 1))) != 0)
                         {
@@ -183,8 +183,8 @@ namespace LFAOIRecipe.Algorithm
                             // When the last region is processed, its next neighbour wraps around
                             // to region 1.
                             HOperatorSet.SelectObj(ho_i_RefInspectReg, out ho_RefBackReg, hv_Number - 1);
-                            ho_RefIndirectReg.Dispose();
-                            HOperatorSet.SelectObj(ho_i_RefInspectReg, out ho_RefIndirectReg, 1);
+                            ho_RefNextReg.Dispose();
+                            HOperatorSet.SelectObj(ho_i_RefInspectReg, out ho_RefNextReg, 1);
                         }
                         else
                         {
@@ -192,8 +192,8 @@ namespace LFAOIRecipe.Algorithm
                             // Because SelectObj counts from 1, Index is the previous region and
                             // Index + 2 is the next one.
                             HOperatorSet.SelectObj(ho_i_RefInspectReg, out ho_RefBackReg, hv_Index);
-                            ho_RefIndirectReg.Dispose();
-                            HOperatorSet.SelectObj(ho_i_RefInspectReg, out ho_RefIndirectReg, hv_Index + 2);
+                            ho_RefNextReg.Dispose();
+                            HOperatorSet.SelectObj(ho_i_RefInspectReg, out ho_RefNextReg, hv_Index + 2);
                         }
                         ho_BackRefWireReg.Dispose();
                         HOperatorSet.GenEmptyObj(out ho_BackRefWireReg);
@@ -205,7 +205,7 @@ namespace LFAOIRecipe.Algorithm
                         }
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.ConcatObj(ho_BackRefWireReg, ho_RefIndirectReg, out ExpTmpOutVar_0);
+                            HOperatorSet.ConcatObj(ho_BackRefWireReg, ho_RefNextReg, out ExpTmpOutVar_0);
                             ho_BackRefWireReg.Dispose();
                             ho_BackRefWireReg = ExpTmpOutVar_0;
                         }
@@ -324,11 +324,11 @@ namespace LFAOIRecipe.Algorithm
                             hv_o_ErrCode = -1;
                             hv_o_ErrStr = "HTV_AroundBond_Wire_Inspect--" + hv_WireAroundBall_ErrCode;
                             ho_EmptyReg.Dispose();
-                            ho_Rectangle.Dispose();
+                            ho_EmptyObj.Dispose();
                             ho_WorkReg.Dispose();
                             ho_RefWireReg.Dispose();
                             ho_RefBackReg.Dispose();
-                            ho_RefIndirectReg.Dispose();
+                            ho_RefNextReg.Dispose();
                             ho_BackRefWireReg.Dispose();
                             ho_RefWireUnion.Dispose();
                             ho_RefReg.Dispose();
@@ -454,7 +454,7 @@ namespace LFAOIRecipe.Algorithm
                         {
                             // A tail at or below the length threshold counts as normal, and the
                             // slot is reset to empty.
-                            hvec_o_FailReg[(int)(hv_Index)] = new HObjectVector(ho_Rectangle.CopyObj(
+                            hvec_o_FailReg[(int)(hv_Index)] = new HObjectVector(ho_EmptyObj.CopyObj(
                             1, -1 ));
                             hvec_o_DefectType[(int)(hv_Index)] = new HTupleVector(new HTuple() );
                             hvec_o_DefectImgIdx[(int)(hv_Index)] = new HTupleVector(new HTuple() );
@@ -465,11 +465,11 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrCode = -1;
                         hv_o_ErrStr = "HTV_Tail_Inspect_gauss--" + hv_TailNumber;
                         ho_EmptyReg.Dispose();
-                        ho_Rectangle.Dispose();
+                        ho_EmptyObj.Dispose();
                         ho_WorkReg.Dispose();
                         ho_RefWireReg.Dispose();
                         ho_RefBackReg.Dispose();
-                        ho_RefIndirectReg.Dispose();
+                        ho_RefNextReg.Dispose();
                         ho_BackRefWireReg.Dispose();
                         ho_RefWireUnion.Dispose();
                         ho_RefReg.Dispose();
@@ -496,7 +496,7 @@ namespace LFAOIRecipe.Algorithm
                     {
                         // With no tail found, the slot is reset to empty. This also clears an
                         // earlier re-check result.
-                        hvec_o_FailReg[(int)(hv_Index)] = new HObjectVector(ho_Rectangle.CopyObj(
+                        hvec_o_FailReg[(int)(hv_Index)] = new HObjectVector(ho_EmptyObj.CopyObj(
                         1, -1 ));
                         hvec_o_DefectType[(int)(hv_Index)] = new HTupleVector(new HTuple() );
                         hvec_o_DefectImgIdx[(int)(hv_Index)] = new HTupleVector(new HTuple() );
@@ -519,11 +519,11 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "tail exist";
                     ho_EmptyReg.Dispose();
-                    ho_Rectangle.Dispose();
+                    ho_EmptyObj.Dispose();
                     ho_WorkReg.Dispose();
                     ho_RefWireReg.Dispose();
                     ho_RefBackReg.Dispose();
-                    ho_RefIndirectReg.Dispose();
+                    ho_RefNextReg.Dispose();
                     ho_BackRefWireReg.Dispose();
                     ho_RefWireUnion.Dispose();
                     ho_RefReg.Dispose();
@@ -552,11 +552,11 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = 0;
                     hv_o_ErrStr = "no tail exist";
                     ho_EmptyReg.Dispose();
-                    ho_Rectangle.Dispose();
+                    ho_EmptyObj.Dispose();
                     ho_WorkReg.Dispose();
                     ho_RefWireReg.Dispose();
                     ho_RefBackReg.Dispose();
-                    ho_RefIndirectReg.Dispose();
+                    ho_RefNextReg.Dispose();
                     ho_BackRefWireReg.Dispose();
                     ho_RefWireUnion.Dispose();
                     ho_RefReg.Dispose();
@@ -584,11 +584,11 @@ namespace LFAOIRecipe.Algorithm
             catch (HalconException HDevExpDefaultException)
             {
                 ho_EmptyReg.Dispose();
-                ho_Rectangle.Dispose();
+                ho_EmptyObj.Dispose();
                 ho_WorkReg.Dispose();
                 ho_RefWireReg.Dispose();
                 ho_RefBackReg.Dispose();
-                ho_RefIndirectReg.Dispose();
+                ho_RefNextReg.Dispose();
                 ho_BackRefWireReg.Dispose();
                 ho_RefWireUnion.Dispose();
                 ho_RefReg.Dispose();
