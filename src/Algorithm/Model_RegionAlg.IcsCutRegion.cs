@@ -21,13 +21,13 @@ public partial class Model_RegionAlg {
     // Local control variables
 
     HTuple hv_kk = null, hv_numPads = null, hv_pp = null;
-    HTuple hv_i_padSizeX = new HTuple(), hv_i_padSizeY = new HTuple();
-    HTuple hv_i_maxShiftX = new HTuple(), hv_i_maxShiftY = new HTuple();
-    HTuple hv_i_padHalfX = new HTuple(), hv_i_padHalfY = new HTuple();
+    HTuple hv_minLength = new HTuple(), hv_minWidth = new HTuple();
+    HTuple hv_minArea = new HTuple(), hv_selOperation = new HTuple();
+    HTuple hv_halfMinLength = new HTuple(), hv_halfMinWidth = new HTuple();
     HTuple hv_i_DefectType = new HTuple(), hv_i_DefectImgIdx = new HTuple();
     HTuple hv_o_DefectType = new HTuple(), hv_o_DefectImgIdx = new HTuple();
     HTuple hv_i_DefectSize = new HTuple(), hv_jj = new HTuple();
-    HTuple hv_j_DefectAfterCut = new HTuple(), hv_j_DefectImgIdx = new HTuple();
+    HTuple hv_j_DefectType = new HTuple(), hv_j_DefectImgIdx = new HTuple();
     HTuple hv_cutErrCode = new HTuple(), hv_cutErrStr = new HTuple();
     HTuple hv_area = new HTuple(), hv_row = new HTuple(), hv_column = new HTuple();
     HTuple hv_area1 = new HTuple(), hv_row1 = new HTuple(), hv_column1 = new HTuple();
@@ -117,13 +117,13 @@ public partial class Model_RegionAlg {
         // Parameter set 1 holds per-chip values. Indices 13 to 15 are MinLength, MinWidth and
         // MinArea with two elements each; index 16 is the single SelOperation value.
         hvec_IcInspectPara = hvec_i_IcInspectParas[1][hv_kk];
-        hv_i_padSizeX = hvec_IcInspectPara[13].T.Clone();
-        hv_i_padSizeY = hvec_IcInspectPara[14].T.Clone();
-        hv_i_maxShiftX = hvec_IcInspectPara[15].T.Clone();
-        hv_i_maxShiftY = hvec_IcInspectPara[16].T.Clone();
+        hv_minLength = hvec_IcInspectPara[13].T.Clone();
+        hv_minWidth = hvec_IcInspectPara[14].T.Clone();
+        hv_minArea = hvec_IcInspectPara[15].T.Clone();
+        hv_selOperation = hvec_IcInspectPara[16].T.Clone();
         // Half sizes are derived as floats; a pad size of 25 gives 12.5.
-        hv_i_padHalfX = hv_i_padSizeX / 2.0;
-        hv_i_padHalfY = hv_i_padSizeY / 2.0;
+        hv_halfMinLength = hv_minLength / 2.0;
+        hv_halfMinWidth = hv_minWidth / 2.0;
         hv_i_DefectType = hvec_i_DefectTypeIc[hv_kk][0].T.Clone();
         hv_i_DefectImgIdx = hvec_i_DefectImgIdxIc[hv_kk][0].T.Clone();
         ho_rgn_i_FailRegsIc.Dispose();
@@ -150,20 +150,20 @@ public partial class Model_RegionAlg {
             // order as the defect types and the image indices, with at least as many regions as
             // types. Otherwise SelectObj raises, and the exception is rethrown below.
             HOperatorSet.SelectObj(ho_rgn_i_FailRegsIc, out ho_ObjectSelected, hv_jj + 1);
-            hv_j_DefectAfterCut = hv_i_DefectType.TupleSelect(hv_jj);
+            hv_j_DefectType = hv_i_DefectType.TupleSelect(hv_jj);
             hv_j_DefectImgIdx = hv_i_DefectImgIdx.TupleSelect(hv_jj);
-            if ((int)(new HTuple(hv_j_DefectAfterCut.TupleEqual(7))) != 0) {
+            if ((int)(new HTuple(hv_j_DefectType.TupleEqual(7))) != 0) {
               ho_rgnCut.Dispose();
               // Type 7 uses element 1 of the length, width and area tuples, and type 8 uses
               // element 0. The single SelOperation value is passed whole.
               HTV_cut_region(ho_ObjectSelected, ho_rgnRejGlue, ho_rgnPad, ho_rgnRejVia, out ho_rgnCut,
-                  hv_i_padHalfX.TupleSelect(1), hv_i_padHalfY.TupleSelect(1), hv_i_maxShiftX.TupleSelect(
-                  1), hv_i_maxShiftY, out hv_cutErrCode, out hv_cutErrStr);
+                  hv_halfMinLength.TupleSelect(1), hv_halfMinWidth.TupleSelect(1), hv_minArea.TupleSelect(
+                  1), hv_selOperation, out hv_cutErrCode, out hv_cutErrStr);
               // HTV_cut_region's error code is read inverted here: a non-zero code keeps the
               // trimmed region as a defect, while zero records the defect as fully removed and
               // writes zero area, row and column into slot 3.
               if ((int)(hv_cutErrCode) != 0) {
-                hv_o_DefectType = hv_o_DefectType.TupleConcat(hv_j_DefectAfterCut);
+                hv_o_DefectType = hv_o_DefectType.TupleConcat(hv_j_DefectType);
                 hv_o_DefectImgIdx = hv_o_DefectImgIdx.TupleConcat(hv_j_DefectImgIdx);
                 {
                   HObject ExpTmpOutVar_0;
@@ -184,13 +184,13 @@ public partial class Model_RegionAlg {
                     1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
               }
             } else {
-              if ((int)(new HTuple(hv_j_DefectAfterCut.TupleEqual(8))) != 0) {
+              if ((int)(new HTuple(hv_j_DefectType.TupleEqual(8))) != 0) {
                 ho_rgnCut.Dispose();
                 HTV_cut_region(ho_ObjectSelected, ho_rgnRejGlue, ho_rgnPad, ho_rgnRejVia, out ho_rgnCut,
-                    hv_i_padHalfX.TupleSelect(0), hv_i_padHalfY.TupleSelect(0), hv_i_maxShiftX.TupleSelect(
-                    0), hv_i_maxShiftY, out hv_cutErrCode, out hv_cutErrStr);
+                    hv_halfMinLength.TupleSelect(0), hv_halfMinWidth.TupleSelect(0), hv_minArea.TupleSelect(
+                    0), hv_selOperation, out hv_cutErrCode, out hv_cutErrStr);
                 if ((int)(hv_cutErrCode) != 0) {
-                  hv_o_DefectType = hv_o_DefectType.TupleConcat(hv_j_DefectAfterCut);
+                  hv_o_DefectType = hv_o_DefectType.TupleConcat(hv_j_DefectType);
                   hv_o_DefectImgIdx = hv_o_DefectImgIdx.TupleConcat(hv_j_DefectImgIdx);
                   {
                     HObject ExpTmpOutVar_0;
@@ -211,7 +211,7 @@ public partial class Model_RegionAlg {
                 }
               } else {
                 // All other defect types skip trimming and are kept exactly as they were found.
-                hv_o_DefectType = hv_o_DefectType.TupleConcat(hv_j_DefectAfterCut);
+                hv_o_DefectType = hv_o_DefectType.TupleConcat(hv_j_DefectType);
                 hv_o_DefectImgIdx = hv_o_DefectImgIdx.TupleConcat(hv_j_DefectImgIdx);
                 {
                   HObject ExpTmpOutVar_0;
