@@ -121,7 +121,7 @@ public partial class Model_RegionAlg {
         hv_minWidth = hvec_IcInspectPara[14].T.Clone();
         hv_minArea = hvec_IcInspectPara[15].T.Clone();
         hv_selOperation = hvec_IcInspectPara[16].T.Clone();
-        // Half sizes are derived as floats; a pad size of 25 gives 12.5.
+        // Half sizes are derived as floats; a MinLength of 25 gives 12.5.
         hv_halfMinLength = hv_minLength / 2.0;
         hv_halfMinWidth = hv_minWidth / 2.0;
         hv_i_DefectType = hvec_i_DefectTypeIc[hv_kk][0].T.Clone();
@@ -159,9 +159,9 @@ public partial class Model_RegionAlg {
               HTV_cut_region(ho_ObjectSelected, ho_rgnRejGlue, ho_rgnPad, ho_rgnRejVia, out ho_rgnCut,
                   hv_halfMinLength.TupleSelect(1), hv_halfMinWidth.TupleSelect(1), hv_minArea.TupleSelect(
                   1), hv_selOperation, out hv_cutErrCode, out hv_cutErrStr);
-              // HTV_cut_region's error code is read inverted here: a non-zero code keeps the
-              // trimmed region as a defect, while zero records the defect as fully removed and
-              // writes zero area, row and column into slot 3.
+              // HTV_cut_region returns 1 when a piece is left and 0 when nothing is left: a non-zero
+              // code keeps the trimmed region as a defect, while zero records the defect as fully
+              // removed and writes zero area, row and column into slot 3.
               if ((int)(hv_cutErrCode) != 0) {
                 hv_o_DefectType = hv_o_DefectType.TupleConcat(hv_j_DefectType);
                 hv_o_DefectImgIdx = hv_o_DefectImgIdx.TupleConcat(hv_j_DefectImgIdx);
