@@ -41,10 +41,10 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_Wire_Sum = new HTuple(), hv_n = new HTuple(), hv_tmp_hv_WireInspectParasLeadNoList_n = new HTuple();
             HTuple hv_wire_idx = new HTuple(), hv_curWireIndex = new HTuple();
             HTuple hv_Around_InspectItemNum = new HTuple();
-            HTuple hv_AroundBallWireTailLPC = new HTuple(), hv_AroundBallBondBLPC = new HTuple();
+            HTuple hv_IsInspect = new HTuple(), hv_IsBallShiftInspect = new HTuple();
             HTupleVector hv_tmp_hv_AroundBallParas = new HTupleVector(2);
             HTuple hv_curAroundIndex = new HTuple();
-            HTuple hv_AroundBallBondDLPC = new HTuple(), hv_AroundBallWireHeelLPC = new HTuple();
+            HTuple hv_IsTailInspect = new HTuple(), hv_IsSurfaceInspect = new HTuple();
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_BondObj);
             HOperatorSet.GenEmptyObj(out ho_WireObj);
@@ -269,11 +269,11 @@ namespace LFAOIRecipe.Algorithm
                 for (hv_j = 0; (int)hv_j <= (int)(hv_Around_InspectItemNum - 1); hv_j = (int)hv_j + 1)
                 {
                     hv_tmp_hv_AroundBallParas = hvec_i_AroundBallParas[hv_j];
-                    hv_AroundBallWireTailLPC = hv_tmp_hv_AroundBallParas[0][0].T.Clone();
-                    if ((int)(hv_AroundBallWireTailLPC) != 0)
+                    hv_IsInspect = hv_tmp_hv_AroundBallParas[0][0].T.Clone();
+                    if ((int)(hv_IsInspect) != 0)
                     {
-                        hv_AroundBallBondBLPC = hv_tmp_hv_AroundBallParas[1][0].T.Clone();
-                        if ((int)(hv_AroundBallBondBLPC) != 0)
+                        hv_IsBallShiftInspect = hv_tmp_hv_AroundBallParas[1][0].T.Clone();
+                        if ((int)(hv_IsBallShiftInspect) != 0)
                         {
                             hv_tmp_TaskName = hv_tmp_hv_AroundBallParas[1][2].T.Clone();
                             ////index mapping function
@@ -292,8 +292,8 @@ namespace LFAOIRecipe.Algorithm
                             hv_curAroundIndex = hv_findTmpTaskName.Clone();
                             hvec_o_AroundBallParas[hv_j][1][2] = new HTupleVector(hv_curAroundIndex).Clone();
                         }
-                        hv_AroundBallBondDLPC = hv_tmp_hv_AroundBallParas[2][0].T.Clone();
-                        if ((int)(hv_AroundBallBondDLPC) != 0)
+                        hv_IsTailInspect = hv_tmp_hv_AroundBallParas[2][0].T.Clone();
+                        if ((int)(hv_IsTailInspect) != 0)
                         {
                             hv_tmp_TaskName = hv_tmp_hv_AroundBallParas[2][2].T.Clone();
                             ////index mapping function
@@ -312,8 +312,8 @@ namespace LFAOIRecipe.Algorithm
                             hv_curAroundIndex = hv_findTmpTaskName.Clone();
                             hvec_o_AroundBallParas[hv_j][2][2] = new HTupleVector(hv_curAroundIndex).Clone();
                         }
-                        hv_AroundBallWireHeelLPC = hv_tmp_hv_AroundBallParas[3][0].T.Clone();
-                        if ((int)(hv_AroundBallWireHeelLPC) != 0)
+                        hv_IsSurfaceInspect = hv_tmp_hv_AroundBallParas[3][0].T.Clone();
+                        if ((int)(hv_IsSurfaceInspect) != 0)
                         {
                             hv_tmp_TaskName = hv_tmp_hv_AroundBallParas[3][2].T.Clone();
                             ////index mapping function
