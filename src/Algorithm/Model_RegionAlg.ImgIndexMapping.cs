@@ -20,11 +20,11 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HTuple hv_i_CountObj = new HTuple(), hv_tmp_index = new HTuple();
-            HTuple hv_isAll = new HTuple(), hv_i_tmp_sortParas = new HTuple();
-            HTuple hv_tmp_MapTaskNames = new HTuple();
+            HTuple hv_isAll = new HTuple(), hv_mapTaskNames = new HTuple();
+            HTuple hv_mapImgIndices = new HTuple();
             HTuple hv_i = new HTuple(), hv_FrameInspectItemNum = new HTuple();
-            HTuple hv_j = new HTuple(), hv_tmp_TaskName = new HTuple();
-            HTuple hv_tmp_MapName = new HTuple(), hv_findTmpTaskName = new HTuple();
+            HTuple hv_j = new HTuple(), hv_srcImgIndex = new HTuple();
+            HTuple hv_tmp_MapName = new HTuple(), hv_dstImgIndex = new HTuple();
             HTuple hv_curFrameIndex = new HTuple();
             HTuple hv_resultErrCode = new HTuple(), hv_resultErrMsg = new HTuple();
             HTuple hv_j_start = new HTuple(), hv_j_end = new HTuple();
@@ -102,18 +102,18 @@ namespace LFAOIRecipe.Algorithm
                         return;
                     }
                 }
-                hv_tmp_MapTaskNames = new HTuple();
-                hv_i_tmp_sortParas = new HTuple();
+                hv_mapImgIndices = new HTuple();
+                hv_mapTaskNames = new HTuple();
                 for (hv_i = 0; (int)hv_i <= (int)((new HTuple(((HTupleVector)hvec_i_TaskNameMap).Length)) - 1); hv_i = (int)hv_i + 1)
                 {
-                    hv_tmp_MapTaskNames = hv_tmp_MapTaskNames.TupleConcat((hvec_i_TaskNameMap[hv_i].T.TupleSelect(
+                    hv_mapImgIndices = hv_mapImgIndices.TupleConcat((hvec_i_TaskNameMap[hv_i].T.TupleSelect(
                         0)));
-                    hv_i_tmp_sortParas = hv_i_tmp_sortParas.TupleConcat((hvec_i_TaskNameMap[hv_i].T.TupleSelect(
+                    hv_mapTaskNames = hv_mapTaskNames.TupleConcat((hvec_i_TaskNameMap[hv_i].T.TupleSelect(
                         1)));
                 }
                 for (hv_i = 0; (int)hv_i <= (int)((new HTuple(hv_i_CurTaskName.TupleLength())) - 1); hv_i = (int)hv_i + 1)
                 {
-                    HOperatorSet.TupleFind(hv_i_tmp_sortParas, hv_i_CurTaskName.TupleSelect(hv_i),
+                    HOperatorSet.TupleFind(hv_mapTaskNames, hv_i_CurTaskName.TupleSelect(hv_i),
                         out hv_tmp_index);
                     if ((int)(new HTuple(hv_tmp_index.TupleEqual(-1))) != 0)
                     {
@@ -131,14 +131,14 @@ namespace LFAOIRecipe.Algorithm
                 hv_FrameInspectItemNum = hv_i_InspectItemNum.TupleSelect(0);
                 for (hv_j = 0; (int)hv_j <= (int)(hv_FrameInspectItemNum - 1); hv_j = (int)hv_j + 1)
                 {
-                    hv_tmp_TaskName = hvec_i_FrameInspectParas[0][hv_j][0].T.Clone();
+                    hv_srcImgIndex = hvec_i_FrameInspectParas[0][hv_j][0].T.Clone();
                     hv_tmp_MapName = hvec_i_FrameInspectParas[0][hv_j][4].T.Clone();
                     hv_tmp_index = new HTuple();
-                    hv_tmp_index = hv_tmp_index.TupleConcat(hv_tmp_TaskName);
+                    hv_tmp_index = hv_tmp_index.TupleConcat(hv_srcImgIndex);
                     hv_tmp_index = hv_tmp_index.TupleConcat(hv_tmp_MapName);
                     ////index mapping function
-                    HTV_imageIndex_mapping(hv_tmp_index, hv_i_CurTaskName, hv_tmp_MapTaskNames,
-                        hv_i_tmp_sortParas, out hv_findTmpTaskName, out hv_resultErrCode, out hv_resultErrMsg);
+                    HTV_imageIndex_mapping(hv_tmp_index, hv_i_CurTaskName, hv_mapImgIndices,
+                        hv_mapTaskNames, out hv_dstImgIndex, out hv_resultErrCode, out hv_resultErrMsg);
                     if ((int)(new HTuple(hv_resultErrCode.TupleLess(0))) != 0)
                     {
                         hv_o_ErrCode = hv_resultErrCode.Clone();
@@ -150,22 +150,22 @@ namespace LFAOIRecipe.Algorithm
                         return;
                     }
                     hv_j_start = 0;
-                    hv_j_end = (new HTuple(hv_tmp_TaskName.TupleLength())) - 1;
-                    hv_curFrameIndex = hv_findTmpTaskName.TupleSelectRange(hv_j_start, hv_j_end);
+                    hv_j_end = (new HTuple(hv_srcImgIndex.TupleLength())) - 1;
+                    hv_curFrameIndex = hv_dstImgIndex.TupleSelectRange(hv_j_start, hv_j_end);
                     hvec_o_FrameInspectParas[0][hv_j][0] = new HTupleVector(hv_curFrameIndex).Clone();
-                    hv_j_start = new HTuple(hv_tmp_TaskName.TupleLength());
-                    hv_j_end = (new HTuple(hv_tmp_TaskName.TupleLength())) + (new HTuple(hv_tmp_MapName.TupleLength())) - 1;
-                    hv_curFrameIndex = hv_findTmpTaskName.TupleSelectRange(hv_j_start, hv_j_end);
+                    hv_j_start = new HTuple(hv_srcImgIndex.TupleLength());
+                    hv_j_end = (new HTuple(hv_srcImgIndex.TupleLength())) + (new HTuple(hv_tmp_MapName.TupleLength())) - 1;
+                    hv_curFrameIndex = hv_dstImgIndex.TupleSelectRange(hv_j_start, hv_j_end);
                     hvec_o_FrameInspectParas[0][hv_j][4] = new HTupleVector(hv_curFrameIndex).Clone();
                 }
                 ////Ic Inspection
                 hv_IcInspectItemNum = hv_i_InspectItemNum.TupleSelect(1);
                 for (hv_j = 0; (int)hv_j <= (int)(hv_IcInspectItemNum - 1); hv_j = (int)hv_j + 1)
                 {
-                    hv_tmp_TaskName = hvec_i_IcInspectParas[0][hv_j][1].T.Clone();
+                    hv_srcImgIndex = hvec_i_IcInspectParas[0][hv_j][1].T.Clone();
                     ////index mapping function
-                    HTV_imageIndex_mapping(hv_tmp_TaskName, hv_i_CurTaskName, hv_tmp_MapTaskNames,
-                        hv_i_tmp_sortParas, out hv_findTmpTaskName, out hv_resultErrCode, out hv_resultErrMsg);
+                    HTV_imageIndex_mapping(hv_srcImgIndex, hv_i_CurTaskName, hv_mapImgIndices,
+                        hv_mapTaskNames, out hv_dstImgIndex, out hv_resultErrCode, out hv_resultErrMsg);
                     if ((int)(new HTuple(hv_resultErrCode.TupleLess(0))) != 0)
                     {
                         hv_o_ErrCode = hv_resultErrCode.Clone();
@@ -176,17 +176,17 @@ namespace LFAOIRecipe.Algorithm
 
                         return;
                     }
-                    hv_curIcIndex = hv_findTmpTaskName.Clone();
+                    hv_curIcIndex = hv_dstImgIndex.Clone();
                     hvec_o_IcInspectParas[0][hv_j][1] = new HTupleVector(hv_curIcIndex).Clone();
                 }
                 ////Epoxy Inspection
                 hv_EpoxyInspectItemNum = hv_i_InspectItemNum.TupleSelect(2);
                 for (hv_j = 0; (int)hv_j <= (int)(hv_EpoxyInspectItemNum - 1); hv_j = (int)hv_j + 1)
                 {
-                    hv_tmp_TaskName = hvec_i_EpoxyInspectParas[0][0][hv_j][0].T.Clone();
+                    hv_srcImgIndex = hvec_i_EpoxyInspectParas[0][0][hv_j][0].T.Clone();
                     ////index mapping function
-                    HTV_imageIndex_mapping(hv_tmp_TaskName, hv_i_CurTaskName, hv_tmp_MapTaskNames,
-                        hv_i_tmp_sortParas, out hv_findTmpTaskName, out hv_resultErrCode, out hv_resultErrMsg);
+                    HTV_imageIndex_mapping(hv_srcImgIndex, hv_i_CurTaskName, hv_mapImgIndices,
+                        hv_mapTaskNames, out hv_dstImgIndex, out hv_resultErrCode, out hv_resultErrMsg);
                     if ((int)(new HTuple(hv_resultErrCode.TupleLess(0))) != 0)
                     {
                         hv_o_ErrCode = hv_resultErrCode.Clone();
@@ -197,7 +197,7 @@ namespace LFAOIRecipe.Algorithm
 
                         return;
                     }
-                    hv_curEpoxyIndex = hv_findTmpTaskName.Clone();
+                    hv_curEpoxyIndex = hv_dstImgIndex.Clone();
                     hvec_o_EpoxyInspectParas[0][0][hv_j][0] = new HTupleVector(hv_curEpoxyIndex).Clone();
                 }
                 ////Bond Inspection
@@ -209,10 +209,10 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.CountObj(ho_BondObj, out hv_Bond_cnt);
                     for (hv_m = 0; (int)hv_m <= (int)(hv_Bond_cnt - 1); hv_m = (int)hv_m + 1)
                     {
-                        hv_tmp_TaskName = hvec_i_BondInspectParas[1][hv_j][hv_m][1].T.Clone();
+                        hv_srcImgIndex = hvec_i_BondInspectParas[1][hv_j][hv_m][1].T.Clone();
                         ////index mapping function
-                        HTV_imageIndex_mapping(hv_tmp_TaskName, hv_i_CurTaskName, hv_tmp_MapTaskNames,
-                            hv_i_tmp_sortParas, out hv_findTmpTaskName, out hv_resultErrCode, out hv_resultErrMsg);
+                        HTV_imageIndex_mapping(hv_srcImgIndex, hv_i_CurTaskName, hv_mapImgIndices,
+                            hv_mapTaskNames, out hv_dstImgIndex, out hv_resultErrCode, out hv_resultErrMsg);
                         if ((int)(new HTuple(hv_resultErrCode.TupleLess(0))) != 0)
                         {
                             hv_o_ErrCode = hv_resultErrCode.Clone();
@@ -223,7 +223,7 @@ namespace LFAOIRecipe.Algorithm
 
                             return;
                         }
-                        hv_curBondIndex = hv_findTmpTaskName.Clone();
+                        hv_curBondIndex = hv_dstImgIndex.Clone();
                         hvec_o_BondInspectParas[1][hv_j][hv_m][1] = new HTupleVector(hv_curBondIndex).Clone();
                     }
                 }
@@ -244,11 +244,11 @@ namespace LFAOIRecipe.Algorithm
                             hv_n - 1);
                         for (hv_wire_idx = 1; (int)hv_wire_idx <= (int)(hv_tmp_hv_WireInspectParasLeadNoList_n); hv_wire_idx = (int)hv_wire_idx + 1)
                         {
-                            hv_tmp_TaskName = hv_tmp_hv_WireInspectParas[(int)(hv_Wire_Sum + hv_wire_idx - 1)][1].
+                            hv_srcImgIndex = hv_tmp_hv_WireInspectParas[(int)(hv_Wire_Sum + hv_wire_idx - 1)][1].
                                 T.Clone();
                             ////index mapping function
-                            HTV_imageIndex_mapping(hv_tmp_TaskName, hv_i_CurTaskName, hv_tmp_MapTaskNames,
-                                hv_i_tmp_sortParas, out hv_findTmpTaskName, out hv_resultErrCode, out hv_resultErrMsg);
+                            HTV_imageIndex_mapping(hv_srcImgIndex, hv_i_CurTaskName, hv_mapImgIndices,
+                                hv_mapTaskNames, out hv_dstImgIndex, out hv_resultErrCode, out hv_resultErrMsg);
                             if ((int)(new HTuple(hv_resultErrCode.TupleLess(0))) != 0)
                             {
                                 hv_o_ErrCode = hv_resultErrCode.Clone();
@@ -258,7 +258,7 @@ namespace LFAOIRecipe.Algorithm
 
                                 return;
                             }
-                            hv_curWireIndex = hv_findTmpTaskName.Clone();
+                            hv_curWireIndex = hv_dstImgIndex.Clone();
                             hvec_o_WireInspectParas[1][hv_j][(int)(hv_Wire_Sum + hv_wire_idx - 1)][1] = new HTupleVector(hv_curWireIndex).Clone();
                         }
                         hv_Wire_Sum = hv_Wire_Sum + hv_tmp_hv_WireInspectParasLeadNoList_n;
@@ -275,10 +275,10 @@ namespace LFAOIRecipe.Algorithm
                         hv_IsBallShiftInspect = hv_tmp_hv_AroundBallParas[1][0].T.Clone();
                         if ((int)(hv_IsBallShiftInspect) != 0)
                         {
-                            hv_tmp_TaskName = hv_tmp_hv_AroundBallParas[1][2].T.Clone();
+                            hv_srcImgIndex = hv_tmp_hv_AroundBallParas[1][2].T.Clone();
                             ////index mapping function
-                            HTV_imageIndex_mapping(hv_tmp_TaskName, hv_i_CurTaskName, hv_tmp_MapTaskNames,
-                                hv_i_tmp_sortParas, out hv_findTmpTaskName, out hv_resultErrCode, out hv_resultErrMsg);
+                            HTV_imageIndex_mapping(hv_srcImgIndex, hv_i_CurTaskName, hv_mapImgIndices,
+                                hv_mapTaskNames, out hv_dstImgIndex, out hv_resultErrCode, out hv_resultErrMsg);
                             if ((int)(new HTuple(hv_resultErrCode.TupleLess(0))) != 0)
                             {
                                 hv_o_ErrCode = hv_resultErrCode.Clone();
@@ -289,16 +289,16 @@ namespace LFAOIRecipe.Algorithm
 
                                 return;
                             }
-                            hv_curAroundIndex = hv_findTmpTaskName.Clone();
+                            hv_curAroundIndex = hv_dstImgIndex.Clone();
                             hvec_o_AroundBallParas[hv_j][1][2] = new HTupleVector(hv_curAroundIndex).Clone();
                         }
                         hv_IsTailInspect = hv_tmp_hv_AroundBallParas[2][0].T.Clone();
                         if ((int)(hv_IsTailInspect) != 0)
                         {
-                            hv_tmp_TaskName = hv_tmp_hv_AroundBallParas[2][2].T.Clone();
+                            hv_srcImgIndex = hv_tmp_hv_AroundBallParas[2][2].T.Clone();
                             ////index mapping function
-                            HTV_imageIndex_mapping(hv_tmp_TaskName, hv_i_CurTaskName, hv_tmp_MapTaskNames,
-                                hv_i_tmp_sortParas, out hv_findTmpTaskName, out hv_resultErrCode, out hv_resultErrMsg);
+                            HTV_imageIndex_mapping(hv_srcImgIndex, hv_i_CurTaskName, hv_mapImgIndices,
+                                hv_mapTaskNames, out hv_dstImgIndex, out hv_resultErrCode, out hv_resultErrMsg);
                             if ((int)(new HTuple(hv_resultErrCode.TupleLess(0))) != 0)
                             {
                                 hv_o_ErrCode = hv_resultErrCode.Clone();
@@ -309,16 +309,16 @@ namespace LFAOIRecipe.Algorithm
 
                                 return;
                             }
-                            hv_curAroundIndex = hv_findTmpTaskName.Clone();
+                            hv_curAroundIndex = hv_dstImgIndex.Clone();
                             hvec_o_AroundBallParas[hv_j][2][2] = new HTupleVector(hv_curAroundIndex).Clone();
                         }
                         hv_IsSurfaceInspect = hv_tmp_hv_AroundBallParas[3][0].T.Clone();
                         if ((int)(hv_IsSurfaceInspect) != 0)
                         {
-                            hv_tmp_TaskName = hv_tmp_hv_AroundBallParas[3][2].T.Clone();
+                            hv_srcImgIndex = hv_tmp_hv_AroundBallParas[3][2].T.Clone();
                             ////index mapping function
-                            HTV_imageIndex_mapping(hv_tmp_TaskName, hv_i_CurTaskName, hv_tmp_MapTaskNames,
-                                hv_i_tmp_sortParas, out hv_findTmpTaskName, out hv_resultErrCode, out hv_resultErrMsg);
+                            HTV_imageIndex_mapping(hv_srcImgIndex, hv_i_CurTaskName, hv_mapImgIndices,
+                                hv_mapTaskNames, out hv_dstImgIndex, out hv_resultErrCode, out hv_resultErrMsg);
                             if ((int)(new HTuple(hv_resultErrCode.TupleLess(0))) != 0)
                             {
                                 hv_o_ErrCode = hv_resultErrCode.Clone();
@@ -329,7 +329,7 @@ namespace LFAOIRecipe.Algorithm
 
                                 return;
                             }
-                            hv_curAroundIndex = hv_findTmpTaskName.Clone();
+                            hv_curAroundIndex = hv_dstImgIndex.Clone();
                             hvec_o_AroundBallParas[hv_j][3][2] = new HTupleVector(hv_curAroundIndex).Clone();
                         }
                     }
