@@ -43,7 +43,7 @@ namespace LFAOIRecipe.Algorithm
             HObjectVector hvec_Region = new HObjectVector(1);
             HObjectVector hvec_inspect_region_i = new HObjectVector(1);
             HTuple hv_i = null, hv_ImgIdx = new HTuple(), hv_NumObj_Region = new HTuple();
-            HTuple hv_j = new HTuple(), hv_ImgIdx_U = new HTuple();
+            HTuple hv_j = new HTuple(), hv_OnWhatName = new HTuple();
             HTuple hv_RefObjNames = new HTuple(), hv_refHomMatMod2Img = new HTuple();
             HTuple hv_Err = new HTuple(), hv_Err_str = new HTuple();
             HTuple hv_BatchRefPoint_x = new HTuple(), hv_BatchRefPoint_y = new HTuple();
@@ -165,12 +165,12 @@ namespace LFAOIRecipe.Algorithm
                     else
                     {
                         //获取基准名称
-                        hv_ImgIdx_U = hvec_i_EpoxyInspectParas[0][0][(int)hv_i][1].T.Clone();
+                        hv_OnWhatName = hvec_i_EpoxyInspectParas[0][0][(int)hv_i][1].T.Clone();
                         hvec_onWhat = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
                         hv_RefObjNames = hvec_i_ObjOnWhatName.ConvertVectorToTuple();
                         // hvec_onWhat is passed freshly emptied on every object, so no reference
                         // state carries over from the previous object.
-                        HTV_Gen_HomMat_onWhat(hv_ImgIdx_U, hv_RefObjNames, hvec_onWhat, hvec_i_RefHomMatMod2Img,
+                        HTV_Gen_HomMat_onWhat(hv_OnWhatName, hv_RefObjNames, hvec_onWhat, hvec_i_RefHomMatMod2Img,
                             out hv_refHomMatMod2Img, out hv_Err, out hv_Err_str);
                         // A negative code aborts the whole call: outputs for this and later
                         // objects keep their empty initial entries, and the error code and text
