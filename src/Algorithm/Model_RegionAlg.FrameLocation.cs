@@ -43,8 +43,8 @@ namespace LFAOIRecipe.Algorithm {
         hv_o_DefectType = new HTuple();
         hv_o_DefectImgIdx = new HTuple();
         hvec_o_DefectValue = new HTupleVector(1);
-        // -2 marks outputs that were never filled. They stay -2 only if an exception escapes the
-        // call below.
+        // -2 marks outputs that were never filled. The defect value is replaced in both branches
+        // below, while the pose and matrix keep -2 when the frame is not found.
         hvec_o_DefectValue.Insert(0, new HTupleVector(new HTuple(-2)));
         hv_o_LocPara = new HTuple();
         hv_o_LocPara[0] = -2;
