@@ -10,8 +10,8 @@ namespace LFAOIRecipe.Algorithm
                     out HTuple hv_o_MetrologyHandle, out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
         {
             // Local control variables 
-            HTuple hv_Number = null, hv_Number2 = null, hv_Number3 = null;
-            HTuple hv_Attrib = null, hv_IndexAttribute = new HTuple();
+            HTuple hv_Number = null, hv_NumAbove4 = null, hv_NumBelow1 = null;
+            HTuple hv_ParaOffset = null, hv_IndexAttribute = new HTuple();
             HTuple hv_ParaLength = null, hv_i = null;
 
             // Initialize output variables 
@@ -28,15 +28,15 @@ namespace LFAOIRecipe.Algorithm
             else
             {
                 //错误检测
-                HOperatorSet.TupleGreaterElem(hv_i_MetrologyType, 4, out hv_Number2);
+                HOperatorSet.TupleGreaterElem(hv_i_MetrologyType, 4, out hv_NumAbove4);
                 // Any type above 4 or below 1 rejects the whole list before a model is created, so
                 // no handle exists on this error path.
-                HOperatorSet.TupleLessElem(hv_i_MetrologyType, 1, out hv_Number3);
-                hv_Number2 = hv_Number2.TupleSum();
-                hv_Number2 = hv_Number2.TupleAbs();
-                hv_Number3 = hv_Number3.TupleSum();
-                hv_Number3 = hv_Number3.TupleAbs();
-                if ((int)((new HTuple(hv_Number2.TupleGreater(0))).TupleOr(new HTuple(hv_Number3.TupleGreater(
+                HOperatorSet.TupleLessElem(hv_i_MetrologyType, 1, out hv_NumBelow1);
+                hv_NumAbove4 = hv_NumAbove4.TupleSum();
+                hv_NumAbove4 = hv_NumAbove4.TupleAbs();
+                hv_NumBelow1 = hv_NumBelow1.TupleSum();
+                hv_NumBelow1 = hv_NumBelow1.TupleAbs();
+                if ((int)((new HTuple(hv_NumAbove4.TupleGreater(0))).TupleOr(new HTuple(hv_NumBelow1.TupleGreater(
                     0)))) != 0)
                 {
                     hv_o_ErrCode = -1;
@@ -48,7 +48,7 @@ namespace LFAOIRecipe.Algorithm
                     // The HALCON loop end value is inclusive, so the count is reduced by one to
                     // iterate indices 0 to Number-1.
                     hv_Number = hv_Number - 1;
-                    hv_Attrib = 0;
+                    hv_ParaOffset = 0;
                     hv_ParaLength = new HTuple(hv_i_MetrologyPara.TupleLength()
                         );
                     HTuple end_val27 = hv_Number;
@@ -65,10 +65,10 @@ namespace LFAOIRecipe.Algorithm
                         {
                             case 1:
                                 // Parameters are packed back to back in one tuple and consumed in
-                                // type order, so hv_Attrib is the running offset. Example: types
+                                // type order, so hv_ParaOffset is the running offset. Example: types
                                 // [1,3] need 4+3=7 values, the line taking 0..3 and the circle
                                 // 4..6.
-                                if ((int)(new HTuple((hv_Attrib + 4).TupleGreater(hv_ParaLength))) != 0)
+                                if ((int)(new HTuple((hv_ParaOffset + 4).TupleGreater(hv_ParaLength))) != 0)
                                 {
                                     hv_o_ErrCode = -1;
                                     hv_o_ErrStr = "paras not enough!";
@@ -79,9 +79,9 @@ namespace LFAOIRecipe.Algorithm
                                 }
                                 //建立直线的测量工具
                                 HOperatorSet.AddMetrologyObjectLineMeasure(hv_o_MetrologyHandle,
-                                    hv_i_MetrologyPara.TupleSelect(hv_Attrib), hv_i_MetrologyPara.TupleSelect(
-                                    hv_Attrib + 1), hv_i_MetrologyPara.TupleSelect(hv_Attrib + 2), hv_i_MetrologyPara.TupleSelect(
-                                    hv_Attrib + 3), hv_i_MeasureExpand.TupleSelect(hv_i), hv_i_MetrologyWideth.TupleSelect(
+                                    hv_i_MetrologyPara.TupleSelect(hv_ParaOffset), hv_i_MetrologyPara.TupleSelect(
+                                    hv_ParaOffset + 1), hv_i_MetrologyPara.TupleSelect(hv_ParaOffset + 2), hv_i_MetrologyPara.TupleSelect(
+                                    hv_ParaOffset + 3), hv_i_MeasureExpand.TupleSelect(hv_i), hv_i_MetrologyWideth.TupleSelect(
                                     hv_i), 1, hv_i_MeasureContrast.TupleSelect(hv_i), new HTuple("measure_transition").TupleConcat(
                                     "measure_distance").TupleConcat("min_score"), hv_i_MetrologyTransition.TupleSelect(
                                     hv_i).TupleConcat(hv_i_MetrologyWideth.TupleSelect(hv_i)).TupleConcat(
@@ -94,10 +94,10 @@ namespace LFAOIRecipe.Algorithm
                                     "distance_threshold", hv_i_MetrologyDistTh.TupleSelect(hv_i));
                                 // Advance the parameter offset by the four values a line consumes
                                 // so the next object reads its own slice.
-                                hv_Attrib = hv_Attrib + 4;
+                                hv_ParaOffset = hv_ParaOffset + 4;
                                 break;
                             case 2:
-                                if ((int)(new HTuple((hv_Attrib + 5).TupleGreater(hv_ParaLength))) != 0)
+                                if ((int)(new HTuple((hv_ParaOffset + 5).TupleGreater(hv_ParaLength))) != 0)
                                 {
                                     hv_o_ErrCode = -1;
                                     hv_o_ErrStr = "paras not enough!";
@@ -105,9 +105,9 @@ namespace LFAOIRecipe.Algorithm
                                 }
                                 //建立矩形的测量工具
                                 HOperatorSet.AddMetrologyObjectRectangle2Measure(hv_o_MetrologyHandle,
-                                    hv_i_MetrologyPara.TupleSelect(hv_Attrib), hv_i_MetrologyPara.TupleSelect(
-                                    hv_Attrib + 1), hv_i_MetrologyPara.TupleSelect(hv_Attrib + 2), hv_i_MetrologyPara.TupleSelect(
-                                    hv_Attrib + 3), hv_i_MetrologyPara.TupleSelect(hv_Attrib + 4), hv_i_MeasureExpand.TupleSelect(
+                                    hv_i_MetrologyPara.TupleSelect(hv_ParaOffset), hv_i_MetrologyPara.TupleSelect(
+                                    hv_ParaOffset + 1), hv_i_MetrologyPara.TupleSelect(hv_ParaOffset + 2), hv_i_MetrologyPara.TupleSelect(
+                                    hv_ParaOffset + 3), hv_i_MetrologyPara.TupleSelect(hv_ParaOffset + 4), hv_i_MeasureExpand.TupleSelect(
                                     hv_i), hv_i_MetrologyWideth.TupleSelect(hv_i), 1, hv_i_MeasureContrast.TupleSelect(
                                     hv_i), new HTuple("measure_transition").TupleConcat("measure_distance").TupleConcat(
                                     "min_score"), (hv_i_MetrologyTransition.TupleSelect(hv_i)).TupleConcat(
@@ -117,10 +117,10 @@ namespace LFAOIRecipe.Algorithm
                                 HOperatorSet.SetMetrologyObjectParam(hv_o_MetrologyHandle, hv_IndexAttribute,
                                     "distance_threshold", hv_i_MetrologyDistTh.TupleSelect(hv_i));
                                 // A rectangle consumes five values.
-                                hv_Attrib = hv_Attrib + 5;
+                                hv_ParaOffset = hv_ParaOffset + 5;
                                 break;
                             case 3:
-                                if ((int)(new HTuple((hv_Attrib + 3).TupleGreater(hv_ParaLength))) != 0)
+                                if ((int)(new HTuple((hv_ParaOffset + 3).TupleGreater(hv_ParaLength))) != 0)
                                 {
                                     hv_o_ErrCode = -1;
                                     hv_o_ErrStr = "paras not enough!";
@@ -128,8 +128,8 @@ namespace LFAOIRecipe.Algorithm
                                 }
                                 //建立圆的测量工具
                                 HOperatorSet.AddMetrologyObjectCircleMeasure(hv_o_MetrologyHandle,
-                                    hv_i_MetrologyPara.TupleSelect(hv_Attrib), hv_i_MetrologyPara.TupleSelect(
-                                    hv_Attrib + 1), hv_i_MetrologyPara.TupleSelect(hv_Attrib + 2), hv_i_MeasureExpand.TupleSelect(
+                                    hv_i_MetrologyPara.TupleSelect(hv_ParaOffset), hv_i_MetrologyPara.TupleSelect(
+                                    hv_ParaOffset + 1), hv_i_MetrologyPara.TupleSelect(hv_ParaOffset + 2), hv_i_MeasureExpand.TupleSelect(
                                     hv_i), hv_i_MetrologyWideth.TupleSelect(hv_i), 1, hv_i_MeasureContrast.TupleSelect(
                                     hv_i), new HTuple("measure_transition").TupleConcat("measure_distance").TupleConcat(
                                     "min_score"), ((hv_i_MetrologyTransition.TupleSelect(hv_i)).TupleConcat(
@@ -139,10 +139,10 @@ namespace LFAOIRecipe.Algorithm
                                 HOperatorSet.SetMetrologyObjectParam(hv_o_MetrologyHandle, hv_IndexAttribute,
                                     "distance_threshold", hv_i_MetrologyDistTh.TupleSelect(hv_i));
                                 // A circle consumes three values.
-                                hv_Attrib = hv_Attrib + 3;
+                                hv_ParaOffset = hv_ParaOffset + 3;
                                 break;
                             case 4:
-                                if ((int)(new HTuple((hv_Attrib + 5).TupleGreater(hv_ParaLength))) != 0)
+                                if ((int)(new HTuple((hv_ParaOffset + 5).TupleGreater(hv_ParaLength))) != 0)
                                 {
                                     hv_o_ErrCode = -1;
                                     hv_o_ErrStr = "paras not enough!";
@@ -150,9 +150,9 @@ namespace LFAOIRecipe.Algorithm
                                 }
                                 //建立椭圆的测量工具
                                 HOperatorSet.AddMetrologyObjectEllipseMeasure(hv_o_MetrologyHandle,
-                                    hv_i_MetrologyPara.TupleSelect(hv_Attrib), hv_i_MetrologyPara.TupleSelect(
-                                    hv_Attrib + 1), hv_i_MetrologyPara.TupleSelect(hv_Attrib + 2), hv_i_MetrologyPara.TupleSelect(
-                                    hv_Attrib + 3), hv_i_MetrologyPara.TupleSelect(hv_Attrib + 4), hv_i_MeasureExpand.TupleSelect(
+                                    hv_i_MetrologyPara.TupleSelect(hv_ParaOffset), hv_i_MetrologyPara.TupleSelect(
+                                    hv_ParaOffset + 1), hv_i_MetrologyPara.TupleSelect(hv_ParaOffset + 2), hv_i_MetrologyPara.TupleSelect(
+                                    hv_ParaOffset + 3), hv_i_MetrologyPara.TupleSelect(hv_ParaOffset + 4), hv_i_MeasureExpand.TupleSelect(
                                     hv_i), hv_i_MetrologyWideth.TupleSelect(hv_i), 1, hv_i_MeasureContrast.TupleSelect(
                                     hv_i), new HTuple("measure_transition").TupleConcat("measure_distance").TupleConcat(
                                     "min_score"), ((hv_i_MetrologyTransition.TupleSelect(hv_i)).TupleConcat(
@@ -165,7 +165,7 @@ namespace LFAOIRecipe.Algorithm
                                 HOperatorSet.SetMetrologyObjectParam(hv_o_MetrologyHandle, hv_IndexAttribute,
                                     "distance_threshold", hv_i_MetrologyDistTh.TupleSelect(hv_i));
                                 // An ellipse consumes five values.
-                                hv_Attrib = hv_Attrib + 5;
+                                hv_ParaOffset = hv_ParaOffset + 5;
                                 break;
                         }
                     }
