@@ -239,7 +239,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_DirtyFrame_Status = null, hv_Caller = null;
+            HTuple hv_DirtyFrame_Status = null, hv_DirtyFrame_ErrStr = null;
             HTuple hv_Col = new HTuple(), hv_Row = new HTuple(), hv_Area = new HTuple();
 
             // Initialize local and output iconic variables 
@@ -280,13 +280,13 @@ namespace LFAOIRecipe.Algorithm
                 ho_RectiveSurface.Dispose();
                 HTV_Region_Surface_Inspect(ho_i_Image, ho_i_InspectReg, ho_i_RegjectReg, out ho_RectiveSurface, hv_i_HomMatMod2Img,
                     hvec_i_RegSegParas, hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth, hv_i_MinArea, hv_i_SelOperation, out hv_DirtyFrame_Status,
-                    out hv_Caller);
+                    out hv_DirtyFrame_ErrStr);
                 // A negative status is an error. The callee's message is appended after "Frame
                 // Region ", and no defect type is added.
                 if ((int)(new HTuple(hv_DirtyFrame_Status.TupleLess(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
-                    hv_o_ErrStr = "Frame Region " + hv_Caller;
+                    hv_o_ErrStr = "Frame Region " + hv_DirtyFrame_ErrStr;
                 }
                 else if ((int)(new HTuple(hv_DirtyFrame_Status.TupleGreater(0))) != 0)
                 {
@@ -352,7 +352,7 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HTuple hv_SumMapingMatrix = null, hv_Surface_Status = null;
-            HTuple hv_Surface_Caller = null, hv_Bridging_Status = null, hv_Bridging_Caller = null;
+            HTuple hv_Surface_ErrStr = null, hv_Bridging_Status = null, hv_Bridging_ErrStr = null;
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_FailRegs);
@@ -389,13 +389,13 @@ namespace LFAOIRecipe.Algorithm
             ho_SurfaceTragets.Dispose();
             HTV_PegRack_Surface_ExistRejectReg(ho_i_Image, ho_i_InspectReg, ho_i_RejectRegs, ho_i_SubReg, out ho_SurfaceTragets, hv_i_HomMatMod2Img,
                 hv_i_GrayThresh, hv_i_CloseOrOpenSize, hv_i_LightOrDark, hv_i_AdaptiveMethod, hv_i_BlockSize, hv_i_Contrast, hv_i_CloseSize, hv_i_MinLength,
-                hv_i_MinWidth, hv_i_MinArea, hv_i_SelOperation, out hv_Surface_Status, out hv_Surface_Caller);
+                hv_i_MinWidth, hv_i_MinArea, hv_i_SelOperation, out hv_Surface_Status, out hv_Surface_ErrStr);
             // A negative surface status aborts before bridging runs, so no bridging result is
             // produced in that case.
             if ((int)(new HTuple(hv_Surface_Status.TupleLess(0))) != 0)
             {
                 hv_o_ErrCode = -1;
-                hv_o_ErrStr = hv_Surface_Caller;
+                hv_o_ErrStr = hv_Surface_ErrStr;
                 ho_BridgingTragets.Dispose();
                 ho_SurfaceTragets.Dispose();
                 ho_BridgingTragetsUnion.Dispose();
@@ -409,11 +409,11 @@ namespace LFAOIRecipe.Algorithm
             HTV_PegRack_Bridging_ExistRejectReg(ho_i_Image, ho_i_InspectReg, ho_i_RejectRegs, ho_i_SubReg, out ho_BridgingTragets,
                 hv_i_HomMatMod2Img, hv_i_GrayThresh, hv_i_CloseOrOpenSize, hv_i_AdaptiveMethod, hv_i_BlockSize, hv_i_Contrast,
                 hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth, hv_i_MinArea, hv_i_SelOperation, hv_i_LightOrDark, out hv_Bridging_Status,
-                out hv_Bridging_Caller);
+                out hv_Bridging_ErrStr);
             if ((int)(new HTuple(hv_Bridging_Status.TupleLess(0))) != 0)
             {
                 hv_o_ErrCode = -1;
-                hv_o_ErrStr = hv_Bridging_Caller;
+                hv_o_ErrStr = hv_Bridging_ErrStr;
                 ho_BridgingTragets.Dispose();
                 ho_SurfaceTragets.Dispose();
                 ho_BridgingTragetsUnion.Dispose();
@@ -453,7 +453,7 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = 1;
                 // The message joins both callees' texts, surface first, with no separator.
-                hv_o_ErrStr = hv_Surface_Caller + hv_Bridging_Caller;
+                hv_o_ErrStr = hv_Surface_ErrStr + hv_Bridging_ErrStr;
                 ho_BridgingTragets.Dispose();
                 ho_SurfaceTragets.Dispose();
                 ho_BridgingTragetsUnion.Dispose();
@@ -463,7 +463,7 @@ namespace LFAOIRecipe.Algorithm
             }
 
             hv_o_ErrCode = 0;
-            hv_o_ErrStr = hv_Surface_Caller + hv_Bridging_Caller;
+            hv_o_ErrStr = hv_Surface_ErrStr + hv_Bridging_ErrStr;
             ho_BridgingTragets.Dispose();
             ho_SurfaceTragets.Dispose();
             ho_BridgingTragetsUnion.Dispose();
@@ -493,8 +493,8 @@ namespace LFAOIRecipe.Algorithm
             HObject RegDifference, DetectionRegion, DarkRegion;
 
             // Local control variables 
-            HTuple Adaptive_Status = null, Adaptive_Caller = null;
-            HTuple BLOB_Status = null, BLOB_Caller = null, Count = new HTuple();
+            HTuple Adaptive_Status = null, Adaptive_ErrStr = null;
+            HTuple BLOB_Status = null, BLOB_ErrStr = null, Count = new HTuple();
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_Targets);
@@ -535,7 +535,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.ReduceDomain(DetectionRegion, RegDifference, out RectiveSurface);
             DarkRegion.Dispose();
             HTV_Adaptive_Threshold(RectiveSurface, out DarkRegion, hv_i_AdaptiveMethod, hv_i_BlockSize,
-                hv_i_Contrast, hv_i_LightOrDark, out Adaptive_Status, out Adaptive_Caller);
+                hv_i_Contrast, hv_i_LightOrDark, out Adaptive_Status, out Adaptive_ErrStr);
             if ((int)(new HTuple(Adaptive_Status.TupleEqual(0))) != 0)
             {
                 ho_o_Targets.Dispose();
@@ -543,7 +543,7 @@ namespace LFAOIRecipe.Algorithm
                 // addition to the thresholded region.
                 HTV_BLOB_Extract(DarkRegion, InspectRegion, SubRect, out ho_o_Targets, hv_i_CloseSize,
                     hv_i_MinLength, hv_i_MinWidth, hv_i_MinArea, hv_i_SelOperation, out BLOB_Status,
-                    out BLOB_Caller);
+                    out BLOB_ErrStr);
                 HOperatorSet.CountObj(ho_o_Targets, out Count);
                 // Dirty means the blob step succeeded and returned at least one target. Any
                 // nonzero blob status is reported as a failure with its message.
@@ -584,7 +584,7 @@ namespace LFAOIRecipe.Algorithm
                     // The blob step's message is appended directly to the fixed text, with no
                     // separator.
                     hv_o_ErrCode = -1;
-                    hv_o_ErrStr = "Fail to Frame-Surface Blob_Extract" + BLOB_Caller;
+                    hv_o_ErrStr = "Fail to Frame-Surface Blob_Extract" + BLOB_ErrStr;
                     InspectRegion.Dispose();
                     RectiveSurface.Dispose();
                     SubRect.Dispose();
@@ -602,7 +602,7 @@ namespace LFAOIRecipe.Algorithm
                 // A nonzero threshold status skips blob extraction. Targets stay the empty object
                 // created above.
                 hv_o_ErrCode = -1;
-                hv_o_ErrStr = "Fail to Frame-Surface threshold" + Adaptive_Caller;
+                hv_o_ErrStr = "Fail to Frame-Surface threshold" + Adaptive_ErrStr;
                 InspectRegion.Dispose();
                 RectiveSurface.Dispose();
                 SubRect.Dispose();
