@@ -26,17 +26,17 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_PegCheckEnable = new HTuple(), hv_BridgeCheckEnable = new HTuple();
             HTuple hv_Operators = new HTuple(), hv_Method = new HTuple();
             HTuple hv_AbsTh = new HTuple(), hv_RelTh = new HTuple();
-            HTuple hv_AreaTh = new HTuple(), hv_Smooth = new HTuple();
-            HTuple hv_Light = new HTuple(), hv_Grays = new HTuple();
-            HTuple hv_ImageIndex = new HTuple(), hv_FrameCheckPara = new HTuple();
+            HTuple hv_AreaTh = new HTuple(), hv_CloseSize = new HTuple();
+            HTuple hv_MinLength = new HTuple(), hv_MinWidth = new HTuple();
+            HTuple hv_MinArea = new HTuple(), hv_FrameCheckPara = new HTuple();
             HTuple hv_PegCheckPara = new HTuple(), hv_BridgeCheckPara = new HTuple();
-            HTuple hv_HomMat2DSum = new HTuple(), hv_MatExist = new HTuple();
-            HTuple hv_iiMethod = new HTuple(), hv_iiAbsTh = new HTuple();
-            HTuple hv_iiSmooth = new HTuple(), hv_iiLight = new HTuple();
+            HTuple hv_HomMatMod2Img = new HTuple(), hv_MatExist = new HTuple();
+            HTuple hv_iiDefectType = new HTuple(), hv_iiDefectImgIdx = new HTuple();
+            HTuple hv_iiErrCode = new HTuple(), hv_iiErrStr = new HTuple();
             HTuple hv_ImageIndexs = new HTuple(), hv_ThreshPara = new HTuple();
             HTupleVector hvec_DefectValue = new HTupleVector(2), hvec_RefValue = new HTupleVector(2);
             HTupleVector hvec_CheckPara = new HTupleVector(1), hvec_iiDefectValue = new HTupleVector(1);
-            HTuple hv_iiOpEnable = new HTuple(), hv_MethodInner = new HTuple();
+            HTuple hv_SelOperation = new HTuple(), hv_MethodInner = new HTuple();
             HTuple hv_AbsThInner = new HTuple(), hv_RelThInner = new HTuple();
             HTuple hv_AreaThInner = new HTuple();
 
@@ -117,11 +117,11 @@ namespace LFAOIRecipe.Algorithm
                     hv_FrameCheckEnable = hv_FrameCheckEnable[0];
                     hv_ImageIndexs = new HTuple(hvec_i_FrameInspectParas[0][hv_ind][4].T);
                     //parameter transform between matrix
-                    hv_HomMat2DSum = new HTuple(hvec_i_HomMatMod2Img[hv_ind].T);
+                    hv_HomMatMod2Img = new HTuple(hvec_i_HomMatMod2Img[hv_ind].T);
                     // The 12 elements of the transform are summed; a sum of exactly -12 is taken
                     // as the all -1 marker for a unit with no model-to-image transform, and then
                     // every check of that unit is skipped.
-                    HOperatorSet.TupleSum(hv_HomMat2DSum, out hv_MatExist);
+                    HOperatorSet.TupleSum(hv_HomMatMod2Img, out hv_MatExist);
                     if ((int)(new HTuple(hv_MatExist.TupleEqual(-12))) != 0)
                     {
                         hv_MatExist = -1;
@@ -150,11 +150,11 @@ namespace LFAOIRecipe.Algorithm
                             hv_AbsTh = hv_FrameCheckPara[2];
                             hv_RelTh = hv_FrameCheckPara[3];
                             hv_AreaTh = hv_FrameCheckPara[4];
-                            hv_Smooth = hv_FrameCheckPara[5];
-                            hv_Light = hv_FrameCheckPara[6];
-                            hv_Grays = hv_FrameCheckPara[7];
-                            hv_ImageIndex = hv_FrameCheckPara[8];
-                            hv_iiOpEnable = hv_FrameCheckPara[9];
+                            hv_CloseSize = hv_FrameCheckPara[5];
+                            hv_MinLength = hv_FrameCheckPara[6];
+                            hv_MinWidth = hv_FrameCheckPara[7];
+                            hv_MinArea = hv_FrameCheckPara[8];
+                            hv_SelOperation = hv_FrameCheckPara[9];
                             // The smooth, light, grays, image-index and enable values (elements 5
                             // to 9) are passed to the inspect routine separately rather than
                             // inside this vector.
@@ -167,11 +167,11 @@ namespace LFAOIRecipe.Algorithm
                             hv_AbsThInner = hv_FrameCheckPara[2];
                             hv_RelThInner = hv_FrameCheckPara[3];
                             hv_AreaThInner = hv_FrameCheckPara[4];
-                            hv_Smooth = hv_FrameCheckPara[5];
-                            hv_Light = hv_FrameCheckPara[6];
-                            hv_Grays = hv_FrameCheckPara[7];
-                            hv_ImageIndex = hv_FrameCheckPara[8];
-                            hv_iiOpEnable = hv_FrameCheckPara[9];
+                            hv_CloseSize = hv_FrameCheckPara[5];
+                            hv_MinLength = hv_FrameCheckPara[6];
+                            hv_MinWidth = hv_FrameCheckPara[7];
+                            hv_MinArea = hv_FrameCheckPara[8];
+                            hv_SelOperation = hv_FrameCheckPara[9];
                             hv_ThreshPara = new HTuple();
                             hv_ThreshPara = hv_ThreshPara.TupleConcat(hv_MethodInner);
                             hv_ThreshPara = hv_ThreshPara.TupleConcat(hv_AbsThInner);
@@ -184,8 +184,8 @@ namespace LFAOIRecipe.Algorithm
                         {
                             ho_FrameReg.Dispose();
                             HOperatorSet.CopyObj(ho_FrameShow1, out ho_FrameReg, 1, -1);
-                            hv_iiMethod = 32;
-                            hv_iiAbsTh = hv_ImageIndexs[0];
+                            hv_iiDefectType = 32;
+                            hv_iiDefectImgIdx = hv_ImageIndexs[0];
                             hvec_iiDefectValue = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple(0))).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
                         }
                         else
@@ -195,10 +195,10 @@ namespace LFAOIRecipe.Algorithm
                             // starts at 1.
                             HOperatorSet.SelectObj(ho_i_Imgs, out ho_Img, hv_ImageIndexs.TupleSelect(0));
                             ho_FrameReg.Dispose();
-                            HTV_Frame_Inspect(ho_Img, ho_FrameShow1, ho_i_RejectReg, out ho_FrameReg, hv_HomMat2DSum,
-                                hvec_CheckPara, hv_Smooth, hv_Light, hv_Grays,
-                                hv_ImageIndex, hv_iiOpEnable, hv_ImageIndexs.TupleSelect(0), out hv_iiMethod, out hv_iiAbsTh,
-                                out hvec_iiDefectValue, out hv_iiSmooth, out hv_iiLight);
+                            HTV_Frame_Inspect(ho_Img, ho_FrameShow1, ho_i_RejectReg, out ho_FrameReg, hv_HomMatMod2Img,
+                                hvec_CheckPara, hv_CloseSize, hv_MinLength, hv_MinWidth,
+                                hv_MinArea, hv_SelOperation, hv_ImageIndexs.TupleSelect(0), out hv_iiDefectType, out hv_iiDefectImgIdx,
+                                out hvec_iiDefectValue, out hv_iiErrCode, out hv_iiErrStr);
                         }
                         {
                             HObject ExpTmpOutVar_0;
@@ -212,13 +212,13 @@ namespace LFAOIRecipe.Algorithm
                         // Defect type and image index are appended only for checks that ran, so
                         // these lists can hold fewer than three entries. The value and reference
                         // slots, in contrast, always have three.
-                        hv_DefectType = hv_DefectType.TupleConcat(hv_iiMethod);
-                        hv_FailImgIdxs = hv_FailImgIdxs.TupleConcat(hv_iiAbsTh);
+                        hv_DefectType = hv_DefectType.TupleConcat(hv_iiDefectType);
+                        hv_FailImgIdxs = hv_FailImgIdxs.TupleConcat(hv_iiDefectImgIdx);
                         hvec_DefectValue[0] = hvec_iiDefectValue.Clone();
 
                         // The reference value records element 8 of that check's parameters, padded
                         // with two zeros to match the three-element defect value.
-                        hvec_RefValue[0] = new HTupleVector(1).Insert(0, new HTupleVector(hv_ImageIndex)).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
+                        hvec_RefValue[0] = new HTupleVector(1).Insert(0, new HTupleVector(hv_MinArea)).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
                     }
                     else
                     {
@@ -237,11 +237,11 @@ namespace LFAOIRecipe.Algorithm
                             hv_AbsTh = hv_PegCheckPara[2];
                             hv_RelTh = hv_PegCheckPara[3];
                             hv_AreaTh = hv_PegCheckPara[4];
-                            hv_Smooth = hv_PegCheckPara[5];
-                            hv_Light = hv_PegCheckPara[6];
-                            hv_Grays = hv_PegCheckPara[7];
-                            hv_ImageIndex = hv_PegCheckPara[8];
-                            hv_iiOpEnable = hv_PegCheckPara[9];
+                            hv_CloseSize = hv_PegCheckPara[5];
+                            hv_MinLength = hv_PegCheckPara[6];
+                            hv_MinWidth = hv_PegCheckPara[7];
+                            hv_MinArea = hv_PegCheckPara[8];
+                            hv_SelOperation = hv_PegCheckPara[9];
                             hvec_CheckPara = new HTupleVector(1).Insert(0, new HTupleVector(hv_Operators)).Insert(1, new HTupleVector(hv_Method)).Insert(2, new HTupleVector(hv_AbsTh)).Insert(3, new HTupleVector(hv_RelTh)).Insert(4, new HTupleVector(hv_AreaTh));
                         }
 
@@ -251,11 +251,11 @@ namespace LFAOIRecipe.Algorithm
                             hv_AbsThInner = hv_PegCheckPara[2];
                             hv_RelThInner = hv_PegCheckPara[3];
                             hv_AreaThInner = hv_PegCheckPara[4];
-                            hv_Smooth = hv_PegCheckPara[5];
-                            hv_Light = hv_PegCheckPara[6];
-                            hv_Grays = hv_PegCheckPara[7];
-                            hv_ImageIndex = hv_PegCheckPara[8];
-                            hv_iiOpEnable = hv_PegCheckPara[9];
+                            hv_CloseSize = hv_PegCheckPara[5];
+                            hv_MinLength = hv_PegCheckPara[6];
+                            hv_MinWidth = hv_PegCheckPara[7];
+                            hv_MinArea = hv_PegCheckPara[8];
+                            hv_SelOperation = hv_PegCheckPara[9];
                             hv_ThreshPara = new HTuple();
                             hv_ThreshPara = hv_ThreshPara.TupleConcat(hv_MethodInner);
                             hv_ThreshPara = hv_ThreshPara.TupleConcat(hv_AbsThInner);
@@ -265,8 +265,8 @@ namespace LFAOIRecipe.Algorithm
                         {
                             ho_PegReg.Dispose();
                             HOperatorSet.CopyObj(ho_PegShow1, out ho_PegReg, 1, -1);
-                            hv_iiMethod = 32;
-                            hv_iiAbsTh = hv_ImageIndexs[1];
+                            hv_iiDefectType = 32;
+                            hv_iiDefectImgIdx = hv_ImageIndexs[1];
                             hvec_iiDefectValue = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple(0))).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
                         }
                         else
@@ -274,10 +274,10 @@ namespace LFAOIRecipe.Algorithm
                             ho_Img.Dispose();
                             HOperatorSet.SelectObj(ho_i_Imgs, out ho_Img, hv_ImageIndexs.TupleSelect(1));
                             ho_PegReg.Dispose();
-                            PRITAVEL_PegRack_Inspect(ho_Img, ho_PegShow1, ho_i_RejectReg, out ho_PegReg, hv_HomMat2DSum,
-                                hvec_CheckPara, hv_Smooth, hv_Light, hv_Grays,
-                                hv_ImageIndex, hv_iiOpEnable, hv_ImageIndexs.TupleSelect(1), out hv_iiMethod, out hv_iiAbsTh,
-                                out hvec_iiDefectValue, out hv_iiSmooth, out hv_iiLight);
+                            PRITAVEL_PegRack_Inspect(ho_Img, ho_PegShow1, ho_i_RejectReg, out ho_PegReg, hv_HomMatMod2Img,
+                                hvec_CheckPara, hv_CloseSize, hv_MinLength, hv_MinWidth,
+                                hv_MinArea, hv_SelOperation, hv_ImageIndexs.TupleSelect(1), out hv_iiDefectType, out hv_iiDefectImgIdx,
+                                out hvec_iiDefectValue, out hv_iiErrCode, out hv_iiErrStr);
                         }
                         {
                             HObject ExpTmpOutVar_0;
@@ -286,11 +286,11 @@ namespace LFAOIRecipe.Algorithm
                             ho_FailReg = ExpTmpOutVar_0;
                         }
 
-                        hv_DefectType = hv_DefectType.TupleConcat(hv_iiMethod);
-                        hv_FailImgIdxs = hv_FailImgIdxs.TupleConcat(hv_iiAbsTh);
+                        hv_DefectType = hv_DefectType.TupleConcat(hv_iiDefectType);
+                        hv_FailImgIdxs = hv_FailImgIdxs.TupleConcat(hv_iiDefectImgIdx);
                         hvec_DefectValue[1] = hvec_iiDefectValue.Clone();
 
-                        hvec_RefValue[1] = new HTupleVector(1).Insert(0, new HTupleVector(hv_ImageIndex)).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
+                        hvec_RefValue[1] = new HTupleVector(1).Insert(0, new HTupleVector(hv_MinArea)).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
                     }
                     else
                     {
@@ -308,11 +308,11 @@ namespace LFAOIRecipe.Algorithm
                             hv_AbsTh = hv_BridgeCheckPara[2];
                             hv_RelTh = hv_BridgeCheckPara[3];
                             hv_AreaTh = hv_BridgeCheckPara[4];
-                            hv_Smooth = hv_BridgeCheckPara[5];
-                            hv_Light = hv_BridgeCheckPara[6];
-                            hv_Grays = hv_BridgeCheckPara[7];
-                            hv_ImageIndex = hv_BridgeCheckPara[8];
-                            hv_iiOpEnable = hv_BridgeCheckPara[9];
+                            hv_CloseSize = hv_BridgeCheckPara[5];
+                            hv_MinLength = hv_BridgeCheckPara[6];
+                            hv_MinWidth = hv_BridgeCheckPara[7];
+                            hv_MinArea = hv_BridgeCheckPara[8];
+                            hv_SelOperation = hv_BridgeCheckPara[9];
                             hvec_CheckPara = new HTupleVector(1).Insert(0, new HTupleVector(hv_Operators)).Insert(1, new HTupleVector(hv_Method)).Insert(2, new HTupleVector(hv_AbsTh)).Insert(3, new HTupleVector(hv_RelTh)).Insert(4, new HTupleVector(hv_AreaTh));
                         }
 
@@ -322,11 +322,11 @@ namespace LFAOIRecipe.Algorithm
                             hv_AbsThInner = hv_BridgeCheckPara[2];
                             hv_RelThInner = hv_BridgeCheckPara[3];
                             hv_AreaThInner = hv_BridgeCheckPara[4];
-                            hv_Smooth = hv_BridgeCheckPara[5];
-                            hv_Light = hv_BridgeCheckPara[6];
-                            hv_Grays = hv_BridgeCheckPara[7];
-                            hv_ImageIndex = hv_BridgeCheckPara[8];
-                            hv_iiOpEnable = hv_BridgeCheckPara[9];
+                            hv_CloseSize = hv_BridgeCheckPara[5];
+                            hv_MinLength = hv_BridgeCheckPara[6];
+                            hv_MinWidth = hv_BridgeCheckPara[7];
+                            hv_MinArea = hv_BridgeCheckPara[8];
+                            hv_SelOperation = hv_BridgeCheckPara[9];
                             hv_ThreshPara = new HTuple();
                             hv_ThreshPara = hv_ThreshPara.TupleConcat(hv_MethodInner);
                             hv_ThreshPara = hv_ThreshPara.TupleConcat(hv_AbsThInner);
@@ -336,8 +336,8 @@ namespace LFAOIRecipe.Algorithm
                         {
                             ho_BridgeReg.Dispose();
                             HOperatorSet.CopyObj(ho_BridgeShow1, out ho_BridgeReg, 1, -1);
-                            hv_iiMethod = 32;
-                            hv_iiAbsTh = hv_ImageIndexs[2];
+                            hv_iiDefectType = 32;
+                            hv_iiDefectImgIdx = hv_ImageIndexs[2];
                             hvec_iiDefectValue = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple(0))).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
                         }
                         else
@@ -345,10 +345,10 @@ namespace LFAOIRecipe.Algorithm
                             ho_Img.Dispose();
                             HOperatorSet.SelectObj(ho_i_Imgs, out ho_Img, hv_ImageIndexs.TupleSelect(2));
                             ho_BridgeReg.Dispose();
-                            PRITAVEL_Bridge_Inspect(ho_Img, ho_BridgeShow1, ho_i_RejectReg, out ho_BridgeReg, hv_HomMat2DSum,
-                                hvec_CheckPara, hv_Smooth, hv_Light, hv_Grays,
-                                hv_ImageIndex, hv_iiOpEnable, hv_ImageIndexs.TupleSelect(2), out hv_iiMethod, out hv_iiAbsTh,
-                                out hvec_iiDefectValue, out hv_iiSmooth, out hv_iiLight);
+                            PRITAVEL_Bridge_Inspect(ho_Img, ho_BridgeShow1, ho_i_RejectReg, out ho_BridgeReg, hv_HomMatMod2Img,
+                                hvec_CheckPara, hv_CloseSize, hv_MinLength, hv_MinWidth,
+                                hv_MinArea, hv_SelOperation, hv_ImageIndexs.TupleSelect(2), out hv_iiDefectType, out hv_iiDefectImgIdx,
+                                out hvec_iiDefectValue, out hv_iiErrCode, out hv_iiErrStr);
                         }
                         {
                             HObject ExpTmpOutVar_0;
@@ -357,11 +357,11 @@ namespace LFAOIRecipe.Algorithm
                             ho_FailReg = ExpTmpOutVar_0;
                         }
 
-                        hv_DefectType = hv_DefectType.TupleConcat(hv_iiMethod);
-                        hv_FailImgIdxs = hv_FailImgIdxs.TupleConcat(hv_iiAbsTh);
+                        hv_DefectType = hv_DefectType.TupleConcat(hv_iiDefectType);
+                        hv_FailImgIdxs = hv_FailImgIdxs.TupleConcat(hv_iiDefectImgIdx);
                         hvec_DefectValue[2] = hvec_iiDefectValue.Clone();
 
-                        hvec_RefValue[2] = new HTupleVector(1).Insert(0, new HTupleVector(hv_ImageIndex)).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
+                        hvec_RefValue[2] = new HTupleVector(1).Insert(0, new HTupleVector(hv_MinArea)).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
                     }
                     else
                     {
