@@ -155,9 +155,9 @@ namespace LFAOIRecipe.Algorithm
                             hv_MinWidth = hv_FrameCheckPara[7];
                             hv_MinArea = hv_FrameCheckPara[8];
                             hv_SelOperation = hv_FrameCheckPara[9];
-                            // The smooth, light, grays, image-index and enable values (elements 5
-                            // to 9) are passed to the inspect routine separately rather than
-                            // inside this vector.
+                            // The close size, min length, min width, min area and sel operation
+                            // values (elements 5 to 9) are passed to the inspect routine separately
+                            // rather than inside this vector.
                             hvec_CheckPara = new HTupleVector(1).Insert(0, new HTupleVector(hv_Operators)).Insert(1, new HTupleVector(hv_Method)).Insert(2, new HTupleVector(hv_AbsTh)).Insert(3, new HTupleVector(hv_RelTh)).Insert(4, new HTupleVector(hv_AreaTh));
                         }
 
@@ -216,8 +216,8 @@ namespace LFAOIRecipe.Algorithm
                         hv_FailImgIdxs = hv_FailImgIdxs.TupleConcat(hv_iiDefectImgIdx);
                         hvec_DefectValue[0] = hvec_iiDefectValue.Clone();
 
-                        // The reference value records element 8 of that check's parameters, padded
-                        // with two zeros to match the three-element defect value.
+                        // The reference value records element 8 (MinArea) of that check's
+                        // parameters, padded with two zeros to match the three-element defect value.
                         hvec_RefValue[0] = new HTupleVector(1).Insert(0, new HTupleVector(hv_MinArea)).Insert(1, new HTupleVector(new HTuple(0))).Insert(2, new HTupleVector(new HTuple(0)));
                     }
                     else
