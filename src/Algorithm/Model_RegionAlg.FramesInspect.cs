@@ -451,7 +451,7 @@ namespace LFAOIRecipe.Algorithm
             {
                 return;
             }
-            for (hv_j = 0; (int)hv_j <= (int)((new HTuple(hv_startIndexs.TupleLength())) - 1); hv_j = (HTuple)hv_j + 1)
+            for (hv_j = 0; (int)hv_j <= (int)((new HTuple(hv_startIndexs.TupleLength())) - 1); hv_j = hv_j + 1)
             {
                 hvec_temp = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple())));
                 // The n-th start is paired with the n-th end, so the keys are expected to

@@ -60,7 +60,7 @@ namespace LFAOIRecipe.Algorithm
                 for (hv_i = 0; hv_i.Continue(end_val14, step_val14); hv_i = hv_i.TupleAdd(step_val14))
                 {
                     hv_IcInspectPara = hvec_i_IcInspectParas[0][(int)hv_i][2].T.Clone();
-                    hv_IC = (HTuple)hv_IcInspectPara[3];
+                    hv_IC = hv_IcInspectPara[3];
                     hv_IcNames = hv_IcNames.TupleConcat(hv_IC);
                 }
                 hv_newIcNames = new HTuple();
@@ -70,7 +70,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_newIcNames_COPY_INP_TMP = hv_IcNames.Clone();
                 for (hv_Index = 0; (int)hv_Index <= (int)(new HTuple(hv_IcNames.TupleLength()) - 1); hv_Index = (int)hv_Index + 1)
                 {
-                    hv_newIc = (HTuple)hv_newIcNames_COPY_INP_TMP[0];
+                    hv_newIc = hv_newIcNames_COPY_INP_TMP[0];
                     if ((int)(new HTuple(hv_newIc.TupleNotEqual("None"))) != 0)
                     {
                         hv_newIcNames = hv_newIcNames.TupleConcat(hv_newIc);

@@ -522,7 +522,7 @@ namespace LFAOIRecipe.Algorithm
             // Number ["2","1","3"] after three passes.
             for (hv_I = 0; hv_I.Continue(new HTuple(hv_FovNames.TupleLength()) - 1, 1); hv_I = (int)hv_I + 1)
             {
-                hv_Find_FovName = (HTuple)hv_FovNumber[0];
+                hv_Find_FovName = hv_FovNumber[0];
                 hv_Number = hv_Number.TupleConcat(hv_Find_FovName);
                 HOperatorSet.TupleDifference(hv_FovNumber, hv_Find_FovName, out hv_FovNumber);
                 if ((int)(new HTuple(hv_FovNumber.TupleEqual(new HTuple()))) != 0)
