@@ -7,8 +7,8 @@ namespace LFAOIRecipe.Algorithm
 {
 
     /// <summary>
-    /// Builds the regions around each bonded-wire area and a single avoid region from the dilated
-    /// wire contours. Expansion radii come from entries 2 and 3 of hvec_i_CutRegionParas.
+    /// Returns a copy of each bond region (its dilation by entry 2 of hvec_i_CutRegionParas is
+    /// not stored) and a single avoid region from the wire contours dilated by entry 3.
     /// </summary>
     public static void HTV_gen_inspect_AroundBallReg(
                                                      //i_IcInspectRegs：不绑金线的膠體區域;
