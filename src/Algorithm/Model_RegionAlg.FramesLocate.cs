@@ -154,12 +154,12 @@ namespace LFAOIRecipe.Algorithm
         HObject ho_FrameVision = null;
         // 标量
         HTuple hv_i, hv_NeedLocate = new HTuple();
-        HTuple hv_ImgIdxs = new HTuple(), hv_LocateParas = new HTuple(), hv_InspectItems = new HTuple();
+        HTuple hv_ImgIdxs = new HTuple(), hv_ModelType = new HTuple(), hv_ModelID = new HTuple();
         HTuple hv_DefectType = new HTuple(), hv_DefectImgIdx = new HTuple();
         //元组
         HTuple hv_LocPara = new HTuple(), hv_HomMatMod2Img = new HTuple();
-        HTuple hv_InspectThres = new HTuple(), hv_Thres1 = new HTuple(), hv_Thres2 = new HTuple();
-        HTuple hv_Thres3 = new HTuple(), hv_Thres4 = new HTuple(), hv_Thres5 = new HTuple();
+        HTuple hv_MatchParas = new HTuple(), hv_Score = new HTuple(), hv_AngleStart = new HTuple();
+        HTuple hv_AngleExt = new HTuple(), hv_MatchNum = new HTuple(), hv_DilationSize = new HTuple();
         HTuple hv_RefValues = new HTuple(), hv_LocErrCode = new HTuple(), hv_LocErrStr = new HTuple();
         HTupleVector hvec_DefectValue=new HTupleVector(1);
         HTupleVector hvec_RefValue=new HTupleVector(1);
@@ -223,8 +223,8 @@ namespace LFAOIRecipe.Algorithm
                 hv_NeedLocate = 1;
 
                 hv_ImgIdxs = hvec_i_FrameInspectParas[0][hv_i][0].T.Clone();//输入要检测的图像的id
-                hv_LocateParas = hvec_i_FrameInspectParas[0][hv_i][1].T.Clone();
-                hv_InspectItems = hvec_i_FrameInspectParas[0][hv_i][2].T.Clone();
+                hv_ModelType = hvec_i_FrameInspectParas[0][hv_i][1].T.Clone();
+                hv_ModelID = hvec_i_FrameInspectParas[0][hv_i][2].T.Clone();
 
                 //图像ID为-1时不定位,检测区域整体作为失败区域输出
                 if ((int)(new HTuple(hv_ImgIdxs.TupleEqual(-1))) != 0)
@@ -272,15 +272,15 @@ namespace LFAOIRecipe.Algorithm
                     }
 
                     //检测阈值参数
-                    hv_InspectThres = hvec_i_FrameInspectParas[1][hv_i][0].T.Clone();
-                    hv_Thres1 = hv_InspectThres.TupleSelect(0);
-                    hv_Thres2 = hv_InspectThres.TupleSelect(1);
-                    hv_Thres3 = hv_InspectThres.TupleSelect(2);
-                    hv_Thres4 = hv_InspectThres.TupleSelect(3);
-                    hv_Thres5 = hv_InspectThres.TupleSelect(4);
+                    hv_MatchParas = hvec_i_FrameInspectParas[1][hv_i][0].T.Clone();
+                    hv_Score = hv_MatchParas.TupleSelect(0);
+                    hv_AngleStart = hv_MatchParas.TupleSelect(1);
+                    hv_AngleExt = hv_MatchParas.TupleSelect(2);
+                    hv_MatchNum = hv_MatchParas.TupleSelect(3);
+                    hv_DilationSize = hv_MatchParas.TupleSelect(4);
 
                     //***DLL:输出的参考值元组
-                    HOperatorSet.TupleGenConst(new HTuple(hv_InspectItems.TupleLength()), hv_Thres1, out hv_RefValues);
+                    HOperatorSet.TupleGenConst(new HTuple(hv_ModelID.TupleLength()), hv_Score, out hv_RefValues);
                     hvec_RefValue = new HTupleVector(1).Insert(0, new HTupleVector(hv_RefValues));
 
                     ho_ImageSingle.Dispose();
@@ -293,8 +293,8 @@ namespace LFAOIRecipe.Algorithm
                     // Outputs of the location call are stored below for this frame whether or not
                     // it reported an error; hv_LocErrCode is not checked here.
                     HTV_Frame_Location(ho_ImageSingle, ho_i_SearchReg, ho_FrameTemplate, ho_FrameVision,
-                        out ho_FailReg, hv_LocateParas, hv_InspectItems, hv_Thres5, hv_Thres1, hv_Thres2,
-                        hv_Thres3, hv_Thres4, hv_ImgIdxs.TupleSelect(0), out hv_LocPara, out hv_HomMatMod2Img,
+                        out ho_FailReg, hv_ModelType, hv_ModelID, hv_DilationSize, hv_Score, hv_AngleStart,
+                        hv_AngleExt, hv_MatchNum, hv_ImgIdxs.TupleSelect(0), out hv_LocPara, out hv_HomMatMod2Img,
                         out hv_DefectType, out hv_DefectImgIdx, out hvec_DefectValue, out hv_LocErrCode,
                         out hv_LocErrStr);
                 }
