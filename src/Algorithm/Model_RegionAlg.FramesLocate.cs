@@ -214,9 +214,8 @@ namespace LFAOIRecipe.Algorithm
             hv_o_ErrCode = -2;
             hv_o_ErrStr = "initializing";
 
-            // hvec_i_FrameInspectParas[0][i] must hold image indices, location parameters and
-            // inspection items, and [1][i][0] at least five thresholds, for every i below
-            // hv_i_ObjNum.
+            // hvec_i_FrameInspectParas[0][i] must hold image indices, model type and model IDs,
+            // and [1][i][0] at least five match parameters, for every i below hv_i_ObjNum.
             for (hv_i = 0; (int)hv_i <= (int)(hv_i_ObjNum - 1); hv_i = (int)hv_i + 1)
             {
                 //默认需要定位
