@@ -474,9 +474,9 @@ namespace LFAOIRecipe.Algorithm
         HObject ho_TargetRegs1, ho_MaskReg;
         HObject ho_ImgReduced, ho_ThreshRegs = null, ho_RegionOR = null;
         // 标量
-        HTuple hv_Max = new HTuple(), hv_Status = new HTuple(), hv_StatusText2 = new HTuple();
+        HTuple hv_MatSum = new HTuple(), hv_Status = new HTuple(), hv_StatusText2 = new HTuple();
         //元组
-        HTuple hv_Mask = new HTuple();
+        HTuple hv_TargetNum = new HTuple();
         HTuple hv_RegSegMode = new HTuple(), hv_InspSegThres1 = new HTuple();
         HTuple hv_InspSegThres2 = new HTuple(), hv_InspSegThres3 = new HTuple();
         HTuple hv_InspSegThres4 = new HTuple();
@@ -498,12 +498,12 @@ namespace LFAOIRecipe.Algorithm
         //初始时,输入检测的状态码 -1：空；-2：无效；0 ~ 正常；1：脏污，2：超差
         hv_o_ErrStr = "initializing";
 
-        HOperatorSet.TupleSum(hv_i_HomMatMod2Img, out hv_Max);
+        HOperatorSet.TupleSum(hv_i_HomMatMod2Img, out hv_MatSum);
         // A 2x3 matrix of six -2 entries sums to -12; that is exactly the placeholder
         // HTV_frames_locate writes when a frame was not located, so this check treats it as "no
         // mapping" and returns -1 before any region is transformed. A real matrix summing to -12
         // would also be rejected.
-        if ((int)(new HTuple(hv_Max.TupleEqual(-12))) != 0)
+        if ((int)(new HTuple(hv_MatSum.TupleEqual(-12))) != 0)
         {
             hv_o_ErrCode = -1;
             hv_o_ErrStr = "mapping matrix is invalid!";
@@ -571,11 +571,11 @@ namespace LFAOIRecipe.Algorithm
             HTV_BLOB_Extract(ho_ThreshRegs, ho_MaskReg, ho_RegionOR, out ho_o_TargetRegs,
                 hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth, hv_i_MinArea,
                 hv_i_SelOperation, out hv_Status, out hv_StatusText2);
-            HOperatorSet.CountObj(ho_o_TargetRegs, out hv_Mask);
+            HOperatorSet.CountObj(ho_o_TargetRegs, out hv_TargetNum);
             // A blob extraction that succeeds with at least one region left marks the surface
             // dirty (1); success with zero regions is clear (0); any non-zero status from
             // extraction falls through to the -1 error below.
-            if ((int)((new HTuple(hv_Status.TupleEqual(0))).TupleAnd(new HTuple(hv_Mask.TupleGreaterEqual(
+            if ((int)((new HTuple(hv_Status.TupleEqual(0))).TupleAnd(new HTuple(hv_TargetNum.TupleGreaterEqual(
                 1)))) != 0)
             {
                 hv_o_ErrCode = 1;
@@ -590,7 +590,7 @@ namespace LFAOIRecipe.Algorithm
 
                 return;
             }
-            if ((int)((new HTuple(hv_Status.TupleEqual(0))).TupleAnd(new HTuple(hv_Mask.TupleEqual(
+            if ((int)((new HTuple(hv_Status.TupleEqual(0))).TupleAnd(new HTuple(hv_TargetNum.TupleEqual(
                 0)))) != 0)
             {
                 hv_o_ErrCode = 0;
