@@ -22,7 +22,7 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HTuple hv_Indices = null, hv_Is_Inspect_Bond = new HTuple();
-            HTuple hv_Isexist = new HTuple(), hv_NumModel = new HTuple();
+            HTuple hv_MatSum = new HTuple(), hv_NumModel = new HTuple();
             HTuple hv_MeasureData = new HTuple(), hv_Metrologytmp = new HTuple();
             HTuple hv_ErrCode = new HTuple(), hv_ErrStr = new HTuple();
             HTuple hv_MeasureType = new HTuple(), hv_RowCenter = new HTuple();
@@ -69,8 +69,8 @@ namespace LFAOIRecipe.Algorithm
 
                 // The matrix elements summing to -12 is treated as the marker for an invalid
                 // mapping matrix.
-                HOperatorSet.TupleSum(hv_i_HomMatMod2Img, out hv_Isexist);
-                if ((int)(hv_Isexist.TupleEqual(-12)) != 0)
+                HOperatorSet.TupleSum(hv_i_HomMatMod2Img, out hv_MatSum);
+                if ((int)(hv_MatSum.TupleEqual(-12)) != 0)
                 {
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "mapping matrix is invalid!";
@@ -90,8 +90,8 @@ namespace LFAOIRecipe.Algorithm
                 }
 
                 // Repeats the check just above with identical input, so it can never trigger.
-                HOperatorSet.TupleSum(hv_i_HomMatMod2Img, out hv_Isexist);
-                if ((int)(hv_Isexist.TupleEqual(-12)) != 0)
+                HOperatorSet.TupleSum(hv_i_HomMatMod2Img, out hv_MatSum);
+                if ((int)(hv_MatSum.TupleEqual(-12)) != 0)
                 {
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "mapping matrix is invalid!";
