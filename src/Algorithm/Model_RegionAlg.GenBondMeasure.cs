@@ -240,14 +240,13 @@ namespace LFAOIRecipe.Algorithm
                                     // circle. Otherwise the first fit is kept.
                                     if ((int)(hv_Area1.TupleGreater(hv_Area2 / 2)) != 0)
                                     {
-                                        HTuple halfradius = hv_Radius_i / 2;
                                         ho_Dilated_Region.Dispose();
                                         // Growing the in-range pixels by half the expected radius
                                         // and subtracting them from the circle leaves the part of
                                         // the circle that lies well away from them. With a radius
                                         // of 40, for example, the growth is 20 px.
                                         HOperatorSet.DilationCircle(ho_Inner_Region, out ho_Dilated_Region,
-                                            halfradius);
+                                            hv_Radius_i / 2);
 
                                         ho_Inner_Region_3.Dispose();
                                         HOperatorSet.Difference(ho_Region, ho_Dilated_Region,
