@@ -18,7 +18,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_TmpLowRegion, ho_LowRegion = null;
+            HObject ho_ThreshRegion, ho_LowRegion = null;
             HObject ho_HighRegion = null;
 
             // Local control variables 
@@ -28,7 +28,7 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_HighLow = new HTuple(), hv_HighHigh = new HTuple();
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_SegImage);
-            HOperatorSet.GenEmptyObj(out ho_TmpLowRegion);
+            HOperatorSet.GenEmptyObj(out ho_ThreshRegion);
             HOperatorSet.GenEmptyObj(out ho_LowRegion);
             HOperatorSet.GenEmptyObj(out ho_HighRegion);
             // The output is disposed and generated again, so it always holds a fresh empty object
@@ -56,7 +56,7 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_ThreshGray paras illegal";
-                ho_TmpLowRegion.Dispose();
+                ho_ThreshRegion.Dispose();
                 ho_LowRegion.Dispose();
                 ho_HighRegion.Dispose();
 
@@ -68,7 +68,7 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_ThresholdInorOut paras illegal";
-                ho_TmpLowRegion.Dispose();
+                ho_ThreshRegion.Dispose();
                 ho_LowRegion.Dispose();
                 ho_HighRegion.Dispose();
 
@@ -81,7 +81,7 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "the para i_OpeningSize must greater than 0";
-                ho_TmpLowRegion.Dispose();
+                ho_ThreshRegion.Dispose();
                 ho_LowRegion.Dispose();
                 ho_HighRegion.Dispose();
 
@@ -94,8 +94,8 @@ namespace LFAOIRecipe.Algorithm
                 // elements, so a one-element i_ThreshGray returns ErrCode -1 before this point.
                 hv_ThrLowGray = hv_i_ThreshGray[0];
                 hv_ThrHighGray = hv_i_ThreshGray[1];
-                ho_TmpLowRegion.Dispose();
-                HOperatorSet.Threshold(ho_i_Image, out ho_TmpLowRegion, hv_ThrLowGray, hv_ThrHighGray);
+                ho_ThreshRegion.Dispose();
+                HOperatorSet.Threshold(ho_i_Image, out ho_ThreshRegion, hv_ThrLowGray, hv_ThrHighGray);
             }
             else
             {
@@ -110,20 +110,20 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.Threshold(ho_i_Image, out ho_LowRegion, hv_TmpLow, hv_TmpHigh);
                 ho_HighRegion.Dispose();
                 HOperatorSet.Threshold(ho_i_Image, out ho_HighRegion, hv_HighLow, hv_HighHigh);
-                ho_TmpLowRegion.Dispose();
+                ho_ThreshRegion.Dispose();
                 // The two tails are merged into one region so a single opening can clean both
                 // together.
-                HOperatorSet.Union2(ho_LowRegion, ho_HighRegion, out ho_TmpLowRegion);
+                HOperatorSet.Union2(ho_LowRegion, ho_HighRegion, out ho_ThreshRegion);
 
             }
             //*形态操作；
             ho_o_SegImage.Dispose();
             // Opening with a circle of radius i_MorphSize removes specks and thin bridges smaller
             // than that circle; the size check above rejects radii under 1.
-            HOperatorSet.OpeningCircle(ho_TmpLowRegion, out ho_o_SegImage, hv_i_MorphSize);
+            HOperatorSet.OpeningCircle(ho_ThreshRegion, out ho_o_SegImage, hv_i_MorphSize);
             hv_o_ErrCode = 0;
             hv_o_ErrStr = "adaptive threshold successful";
-            ho_TmpLowRegion.Dispose();
+            ho_ThreshRegion.Dispose();
             ho_LowRegion.Dispose();
             ho_HighRegion.Dispose();
 
@@ -145,7 +145,7 @@ namespace LFAOIRecipe.Algorithm
             HObject ho_BridgeRegion = null;
             // Local control variables 
 
-            HTuple hv_ModelFileStr = null, hv_Exists = new HTuple();
+            HTuple hv_IsString = null, hv_Exists = new HTuple();
             HTuple hv_i = null, hv_FrameRegionPath = new HTuple();
             HTuple hv_FilePath = new HTuple();
 
@@ -180,9 +180,9 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "initializing!";
                 //*读取上框定位模板参考文件；
-                HOperatorSet.TupleIsString(hv_i_FrameModelPath, out hv_ModelFileStr);
+                HOperatorSet.TupleIsString(hv_i_FrameModelPath, out hv_IsString);
                 //
-                if ((int)((new HTuple(hv_ModelFileStr.TupleEqual("false"))).TupleOr(
+                if ((int)((new HTuple(hv_IsString.TupleEqual("false"))).TupleOr(
                     new HTuple(new HTuple(hv_i_FrameModelPath.TupleLength()).TupleEqual(
                     0)))) != 0)
                 {
@@ -374,10 +374,10 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_ModelFileStr = new HTuple(), hv_FullFilePathParas = new HTuple();
+            HTuple hv_IsString = new HTuple(), hv_FullFilePathParas = new HTuple();
             HTuple hv_Exists = new HTuple(), hv_CutRegParameters = new HTuple();
-            HTuple hv_TmpNum = new HTuple(), hv_ParasBeginIndex = new HTuple();
-            HTuple hv_EndIndex = new HTuple(), hv_ImgPardParas = new HTuple();
+            HTuple hv_TotalParasNum = new HTuple(), hv_ParasBeginIndex = new HTuple();
+            HTuple hv_ParasCount = new HTuple(), hv_ImgPardParas = new HTuple();
             HTuple hv_i = new HTuple(), hv_TempAddValue = new HTuple();
             HTuple hv_CharacterTypeCutParas = new HTuple();
             HTuple hv_InsertPadpartsCutParas = new HTuple();
@@ -388,9 +388,9 @@ namespace LFAOIRecipe.Algorithm
             hv_o_ErrCode = -2;
             hv_o_ErrStr = "initializing!";
             //*检查切割区域模板路径；
-            HOperatorSet.TupleIsString(hv_i_CutRegModelPath, out hv_ModelFileStr);
+            HOperatorSet.TupleIsString(hv_i_CutRegModelPath, out hv_IsString);
             //
-            if ((int)((new HTuple(hv_ModelFileStr.TupleEqual("false"))).TupleOr(new HTuple(new HTuple(hv_i_CutRegModelPath.TupleLength()).TupleEqual(
+            if ((int)((new HTuple(hv_IsString.TupleEqual("false"))).TupleOr(new HTuple(new HTuple(hv_i_CutRegModelPath.TupleLength()).TupleEqual(
                 0)))) != 0)
             {
                 hv_o_ErrCode = -1;
@@ -416,12 +416,12 @@ namespace LFAOIRecipe.Algorithm
             // Only elements 1 to 4 of i_InspectItemNum are summed; element 0 is never read, so the
             // tuple needs at least five entries. Example: [x, 2, 3, 4, 1] expects exactly 10 saved
             // parameters.
-            hv_TmpNum = (((hv_i_InspectItemNum.TupleSelect(1)) + (hv_i_InspectItemNum.TupleSelect(
+            hv_TotalParasNum = (((hv_i_InspectItemNum.TupleSelect(1)) + (hv_i_InspectItemNum.TupleSelect(
                 2))) + (hv_i_InspectItemNum.TupleSelect(3))) + (hv_i_InspectItemNum.TupleSelect(
                 4));
             // A count mismatch stops before any group is split, so each group's loop below can
             // index CutRegParameters without running past its end.
-            if ((int)(new HTuple(hv_CutRegParameters.TupleLength()).TupleNotEqual(hv_TmpNum)) != 0)
+            if ((int)(new HTuple(hv_CutRegParameters.TupleLength()).TupleNotEqual(hv_TotalParasNum)) != 0)
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "the para CutRegionParameters is error ";
@@ -432,11 +432,11 @@ namespace LFAOIRecipe.Algorithm
             //****************************************************************************************************
             //***图像层面检测项
             hv_ParasBeginIndex = 0;
-            hv_EndIndex = hv_i_InspectItemNum.TupleSelect(1);
+            hv_ParasCount = hv_i_InspectItemNum.TupleSelect(1);
             hv_ImgPardParas = new HTuple();
             // A group size of 0 makes end_val below the start, so Continue ends the loop at once
             // and that group is stored as an empty tuple.
-            HTuple end_val56 = hv_EndIndex - 1;
+            HTuple end_val56 = hv_ParasCount - 1;
             HTuple step_val56 = 1;
             for (hv_i = 0; hv_i.Continue(end_val56, step_val56); hv_i = hv_i.TupleAdd(step_val56))
             {
@@ -449,10 +449,10 @@ namespace LFAOIRecipe.Algorithm
             hvec_o_CutRegModels[0] = new HTupleVector(hv_ImgPardParas).Clone();
 
             //***Spt+SphSpt检测项
-            hv_ParasBeginIndex = hv_ParasBeginIndex + hv_EndIndex;
-            hv_EndIndex = hv_i_InspectItemNum.TupleSelect(2);
+            hv_ParasBeginIndex = hv_ParasBeginIndex + hv_ParasCount;
+            hv_ParasCount = hv_i_InspectItemNum.TupleSelect(2);
             hv_CharacterTypeCutParas = new HTuple();
-            HTuple end_val67 = hv_EndIndex - 1;
+            HTuple end_val67 = hv_ParasCount - 1;
             HTuple step_val67 = 1;
             for (hv_i = 0; hv_i.Continue(end_val67, step_val67); hv_i = hv_i.TupleAdd(step_val67))
             {
@@ -463,10 +463,10 @@ namespace LFAOIRecipe.Algorithm
             hvec_o_CutRegModels[1] = new HTupleVector(hv_CharacterTypeCutParas).Clone();
 
             //***Pad检测项
-            hv_ParasBeginIndex = hv_ParasBeginIndex + hv_EndIndex;
-            hv_EndIndex = hv_i_InspectItemNum.TupleSelect(3);
+            hv_ParasBeginIndex = hv_ParasBeginIndex + hv_ParasCount;
+            hv_ParasCount = hv_i_InspectItemNum.TupleSelect(3);
             hv_InsertPadpartsCutParas = new HTuple();
-            HTuple end_val78 = hv_EndIndex - 1;
+            HTuple end_val78 = hv_ParasCount - 1;
             HTuple step_val78 = 1;
             for (hv_i = 0; hv_i.Continue(end_val78, step_val78); hv_i = hv_i.TupleAdd(step_val78))
             {
@@ -477,10 +477,10 @@ namespace LFAOIRecipe.Algorithm
             hvec_o_CutRegModels[2] = new HTupleVector(hv_InsertPadpartsCutParas).Clone();
 
             //***Wire检测项
-            hv_ParasBeginIndex = hv_ParasBeginIndex + hv_EndIndex;
-            hv_EndIndex = hv_i_InspectItemNum.TupleSelect(4);
+            hv_ParasBeginIndex = hv_ParasBeginIndex + hv_ParasCount;
+            hv_ParasCount = hv_i_InspectItemNum.TupleSelect(4);
             hv_WireInspectCutParas = new HTuple();
-            HTuple end_val89 = hv_EndIndex - 1;
+            HTuple end_val89 = hv_ParasCount - 1;
             HTuple step_val89 = 1;
             for (hv_i = 0; hv_i.Continue(end_val89, step_val89); hv_i = hv_i.TupleAdd(step_val89))
             {
