@@ -65,8 +65,8 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_Angle_best = new HTuple(), hv_NumMatches = new HTuple();
             HTuple hv_j2 = new HTuple(), hv_HomMat2D = new HTuple();
             HTuple hv_MeanErrors = new HTuple(), hv_isOK = new HTuple();
-            HTuple hv_ErrCode = new HTuple(), hv_Width2 = new HTuple();
-            HTuple hv_Height2 = new HTuple(), hv_Row = new HTuple();
+            HTuple hv_ErrCode = new HTuple(), hv_DilErrCode = new HTuple();
+            HTuple hv_DilErrStr = new HTuple(), hv_Row = new HTuple();
             HTuple hv_Column = new HTuple(), hv_Angle = new HTuple();
             HTuple hv_Score = new HTuple(), hv_HomMat2D_best = new HTuple();
             HTuple hv_NumModels = new HTuple(), hv_TrainSum = new HTuple();
@@ -309,8 +309,8 @@ namespace LFAOIRecipe.Algorithm
                                 ho_MatchRegDilation.Dispose();
                                 // The moved match region is grown by 60 before the search, so the
                                 // die can be found somewhat away from its expected place.
-                                HTV_region_dilation(ho_MatchRegTrans, out ho_MatchRegDilation, 60, out hv_Width2,
-                                    out hv_Height2);
+                                HTV_region_dilation(ho_MatchRegTrans, out ho_MatchRegDilation, 60, out hv_DilErrCode,
+                                    out hv_DilErrStr);
                                 ho_ImageReduced.Dispose();
                                 HOperatorSet.ReduceDomain(ho_Image, ho_MatchRegDilation, out ho_ImageReduced);
                                 // ModelType 0 selects a correlation model. Any other value selects

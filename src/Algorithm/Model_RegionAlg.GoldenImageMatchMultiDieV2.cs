@@ -79,8 +79,8 @@ namespace LFAOIRecipe.Algorithm
                 HTuple hv_MatchAngle = new HTuple(), hv_NumMatches = new HTuple();
                 HTuple hv_ModelIndex = new HTuple(), hv_AffineParam = new HTuple();
                 HTuple hv_AffineMinIX = new HTuple(), hv_IsOutOfRange = new HTuple();
-                HTuple hv_IsOutOfRange2 = new HTuple(), hv_AffineMinIXLocal = new HTuple();
-                HTuple hv_AffineMinIYLocal = new HTuple(), hv_Row = new HTuple();
+                HTuple hv_IsOutOfRange2 = new HTuple(), hv_DilErrCode = new HTuple();
+                HTuple hv_DilErrStr = new HTuple(), hv_Row = new HTuple();
                 HTuple hv_Column = new HTuple(), hv_Angle = new HTuple();
                 HTuple hv_Score = new HTuple(), hv_HomMat2D = new HTuple();
                 HTuple hv_DieCount = new HTuple(), hv_TrainSetCount = new HTuple();
@@ -404,8 +404,8 @@ namespace LFAOIRecipe.Algorithm
                                     // The transformed match region is grown by 60 so that the
                                     // search still finds the die when it is offset from its
                                     // nominal place.
-                                    HTV_region_dilation(ho_MatchRegAffine, out ho_RegionDilation, 60, out hv_AffineMinIXLocal,
-                                        out hv_AffineMinIYLocal);
+                                    HTV_region_dilation(ho_MatchRegAffine, out ho_RegionDilation, 60, out hv_DilErrCode,
+                                        out hv_DilErrStr);
                                     ho_ImageReduced.Dispose();
                                     HOperatorSet.ReduceDomain(ho_FindIcImage, ho_RegionDilation, out ho_ImageReduced);
 

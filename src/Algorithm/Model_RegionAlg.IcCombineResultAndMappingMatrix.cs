@@ -185,7 +185,7 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_PosDilationSize = new HTuple(), hv_PosMinMatchScore = new HTuple();
             HTuple hv_PosAngleStart = new HTuple(), hv_PosAngleExt = new HTuple();
             HTuple hv_PosMatchNum = new HTuple(), hv_FrameHomMat2D = new HTuple();
-            HTuple hv_MaxDilationSizeTemp = new HTuple(), hv_DilationInfo = new HTuple();
+            HTuple hv_DilationCode = new HTuple(), hv_DilationInfo = new HTuple();
             HTuple hv_PosLocPara = new HTuple(), hv_PosLocHomMat2D = new HTuple();
             HTuple hv_PosLocErrCode = new HTuple(), hv_PosLocErrStr = new HTuple();
             HTupleVector hvec_inspectPara = new HTupleVector(2);
@@ -517,7 +517,7 @@ namespace LFAOIRecipe.Algorithm
                         ho_ModifyDimerRegs.Dispose();
                         // The region is grown by the recipe DilationSize so that small offsets of
                         // the mark stay inside the search area.
-                        HTV_region_dilation(ho_InspectReg, out ho_ModifyDimerRegs, hv_PosDilationSize, out hv_MaxDilationSizeTemp, 
+                        HTV_region_dilation(ho_InspectReg, out ho_ModifyDimerRegs, hv_PosDilationSize, out hv_DilationCode, 
                             out hv_DilationInfo);
                         //量测点匹配
                         ho_Tmp_templat_Img.Dispose();

@@ -251,7 +251,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
             HTuple hv_Row = null, hv_Column = null, hv_HomMat2dIdentity = null;
-            HTuple hv_HomMat2dRotate = null, hv_EpoxyNum = null, hv_Area = null;
+            HTuple hv_HomMat2dRotate = null, hv_DilationCode = null, hv_Area = null;
             HTuple hv_MatchErrCode = null, hv_score_out = null, hv_errCode_Str = null;
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_ReducedRegion);
@@ -276,8 +276,8 @@ namespace LFAOIRecipe.Algorithm
                     hv_Column, hv_Area, out hv_HomMat2dRotate);
                 ho_ReducedRegion.Dispose();
                 HTV_region_dilation(ho_i_InspectReg, out ho_ReducedRegion, hv_i_DilationSize,
-                    out hv_EpoxyNum, out hv_errCode_Str);
-                if ((int)(new HTuple(hv_EpoxyNum.TupleLess(0))) != 0)
+                    out hv_DilationCode, out hv_errCode_Str);
+                if ((int)(new HTuple(hv_DilationCode.TupleLess(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "fail to dilation ic inspect region dilation";
@@ -300,8 +300,8 @@ namespace LFAOIRecipe.Algorithm
                 // The match region is dilated with the same size as the inspect region. It is not
                 // rotated, because it is applied to the already turned image.
                 HTV_region_dilation(ho_i_MatchReg, out ho_ReducedMatchReg, hv_i_DilationSize,
-                    out hv_EpoxyNum, out hv_errCode_Str);
-                if ((int)(new HTuple(hv_EpoxyNum.TupleLess(0))) != 0)
+                    out hv_DilationCode, out hv_errCode_Str);
+                if ((int)(new HTuple(hv_DilationCode.TupleLess(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "fail to dilation ic match region dilation";

@@ -33,7 +33,7 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_IcModelHandle = new HTuple(), hv_IcDilationSize = new HTuple();
             HTuple hv_IcMinMatchScore = new HTuple(), hv_IcAngleStart = new HTuple();
             HTuple hv_IcAngleExt = new HTuple(), hv_IcModelNum = new HTuple();
-            HTuple hv_rect_1 = new HTuple(), hv_rect_2 = new HTuple();
+            HTuple hv_DilationCode = new HTuple(), hv_DilationStr = new HTuple();
             HTuple hv_err = new HTuple(), hv_ErrStr = new HTuple();
             HTuple hv_LocPara = new HTuple(), hv_LocScore = new HTuple();
             HTuple hv_LocErr = new HTuple(), hv_LocErrStr = new HTuple();
@@ -383,7 +383,7 @@ namespace LFAOIRecipe.Algorithm
                     // The moved region is grown by the IC DilationSize to leave room for small IC
                     // offsets relative to the frame.
                     HTV_region_dilation(ho_PlaceRegionInGoldenDilated, out ho_ImageGoldenReduced,
-                                    hv_IcDilationSize, out hv_rect_1, out hv_rect_2);
+                                    hv_IcDilationSize, out hv_DilationCode, out hv_DilationStr);
 
                     ho_ImageGolden.Dispose();
                     HOperatorSet.SelectObj(ho_i_Imgs, out ho_ImageGolden, (hv_IcImageIndices.TupleSelect(0)));
