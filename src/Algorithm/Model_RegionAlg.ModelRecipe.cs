@@ -54,10 +54,10 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.CreateNccModel(ho_ImageReduced, "auto", hv_i_AngleStart,
                         hv_i_AngleExt, "auto", "use_polarity",
                         out hv_o_ModelID);
-                    // HALCON places a model's default origin at the center of the template
-                    // region's image coordinates; shifting by the negated area center moves it
-                    // back to the ROI center, so found poses refer to the ROI's centroid rather
-                    // than the image's corner.
+                    // HALCON places a model's default origin at the center of gravity of the
+                    // template region; shifting by the negated area center moves it to the image
+                    // origin (0,0), so found poses refer to the image's corner rather than the
+                    // ROI's centroid.
                     HOperatorSet.SetNccModelOrigin(hv_o_ModelID, -hv_Row, -hv_Column);
                 }
                 else if ((int)(new HTuple(hv_i_ModelType.TupleEqual(1))) != 0)
