@@ -25,13 +25,13 @@ namespace LFAOIRecipe.Algorithm {
 
       HTuple hv_ModelRows = new HTuple(), hv_ModelCols = new HTuple();
       HTuple hv_ImageRows = new HTuple(), hv_ImageCols = new HTuple();
-      HTuple hv_i = new HTuple(), hv_Row2 = new HTuple(), hv_Column2 = new HTuple();
-      HTuple hv_Row3 = new HTuple(), hv_Column3 = new HTuple(), hv_maxWidthHeight = new HTuple();
-      HTuple hv_Area = new HTuple(), hv_Row11 = new HTuple(), hv_Column11 = new HTuple();
+      HTuple hv_i = new HTuple(), hv_BoxRow1 = new HTuple(), hv_BoxCol1 = new HTuple();
+      HTuple hv_BoxRow2 = new HTuple(), hv_BoxCol2 = new HTuple(), hv_maxWidthHeight = new HTuple();
+      HTuple hv_Area = new HTuple(), hv_CenterRow = new HTuple(), hv_CenterCol = new HTuple();
       HTuple hv_MatchLoc = new HTuple(), hv_MatchScore = new HTuple();
       HTuple hv_MatchErrCode = new HTuple(), hv_MatchErrStr = new HTuple();
-      HTuple hv_HomMat = new HTuple(), hv_Row21 = new HTuple();
-      HTuple hv_Column21 = new HTuple(), hv_FrameRow = new HTuple();
+      HTuple hv_HomMat = new HTuple(), hv_ModelRow = new HTuple();
+      HTuple hv_ModelCol = new HTuple(), hv_FrameRow = new HTuple();
       HTuple hv_FrameCol = new HTuple(), hv_FramePhi = new HTuple();
       HTuple hv_FrameLen1 = new HTuple(), hv_FrameLen2 = new HTuple();
       HTuple hv_TransRow = new HTuple(), hv_TransCol = new HTuple();
@@ -79,15 +79,15 @@ namespace LFAOIRecipe.Algorithm {
             ho_RegionSingle.Dispose();
             ho_RegionSingle = ExpTmpOutVar_0;
           }
-          HOperatorSet.SmallestRectangle1(ho_RegionSingle, out hv_Row2, out hv_Column2, 
-              out hv_Row3, out hv_Column3);
+          HOperatorSet.SmallestRectangle1(ho_RegionSingle, out hv_BoxRow1, out hv_BoxCol1, 
+              out hv_BoxRow2, out hv_BoxCol2);
           ho_RegionDils.Dispose();
-          HOperatorSet.GenRectangle1(out ho_RegionDils, hv_Row2, hv_Column2, hv_Row3, 
-              hv_Column3);
+          HOperatorSet.GenRectangle1(out ho_RegionDils, hv_BoxRow1, hv_BoxCol1, hv_BoxRow2, 
+              hv_BoxCol2);
           // The bounding box is grown by its larger side. For example, a 40x20 box is dilated with
           // a 40x40 rectangle and then by hv_i_DilationSize.
-          hv_maxWidthHeight = ((hv_Column3 - hv_Column2).TupleAbs()
-              ).TupleMax2((hv_Row3 - hv_Row2).TupleAbs());
+          hv_maxWidthHeight = ((hv_BoxCol2 - hv_BoxCol1).TupleAbs()
+              ).TupleMax2((hv_BoxRow2 - hv_BoxRow1).TupleAbs());
 
           {
             HObject ExpTmpOutVar_0;
@@ -102,10 +102,10 @@ namespace LFAOIRecipe.Algorithm {
               hv_i_DilationSize);
           ho_RegionCirs.Dispose();
           HOperatorSet.Intersection(ho_i_SearchReg, ho_FrameRegion, out ho_RegionCirs);
-          HOperatorSet.AreaCenter(ho_RegionCirs, out hv_Area, out hv_Row11, out hv_Column11);
+          HOperatorSet.AreaCenter(ho_RegionCirs, out hv_Area, out hv_CenterRow, out hv_CenterCol);
           ho_RegionCirs.Dispose();
           // The intersection result is replaced, so matching always runs on the full search
-          // region. hv_Area, hv_Row11 and hv_Column11 from the line above are overwritten before
+          // region. hv_Area, hv_CenterRow and hv_CenterCol from the line above are overwritten before
           // they are read.
           ho_RegionCirs = ho_i_SearchReg.CopyObj(1, -1);
           HTV_Loc_Match(ho_i_Image, ho_RegionCirs, hv_i_ModelType, hv_i_PosModel.TupleSelect(
@@ -116,10 +116,10 @@ namespace LFAOIRecipe.Algorithm {
           //match ok
           if ((int)(new HTuple(hv_MatchScore.TupleGreater(hv_i_MinMatchScore))) != 0)
           {
-            HOperatorSet.AreaCenter(ho_RegionSingle, out hv_Area, out hv_Row21, out hv_Column21);
+            HOperatorSet.AreaCenter(ho_RegionSingle, out hv_Area, out hv_ModelRow, out hv_ModelCol);
             //matchregions center
-            hv_ModelRows = hv_ModelRows.TupleConcat(hv_Row21);
-            hv_ModelCols = hv_ModelCols.TupleConcat(hv_Column21);
+            hv_ModelRows = hv_ModelRows.TupleConcat(hv_ModelRow);
+            hv_ModelCols = hv_ModelCols.TupleConcat(hv_ModelCol);
             // The match pose (row, col, angle) becomes a rigid transform from the origin. This
             // assumes the model region is given relative to the model's reference point at (0,0).
             HOperatorSet.VectorAngleToRigid(0, 0, 0, hv_MatchLoc.TupleSelect(0), hv_MatchLoc.TupleSelect(
@@ -129,10 +129,10 @@ namespace LFAOIRecipe.Algorithm {
                 "nearest_neighbor");
             // The matched centre is the model region's centroid moved by the match pose; the pair
             // (model centre, image centre) is one correspondence.
-            HOperatorSet.AreaCenter(ho_MatchedRegion, out hv_Area, out hv_Row11, out hv_Column11);
+            HOperatorSet.AreaCenter(ho_MatchedRegion, out hv_Area, out hv_CenterRow, out hv_CenterCol);
             //frame matchregions location
-            hv_ImageRows = hv_ImageRows.TupleConcat(hv_Row11);
-            hv_ImageCols = hv_ImageCols.TupleConcat(hv_Column11);
+            hv_ImageRows = hv_ImageRows.TupleConcat(hv_CenterRow);
+            hv_ImageCols = hv_ImageCols.TupleConcat(hv_CenterCol);
           }
           //fail
           if ((int)(new HTuple(hv_MatchErrCode.TupleLess(0))) != 0)
