@@ -40,8 +40,8 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_Index = null, hv_Indexd = new HTuple();
-            HTuple hv_Indexs = new HTuple();
+            HTuple hv_Index = null, hv_GroupIndex = new HTuple();
+            HTuple hv_DefectIndex = new HTuple();
             HTupleVector hvec_DefectTypeDieImg = new HTupleVector(5);
             HTupleVector hvec_DefectImgIdxDieImg = new HTupleVector(5);
             HTupleVector hvec_DefectValueFrameDieImg = new HTupleVector(6);
@@ -215,35 +215,35 @@ namespace LFAOIRecipe.Algorithm
 
                     // Groups are read from the same die image vector that provided the seed, and
                     // in ascending order. That order fixes the order of the concatenated results.
-                    for (hv_Indexd = 0;
-                        hv_Indexd.Continue(hv_i_DieGroupNum - 1, 1);
-                        hv_Indexd = hv_Indexd.TupleAdd(1))
+                    for (hv_GroupIndex = 0;
+                        hv_GroupIndex.Continue(hv_i_DieGroupNum - 1, 1);
+                        hv_GroupIndex = hv_GroupIndex.TupleAdd(1))
                     {
-                        hvec_DefectTypeGroup = hvec_DefectTypeDieImg[hv_Indexd];
-                        hvec_DefectImgIdxGroup = hvec_DefectImgIdxDieImg[hv_Indexd];
+                        hvec_DefectTypeGroup = hvec_DefectTypeDieImg[hv_GroupIndex];
+                        hvec_DefectImgIdxGroup = hvec_DefectImgIdxDieImg[hv_GroupIndex];
                         using (HDevDisposeHelper dh = new HDevDisposeHelper())
                         {
-                            hvec_ResultRegGroup = dh.Take(hvec_ResultRegDieImg[hv_Indexd]);
+                            hvec_ResultRegGroup = dh.Take(hvec_ResultRegDieImg[hv_GroupIndex]);
                         }
-                        hvec_DefectValueFrameGroup = hvec_DefectValueFrameDieImg[hv_Indexd];
-                        hvec_DefectValueIcGroup = hvec_DefectValueIcDieImg[hv_Indexd];
-                        hvec_DefectValueEpoxyGroup = hvec_DefectValueEpoxyDieImg[hv_Indexd];
-                        hvec_DefectValueBondGroup = hvec_DefectValueBondDieImg[hv_Indexd];
-                        hvec_DefectValueWireGroup = hvec_DefectValueWireDieImg[hv_Indexd];
-                        hvec_RefValueGroup = hvec_RefValueDieImg[hv_Indexd];
+                        hvec_DefectValueFrameGroup = hvec_DefectValueFrameDieImg[hv_GroupIndex];
+                        hvec_DefectValueIcGroup = hvec_DefectValueIcDieImg[hv_GroupIndex];
+                        hvec_DefectValueEpoxyGroup = hvec_DefectValueEpoxyDieImg[hv_GroupIndex];
+                        hvec_DefectValueBondGroup = hvec_DefectValueBondDieImg[hv_GroupIndex];
+                        hvec_DefectValueWireGroup = hvec_DefectValueWireDieImg[hv_GroupIndex];
+                        hvec_RefValueGroup = hvec_RefValueDieImg[hv_GroupIndex];
 
                         // Starts at 1 because element 0 of each group is not merged here. The
                         // upper bound comes from the defect type vector, so the region, index and
                         // value vectors of a group must have at least as many entries. A group
                         // with one or no entries contributes nothing.
-                        for (hv_Indexs = 1;
-                            hv_Indexs.Continue((new HTuple(hvec_DefectTypeGroup.Length)) - 1, 1);
-                            hv_Indexs = hv_Indexs.TupleAdd(1))
+                        for (hv_DefectIndex = 1;
+                            hv_DefectIndex.Continue((new HTuple(hvec_DefectTypeGroup.Length)) - 1, 1);
+                            hv_DefectIndex = hv_DefectIndex.TupleAdd(1))
                         {
                             // Each defect entry holds five parallel channels, 0 to 4. Channel k is
                             // appended only to channel k of the die, so the five channels stay
                             // aligned across all defects.
-                            hvec_DefectType = hvec_DefectTypeGroup[hv_Indexs];
+                            hvec_DefectType = hvec_DefectTypeGroup[hv_DefectIndex];
                             hvec_DefectType0 = hvec_DefectType[0];
                             hvec_DefectType1 = hvec_DefectType[1];
                             hvec_DefectType2 = hvec_DefectType[2];
@@ -261,7 +261,7 @@ namespace LFAOIRecipe.Algorithm
 
                             // Image indices are split into the same five channels as the defect
                             // types, so position i in both belongs to the same defect.
-                            hvec_DefectImgIdx = hvec_DefectImgIdxGroup[hv_Indexs];
+                            hvec_DefectImgIdx = hvec_DefectImgIdxGroup[hv_DefectIndex];
                             hvec_DefectImgIdx0 = hvec_DefectImgIdx[0];
                             hvec_DefectImgIdx1 = hvec_DefectImgIdx[1];
                             hvec_DefectImgIdx2 = hvec_DefectImgIdx[2];
@@ -278,7 +278,7 @@ namespace LFAOIRecipe.Algorithm
                                 // Each region sub-vector is taken into its own local so it can be
                                 // concatenated per channel. Every Take here gives ownership to a
                                 // local that is disposed at the end of the method.
-                                hvec_ResultRegDefect = dh.Take(hvec_ResultRegGroup[hv_Indexs]);
+                                hvec_ResultRegDefect = dh.Take(hvec_ResultRegGroup[hv_DefectIndex]);
                             }
                             using (HDevDisposeHelper dh = new HDevDisposeHelper())
                             {
@@ -327,15 +327,15 @@ namespace LFAOIRecipe.Algorithm
                             // Per-zone values are appended as whole vectors at the die's top
                             // level, not per channel. These accumulators therefore grow in entries
                             // rather than in channel length.
-                            hvec_DefectValueFrame = hvec_DefectValueFrameGroup[hv_Indexs];
+                            hvec_DefectValueFrame = hvec_DefectValueFrameGroup[hv_DefectIndex];
                             hvec_DefectValueFrameDie = hvec_DefectValueFrameDie.Concat(hvec_DefectValueFrame);
-                            hvec_DefectValueIc = hvec_DefectValueIcGroup[hv_Indexs];
+                            hvec_DefectValueIc = hvec_DefectValueIcGroup[hv_DefectIndex];
                             hvec_DefectValueIcDie = hvec_DefectValueIcDie.Concat(hvec_DefectValueIc);
-                            hvec_DefectValueEpoxy = hvec_DefectValueEpoxyGroup[hv_Indexs];
+                            hvec_DefectValueEpoxy = hvec_DefectValueEpoxyGroup[hv_DefectIndex];
                             hvec_DefectValueEpoxyDie = hvec_DefectValueEpoxyDie.Concat(hvec_DefectValueEpoxy);
-                            hvec_DefectValueBond = hvec_DefectValueBondGroup[hv_Indexs];
+                            hvec_DefectValueBond = hvec_DefectValueBondGroup[hv_DefectIndex];
                             hvec_DefectValueBondDie = hvec_DefectValueBondDie.Concat(hvec_DefectValueBond);
-                            hvec_DefectValueWire = hvec_DefectValueWireGroup[hv_Indexs];
+                            hvec_DefectValueWire = hvec_DefectValueWireGroup[hv_DefectIndex];
                             hvec_DefectValueWireDie = hvec_DefectValueWireDie.Concat(hvec_DefectValueWire);
 
                             // The whole group's reference values are cloned for each defect, so
