@@ -18,10 +18,10 @@ namespace LFAOIRecipe.Algorithm
             out HTuple hv_o_ErrStr)
         {
             HObject ho_ImageSub, ho_RegionAll = null, ho_RegionSub = null;
-            HObject ho_RegionFinal_TransPatch, ho_RegionFinal = null, ho_RegionInspect = null;
+            HObject ho_RejectRegTrans, ho_RejectRegUnion = null, ho_RegionInspect = null;
             HObject ho_ImageInspect = null, ho_RegionThreshold = null;
             HObject ho_RegionOpening = null, ho_RegionClosing = null, ho_RegionDiffer = null;
-            HObject ho_RegionErosion = null, ho_i_Image_Erosion = null, ho_ImageAdaptive_Threhold = null;
+            HObject ho_RegionErosion = null, ho_ImageErosion = null, ho_ImageAdaptive_Threhold = null;
 
             HTuple hv_Length = null, hv_GrayThresh = new HTuple(), hv_GrayThresh2 = new HTuple();
             HTuple hv_StatusCode = new HTuple(), hv_StatusStr = new HTuple(), hv_Num = new HTuple();
@@ -31,8 +31,8 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_ImageSub);
             HOperatorSet.GenEmptyObj(out ho_RegionAll);
             HOperatorSet.GenEmptyObj(out ho_RegionSub);
-            HOperatorSet.GenEmptyObj(out ho_RegionFinal_TransPatch);
-            HOperatorSet.GenEmptyObj(out ho_RegionFinal);
+            HOperatorSet.GenEmptyObj(out ho_RejectRegTrans);
+            HOperatorSet.GenEmptyObj(out ho_RejectRegUnion);
             HOperatorSet.GenEmptyObj(out ho_RegionInspect);
             HOperatorSet.GenEmptyObj(out ho_ImageInspect);
             HOperatorSet.GenEmptyObj(out ho_RegionThreshold);
@@ -40,7 +40,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_RegionClosing);
             HOperatorSet.GenEmptyObj(out ho_RegionDiffer);
             HOperatorSet.GenEmptyObj(out ho_RegionErosion);
-            HOperatorSet.GenEmptyObj(out ho_i_Image_Erosion);
+            HOperatorSet.GenEmptyObj(out ho_ImageErosion);
             HOperatorSet.GenEmptyObj(out ho_ImageAdaptive_Threhold);
             ho_o_Targets.Dispose();
             HOperatorSet.GenEmptyObj(out ho_o_Targets);
@@ -58,8 +58,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_ImageSub.Dispose();
                 ho_RegionAll.Dispose();
                 ho_RegionSub.Dispose();
-                ho_RegionFinal_TransPatch.Dispose();
-                ho_RegionFinal.Dispose();
+                ho_RejectRegTrans.Dispose();
+                ho_RejectRegUnion.Dispose();
                 ho_RegionInspect.Dispose();
                 ho_ImageInspect.Dispose();
                 ho_RegionThreshold.Dispose();
@@ -67,7 +67,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_RegionClosing.Dispose();
                 ho_RegionDiffer.Dispose();
                 ho_RegionErosion.Dispose();
-                ho_i_Image_Erosion.Dispose();
+                ho_ImageErosion.Dispose();
                 ho_ImageAdaptive_Threhold.Dispose();
                 return;
             }
@@ -82,8 +82,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_ImageSub.Dispose();
                 ho_RegionAll.Dispose();
                 ho_RegionSub.Dispose();
-                ho_RegionFinal_TransPatch.Dispose();
-                ho_RegionFinal.Dispose();
+                ho_RejectRegTrans.Dispose();
+                ho_RejectRegUnion.Dispose();
                 ho_RegionInspect.Dispose();
                 ho_ImageInspect.Dispose();
                 ho_RegionThreshold.Dispose();
@@ -91,7 +91,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_RegionClosing.Dispose();
                 ho_RegionDiffer.Dispose();
                 ho_RegionErosion.Dispose();
-                ho_i_Image_Erosion.Dispose();
+                ho_ImageErosion.Dispose();
                 ho_ImageAdaptive_Threhold.Dispose();
                 return;
             }
@@ -136,19 +136,19 @@ namespace LFAOIRecipe.Algorithm
                 "nearest_neighbor");
 
 
-            ho_RegionFinal_TransPatch.Dispose();
-            HOperatorSet.AffineTransRegion(ho_i_RejectRegs, out ho_RegionFinal_TransPatch,
+            ho_RejectRegTrans.Dispose();
+            HOperatorSet.AffineTransRegion(ho_i_RejectRegs, out ho_RejectRegTrans,
                 hv_i_HomMatMod2Img, "nearest_neighbor");
 
-            ho_RegionFinal.Dispose();
+            ho_RejectRegUnion.Dispose();
             // The reject regions can be several objects. They are merged into one here so that a
             // single Difference removes all of them.
-            HOperatorSet.Union1(ho_RegionFinal_TransPatch, out ho_RegionFinal);
+            HOperatorSet.Union1(ho_RejectRegTrans, out ho_RejectRegUnion);
 
             ho_RegionInspect.Dispose();
             // The inspected area is the inspect region minus every reject region. If there are no
             // reject regions, the union is empty and the whole inspect region stays.
-            HOperatorSet.Difference(ho_RegionAll, ho_RegionFinal, out ho_RegionInspect);
+            HOperatorSet.Difference(ho_RegionAll, ho_RejectRegUnion, out ho_RegionInspect);
 
 
             ho_ImageInspect.Dispose();
@@ -178,12 +178,12 @@ namespace LFAOIRecipe.Algorithm
             // mask and region borders are not checked.
             HOperatorSet.ErosionCircle(ho_RegionDiffer, out ho_RegionErosion, hv_i_CloseOrOpenSize);
 
-            ho_i_Image_Erosion.Dispose();
-            HOperatorSet.ReduceDomain(ho_ImageSub, ho_RegionErosion, out ho_i_Image_Erosion);
+            ho_ImageErosion.Dispose();
+            HOperatorSet.ReduceDomain(ho_ImageSub, ho_RegionErosion, out ho_ImageErosion);
             ho_ImageAdaptive_Threhold.Dispose();
             // The adaptive threshold runs only inside the eroded area. StatusCode 0 means success,
             // and any other value ends the method with -1.
-            HTV_Adaptive_Threshold(ho_i_Image_Erosion, out ho_ImageAdaptive_Threhold, hv_i_AdaptiveMethod,
+            HTV_Adaptive_Threshold(ho_ImageErosion, out ho_ImageAdaptive_Threhold, hv_i_AdaptiveMethod,
                 hv_i_BlockSize, hv_i_Contrast, hv_i_LightOrDark, out hv_StatusCode, out hv_StatusStr);
 
             if ((int)(new HTuple(hv_StatusCode.TupleEqual(0))) != 0)
@@ -206,8 +206,8 @@ namespace LFAOIRecipe.Algorithm
                     ho_ImageSub.Dispose();
                     ho_RegionAll.Dispose();
                     ho_RegionSub.Dispose();
-                    ho_RegionFinal_TransPatch.Dispose();
-                    ho_RegionFinal.Dispose();
+                    ho_RejectRegTrans.Dispose();
+                    ho_RejectRegUnion.Dispose();
                     ho_RegionInspect.Dispose();
                     ho_ImageInspect.Dispose();
                     ho_RegionThreshold.Dispose();
@@ -215,7 +215,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_RegionClosing.Dispose();
                     ho_RegionDiffer.Dispose();
                     ho_RegionErosion.Dispose();
-                    ho_i_Image_Erosion.Dispose();
+                    ho_ImageErosion.Dispose();
                     ho_ImageAdaptive_Threhold.Dispose();
                     return;
                 }
@@ -227,8 +227,8 @@ namespace LFAOIRecipe.Algorithm
                     ho_ImageSub.Dispose();
                     ho_RegionAll.Dispose();
                     ho_RegionSub.Dispose();
-                    ho_RegionFinal_TransPatch.Dispose();
-                    ho_RegionFinal.Dispose();
+                    ho_RejectRegTrans.Dispose();
+                    ho_RejectRegUnion.Dispose();
                     ho_RegionInspect.Dispose();
                     ho_ImageInspect.Dispose();
                     ho_RegionThreshold.Dispose();
@@ -236,7 +236,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_RegionClosing.Dispose();
                     ho_RegionDiffer.Dispose();
                     ho_RegionErosion.Dispose();
-                    ho_i_Image_Erosion.Dispose();
+                    ho_ImageErosion.Dispose();
                     ho_ImageAdaptive_Threhold.Dispose();
                     return;
                 }
@@ -255,8 +255,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_ImageSub.Dispose();
                 ho_RegionAll.Dispose();
                 ho_RegionSub.Dispose();
-                ho_RegionFinal_TransPatch.Dispose();
-                ho_RegionFinal.Dispose();
+                ho_RejectRegTrans.Dispose();
+                ho_RejectRegUnion.Dispose();
                 ho_RegionInspect.Dispose();
                 ho_ImageInspect.Dispose();
                 ho_RegionThreshold.Dispose();
@@ -264,15 +264,15 @@ namespace LFAOIRecipe.Algorithm
                 ho_RegionClosing.Dispose();
                 ho_RegionDiffer.Dispose();
                 ho_RegionErosion.Dispose();
-                ho_i_Image_Erosion.Dispose();
+                ho_ImageErosion.Dispose();
                 ho_ImageAdaptive_Threhold.Dispose();
                 return;
             }
             ho_ImageSub.Dispose();
             ho_RegionAll.Dispose();
             ho_RegionSub.Dispose();
-            ho_RegionFinal_TransPatch.Dispose();
-            ho_RegionFinal.Dispose();
+            ho_RejectRegTrans.Dispose();
+            ho_RejectRegUnion.Dispose();
             ho_RegionInspect.Dispose();
             ho_ImageInspect.Dispose();
             ho_RegionThreshold.Dispose();
@@ -280,7 +280,7 @@ namespace LFAOIRecipe.Algorithm
             ho_RegionClosing.Dispose();
             ho_RegionDiffer.Dispose();
             ho_RegionErosion.Dispose();
-            ho_i_Image_Erosion.Dispose();
+            ho_ImageErosion.Dispose();
             ho_ImageAdaptive_Threhold.Dispose();
 
             return;
