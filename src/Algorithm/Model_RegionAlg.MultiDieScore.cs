@@ -28,7 +28,7 @@ namespace LFAOIRecipe.Algorithm {
                 HObject ho_EmptyObject, ho_EmptyImage, ho_GoldenImgsConcat, ho_FindIcImgsConcat;
                 HObject ho_ImageConcat = null, ho_GoldenImg = null, ho_FindIcImg = null;
                 HObject ho_EmptyRegion = null, ho_AffineRegs = null, ho_InspectRegs = null;
-                HObject ho_i_TarRegion = null, ho_MatchRegion = null, ho_InspectRegsAffine = null;
+                HObject ho_TarRegion = null, ho_MatchRegion = null, ho_InspectRegsAffine = null;
                 HObject ho_MatchRegionAffine = null, ho_MatchRegionDilation = null, ho_ImageReduced = null;
                 HObject ho_InspectRegsToImage = null;
 
@@ -74,7 +74,7 @@ namespace LFAOIRecipe.Algorithm {
                 HOperatorSet.GenEmptyObj(out ho_EmptyRegion);
                 HOperatorSet.GenEmptyObj(out ho_AffineRegs);
                 HOperatorSet.GenEmptyObj(out ho_InspectRegs);
-                HOperatorSet.GenEmptyObj(out ho_i_TarRegion);
+                HOperatorSet.GenEmptyObj(out ho_TarRegion);
                 HOperatorSet.GenEmptyObj(out ho_MatchRegion);
                 HOperatorSet.GenEmptyObj(out ho_InspectRegsAffine);
                 HOperatorSet.GenEmptyObj(out ho_MatchRegionAffine);
@@ -224,8 +224,8 @@ namespace LFAOIRecipe.Algorithm {
                         HTuple end_val72 = hv_numTar;
                         HTuple step_val72 = 1;
                         for (hv_m = 1; hv_m.Continue(end_val72, step_val72); hv_m = hv_m.TupleAdd(step_val72)) {
-                            ho_i_TarRegion.Dispose();
-                            HOperatorSet.SelectObj(ho_i_TarRegs, out ho_i_TarRegion, hv_m);
+                            ho_TarRegion.Dispose();
+                            HOperatorSet.SelectObj(ho_i_TarRegs, out ho_TarRegion, hv_m);
                             // A target with no accepted match keeps score 0 and position (-1, -1)
                             // at angle 0, and that position is still turned into the transforms
                             // below.
@@ -240,7 +240,7 @@ namespace LFAOIRecipe.Algorithm {
                             for (hv_n = 1; hv_n.Continue(end_val76, step_val76); hv_n = hv_n.TupleAdd(step_val76)) {
                                 ho_MatchRegion.Dispose();
                                 HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_MatchRegion, hv_n);
-                                HTV_confirm_mapping_matrix(ho_ImageConcat, ho_i_TarRegion, hv_i_ModelPath,
+                                HTV_confirm_mapping_matrix(ho_ImageConcat, ho_TarRegion, hv_i_ModelPath,
                                     hv_i_RecipePath, hv_i_IcOnWhat, out hv_HomMat2D, out hv_MapResult,
                                     out hv_ErrCode, out hv_ErrStr);
                                 // A model is tried only when a mapping matrix was found; otherwise
@@ -328,7 +328,7 @@ namespace LFAOIRecipe.Algorithm {
                     ho_EmptyRegion.Dispose();
                     ho_AffineRegs.Dispose();
                     ho_InspectRegs.Dispose();
-                    ho_i_TarRegion.Dispose();
+                    ho_TarRegion.Dispose();
                     ho_MatchRegion.Dispose();
                     ho_InspectRegsAffine.Dispose();
                     ho_MatchRegionAffine.Dispose();
@@ -352,7 +352,7 @@ namespace LFAOIRecipe.Algorithm {
                     ho_EmptyRegion.Dispose();
                     ho_AffineRegs.Dispose();
                     ho_InspectRegs.Dispose();
-                    ho_i_TarRegion.Dispose();
+                    ho_TarRegion.Dispose();
                     ho_MatchRegion.Dispose();
                     ho_InspectRegsAffine.Dispose();
                     ho_MatchRegionAffine.Dispose();
