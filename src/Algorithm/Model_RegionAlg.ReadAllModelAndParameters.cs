@@ -32,23 +32,23 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_IfExist = new HTuple(), hv_AllFilePath = new HTuple();
+            HTuple hv_IsString = new HTuple(), hv_AllFilePath = new HTuple();
             HTuple hv_DirList1 = new HTuple(), hv_Directories = new HTuple();
             HTuple hv_FileName = new HTuple(), hv_FrameCount = new HTuple();
-            HTuple hvec_FrameModelImages = new HTuple(), hvec_FrameModelBinPath = new HTuple();
+            HTuple hv_FrameErrCode = new HTuple(), hv_FrameErrStr = new HTuple();
             HTuple hv_IcCount = new HTuple();
-            HTuple hvec_IcModelImages = new HTuple(), hvec_IcModelBinPath = new HTuple();
+            HTuple hv_IcErrCode = new HTuple(), hv_IcErrStr = new HTuple();
             HTuple hv_RelativePath = new HTuple();
             HTuple hv_IcReferInfor = new HTuple(), hv_EpoxyCount = new HTuple();
-            HTuple hvec_EpoxyModelImages = new HTuple(), hvec_EpoxyModelBinPath = new HTuple();
+            HTuple hv_EpoxyErrCode = new HTuple(), hv_EpoxyErrStr = new HTuple();
             HTuple hv_BondCount = new HTuple();
-            HTuple hvec_BondModelImages = new HTuple(), hvec_BondModelBinPath = new HTuple();
+            HTuple hv_BondErrCode = new HTuple(), hv_BondErrStr = new HTuple();
             HTuple hv_WireCount = new HTuple();
-            HTuple hvec_WireModelImages = new HTuple(), hvec_WireModelBinPath = new HTuple();
+            HTuple hv_WireErrCode = new HTuple(), hv_WireErrStr = new HTuple();
             HTuple hv_CutRegFileName = new HTuple();
             HTuple hv_CutRegCount = new HTuple();
-            HTuple hv_CntIndex = new HTuple(), hvec_CutRegFrame = new HTuple();
-            HTuple hvec_CutRegIC = new HTuple();
+            HTuple hv_CntIndex = new HTuple(), hv_CutRegErrCode = new HTuple();
+            HTuple hv_CutRegErrStr = new HTuple();
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_TempObj);
@@ -101,10 +101,10 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_InspectItemNum = new HTuple();
                 hvec_o_InspectItemName = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
 
-                HOperatorSet.TupleIsString(hv_i_ModelPath, out hv_IfExist);
+                HOperatorSet.TupleIsString(hv_i_ModelPath, out hv_IsString);
                 // This rejects a path that is not a string and an empty tuple. Either check alone
                 // lets one of these cases through to ListFiles.
-                if ((int)(new HTuple(hv_IfExist.TupleEqual("false"))).TupleOr(new HTuple(new HTuple(hv_i_ModelPath.TupleLength()
+                if ((int)(new HTuple(hv_IsString.TupleEqual("false"))).TupleOr(new HTuple(new HTuple(hv_i_ModelPath.TupleLength()
                     ).TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
@@ -131,7 +131,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_FileName = hv_i_ModelPath + hv_FileName;
                     ((HVector)hvec_o_FrameObjs).Dispose();
                     HTV_read_frame_model(out hvec_o_FrameObjs, hv_FileName, out hvec_o_FrameModels,
-                        out hvec_FrameModelImages, out hvec_FrameModelBinPath);
+                        out hv_FrameErrCode, out hv_FrameErrStr);
                 }
                 else
                 {
@@ -157,7 +157,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_FileName = hv_i_ModelPath + hv_FileName;
                     ((HVector)hvec_o_IcObjs).Dispose();
                     HTV_read_ic_model(out hvec_o_IcObjs, hv_FileName, hv_IcReferInfor, out hvec_o_IcModels,
-                        out hvec_IcModelImages, out hvec_IcModelBinPath);
+                        out hv_IcErrCode, out hv_IcErrStr);
                 }
                 else
                 {
@@ -173,7 +173,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_FileName = hv_i_ModelPath + hv_FileName;
                     ((HVector)hvec_o_EpoxyObjs).Dispose();
                     HTV_read_epoxy_model(out hvec_o_EpoxyObjs, hv_FileName, out hvec_o_EpoxyModels,
-                        out hvec_EpoxyModelImages, out hvec_EpoxyModelBinPath);
+                        out hv_EpoxyErrCode, out hv_EpoxyErrStr);
                 }
                 hv_o_InspectItemNum = hv_o_InspectItemNum.TupleConcat(hv_EpoxyCount);
 
@@ -185,7 +185,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_FileName = hv_i_ModelPath + hv_FileName;
                     ((HVector)hvec_o_BondObjs).Dispose();
                     HTV_read_bond_model(out hvec_o_BondObjs, hv_FileName, out hvec_o_BondModels,
-                        out hvec_BondModelImages, out hvec_BondModelBinPath);
+                        out hv_BondErrCode, out hv_BondErrStr);
                 }
                 hv_o_InspectItemNum = hv_o_InspectItemNum.TupleConcat(hv_BondCount);
                 //Wire
@@ -196,7 +196,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_FileName = hv_i_ModelPath + hv_FileName;
                     ((HVector)hvec_o_WireObjs).Dispose();
                     HTV_read_wire_model(out hvec_o_WireObjs, hv_FileName, out hvec_o_WireModels,
-                        out hvec_WireModelImages, out hvec_WireModelBinPath);
+                        out hv_WireErrCode, out hv_WireErrStr);
                 }
                 hv_o_InspectItemNum = hv_o_InspectItemNum.TupleConcat(hv_WireCount);
                 //CutRegion
@@ -208,7 +208,7 @@ namespace LFAOIRecipe.Algorithm
                     // The counts tuple goes in so the cut-region reader can relate its entries to
                     // each category's model count.
                     HTV_read_cutreg_model(hv_CutRegFileName, hv_o_InspectItemNum, out hvec_o_CutRegModels,
-                        out hvec_CutRegFrame, out hvec_CutRegIC);
+                        out hv_CutRegErrCode, out hv_CutRegErrStr);
                 }
                 else
                 {
@@ -268,29 +268,29 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_IfExist = new HTuple(), hv_AllRcpPath = new HTuple();
+            HTuple hv_IsString = new HTuple(), hv_AllRcpPath = new HTuple();
             HTuple hv_DirList2 = new HTuple(), hv_Dircetories = new HTuple();
-            HTuple hv_RegionName = new HTuple(), hv_Exist = new HTuple();
+            HTuple hv_ReferencePath = new HTuple(), hv_Exist = new HTuple();
             HTuple hv_FilePath = new HTuple();
             HTuple hv_RowCoordOffset = new HTuple(), hv_ColCoordOffset = new HTuple();
-            HTuple hv_TaskName = new HTuple(), hvec_Index = new HTuple();
+            HTuple hv_TaskName = new HTuple(), hv_TaskIndex = new HTuple();
             HTuple hv_FrameName = new HTuple();
-            HTuple hv_FrmCount = new HTuple(), hv_FrameParaNames = new HTuple();
-            HTuple hvec_FrmParaValues = new HTuple();
+            HTuple hv_FrmCount = new HTuple(), hv_FrameErrCode = new HTuple();
+            HTuple hv_FrameErrStr = new HTuple();
             HTuple hv_IcName = new HTuple(), hv_IcCount = new HTuple();
-            HTuple hvec_IcParaNames = new HTuple(), hvec_IcParaValues = new HTuple();
+            HTuple hv_IcErrCode = new HTuple(), hv_IcErrStr = new HTuple();
             HTuple hv_EpoxyName = new HTuple();
-            HTuple hv_EpoxyCount = new HTuple(), hvec_EpoxySelectPara = new HTuple();
-            HTuple hvec_EpoxyRocket1 = new HTuple();
+            HTuple hv_EpoxyCount = new HTuple(), hv_EpoxyErrCode = new HTuple();
+            HTuple hv_EpoxyErrStr = new HTuple();
             HTuple hv_BondName = new HTuple();
-            HTuple hv_BondCount = new HTuple(), hvec_BondSelectPara = new HTuple();
-            HTuple hvec_BondRocket1 = new HTuple();
+            HTuple hv_BondCount = new HTuple(), hv_BondErrCode = new HTuple();
+            HTuple hv_BondErrStr = new HTuple();
             HTuple hv_WireName = new HTuple();
-            HTuple hv_WireCount = new HTuple(), hvec_WireSelectPara = new HTuple();
-            HTuple hvec_WireGroup1 = new HTuple();
+            HTuple hv_WireCount = new HTuple(), hv_WireErrCode = new HTuple();
+            HTuple hv_WireErrStr = new HTuple();
             HTuple hv_AroundBallPath = new HTuple();
-            HTuple hv_AroundBallCount = new HTuple(), hvec_AroundballSelectPara = new HTuple();
-            HTuple hvec_AroundBallGroup1 = new HTuple();
+            HTuple hv_AroundBallCount = new HTuple(), hv_AroundBallErrCode = new HTuple();
+            HTuple hv_AroundBallErrStr = new HTuple();
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_DieRegions);
@@ -314,8 +314,8 @@ namespace LFAOIRecipe.Algorithm
                 hvec_o_AroundBallParameters = new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0, new HTupleVector(new HTuple("none")))));
 
 
-                HOperatorSet.TupleIsString(hv_i_RecipePath, out hv_IfExist);
-                if ((int)(new HTuple(hv_IfExist.TupleEqual("false"))).TupleOr(new HTuple(new HTuple(hv_i_RecipePath.TupleLength()
+                HOperatorSet.TupleIsString(hv_i_RecipePath, out hv_IsString);
+                if ((int)(new HTuple(hv_IsString.TupleEqual("false"))).TupleOr(new HTuple(new HTuple(hv_i_RecipePath.TupleLength()
                     ).TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
@@ -328,9 +328,9 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.TupleRegexpReplace(hv_AllRcpPath, "Recipe/" + "*", "", out hv_Dircetories);
                 // The Reference folder supplies the region, the offset and the task name files.
                 // Its path is built by tuple addition, as with the category folders.
-                HOperatorSet.TupleRegexpSelect(hv_Dircetories, "Reference", out hv_RegionName);
-                hv_RegionName = hv_i_RecipePath + hv_RegionName;
-                hv_FilePath = hv_RegionName + "CoarseReference.reg";
+                HOperatorSet.TupleRegexpSelect(hv_Dircetories, "Reference", out hv_ReferencePath);
+                hv_ReferencePath = hv_i_RecipePath + hv_ReferencePath;
+                hv_FilePath = hv_ReferencePath + "CoarseReference.reg";
                 HOperatorSet.FileExists(hv_FilePath, out hv_Exist);
                 // A missing CoarseReference.reg yields an empty object instead of an error.
                 // Callers must handle zero die regions.
@@ -349,7 +349,7 @@ namespace LFAOIRecipe.Algorithm
                 // valid after TempObj is disposed.
                 ho_o_DieRegions = ho_TempObj.CopyObj(1, -1);
                 //读取检测图像和模板对应的偏移量
-                hv_FilePath = hv_RegionName + "DieImageRowOffset.tup";
+                hv_FilePath = hv_ReferencePath + "DieImageRowOffset.tup";
                 HOperatorSet.FileExists(hv_FilePath, out hv_Exist);
                 if ((int)(hv_Exist) != 0)
                 {
@@ -360,7 +360,7 @@ namespace LFAOIRecipe.Algorithm
                     // A missing offset file means no shift, 0.
                     hv_RowCoordOffset = 0;
                 }
-                hv_FilePath = hv_RegionName + "DieImageColumnOffset.tup";
+                hv_FilePath = hv_ReferencePath + "DieImageColumnOffset.tup";
                 HOperatorSet.FileExists(hv_FilePath, out hv_Exist);
                 if ((int)(hv_Exist) != 0)
                 {
@@ -377,7 +377,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_DieRowColOffset = hv_o_DieRowColOffset.TupleConcat(hv_ColCoordOffset);
 
 
-                hv_FilePath = hv_RegionName + "TaskName.tup";
+                hv_FilePath = hv_ReferencePath + "TaskName.tup";
                 HOperatorSet.FileExists(hv_FilePath, out hv_Exist);
                 if ((int)(hv_Exist) != 0)
                 {
@@ -393,10 +393,10 @@ namespace LFAOIRecipe.Algorithm
                 // The loop runs from 1 to the task count. Entry i-1 becomes [i, name]. For
                 // example, names ["A","B"] give [1,"A"] and [2,"B"]. An empty tuple adds nothing,
                 // so the empty default at index 0 remains.
-                for (hvec_Index = 1; hvec_Index.Continue(new HTuple(hv_TaskName.TupleLength()), 1)
-                    ; hvec_Index = hvec_Index.TupleAdd(1))
+                for (hv_TaskIndex = 1; hv_TaskIndex.Continue(new HTuple(hv_TaskName.TupleLength()), 1)
+                    ; hv_TaskIndex = hv_TaskIndex.TupleAdd(1))
                 {
-                    hvec_o_TaskNameList[(int)(hvec_Index - 1)] = new HTupleVector(hvec_Index.TupleConcat(hv_TaskName.TupleSelect(hvec_Index - 1)));
+                    hvec_o_TaskNameList[(int)(hv_TaskIndex - 1)] = new HTupleVector(hv_TaskIndex.TupleConcat(hv_TaskName.TupleSelect(hv_TaskIndex - 1)));
                 }
                 HOperatorSet.TupleRegexpSelect(hv_Dircetories, "Frame.*", out hv_FrameName);
                 hv_FrmCount = new HTuple(hv_FrameName.TupleLength());
@@ -406,7 +406,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_FrameName = hv_i_RecipePath + hv_FrameName;
                     HTV_read_frame_recipe(hv_FrameName, out hvec_o_FrameParameters,
-                        out hv_FrameParaNames, out hvec_FrmParaValues);
+                        out hv_FrameErrCode, out hv_FrameErrStr);
                 }
                 else
                 {
@@ -417,7 +417,7 @@ namespace LFAOIRecipe.Algorithm
                 if ((int)(new HTuple(hv_IcCount.TupleGreater(0))) != 0)
                 {
                     hv_IcName = hv_i_RecipePath + hv_IcName;
-                    HTV_read_ic_recipe(hv_IcName, out hvec_o_IcParameters, out hvec_IcParaNames, out hvec_IcParaValues);
+                    HTV_read_ic_recipe(hv_IcName, out hvec_o_IcParameters, out hv_IcErrCode, out hv_IcErrStr);
                 }
                 else
                 {
@@ -429,7 +429,7 @@ namespace LFAOIRecipe.Algorithm
                 if ((int)(new HTuple(hv_EpoxyCount.TupleGreater(0))) != 0)
                 {
                     hv_EpoxyName = hv_i_RecipePath + hv_EpoxyName;
-                    HTV_read_epoxy_recipe(hv_EpoxyName, out hvec_o_EpoxyParameters, out hvec_EpoxySelectPara, out hvec_EpoxyRocket1);
+                    HTV_read_epoxy_recipe(hv_EpoxyName, out hvec_o_EpoxyParameters, out hv_EpoxyErrCode, out hv_EpoxyErrStr);
 
                 }
                 else
@@ -442,7 +442,7 @@ namespace LFAOIRecipe.Algorithm
                 if ((int)(new HTuple(hv_BondCount.TupleGreater(0))) != 0)
                 {
                     hv_BondName = hv_i_RecipePath + hv_BondName;
-                    HTV_read_bond_recipe(hv_BondName, out hvec_o_BondParameters, out hvec_BondSelectPara, out hvec_BondRocket1);
+                    HTV_read_bond_recipe(hv_BondName, out hvec_o_BondParameters, out hv_BondErrCode, out hv_BondErrStr);
                 }
                 else
                 {
@@ -453,7 +453,7 @@ namespace LFAOIRecipe.Algorithm
                 if ((int)(new HTuple(hv_WireCount.TupleGreater(0))) != 0)
                 {
                     hv_WireName = hv_i_RecipePath + hv_WireName;
-                    HTV_read_wire_recipe(hv_WireName, out hvec_o_WireParameters, out hvec_WireSelectPara, out hvec_WireGroup1);
+                    HTV_read_wire_recipe(hv_WireName, out hvec_o_WireParameters, out hv_WireErrCode, out hv_WireErrStr);
 
                 }
                 else
@@ -473,7 +473,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_AroundBallPath = hv_i_RecipePath + hv_AroundBallPath;
                     HTV_read_AroundBall_recipe(hv_AroundBallPath, hv_AroundBallCount, out hvec_o_AroundBallParameters,
-                        out hvec_AroundballSelectPara, out hvec_AroundBallGroup1);
+                        out hv_AroundBallErrCode, out hv_AroundBallErrStr);
                 }
 
                 // Success is reported only after every reader has returned. Any earlier HALCON
