@@ -114,8 +114,9 @@ namespace LFAOIRecipe.Algorithm
                 }
 
                 HOperatorSet.ListFiles(hv_i_ModelPath, "directories", out hv_DirList1);
-                // Only listed directories whose path contains "Models" are kept. The replace then
-                // drops the first "Models" plus any slashes after it.
+                // Each listed directory is cut to its part from "Models" on; one without "Models"
+                // becomes an empty string. The replace then drops the first "Models" plus any
+                // slashes after it.
                 HOperatorSet.TupleRegexpMatch(hv_DirList1, "Models.*", out hv_AllFilePath);
                 HOperatorSet.TupleRegexpReplace(hv_AllFilePath, "Models/" + "*", "", out hv_Directories);
                 //Frame
@@ -391,8 +392,8 @@ namespace LFAOIRecipe.Algorithm
                     hvec_o_TaskNameList = new HTupleVector(1);
                 }
                 // The loop runs from 1 to the task count. Entry i-1 becomes [i, name]. For
-                // example, names ["A","B"] give [1,"A"] and [2,"B"]. An empty tuple adds nothing,
-                // so the empty default at index 0 remains.
+                // example, names ["A","B"] give [1,"A"] and [2,"B"]. An empty tuple read from the
+                // file adds nothing, so the empty default at index 0 remains.
                 for (hv_TaskIndex = 1; hv_TaskIndex.Continue(new HTuple(hv_TaskName.TupleLength()), 1)
                     ; hv_TaskIndex = hv_TaskIndex.TupleAdd(1))
                 {
