@@ -17,7 +17,7 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
             HTuple hv_IsString = null, hv_i = null, hv_temp_BondRecipePath = null;
             HTuple hv_IsMatch = null, hv_recipeFileName = null, hv_ItemCount = null;
-            HTuple hv_j = null, hv_currItem = null, hv_currName = new HTuple();
+            HTuple hv_j = null, hv_ItemName = null, hv_ItemKind = new HTuple();
             HTuple hv_ImageIndex = null, hv_IsCircleBond = null;
             HTuple hv_BondMatchSize = null, hv_BondSize = null, hv_ThreshGray = null;
             HTuple hv_ClosingSize = null, hv_BondOverSizeFactor = null;
@@ -90,28 +90,28 @@ namespace LFAOIRecipe.Algorithm
                     for (hv_j = 0; hv_j.Continue(end_val63, step_val63); hv_j = hv_j.TupleAdd(step_val63))
                     {
                         hvec_AlgParameters = hvec_BondAlgParameters[(int)hv_j];
-                        get_vector_param_value(hvec_AlgParameters, "Name", out hv_currItem);
+                        get_vector_param_value(hvec_AlgParameters, "Name", out hv_ItemName);
                         // Maps the item's Name to a kind code: threshold is 0, measure is 1, match
                         // is 2. This code is stored as element 0 of the item's parameter list, so
                         // consumers can tell the layouts apart.
-                        if ((int)(new HTuple(hv_currItem.TupleEqual("threshold"))) != 0)
+                        if ((int)(new HTuple(hv_ItemName.TupleEqual("threshold"))) != 0)
                         {
-                            hv_currName = 0;
+                            hv_ItemKind = 0;
                         }
-                        else if ((int)(new HTuple(hv_currItem.TupleEqual("measure"))) != 0)
+                        else if ((int)(new HTuple(hv_ItemName.TupleEqual("measure"))) != 0)
                         {
-                            hv_currName = 1;
+                            hv_ItemKind = 1;
                         }
-                        else if ((int)(new HTuple(hv_currItem.TupleEqual("match"))) != 0)
+                        else if ((int)(new HTuple(hv_ItemName.TupleEqual("match"))) != 0)
                         {
-                            hv_currName = 2;
+                            hv_ItemKind = 2;
                         }
 
-                        // hv_currName is declared outside the loop and is not reset per item, so
+                        // hv_ItemKind is declared outside the loop and is not reset per item, so
                         // an unrecognised Name reuses the previous item's code. Its .I needs an
                         // integer value, and before any item has matched it starts as an empty
                         // tuple.
-                        switch (hv_currName.I)
+                        switch (hv_ItemKind.I)
                         {
                             case 0:
 
@@ -142,7 +142,7 @@ namespace LFAOIRecipe.Algorithm
                                 // Threshold layout: [0] kind, [1] image index, [2] bond size, [3]
                                 // ThreshGray, [4] ClosingSize, [5] over-size factor, [6]
                                 // under-size factor.
-                                hvec_AlgParameter = new HTupleVector(1).Insert(0, new HTupleVector(hv_currName)).Insert(1, new HTupleVector(hv_ImageIndex)).Insert(2, new HTupleVector(hv_BondMatchSize)).Insert(3, new HTupleVector(hv_ThreshGray)).Insert(4, new HTupleVector(hv_ClosingSize)).Insert(5, new HTupleVector(hv_BondOverSizeFactor)).Insert(6, new HTupleVector(hv_BondUnderSizeFactor));
+                                hvec_AlgParameter = new HTupleVector(1).Insert(0, new HTupleVector(hv_ItemKind)).Insert(1, new HTupleVector(hv_ImageIndex)).Insert(2, new HTupleVector(hv_BondMatchSize)).Insert(3, new HTupleVector(hv_ThreshGray)).Insert(4, new HTupleVector(hv_ClosingSize)).Insert(5, new HTupleVector(hv_BondOverSizeFactor)).Insert(6, new HTupleVector(hv_BondUnderSizeFactor));
 
                                 break;
                             case 1:
@@ -157,7 +157,7 @@ namespace LFAOIRecipe.Algorithm
                                 // Measure layout: [0] kind, [1] image index, [2] over-size factor,
                                 // [3] under-size factor, [4] PreJudgeEnable, [5] SegThreshGray,
                                 // [6] SegRegAreaFactor.
-                                hvec_AlgParameter = new HTupleVector(1).Insert(0, new HTupleVector(hv_currName)).Insert(1, new HTupleVector(hv_ImageIndex)).Insert(2, new HTupleVector(hv_BondOverSizeFactor)).Insert(3, new HTupleVector(hv_BondUnderSizeFactor)).Insert(4, new HTupleVector(hv_PreJudgeEnable)).Insert(5, new HTupleVector(hv_SegThreshGray)).Insert(6, new HTupleVector(hv_SegRegAreaFactor));
+                                hvec_AlgParameter = new HTupleVector(1).Insert(0, new HTupleVector(hv_ItemKind)).Insert(1, new HTupleVector(hv_ImageIndex)).Insert(2, new HTupleVector(hv_BondOverSizeFactor)).Insert(3, new HTupleVector(hv_BondUnderSizeFactor)).Insert(4, new HTupleVector(hv_PreJudgeEnable)).Insert(5, new HTupleVector(hv_SegThreshGray)).Insert(6, new HTupleVector(hv_SegRegAreaFactor));
                                 break;
                             case 2:
                                 get_vector_param_value(hvec_AlgParameters, "ImageIndex", out hv_ImageIndex);
@@ -187,7 +187,7 @@ namespace LFAOIRecipe.Algorithm
                                 // [3] MinMatchScore, [4] AngleStart, [5] AngleExt, [6] shape size,
                                 // [7] IsBondRegRefine, [8] AddBallNum, [9] MaxOverlap, [10]
                                 // MinHistScore.
-                                hvec_AlgParameter = new HTupleVector(1).Insert(0, new HTupleVector(hv_currName)).Insert(1, new HTupleVector(hv_ImageIndex)).Insert(2, new HTupleVector(hv_BallNum_OnRegion)).Insert(3, new HTupleVector(hv_MinMatchScore)).Insert(4, new HTupleVector(hv_AngleStart)).Insert(5, new HTupleVector(hv_AngleExt)).Insert(6, new HTupleVector(hv_ShapeSize)).Insert(7, new HTupleVector(hv_IsBondRegRefine)).Insert(8, new HTupleVector(hv_AddBallNum)).Insert(9, new HTupleVector(hv_MaxOverlap)).Insert(10, new HTupleVector(hv_MinHistScore));
+                                hvec_AlgParameter = new HTupleVector(1).Insert(0, new HTupleVector(hv_ItemKind)).Insert(1, new HTupleVector(hv_ImageIndex)).Insert(2, new HTupleVector(hv_BallNum_OnRegion)).Insert(3, new HTupleVector(hv_MinMatchScore)).Insert(4, new HTupleVector(hv_AngleStart)).Insert(5, new HTupleVector(hv_AngleExt)).Insert(6, new HTupleVector(hv_ShapeSize)).Insert(7, new HTupleVector(hv_IsBondRegRefine)).Insert(8, new HTupleVector(hv_AddBallNum)).Insert(9, new HTupleVector(hv_MaxOverlap)).Insert(10, new HTupleVector(hv_MinHistScore));
                                 break;
                         }
 
@@ -542,12 +542,12 @@ namespace LFAOIRecipe.Algorithm
                             hvec_ResultVector_Surface.Insert(0, new HTupleVector(new HTuple(0)));
                         }
 
-                        HTupleVector hvec_IndvidualItemParametersVector_2 = new HTupleVector(1);
+                        HTupleVector hvec_InspectFlag = new HTupleVector(1);
                         // Element 0 is the bond's inspect flag, set to 1, and the three section
                         // vectors follow it in fixed order: ball, tail, surface.
-                        hvec_IndvidualItemParametersVector_2.Insert(0, new HTupleVector(new HTuple(1)));
+                        hvec_InspectFlag.Insert(0, new HTupleVector(new HTuple(1)));
                         HTupleVector hvec_AroundBallParameters_1 = new HTupleVector(2);
-                        hvec_AroundBallParameters_1.Insert(0, hvec_IndvidualItemParametersVector_2);
+                        hvec_AroundBallParameters_1.Insert(0, hvec_InspectFlag);
                         hvec_AroundBallParameters_1.Insert(1, hvec_ResultVector_Ball);
                         hvec_AroundBallParameters_1.Insert(2, hvec_ResultVector_Tail);
                         hvec_AroundBallParameters_1.Insert(3, hvec_ResultVector_Surface);
@@ -557,11 +557,11 @@ namespace LFAOIRecipe.Algorithm
                     {
                         // A bond that isn't inspected gets only the flag 0, with no section
                         // vectors after it.
-                        HTupleVector hvec_IndvidualItemParametersVector = new HTupleVector(1);
-                        hvec_IndvidualItemParametersVector.Insert(0, new HTupleVector(new HTuple(0)));
+                        HTupleVector hvec_InspectFlag = new HTupleVector(1);
+                        hvec_InspectFlag.Insert(0, new HTupleVector(new HTuple(0)));
 
                         HTupleVector hvec_AroundBallParameters_2 = new HTupleVector(2);
-                        hvec_AroundBallParameters_2.Insert(0, hvec_IndvidualItemParametersVector);
+                        hvec_AroundBallParameters_2.Insert(0, hvec_InspectFlag);
                         hvec_AroundBallParameters = hvec_AroundBallParameters_2.Clone();
                     }
 
