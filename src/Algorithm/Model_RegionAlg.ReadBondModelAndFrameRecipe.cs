@@ -15,7 +15,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables
 
-            HTuple hv_TupleExists = new HTuple(), hv_k = new HTuple(), hv_Path = new HTuple();
+            HTuple hv_IsString = new HTuple(), hv_k = new HTuple(), hv_Path = new HTuple();
             HTuple hv_Value = new HTuple(), hv_Begin = new HTuple(), hv_OnWhat = new HTuple();
             HTuple hv_ModelOrMetrology = new HTuple();
             HTuple hv_ModelType = new HTuple(), hv_Model = new HTuple(), hv_InspectPath = new HTuple();
@@ -52,10 +52,10 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "initializing!";
 
-                HOperatorSet.TupleIsString(hv_i_BondModelPath, out hv_TupleExists);
+                HOperatorSet.TupleIsString(hv_i_BondModelPath, out hv_IsString);
                 // The path input must be a string tuple with at least one element; an empty tuple
                 // or a numeric tuple returns -1 and nothing is read.
-                if ((int)((new HTuple(hv_TupleExists.TupleEqual("false"))).TupleOr(new HTuple(((new HTuple(hv_i_BondModelPath.TupleLength()))).TupleEqual(
+                if ((int)((new HTuple(hv_IsString.TupleEqual("false"))).TupleOr(new HTuple(((new HTuple(hv_i_BondModelPath.TupleLength()))).TupleEqual(
                     0)))) != 0)
                 {
                     hv_o_ErrCode = -1;
@@ -68,7 +68,7 @@ namespace LFAOIRecipe.Algorithm
 
                     return;
                 }
-                hv_TupleExists.Dispose();
+                hv_IsString.Dispose();
                 hv_k = 0;
                 HTuple end_val36 = (new HTuple(hv_i_BondModelPath.TupleLength())) - 1;
                 HTuple step_val36 = 1;
@@ -225,7 +225,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_Reject_Regions.Dispose();
                 ho_Image.Dispose();
 
-                hv_TupleExists.Dispose();
+                hv_IsString.Dispose();
                 hv_k.Dispose();
                 hv_Path.Dispose();
                 hv_Value.Dispose();
@@ -256,7 +256,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_Reject_Regions.Dispose();
                 ho_Image.Dispose();
 
-                hv_TupleExists.Dispose();
+                hv_IsString.Dispose();
                 hv_k.Dispose();
                 hv_Path.Dispose();
                 hv_Value.Dispose();
@@ -284,11 +284,11 @@ namespace LFAOIRecipe.Algorithm
         // Short Description: read frame recipe.
         public static void HTV_read_frame_recipe(HTuple hv_i_FrameRecipePath, out HTupleVector hvec_o_FrameParameters, out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
         {
-            HTuple hv_TupleExists = new HTuple(), hv_k = new HTuple(), hv_locParaPath = new HTuple();
+            HTuple hv_IsString = new HTuple(), hv_k = new HTuple(), hv_locParaPath = new HTuple();
             HTupleVector hv_FrameLocateParameter = new HTupleVector(2), hv_OutVec = new HTupleVector(3), hv_Vec = new HTupleVector(2);
             HTuple hv_MinMatchScore_m = new HTuple(), hv_AngleStart = new HTuple();
             HTuple hv_AngleExt = new HTuple(), hv_MatchNum = new HTuple();
-            HTuple hv_dilationSize_m = new HTuple(), hv_beadInspectParaPath = new HTuple();
+            HTuple hv_dilationSize_m = new HTuple(), hv_SurfaceParaPath = new HTuple();
             HTuple hv_LocateParameter = new HTuple();
             HTuple hv_Exists = new HTuple();
             HTuple hv_RegSegMethod = new HTuple(), hv_RegionDetectionRegParameter = new HTuple();
@@ -297,9 +297,9 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_LightOrDark = new HTuple(), hv_CloseSizeDetail = new HTuple();
             HTuple hv_MinLength = new HTuple(), hv_MinWidth = new HTuple();
             HTuple hv_MinArea = new HTuple(), hv_SelOperation = new HTuple();
-            HTuple hv_GlobalThreGrayPara = new HTuple(), hv_ThreshValue = new HTuple();
-            HTuple hv_graythreshType = new HTuple();
-            HTuple hv_CadPara = new HTuple();
+            HTuple hv_GlobalThreGrayPara = new HTuple(), hv_ThreshGrayInOrOut = new HTuple();
+            HTuple hv_MorphSize = new HTuple();
+            HTuple hv_SegMethodCode = new HTuple();
             HTuple hv_BridgeParameter = new HTuple();
             HTuple hv_PegRackParameter = new HTuple();
             // Initialize local and output iconic variables 
@@ -310,17 +310,17 @@ namespace LFAOIRecipe.Algorithm
             hv_o_ErrCode = -2;
             hv_o_ErrStr = "initializing!";
 
-            HOperatorSet.TupleIsString(hv_i_FrameRecipePath, out hv_TupleExists);
+            HOperatorSet.TupleIsString(hv_i_FrameRecipePath, out hv_IsString);
             // This applies the same string and non-empty check as the bond loader; a failure
             // returns -1 and leaves the single empty placeholder entry.
-            if ((int)((new HTuple(hv_TupleExists.TupleEqual("false"))).TupleOr(new HTuple(((new HTuple(hv_i_FrameRecipePath.TupleLength()))).TupleEqual(
+            if ((int)((new HTuple(hv_IsString.TupleEqual("false"))).TupleOr(new HTuple(((new HTuple(hv_i_FrameRecipePath.TupleLength()))).TupleEqual(
                 0)))) != 0)
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "the para i_FrameRecipePath must be a string and the para |i_FrameRecipePath|                 must greater than 0";
                 return;
             }
-            hv_TupleExists.Dispose();
+            hv_IsString.Dispose();
             hv_k = 0;
             HTuple end_val25 = (new HTuple(hv_i_FrameRecipePath.TupleLength())) - 1;
             HTuple step_val25 = 1;
@@ -355,17 +355,17 @@ namespace LFAOIRecipe.Algorithm
                 hv_LocateParameter = hv_LocateParameter.TupleConcat(hv_dilationSize_m);
                 //
                 //surface inspection parameters
-                hv_beadInspectParaPath.Dispose();
-                hv_beadInspectParaPath = (hv_i_FrameRecipePath.TupleSelect(hv_k)) + "SurfaceDetectionRecipe.xml";
+                hv_SurfaceParaPath.Dispose();
+                hv_SurfaceParaPath = (hv_i_FrameRecipePath.TupleSelect(hv_k)) + "SurfaceDetectionRecipe.xml";
                 hv_Exists.Dispose();
                 // If SurfaceDetectionRecipe.xml is missing, the else branch below leaves the
                 // surface, peg rack and bridge slots empty for this folder.
-                HOperatorSet.FileExists(hv_beadInspectParaPath, out hv_Exists);
+                HOperatorSet.FileExists(hv_SurfaceParaPath, out hv_Exists);
                 if ((int)(hv_Exists) != 0)
                 {
                     // This reuses hv_FrameLocateParameter to hold the surface XML; the locate
                     // values were already copied into hv_LocateParameter, so they are unaffected.
-                    fread_xml_to_vector(hv_beadInspectParaPath, out hv_FrameLocateParameter);
+                    fread_xml_to_vector(hv_SurfaceParaPath, out hv_FrameLocateParameter);
                     get_subvector_param(hv_FrameLocateParameter, "FrameInspectParameter", 
                         "/FrameInspectParameter", out hv_OutVec);
                     hv_Vec = hv_OutVec[0];
@@ -374,8 +374,8 @@ namespace LFAOIRecipe.Algorithm
                     //use fixed threshold or grayvalue adaptive threshold
                     if ((int)(new HTuple(hv_RegSegMethod.TupleEqual("Adaptive"))) != 0)
                     {
-                        hv_CadPara.Dispose();
-                        hv_CadPara = 0;
+                        hv_SegMethodCode.Dispose();
+                        hv_SegMethodCode = 0;
                         hv_AdaptiveMethod.Dispose();
                         get_vector_param_value(hv_Vec, "AdaptiveMethod", out hv_AdaptiveMethod);
                         hv_BlockSize.Dispose();
@@ -398,7 +398,7 @@ namespace LFAOIRecipe.Algorithm
                         hv_RegionDetectionRegParameter = new HTuple();
                         // Adaptive layout: 0, AdaptiveMethod, BlockSize, Contrast, LightOrDark,
                         // CloseSize, MinLength, MinWidth, MinArea, SelOperation.
-                        hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_CadPara);
+                        hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_SegMethodCode);
                         hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_AdaptiveMethod);
                         hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_BlockSize);
                         hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_ContrastAlgPara);
@@ -411,14 +411,14 @@ namespace LFAOIRecipe.Algorithm
                     }
                     else if ((int)(new HTuple(hv_RegSegMethod.TupleEqual("Global"))) != 0)
                     {
-                        hv_CadPara.Dispose();
-                        hv_CadPara = 1;
+                        hv_SegMethodCode.Dispose();
+                        hv_SegMethodCode = 1;
                         hv_GlobalThreGrayPara.Dispose();
                         get_vector_param_value(hv_Vec, "ThreshGray", out hv_GlobalThreGrayPara);
-                        hv_ThreshValue.Dispose();
-                        get_vector_param_value(hv_Vec, "ThreshGrayInOrOut", out hv_ThreshValue);
-                        hv_graythreshType.Dispose();
-                        get_vector_param_value(hv_Vec, "MorphSize", out hv_graythreshType);
+                        hv_ThreshGrayInOrOut.Dispose();
+                        get_vector_param_value(hv_Vec, "ThreshGrayInOrOut", out hv_ThreshGrayInOrOut);
+                        hv_MorphSize.Dispose();
+                        get_vector_param_value(hv_Vec, "MorphSize", out hv_MorphSize);
                         hv_CloseSizeDetail.Dispose();
                         get_vector_param_value(hv_Vec, "CloseSize", out hv_CloseSizeDetail);
                         hv_MinLength.Dispose();
@@ -433,10 +433,10 @@ namespace LFAOIRecipe.Algorithm
                         hv_RegionDetectionRegParameter = new HTuple();
                         // Global layout: 1, ThreshGray, ThreshGrayInOrOut, MorphSize, CloseSize,
                         // MinLength, MinWidth, MinArea, SelOperation.
-                        hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_CadPara);
+                        hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_SegMethodCode);
                         hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_GlobalThreGrayPara);
-                        hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_ThreshValue);
-                        hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_graythreshType);
+                        hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_ThreshGrayInOrOut);
+                        hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_MorphSize);
                         hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_CloseSizeDetail);
                         hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_MinLength);
                         hv_RegionDetectionRegParameter = hv_RegionDetectionRegParameter.TupleConcat(hv_MinWidth);
@@ -452,8 +452,8 @@ namespace LFAOIRecipe.Algorithm
                     get_vector_param_value(hv_Vec, "RegSegMethod", out hv_RegSegMethod);
                     if ((int)(new HTuple(hv_RegSegMethod.TupleEqual("Adaptive"))) != 0)
                     {
-                        hv_CadPara.Dispose();
-                        hv_CadPara = 0;
+                        hv_SegMethodCode.Dispose();
+                        hv_SegMethodCode = 0;
                         // These reads overwrite the surface values held in the same locals; this
                         // is harmless only because the surface tuple was already built.
                         get_vector_param_value(hv_Vec, "AdaptiveMethod", out hv_AdaptiveMethod);
@@ -467,7 +467,7 @@ namespace LFAOIRecipe.Algorithm
                         get_vector_param_value(hv_Vec, "SelOperation", out hv_SelOperation);
                         hv_PegRackParameter.Dispose();
                         hv_PegRackParameter = new HTuple();
-                        hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_CadPara);
+                        hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_SegMethodCode);
                         hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_AdaptiveMethod);
                         hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_BlockSize);
                         hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_ContrastAlgPara);
@@ -480,11 +480,11 @@ namespace LFAOIRecipe.Algorithm
                     }
                     else if ((int)(new HTuple(hv_RegSegMethod.TupleEqual("Global"))) != 0)
                     {
-                        hv_CadPara.Dispose();
-                        hv_CadPara = 1;
+                        hv_SegMethodCode.Dispose();
+                        hv_SegMethodCode = 1;
                         get_vector_param_value(hv_Vec, "ThreshGray", out hv_GlobalThreGrayPara);
-                        get_vector_param_value(hv_Vec, "ThreshGrayInOrOut", out hv_ThreshValue);
-                        get_vector_param_value(hv_Vec, "MorphSize", out hv_graythreshType);
+                        get_vector_param_value(hv_Vec, "ThreshGrayInOrOut", out hv_ThreshGrayInOrOut);
+                        get_vector_param_value(hv_Vec, "MorphSize", out hv_MorphSize);
                         get_vector_param_value(hv_Vec, "CloseSize", out hv_CloseSizeDetail);
                         get_vector_param_value(hv_Vec, "MinLength", out hv_MinLength);
                         get_vector_param_value(hv_Vec, "MinWidth", out hv_MinWidth);
@@ -492,10 +492,10 @@ namespace LFAOIRecipe.Algorithm
                         get_vector_param_value(hv_Vec, "SelOperation", out hv_SelOperation);
                         hv_PegRackParameter.Dispose();
                         hv_PegRackParameter = new HTuple();
-                        hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_CadPara);
+                        hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_SegMethodCode);
                         hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_GlobalThreGrayPara);
-                        hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_ThreshValue);
-                        hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_graythreshType);
+                        hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_ThreshGrayInOrOut);
+                        hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_MorphSize);
                         hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_CloseSizeDetail);
                         hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_MinLength);
                         hv_PegRackParameter = hv_PegRackParameter.TupleConcat(hv_MinWidth);
@@ -511,8 +511,8 @@ namespace LFAOIRecipe.Algorithm
                     get_vector_param_value(hv_Vec, "RegSegMethod", out hv_RegSegMethod);
                     if ((int)(new HTuple(hv_RegSegMethod.TupleEqual("Adaptive"))) != 0)
                     {
-                        hv_CadPara.Dispose();
-                        hv_CadPara = 0;
+                        hv_SegMethodCode.Dispose();
+                        hv_SegMethodCode = 0;
                         get_vector_param_value(hv_Vec, "AdaptiveMethod", out hv_AdaptiveMethod);
                         get_vector_param_value(hv_Vec, "BlockSize", out hv_BlockSize);
                         get_vector_param_value(hv_Vec, "Contrast", out hv_ContrastAlgPara);
@@ -524,7 +524,7 @@ namespace LFAOIRecipe.Algorithm
                         get_vector_param_value(hv_Vec, "SelOperation", out hv_SelOperation);
                         hv_BridgeParameter.Dispose();
                         hv_BridgeParameter = new HTuple();
-                        hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_CadPara);
+                        hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_SegMethodCode);
                         hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_AdaptiveMethod);
                         hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_BlockSize);
                         hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_ContrastAlgPara);
@@ -537,11 +537,11 @@ namespace LFAOIRecipe.Algorithm
                     }
                     else if ((int)(new HTuple(hv_RegSegMethod.TupleEqual("Global"))) != 0)
                     {
-                        hv_CadPara.Dispose();
-                        hv_CadPara = 1;
+                        hv_SegMethodCode.Dispose();
+                        hv_SegMethodCode = 1;
                         get_vector_param_value(hv_Vec, "ThreshGray", out hv_GlobalThreGrayPara);
-                        get_vector_param_value(hv_Vec, "ThreshGrayInOrOut", out hv_ThreshValue);
-                        get_vector_param_value(hv_Vec, "MorphSize", out hv_graythreshType);
+                        get_vector_param_value(hv_Vec, "ThreshGrayInOrOut", out hv_ThreshGrayInOrOut);
+                        get_vector_param_value(hv_Vec, "MorphSize", out hv_MorphSize);
                         get_vector_param_value(hv_Vec, "CloseSize", out hv_CloseSizeDetail);
                         get_vector_param_value(hv_Vec, "MinLength", out hv_MinLength);
                         get_vector_param_value(hv_Vec, "MinWidth", out hv_MinWidth);
@@ -549,10 +549,10 @@ namespace LFAOIRecipe.Algorithm
                         get_vector_param_value(hv_Vec, "SelOperation", out hv_SelOperation);
                         hv_BridgeParameter.Dispose();
                         hv_BridgeParameter = new HTuple();
-                        hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_CadPara);
+                        hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_SegMethodCode);
                         hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_GlobalThreGrayPara);
-                        hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_ThreshValue);
-                        hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_graythreshType);
+                        hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_ThreshGrayInOrOut);
+                        hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_MorphSize);
                         hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_CloseSizeDetail);
                         hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_MinLength);
                         hv_BridgeParameter = hv_BridgeParameter.TupleConcat(hv_MinWidth);
@@ -585,7 +585,7 @@ namespace LFAOIRecipe.Algorithm
             hv_o_ErrCode = 0;
             hv_o_ErrStr = "read Frame parameters successful!";
 
-            hv_TupleExists.Dispose();
+            hv_IsString.Dispose();
             hv_k.Dispose();
             hv_locParaPath.Dispose();
             hv_MinMatchScore_m.Dispose();
@@ -593,7 +593,7 @@ namespace LFAOIRecipe.Algorithm
             hv_AngleExt.Dispose();
             hv_MatchNum.Dispose();
             hv_dilationSize_m.Dispose();
-            hv_beadInspectParaPath.Dispose();
+            hv_SurfaceParaPath.Dispose();
             hv_LocateParameter.Dispose();
             hv_Exists.Dispose();
             hv_RegSegMethod.Dispose();
@@ -608,9 +608,9 @@ namespace LFAOIRecipe.Algorithm
             hv_MinArea.Dispose();
             hv_SelOperation.Dispose();
             hv_GlobalThreGrayPara.Dispose();
-            hv_ThreshValue.Dispose();
-            hv_graythreshType.Dispose();
-            hv_CadPara.Dispose();
+            hv_ThreshGrayInOrOut.Dispose();
+            hv_MorphSize.Dispose();
+            hv_SegMethodCode.Dispose();
             hv_BridgeParameter.Dispose();
             hv_PegRackParameter.Dispose();
         }
