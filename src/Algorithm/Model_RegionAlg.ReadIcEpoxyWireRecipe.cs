@@ -14,7 +14,7 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HTuple v_is_class_string = null, v_j = null;
-            HTuple v_SingleIcRecipePath = new HTuple(), v_i_Thresh_g = new HTuple();
+            HTuple v_SingleIcRecipePath = new HTuple(), v_ThreshGray = new HTuple();
             HTuple v_LightOrDark = new HTuple(), v_CloseSize = new HTuple();
             HTuple v_IcSizeTh = new HTuple(), v_DilationSize = new HTuple();
             HTuple v_MinMatchScore = new HTuple(), v_AngleStart = new HTuple();
@@ -69,7 +69,7 @@ namespace LFAOIRecipe.Algorithm
                 // file are ignored.
                 hvec_GoldenModelInspectParameterVector = hvec_GoldenModelInsp_Parameters[0];
                 //GoldenModelInspectParamete
-                get_vector_param_value(hvec_GoldenModelInspectParameterVector, "ThreshGray", out v_i_Thresh_g);
+                get_vector_param_value(hvec_GoldenModelInspectParameterVector, "ThreshGray", out v_ThreshGray);
                 get_vector_param_value(hvec_GoldenModelInspectParameterVector, "LightOrDark", out v_LightOrDark);
                 get_vector_param_value(hvec_GoldenModelInspectParameterVector, "CloseSize", out v_CloseSize);
                 get_vector_param_value(hvec_GoldenModelInspectParameterVector, "IcSizeTh", out v_IcSizeTh);
@@ -94,7 +94,7 @@ namespace LFAOIRecipe.Algorithm
                 hvec_Inspect_param = new HTupleVector(1);
                 // Positions 0-18 are the contract with the consumer; a key missing from the file
                 // still fills its slot, with 9999.
-                hvec_Inspect_param = hvec_Inspect_param.Insert(0, new HTupleVector(v_i_Thresh_g)).Insert(1,new HTupleVector(v_LightOrDark)).Insert(2,new HTupleVector(v_CloseSize)).Insert(3,new HTupleVector(v_IcSizeTh))
+                hvec_Inspect_param = hvec_Inspect_param.Insert(0, new HTupleVector(v_ThreshGray)).Insert(1,new HTupleVector(v_LightOrDark)).Insert(2,new HTupleVector(v_CloseSize)).Insert(3,new HTupleVector(v_IcSizeTh))
                     .Insert(4,new HTupleVector(v_DilationSize)).Insert(5,new HTupleVector(v_MinMatchScore)).Insert(6,new HTupleVector(v_AngleStart)).Insert(7,new HTupleVector(v_AngleExt))
                     .Insert(8,new HTupleVector(v_MatchNum)).Insert(9,new HTupleVector(v_RowDiffTh)).Insert(10,new HTupleVector(v_ColDiffTh)).Insert(11,new HTupleVector(v_AngleDiffTh))
                     .Insert(12,new HTupleVector(v_GrayContrast)).Insert(13,new HTupleVector(v_MinLength)).Insert(14,new HTupleVector(v_MinWidth)).Insert(15,new HTupleVector(v_MinArea))
@@ -121,7 +121,7 @@ namespace LFAOIRecipe.Algorithm
 
             HTuple v_Param = null, v_TupleLocation = null, v_i_j;
             HTuple v_ElementIndex = new HTuple(), v_k = new HTuple();
-            HTuple v_MultiElementIndex = new HTuple();
+            HTuple v_ElementValue = new HTuple();
             HTupleVector hvec_Element = new HTupleVector(1);
             //This procedure returns a value for the specified parameter of a single inspection
             //when only one element with this parameter exist.
@@ -156,15 +156,15 @@ namespace LFAOIRecipe.Algorithm
                     //Element may be value or multi value, for example:['DistTh',hvec_hvec_dist_param],['LineContrastSmoothSigma',[power(10,2),power(10,-2),power(10,-1),power(10,-2)]]
                     for (v_k = 1; (int)v_k <= (int)((new HTuple(hvec_Element.Length)) - 1); v_k = (HTuple)v_k + 1)
                     {
-                        v_MultiElementIndex = hvec_vector[v_TupleLocation.TupleSelect(
+                        v_ElementValue = hvec_vector[v_TupleLocation.TupleSelect(
                             v_ElementIndex)][v_k].T.Clone();
                         // Numeric-looking strings from the XML are converted to numbers, so '150'
                         // becomes 150 while 'light' stays a string.
-                        if ((int)(v_MultiElementIndex.TupleIsNumber()) != 0)
+                        if ((int)(v_ElementValue.TupleIsNumber()) != 0)
                         {
-                            HOperatorSet.TupleNumber(v_MultiElementIndex, out v_MultiElementIndex);
+                            HOperatorSet.TupleNumber(v_ElementValue, out v_ElementValue);
                         }
-                        hv_value = hv_value.TupleConcat(v_MultiElementIndex);
+                        hv_value = hv_value.TupleConcat(v_ElementValue);
                     }
                 }
             }
@@ -180,8 +180,8 @@ namespace LFAOIRecipe.Algorithm
 
             HTuple v_is_class_string = null, v_j = null;
             HTuple v_SingleEpoxyRecipePath = new HTuple();
-            HTupleVector hvec_GoldenModelInsp_Parameters = new HTupleVector(
-                2), hvec_GoldenModelInspectParameterVector = new HTupleVector(
+            HTupleVector hvec_EpoxyRecipeFile = new HTupleVector(
+                2), hvec_EpoxyParameterBlock = new HTupleVector(
                 3), hvec_EpoxyVerifyParameterSetVector = new HTupleVector(
                 2);
             HTupleVector hvec_EpoxyParameterSet = new HTupleVector(2);
@@ -217,21 +217,21 @@ namespace LFAOIRecipe.Algorithm
             {
                 //read epoxy recipe vector
                 v_SingleEpoxyRecipePath = hv_i_EpoxyRecipePath.TupleSelect(v_j) + "EpoxyRecipe.xml";
-                fread_xml_to_vector(v_SingleEpoxyRecipePath, out hvec_GoldenModelInsp_Parameters);
+                fread_xml_to_vector(v_SingleEpoxyRecipePath, out hvec_EpoxyRecipeFile);
 
-                get_subvector_param(hvec_GoldenModelInsp_Parameters, "EpoxyVerifyParameterSet", "/EpoxyVerifyParameterSet", out hvec_EpoxyVerifyParameterSetVector);
+                get_subvector_param(hvec_EpoxyRecipeFile, "EpoxyVerifyParameterSet", "/EpoxyVerifyParameterSet", out hvec_EpoxyVerifyParameterSetVector);
 
                 // One set per block; with two blocks the result for a folder looks like
                 // [[110,'light',3,30,30],[110,'light',3,60,17]].
                 for (hv_i = 0; hv_i.Continue((new HTuple(hvec_EpoxyVerifyParameterSetVector.Length)) - 1, 1); hv_i = hv_i.TupleAdd(1))
                 {
-                    hvec_GoldenModelInspectParameterVector = hvec_EpoxyVerifyParameterSetVector[hv_i];
+                    hvec_EpoxyParameterBlock = hvec_EpoxyVerifyParameterSetVector[hv_i];
 
-                    get_vector_param_value(hvec_GoldenModelInspectParameterVector, "ThreshGray", out v_ThreshGray);
-                    get_vector_param_value(hvec_GoldenModelInspectParameterVector, "LightOrDark", out v_LightOrDark);
-                    get_vector_param_value(hvec_GoldenModelInspectParameterVector, "OpeningSize", out v_OpeningSize);
-                    get_vector_param_value(hvec_GoldenModelInspectParameterVector, "EpoxyLenTh", out v_EpoxyLenTh);
-                    get_vector_param_value(hvec_GoldenModelInspectParameterVector, "EpoxyHeiTh", out v_EpoxyHeiTh);
+                    get_vector_param_value(hvec_EpoxyParameterBlock, "ThreshGray", out v_ThreshGray);
+                    get_vector_param_value(hvec_EpoxyParameterBlock, "LightOrDark", out v_LightOrDark);
+                    get_vector_param_value(hvec_EpoxyParameterBlock, "OpeningSize", out v_OpeningSize);
+                    get_vector_param_value(hvec_EpoxyParameterBlock, "EpoxyLenTh", out v_EpoxyLenTh);
+                    get_vector_param_value(hvec_EpoxyParameterBlock, "EpoxyHeiTh", out v_EpoxyHeiTh);
                    
                     //[[110,'light',3,30,30],[110,'light',3,60,17]
                     hvec_EpoxyParameterSet[hv_i] = new HTupleVector(1).Insert(0, new HTupleVector(v_ThreshGray)).Insert(1, new HTupleVector(v_LightOrDark)).
@@ -261,8 +261,8 @@ namespace LFAOIRecipe.Algorithm
             HTuple v_FilePath = new HTuple();
             HTuple hv_InspectNum = new HTuple(), hv_InspectNumSum = new HTuple();
             HTuple v_SingleWireRecipePath = new HTuple();
-            HTupleVector hvec_Guass_param = new HTupleVector(2), hvec_MultiImageGuass_vector = new HTupleVector(
-                3), hvec_single_wirebond_param = new HTupleVector(2), hvec_Inspect_param = new HTupleVector(
+            HTupleVector hvec_WireRecipeFile = new HTupleVector(2), hvec_WireParamBlocks = new HTupleVector(
+                3), hvec_WireParamBlock = new HTupleVector(2), hvec_Inspect_param = new HTupleVector(
                 1), hvec_WireParamSet = new HTupleVector(2);
             HTuple v_i = new HTuple();
             HTuple v_ParameterName = new HTuple();
@@ -316,16 +316,16 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.TupleSum(hv_InspectNum, out hv_InspectNumSum);
                 //read wire recipe vector
                 v_SingleWireRecipePath = hv_i_WireRecipePath.TupleSelect(v_j) + "WireRecipe.xml";
-                fread_xml_to_vector(v_SingleWireRecipePath, out hvec_Guass_param);
+                fread_xml_to_vector(v_SingleWireRecipePath, out hvec_WireRecipeFile);
 
-                get_subvector_param(hvec_Guass_param, "Parameter", "/Parameter", out hvec_MultiImageGuass_vector);
+                get_subvector_param(hvec_WireRecipeFile, "Parameter", "/Parameter", out hvec_WireParamBlocks);
 
                 // The loop reads exactly InspectNumSum entries, so the XML must hold at least that
                 // many Parameter blocks.
                 for (v_i = 0; v_i.Continue((hv_InspectNumSum) - 1, 1); v_i = v_i.TupleAdd(1))
                 {
-                    hvec_single_wirebond_param = hvec_MultiImageGuass_vector[v_i];
-                    get_vector_param_value(hvec_single_wirebond_param, "Name", out v_ParameterName);
+                    hvec_WireParamBlock = hvec_WireParamBlocks[v_i];
+                    get_vector_param_value(hvec_WireParamBlock, "Name", out v_ParameterName);
                     // Method codes: threshold 0, line_guass_sort 1, line_guass_pro 2; any other
                     // name keeps the previous entry's code, which is empty on the first pass.
                     if ((int)(new HTuple(v_ParameterName.TupleEqual("threshold"))) != 0)
@@ -346,17 +346,17 @@ namespace LFAOIRecipe.Algorithm
                     switch (v_Method.I)
                     {
                         case 0:
-                            get_vector_param_value(hvec_single_wirebond_param, "ImageIndex", out v_ImageIndex);
+                            get_vector_param_value(hvec_WireParamBlock, "ImageIndex", out v_ImageIndex);
                             // ImageIndex is stored 0-based in the recipe and returned 1-based,
                             // e.g. 0 becomes 1.
                             v_ImageIndex = v_ImageIndex + 1;
-                            get_vector_param_value(hvec_single_wirebond_param, "ThreshGray", out v_ThreshGray);
-                            get_vector_param_value(hvec_single_wirebond_param, "LightOrDark", out v_LightOrDark);
-                            get_vector_param_value(hvec_single_wirebond_param, "ClosingSize", out v_ClosingSize);
-                            get_vector_param_value(hvec_single_wirebond_param, "WireWidth", out v_WireWidth);
-                            get_vector_param_value(hvec_single_wirebond_param, "WireLength", out v_WireLength);
-                            get_vector_param_value(hvec_single_wirebond_param, "WireArea", out v_WireArea);
-                            get_vector_param_value(hvec_single_wirebond_param, "DistTh", out v_DistTh);
+                            get_vector_param_value(hvec_WireParamBlock, "ThreshGray", out v_ThreshGray);
+                            get_vector_param_value(hvec_WireParamBlock, "LightOrDark", out v_LightOrDark);
+                            get_vector_param_value(hvec_WireParamBlock, "ClosingSize", out v_ClosingSize);
+                            get_vector_param_value(hvec_WireParamBlock, "WireWidth", out v_WireWidth);
+                            get_vector_param_value(hvec_WireParamBlock, "WireLength", out v_WireLength);
+                            get_vector_param_value(hvec_WireParamBlock, "WireArea", out v_WireArea);
+                            get_vector_param_value(hvec_WireParamBlock, "DistTh", out v_DistTh);
                             // A DistTh of 0 in the recipe means no limit and is widened to 9999.
                             if ((int)(new HTuple(v_DistTh.TupleEqual(0))) != 0)
                             {
@@ -369,17 +369,17 @@ namespace LFAOIRecipe.Algorithm
                                 .Insert(8, new HTupleVector(v_DistTh));
                             break;
                         case 1:
-                            get_vector_param_value(hvec_single_wirebond_param, "ImageIndex", out v_ImageIndex);
+                            get_vector_param_value(hvec_WireParamBlock, "ImageIndex", out v_ImageIndex);
                             v_ImageIndex = v_ImageIndex + 1;
-                            get_vector_param_value(hvec_single_wirebond_param, "WireWidth", out v_WireWidth);
-                            get_vector_param_value(hvec_single_wirebond_param, "WireContrast", out v_WireContrast);
-                            get_vector_param_value(hvec_single_wirebond_param, "LightOrDark", out v_LightOrDark);
-                            get_vector_param_value(hvec_single_wirebond_param, "SelMetric", out v_SelMetric);
-                            get_vector_param_value(hvec_single_wirebond_param, "SelMin", out v_SelMin);
-                            get_vector_param_value(hvec_single_wirebond_param, "SelMax", out v_SelMax);
-                            get_vector_param_value(hvec_single_wirebond_param, "LinePhiDiff", out v_LinePhiDiff);
-                            get_vector_param_value(hvec_single_wirebond_param, "MaxWireGap", out v_MaxWireGap);
-                            get_vector_param_value(hvec_single_wirebond_param, "DistTh", out v_DistTh);
+                            get_vector_param_value(hvec_WireParamBlock, "WireWidth", out v_WireWidth);
+                            get_vector_param_value(hvec_WireParamBlock, "WireContrast", out v_WireContrast);
+                            get_vector_param_value(hvec_WireParamBlock, "LightOrDark", out v_LightOrDark);
+                            get_vector_param_value(hvec_WireParamBlock, "SelMetric", out v_SelMetric);
+                            get_vector_param_value(hvec_WireParamBlock, "SelMin", out v_SelMin);
+                            get_vector_param_value(hvec_WireParamBlock, "SelMax", out v_SelMax);
+                            get_vector_param_value(hvec_WireParamBlock, "LinePhiDiff", out v_LinePhiDiff);
+                            get_vector_param_value(hvec_WireParamBlock, "MaxWireGap", out v_MaxWireGap);
+                            get_vector_param_value(hvec_WireParamBlock, "DistTh", out v_DistTh);
                             if ((int)(new HTuple(v_DistTh.TupleEqual(0))) != 0)
                             {
                                 v_DistTh = 9999;
@@ -391,34 +391,34 @@ namespace LFAOIRecipe.Algorithm
                                 .Insert(8, new HTupleVector(v_LinePhiDiff)).Insert(9, new HTupleVector(v_MaxWireGap)).Insert(10, new HTupleVector(v_DistTh));
                             break;
                         case 2:
-                            get_vector_param_value(hvec_single_wirebond_param, "ImageIndex", out v_ImageIndex);
+                            get_vector_param_value(hvec_WireParamBlock, "ImageIndex", out v_ImageIndex);
                             v_ImageIndex = v_ImageIndex + 1;
-                            get_vector_param_value(hvec_single_wirebond_param, "WireWidth", out v_WireWidth);
-                            get_vector_param_value(hvec_single_wirebond_param, "WireContrast", out v_WireContrast);
-                            get_vector_param_value(hvec_single_wirebond_param, "LightOrDark", out v_LightOrDark);
-                            get_vector_param_value(hvec_single_wirebond_param, "SelMetric", out v_SelMetric);
-                            get_vector_param_value(hvec_single_wirebond_param, "SelMin", out v_SelMin);
-                            get_vector_param_value(hvec_single_wirebond_param, "SelMax", out v_SelMax);
-                            get_vector_param_value(hvec_single_wirebond_param, "LinePhiDiff", out v_LinePhiDiff);
-                            get_vector_param_value(hvec_single_wirebond_param, "MaxWireGap", out v_MaxWireGap);
-                            get_vector_param_value(hvec_single_wirebond_param, "IsDoubleLines", out v_IsDoubleLines);
+                            get_vector_param_value(hvec_WireParamBlock, "WireWidth", out v_WireWidth);
+                            get_vector_param_value(hvec_WireParamBlock, "WireContrast", out v_WireContrast);
+                            get_vector_param_value(hvec_WireParamBlock, "LightOrDark", out v_LightOrDark);
+                            get_vector_param_value(hvec_WireParamBlock, "SelMetric", out v_SelMetric);
+                            get_vector_param_value(hvec_WireParamBlock, "SelMin", out v_SelMin);
+                            get_vector_param_value(hvec_WireParamBlock, "SelMax", out v_SelMax);
+                            get_vector_param_value(hvec_WireParamBlock, "LinePhiDiff", out v_LinePhiDiff);
+                            get_vector_param_value(hvec_WireParamBlock, "MaxWireGap", out v_MaxWireGap);
+                            get_vector_param_value(hvec_WireParamBlock, "IsDoubleLines", out v_IsDoubleLines);
                             // Optional keys for double-line detection; when missing (9999) they
                             // default to off, 'light_dark_light' and width 3.
                             if ((int)(new HTuple(v_IsDoubleLines.TupleEqual(9999))) != 0)
                             {
                                 v_IsDoubleLines = 0;
                             }
-                            get_vector_param_value(hvec_single_wirebond_param, "DoubleLinesType", out v_DoubleLinesType);
+                            get_vector_param_value(hvec_WireParamBlock, "DoubleLinesType", out v_DoubleLinesType);
                             if ((int)(new HTuple(v_DoubleLinesType.TupleEqual(9999))) != 0)
                             {
                                 v_DoubleLinesType = "light_dark_light";
                             }
-                            get_vector_param_value(hvec_single_wirebond_param, "MiddleLineWidth", out v_MiddleLineWidth);
+                            get_vector_param_value(hvec_WireParamBlock, "MiddleLineWidth", out v_MiddleLineWidth);
                             if ((int)(new HTuple(v_MiddleLineWidth.TupleEqual(9999))) != 0)
                             {
                                 v_MiddleLineWidth = 3;
                             }
-                            get_vector_param_value(hvec_single_wirebond_param, "DistTh", out v_DistTh);
+                            get_vector_param_value(hvec_WireParamBlock, "DistTh", out v_DistTh);
                             if ((int)(new HTuple(v_DistTh.TupleEqual(0))) != 0)
                             {
                                 v_DistTh = 9999;
