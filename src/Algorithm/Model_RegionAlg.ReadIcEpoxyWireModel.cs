@@ -15,7 +15,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho__Region2JuGa, ho_LightField_Light_Image, ho_LightField_Dark_Image;
+            HObject ho_EmptyObject, ho_LightField_Light_Image, ho_LightField_Dark_Image;
             HObject ho_LightField_Mean_Image, ho_DarkField_Light_Image;
             HObject ho_DarkField_Dark_Image, ho_DarkField_Mean_Image;
             HObject ho_Inspect_Region = null, ho_Match_Region = null, ho_Sub_Region = null;
@@ -24,7 +24,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_RegNum = null, hv_IsStringTrue = null;
+            HTuple hv_FilePath = null, hv_IsStringTrue = null;
             HTuple hv_I = null, hv__SubPath = null;
             HTuple hv__ExistFile = null, hv__IsGlobalGoldenModel = new HTuple();
             HTuple hv__LightOrDarkField = new HTuple(), hv__TaskEnable = new HTuple();
@@ -32,7 +32,7 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv__BelongToWhat = new HTuple(), hv__Model_Type = new HTuple();
             HTuple hv_IcModels_tuple = new HTuple(), hv__Model = new HTuple();
             // Initialize local and output iconic variables 
-            HOperatorSet.GenEmptyObj(out ho__Region2JuGa);
+            HOperatorSet.GenEmptyObj(out ho_EmptyObject);
             HOperatorSet.GenEmptyObj(out ho_LightField_Light_Image);
             HOperatorSet.GenEmptyObj(out ho_LightField_Dark_Image);
             HOperatorSet.GenEmptyObj(out ho_LightField_Mean_Image);
@@ -52,13 +52,13 @@ namespace LFAOIRecipe.Algorithm
             try
             {
                 //(1)read golden images
-                ho__Region2JuGa.Dispose();
-                HOperatorSet.GenEmptyObj(out ho__Region2JuGa);
+                ho_EmptyObject.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_EmptyObject);
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
                     // Placeholder shape: a two-level vector whose slot 0 holds one empty object.
                     // Callers that exit early still receive a vector they can index.
-                    hvec_o_IcObjs = dh.Take(dh.Add(new HObjectVector((HTuple)2)).Insert(0, dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho__Region2JuGa)))));
+                    hvec_o_IcObjs = dh.Take(dh.Add(new HObjectVector((HTuple)2)).Insert(0, dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_EmptyObject)))));
                 }
                 // Same placeholder shape for the tuple side, holding one empty tuple at [0][0].
                 hvec_o_IcModels = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(0,
@@ -74,7 +74,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "the para i_IcModelPath must be a string and the para |i_IcModelPath|                  must greater than 0";
-                    ho__Region2JuGa.Dispose();
+                    ho_EmptyObject.Dispose();
 
                     ho_LightField_Light_Image.Dispose();
                     ho_LightField_Dark_Image.Dispose();
@@ -95,47 +95,47 @@ namespace LFAOIRecipe.Algorithm
                 // Golden images are optional. When a file is missing, its variable stays as the
                 // empty object created above, and that empty object is what later gets copied into
                 // the templates.
-                hv_RegNum = hv_i_GoldenImgPath + ((("LightField/" + "Light_Image") + ".") + "tiff");
-                HOperatorSet.FileExists(hv_RegNum, out hv_IsStringTrue);
+                hv_FilePath = hv_i_GoldenImgPath + ((("LightField/" + "Light_Image") + ".") + "tiff");
+                HOperatorSet.FileExists(hv_FilePath, out hv_IsStringTrue);
                 if ((int)hv_IsStringTrue != 0)
                 {
                     ho_LightField_Light_Image.Dispose();
-                    HOperatorSet.ReadImage(out ho_LightField_Light_Image, hv_RegNum);
+                    HOperatorSet.ReadImage(out ho_LightField_Light_Image, hv_FilePath);
                 }
-                hv_RegNum = hv_i_GoldenImgPath + ((("LightField/" + "Dark_Image") + ".") + "tiff");
-                HOperatorSet.FileExists(hv_RegNum, out hv_IsStringTrue);
+                hv_FilePath = hv_i_GoldenImgPath + ((("LightField/" + "Dark_Image") + ".") + "tiff");
+                HOperatorSet.FileExists(hv_FilePath, out hv_IsStringTrue);
                 if ((int)hv_IsStringTrue != 0)
                 {
                     ho_LightField_Dark_Image.Dispose();
-                    HOperatorSet.ReadImage(out ho_LightField_Dark_Image, hv_RegNum);
+                    HOperatorSet.ReadImage(out ho_LightField_Dark_Image, hv_FilePath);
                 }
-                hv_RegNum = hv_i_GoldenImgPath + ((("LightField/" + "Mean_Image") + ".") + "tiff");
-                HOperatorSet.FileExists(hv_RegNum, out hv_IsStringTrue);
+                hv_FilePath = hv_i_GoldenImgPath + ((("LightField/" + "Mean_Image") + ".") + "tiff");
+                HOperatorSet.FileExists(hv_FilePath, out hv_IsStringTrue);
                 if ((int)hv_IsStringTrue != 0)
                 {
                     ho_LightField_Mean_Image.Dispose();
-                    HOperatorSet.ReadImage(out ho_LightField_Mean_Image, hv_RegNum);
+                    HOperatorSet.ReadImage(out ho_LightField_Mean_Image, hv_FilePath);
                 }
-                hv_RegNum = hv_i_GoldenImgPath + ((("DarkField/" + "Light_Image") + ".") + "tiff");
-                HOperatorSet.FileExists(hv_RegNum, out hv_IsStringTrue);
+                hv_FilePath = hv_i_GoldenImgPath + ((("DarkField/" + "Light_Image") + ".") + "tiff");
+                HOperatorSet.FileExists(hv_FilePath, out hv_IsStringTrue);
                 if ((int)hv_IsStringTrue != 0)
                 {
                     ho_DarkField_Light_Image.Dispose();
-                    HOperatorSet.ReadImage(out ho_DarkField_Light_Image, hv_RegNum);
+                    HOperatorSet.ReadImage(out ho_DarkField_Light_Image, hv_FilePath);
                 }
-                hv_RegNum = hv_i_GoldenImgPath + ((("DarkField/" + "Dark_Image") + ".") + "tiff");
-                HOperatorSet.FileExists(hv_RegNum, out hv_IsStringTrue);
+                hv_FilePath = hv_i_GoldenImgPath + ((("DarkField/" + "Dark_Image") + ".") + "tiff");
+                HOperatorSet.FileExists(hv_FilePath, out hv_IsStringTrue);
                 if ((int)hv_IsStringTrue != 0)
                 {
                     ho_DarkField_Dark_Image.Dispose();
-                    HOperatorSet.ReadImage(out ho_DarkField_Dark_Image, hv_RegNum);
+                    HOperatorSet.ReadImage(out ho_DarkField_Dark_Image, hv_FilePath);
                 }
-                hv_RegNum = hv_i_GoldenImgPath + ((("DarkField/" + "Mean_Image") + ".") + "tiff");
-                HOperatorSet.FileExists(hv_RegNum, out hv_IsStringTrue);
+                hv_FilePath = hv_i_GoldenImgPath + ((("DarkField/" + "Mean_Image") + ".") + "tiff");
+                HOperatorSet.FileExists(hv_FilePath, out hv_IsStringTrue);
                 if ((int)hv_IsStringTrue != 0)
                 {
                     ho_DarkField_Mean_Image.Dispose();
-                    HOperatorSet.ReadImage(out ho_DarkField_Mean_Image, hv_RegNum);
+                    HOperatorSet.ReadImage(out ho_DarkField_Mean_Image, hv_FilePath);
                 }
                 //(2)read total models
                 hv_I = 0;
@@ -145,25 +145,25 @@ namespace LFAOIRecipe.Algorithm
                     hv_IcModels_tuple = new HTuple();
                     // Each sub path is joined to file names without a separator, so each entry
                     // must already end in "/".
-                    hv_RegNum = hv__SubPath + "Inspect_Region.reg";
+                    hv_FilePath = hv__SubPath + "Inspect_Region.reg";
                     ho_Inspect_Region.Dispose();
                     // Inspect, match and sub regions are required. ReadRegion throws if the file
                     // is missing, which aborts the whole read through the catch below.
-                    HOperatorSet.ReadRegion(out ho_Inspect_Region, hv_RegNum);
-                    hv_RegNum = hv__SubPath + "Match_Region.reg";
+                    HOperatorSet.ReadRegion(out ho_Inspect_Region, hv_FilePath);
+                    hv_FilePath = hv__SubPath + "Match_Region.reg";
                     ho_Match_Region.Dispose();
-                    HOperatorSet.ReadRegion(out ho_Match_Region, hv_RegNum);
-                    hv_RegNum = hv__SubPath + "Sub_Region.reg";
+                    HOperatorSet.ReadRegion(out ho_Match_Region, hv_FilePath);
+                    hv_FilePath = hv__SubPath + "Sub_Region.reg";
                     ho_Sub_Region.Dispose();
-                    HOperatorSet.ReadRegion(out ho_Sub_Region, hv_RegNum);
+                    HOperatorSet.ReadRegion(out ho_Sub_Region, hv_FilePath);
                     // The reject region is optional. It is reset to empty every pass so that one
                     // template's region never carries over to the next.
-                    hv_RegNum = hv__SubPath + "Reject_Region.reg";
-                    HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                    hv_FilePath = hv__SubPath + "Reject_Region.reg";
+                    HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                     if ((int)hv__ExistFile != 0)
                     {
                         ho_Reject_Region.Dispose();
-                        HOperatorSet.ReadRegion(out ho_Reject_Region, hv_RegNum);
+                        HOperatorSet.ReadRegion(out ho_Reject_Region, hv_FilePath);
                     }
                     else
                     {
@@ -172,11 +172,11 @@ namespace LFAOIRecipe.Algorithm
                     }
                     // A missing flag file means 0, which selects the shared golden images read in
                     // step (1).
-                    hv_RegNum = hv__SubPath + "IsGlobalGoldenModel.tup";
-                    HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                    hv_FilePath = hv__SubPath + "IsGlobalGoldenModel.tup";
+                    HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                     if ((int)hv__ExistFile != 0)
                     {
-                        HOperatorSet.ReadTuple(hv_RegNum, out hv__IsGlobalGoldenModel);
+                        HOperatorSet.ReadTuple(hv_FilePath, out hv__IsGlobalGoldenModel);
                     }
                     else
                     {
@@ -187,8 +187,8 @@ namespace LFAOIRecipe.Algorithm
                     // all objects, so the templates never own the shared images.
                     if ((int)(new HTuple(hv__IsGlobalGoldenModel.TupleEqual(0))) != 0)
                     {
-                        hv_RegNum = hv__SubPath + "LightOrDarkField.tup";
-                        HOperatorSet.ReadTuple(hv_RegNum, out hv__LightOrDarkField);
+                        hv_FilePath = hv__SubPath + "LightOrDarkField.tup";
+                        HOperatorSet.ReadTuple(hv_FilePath, out hv__LightOrDarkField);
                         if ((int)(new HTuple(hv__LightOrDarkField.TupleEqual(0))) != 0)
                         {
                             ho__Light_Image.Dispose();
@@ -212,26 +212,26 @@ namespace LFAOIRecipe.Algorithm
                     }
                     else
                     {
-                        hv_RegNum = hv__SubPath + "Light_Image" + ".tiff";
-                        HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                        hv_FilePath = hv__SubPath + "Light_Image" + ".tiff";
+                        HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                         if ((int)hv__ExistFile != 0)
                         {
                             ho__Light_Image.Dispose();
-                            HOperatorSet.ReadImage(out ho__Light_Image, hv_RegNum);
+                            HOperatorSet.ReadImage(out ho__Light_Image, hv_FilePath);
                         }
-                        hv_RegNum = hv__SubPath + "Dark_Image" + ".tiff";
-                        HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                        hv_FilePath = hv__SubPath + "Dark_Image" + ".tiff";
+                        HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                         if ((int)hv__ExistFile != 0)
                         {
                             ho__Dark_Image.Dispose();
-                            HOperatorSet.ReadImage(out ho__Dark_Image, hv_RegNum);
+                            HOperatorSet.ReadImage(out ho__Dark_Image, hv_FilePath);
                         }
-                        hv_RegNum = hv__SubPath + "Mean_Image" + ".tiff";
-                        HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                        hv_FilePath = hv__SubPath + "Mean_Image" + ".tiff";
+                        HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                         if ((int)hv__ExistFile != 0)
                         {
                             ho__Mean_Image.Dispose();
-                            HOperatorSet.ReadImage(out ho__Mean_Image, hv_RegNum);
+                            HOperatorSet.ReadImage(out ho__Mean_Image, hv_FilePath);
                         }
                     }
                     using (HDevDisposeHelper dh = new HDevDisposeHelper())
@@ -240,36 +240,36 @@ namespace LFAOIRecipe.Algorithm
                         // 4 light, 5 dark, 6 mean. Consumers index by these positions.
                         hvec_o_IcObjs[hv_I] = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_Inspect_Region))).Insert(1, dh.Add(new HObjectVector(ho_Match_Region))).Insert(2, dh.Add(new HObjectVector(ho_Sub_Region))).Insert(3, dh.Add(new HObjectVector(ho_Reject_Region))).Insert(4, dh.Add(new HObjectVector(ho__Light_Image))).Insert(5, dh.Add(new HObjectVector(ho__Dark_Image))).Insert(6, dh.Add(new HObjectVector(ho__Mean_Image))));
                     }
-                    hv_RegNum = hv__SubPath + "TaskEnable.tup";
-                    HOperatorSet.ReadTuple(hv_RegNum, out hv__TaskEnable);
-                    hv_RegNum = hv__SubPath + "Image_Index.tup";
-                    HOperatorSet.ReadTuple(hv_RegNum, out hv__Image_Index);
-                    hv_RegNum = hv__SubPath + "OnWhat.tup";
-                    HOperatorSet.ReadTuple(hv_RegNum, out hv__OnWhat);
-                    hv_RegNum = hv__SubPath + "BelongToWhat.tup";
-                    HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                    hv_FilePath = hv__SubPath + "TaskEnable.tup";
+                    HOperatorSet.ReadTuple(hv_FilePath, out hv__TaskEnable);
+                    hv_FilePath = hv__SubPath + "Image_Index.tup";
+                    HOperatorSet.ReadTuple(hv_FilePath, out hv__Image_Index);
+                    hv_FilePath = hv__SubPath + "OnWhat.tup";
+                    HOperatorSet.ReadTuple(hv_FilePath, out hv__OnWhat);
+                    hv_FilePath = hv__SubPath + "BelongToWhat.tup";
+                    HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                     if ((int)hv__ExistFile != 0)
                     {
-                        HOperatorSet.ReadTuple(hv_RegNum, out hv__BelongToWhat);
+                        HOperatorSet.ReadTuple(hv_FilePath, out hv__BelongToWhat);
                     }
                     else
                     {
                         // Templates without this file are tagged "None".
                         hv__BelongToWhat = "None";
                     }
-                    hv_RegNum = hv__SubPath + "Model_Type.tup";
-                    HOperatorSet.ReadTuple(hv_RegNum, out hv__Model_Type);
+                    hv_FilePath = hv__SubPath + "Model_Type.tup";
+                    HOperatorSet.ReadTuple(hv_FilePath, out hv__Model_Type);
                     // The same PosModel.dat file holds either kind of model. Model_Type decides
                     // which reader runs. Any other value leaves hv__Model as it was from the
                     // previous iteration, or as an empty tuple.
-                    hv_RegNum = hv__SubPath + "PosModel.dat";
+                    hv_FilePath = hv__SubPath + "PosModel.dat";
                     if ((int)(new HTuple(hv__Model_Type.TupleEqual("ncc"))) != 0)
                     {
-                        HOperatorSet.ReadNccModel(hv_RegNum, out hv__Model);
+                        HOperatorSet.ReadNccModel(hv_FilePath, out hv__Model);
                     }
                     if ((int)(new HTuple(hv__Model_Type.TupleEqual("shape"))) != 0)
                     {
-                        HOperatorSet.ReadShapeModel(hv_RegNum, out hv__Model);
+                        HOperatorSet.ReadShapeModel(hv_FilePath, out hv__Model);
                     }
 
                     // Flat layout: OnWhat, Model_Type, model handle, BelongToWhat. The positions
@@ -288,7 +288,7 @@ namespace LFAOIRecipe.Algorithm
                 }
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "read Ic models successful!";
-                ho__Region2JuGa.Dispose();
+                ho_EmptyObject.Dispose();
                 ho_LightField_Light_Image.Dispose();
                 ho_LightField_Dark_Image.Dispose();
                 ho_LightField_Mean_Image.Dispose();
@@ -310,7 +310,7 @@ namespace LFAOIRecipe.Algorithm
             {
                 // Releases every iconic variable before rethrowing. The outputs then keep whatever
                 // was already written into them.
-                ho__Region2JuGa.Dispose();
+                ho_EmptyObject.Dispose();
                 ho_LightField_Light_Image.Dispose();
                 ho_LightField_Dark_Image.Dispose();
                 ho_LightField_Mean_Image.Dispose();
@@ -347,7 +347,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_RegNum = null, hv_IsStringTrue = null;
+            HTuple hv_FilePath = null, hv_IsStringTrue = null;
             HTuple hv_I = null, hv_Path = new HTuple(), hv__ModelPath = new HTuple();
             HTuple hv__Image_Index = new HTuple(), hv__OnWhat = new HTuple();
             // Initialize local and output iconic variables 
@@ -385,24 +385,24 @@ namespace LFAOIRecipe.Algorithm
                 hv_Path = hv_i_EpoxyModelPath.TupleSelect(hv_I);
 
                 hv__ModelPath = new HTuple();
-                hv_RegNum = hv_Path + "Inspect_Regions.reg";
+                hv_FilePath = hv_Path + "Inspect_Regions.reg";
                 ho_Inspect_Regions.Dispose();
-                HOperatorSet.ReadRegion(out ho_Inspect_Regions, hv_RegNum);
+                HOperatorSet.ReadRegion(out ho_Inspect_Regions, hv_FilePath);
                
-                hv_RegNum = hv_Path + "Reference_Region.reg";
+                hv_FilePath = hv_Path + "Reference_Region.reg";
                 ho_Reference_Region.Dispose();
-                HOperatorSet.ReadRegion(out ho_Reference_Region, hv_RegNum);
+                HOperatorSet.ReadRegion(out ho_Reference_Region, hv_FilePath);
                 
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
                     // Slots: 0 inspect regions, 1 reference region.
                     hvec_o_EpoxyObjs[hv_I] = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_Inspect_Regions))).Insert(1, dh.Add(new HObjectVector(ho_Reference_Region))));
                 }
-                hv_RegNum = hv_Path + "Image_Index.tup";
-                HOperatorSet.ReadTuple(hv_RegNum, out hv__Image_Index);
+                hv_FilePath = hv_Path + "Image_Index.tup";
+                HOperatorSet.ReadTuple(hv_FilePath, out hv__Image_Index);
               
-                hv_RegNum = hv_Path + "OnWhat.tup";
-                HOperatorSet.ReadTuple(hv_RegNum, out hv__OnWhat);
+                hv_FilePath = hv_Path + "OnWhat.tup";
+                HOperatorSet.ReadTuple(hv_FilePath, out hv__OnWhat);
                
                 // Slots: 0 Image_Index, 1 OnWhat.
                 hvec_o_EpoxyModels[hv_I] = new HTupleVector(1).Insert(
@@ -433,7 +433,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_RegNum = null, hv_IsStringTrue = null;
+            HTuple hv_FilePath = null, hv_IsStringTrue = null;
             HTuple hv_I = null, hv_Path = new HTuple(), hv__StartRegBelongToWhat = new HTuple();
             HTuple hv__StopRegBelongToWhat = new HTuple(), hv__InspectRegNum = new HTuple();
             HTuple hv__ExistFile = new HTuple(), hv__Startreg_index_after_sort = new HTuple();
@@ -477,19 +477,19 @@ namespace LFAOIRecipe.Algorithm
 
                
 
-                hv_RegNum = hv_Path + "Start_Regions.reg";
+                hv_FilePath = hv_Path + "Start_Regions.reg";
                 ho_Wire_Start_Regions.Dispose();
-                HOperatorSet.ReadRegion(out ho_Wire_Start_Regions, hv_RegNum);
+                HOperatorSet.ReadRegion(out ho_Wire_Start_Regions, hv_FilePath);
                 
 
-                hv_RegNum = hv_Path + "Stop_Regions.reg";
+                hv_FilePath = hv_Path + "Stop_Regions.reg";
                 ho_Wire_Stop_Regions.Dispose();
-                HOperatorSet.ReadRegion(out ho_Wire_Stop_Regions, hv_RegNum);
+                HOperatorSet.ReadRegion(out ho_Wire_Stop_Regions, hv_FilePath);
                
 
-                hv_RegNum = hv_Path + "Inspect_Regions.reg";
+                hv_FilePath = hv_Path + "Inspect_Regions.reg";
                 ho_Wire_Inspect_Regions.Dispose();
-                HOperatorSet.ReadRegion(out ho_Wire_Inspect_Regions, hv_RegNum);
+                HOperatorSet.ReadRegion(out ho_Wire_Inspect_Regions, hv_FilePath);
                 
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
@@ -497,22 +497,22 @@ namespace LFAOIRecipe.Algorithm
                     hvec_o_WireObjs[hv_I] = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho_Wire_Start_Regions))).Insert(1, dh.Add(new HObjectVector(ho_Wire_Stop_Regions))).Insert(2, dh.Add(new HObjectVector(ho_Wire_Inspect_Regions))));
                 }
 
-                hv_RegNum = hv_Path + "IsEnableVirtualBond.tup";
-                HOperatorSet.ReadTuple(hv_RegNum, out hv__IsEnableVirtualBond);
-                hv_RegNum = hv_Path + "StartRegBelongToWhat.tup";
-                HOperatorSet.ReadTuple(hv_RegNum, out hv__StartRegBelongToWhat);
-                hv_RegNum = hv_Path + "StopRegBelongToWhat.tup";
-                HOperatorSet.ReadTuple(hv_RegNum, out hv__StopRegBelongToWhat);
-                hv_RegNum = hv_Path + "InspectRegNum.tup";
-                HOperatorSet.ReadTuple(hv_RegNum, out hv__InspectRegNum);
+                hv_FilePath = hv_Path + "IsEnableVirtualBond.tup";
+                HOperatorSet.ReadTuple(hv_FilePath, out hv__IsEnableVirtualBond);
+                hv_FilePath = hv_Path + "StartRegBelongToWhat.tup";
+                HOperatorSet.ReadTuple(hv_FilePath, out hv__StartRegBelongToWhat);
+                hv_FilePath = hv_Path + "StopRegBelongToWhat.tup";
+                HOperatorSet.ReadTuple(hv_FilePath, out hv__StopRegBelongToWhat);
+                hv_FilePath = hv_Path + "InspectRegNum.tup";
+                HOperatorSet.ReadTuple(hv_FilePath, out hv__InspectRegNum);
 
                 // Reset every pass so a missing file never reuses the previous template's order.
                 hv__Startreg_index_after_sort = new HTuple();
-                hv_RegNum = hv_Path + "Startreg_index_after_sort.tup";
-                HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                hv_FilePath = hv_Path + "Startreg_index_after_sort.tup";
+                HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                 if ((int)hv__ExistFile != 0)
                 {
-                    HOperatorSet.ReadTuple(hv_RegNum, out hv__Startreg_index_after_sort);
+                    HOperatorSet.ReadTuple(hv_FilePath, out hv__Startreg_index_after_sort);
                 }
                 else
                 {
@@ -522,11 +522,11 @@ namespace LFAOIRecipe.Algorithm
                 }
 
                 hv__Stopreg_index_after_sort = new HTuple();
-                hv_RegNum = hv_Path + "Stopreg_index_after_sort.tup";
-                HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                hv_FilePath = hv_Path + "Stopreg_index_after_sort.tup";
+                HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                 if ((int)hv__ExistFile != 0)
                 {
-                    HOperatorSet.ReadTuple(hv_RegNum, out hv__Stopreg_index_after_sort);
+                    HOperatorSet.ReadTuple(hv_FilePath, out hv__Stopreg_index_after_sort);
                 }
                 else
                 {
@@ -534,22 +534,22 @@ namespace LFAOIRecipe.Algorithm
                     hv__Stopreg_index_after_sort = HTuple.TupleGenSequence(1, new HTuple(hv__InspectRegNum.TupleLength()), 1);
                 }
 
-                hv_RegNum = hv_Path + "Startreg_need_sort.tup";
+                hv_FilePath = hv_Path + "Startreg_need_sort.tup";
                 // 0 when the file is missing. The read replaces it only when the file exists.
                 hv__Startreg_need_sort = 0;
-                HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                 if ((int)hv__ExistFile != 0)
                 {
-                    HOperatorSet.ReadTuple(hv_RegNum, out hv__Startreg_need_sort);
+                    HOperatorSet.ReadTuple(hv_FilePath, out hv__Startreg_need_sort);
                 }
 
-                hv_RegNum = hv_Path + "Stopreg_need_sort.tup";
+                hv_FilePath = hv_Path + "Stopreg_need_sort.tup";
                 // Same default of 0 as the start flag.
                 hv__Stopreg_need_sort = 0;
-                HOperatorSet.FileExists(hv_RegNum, out hv__ExistFile);
+                HOperatorSet.FileExists(hv_FilePath, out hv__ExistFile);
                 if ((int)hv__ExistFile != 0)
                 {
-                    HOperatorSet.ReadTuple(hv_RegNum, out hv__Stopreg_need_sort);
+                    HOperatorSet.ReadTuple(hv_FilePath, out hv__Stopreg_need_sort);
                 }
 
                 // Slot order: 0 virtual bond flag, 1 start ownership, 2 stop ownership, 3 inspect
