@@ -8,34 +8,34 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_RectRegion = null;
-            HObject ho_RectangleContour = null, ho_RectangleRegion = null, ho_ResultRegion = null;
-            HObject ho_SkeletonRegion = null, ho_Cut = null;
-            HObject ho_Edges = null, ho_Cut1 = null, ho_Edges1 = null;
+            HObject ho_RectContour = null;
+            HObject ho_SideRegions = null, ho_SideLine = null, ho_ResultRegion = null;
+            HObject ho_SkeletonRegion = null, ho_StartCut = null;
+            HObject ho_StartEdges = null, ho_EndCut = null, ho_EndEdges = null;
 
 
             // Local control variables 
 
-            HTuple hv_RowEE = null, hv_ColEE = null, hv_InspectTRow = null;
+            HTuple hv_RefRow = null, hv_RefCol = null, hv_InspectTRow = null;
             HTuple hv_InspectTCol = null, hv_InspectPhi = null, hv_Length1 = null, hv_Length2 = null;
             HTuple hv_Phi = null, hv_RegPhi1 = null, hv_RegPhi2 = null, hv_RegLength1 = null;
             HTuple hv_RegLength2 = null, hv_Row1 = null, hv_Col1 = null;
             HTuple hv_Row2 = null, hv_Col2 = null, hv_RowTemp = null;
-            HTuple hv_ColTemp = null, hv_LineRow = null, hv_LineCol = null;
+            HTuple hv_ColTemp = null, hv_EndRow = null, hv_EndCol = null;
             HTuple hv_Distance1 = null, hv_Distance2 = null, hv_RegStartColTemp = null;
             HTuple hv_RegStartRowTemp = null, hv_Number = null, hv_Sel = null;
             HTuple hv_i = null, hv_Area = null;
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_RefEdges);
-            HOperatorSet.GenEmptyObj(out ho_RectRegion);
-            HOperatorSet.GenEmptyObj(out ho_RectangleContour);
-            HOperatorSet.GenEmptyObj(out ho_RectangleRegion);
+            HOperatorSet.GenEmptyObj(out ho_RectContour);
+            HOperatorSet.GenEmptyObj(out ho_SideRegions);
+            HOperatorSet.GenEmptyObj(out ho_SideLine);
             HOperatorSet.GenEmptyObj(out ho_ResultRegion);
             HOperatorSet.GenEmptyObj(out ho_SkeletonRegion);
-            HOperatorSet.GenEmptyObj(out ho_Cut);
-            HOperatorSet.GenEmptyObj(out ho_Edges);
-            HOperatorSet.GenEmptyObj(out ho_Cut1);
-            HOperatorSet.GenEmptyObj(out ho_Edges1);
+            HOperatorSet.GenEmptyObj(out ho_StartCut);
+            HOperatorSet.GenEmptyObj(out ho_StartEdges);
+            HOperatorSet.GenEmptyObj(out ho_EndCut);
+            HOperatorSet.GenEmptyObj(out ho_EndEdges);
             hv_o_RefEndRow = new HTuple();
             hv_o_RefEndCol = new HTuple();
 
@@ -50,20 +50,20 @@ namespace LFAOIRecipe.Algorithm
             // before it.
             if ((int)(new HTuple(hv_i_Regidx.TupleEqual(1))) != 0)
             {
-                HOperatorSet.AreaCenter(ho_i_StartReg, out hv_Area, out hv_RowEE, out hv_ColEE);
+                HOperatorSet.AreaCenter(ho_i_StartReg, out hv_Area, out hv_RefRow, out hv_RefCol);
             }
             else
             {
                 // The end point of region k is stored at index k-1, so the previous region's point
                 // is at Regidx-2. RefEndRow and RefEndCol must therefore hold at least Regidx-1
                 // entries.
-                hv_RowEE = hv_i_RefEndRow.TupleSelect(hv_i_Regidx - 2);
-                hv_ColEE = hv_i_RefEndCol.TupleSelect(hv_i_Regidx - 2);
+                hv_RefRow = hv_i_RefEndRow.TupleSelect(hv_i_Regidx - 2);
+                hv_RefCol = hv_i_RefEndCol.TupleSelect(hv_i_Regidx - 2);
             }
             // This is the direction from the reference point to the centre of the inspection
             // region. The axis of the rectangle that lies closer to this direction is taken as the
             // main axis.
-            HOperatorSet.LineOrientation(hv_RowEE, hv_ColEE, hv_InspectTRow, hv_InspectTCol,
+            HOperatorSet.LineOrientation(hv_RefRow, hv_RefCol, hv_InspectTRow, hv_InspectTCol,
                    out hv_Phi);
             // RegPhi1 is the deviation of the rectangle's own axis from that direction. RegPhi2 is
             // the deviation of the perpendicular axis.
@@ -118,21 +118,21 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_RegStartRowTemp = hv_Row1.Clone();
                 hv_RegStartColTemp = hv_Col1.Clone();
-                hv_LineRow = hv_Row2.Clone();
-                hv_LineCol = hv_Col2.Clone();
+                hv_EndRow = hv_Row2.Clone();
+                hv_EndCol = hv_Col2.Clone();
             }
             else
             {
                 hv_RegStartRowTemp = hv_Row2.Clone();
                 hv_RegStartColTemp = hv_Col2.Clone();
-                hv_LineRow = hv_Row1.Clone();
-                hv_LineCol = hv_Col1.Clone();
+                hv_EndRow = hv_Row1.Clone();
+                hv_EndCol = hv_Col1.Clone();
             }
             //***以下内容为获取参考边的edges
             ho_o_RefEdges.Dispose();
             HOperatorSet.GenEmptyObj(out ho_o_RefEdges);
-            ho_RectRegion.Dispose();
-            HOperatorSet.GenRectangle2ContourXld(out ho_RectRegion, hv_InspectTRow, hv_InspectTCol,
+            ho_RectContour.Dispose();
+            HOperatorSet.GenRectangle2ContourXld(out ho_RectContour, hv_InspectTRow, hv_InspectTCol,
                 hv_RegPhi1, hv_RegLength1, hv_RegLength2);
             HOperatorSet.TupleCos(hv_RegPhi1, out HTuple hv_Cos);
             HOperatorSet.TupleSin(hv_RegPhi1, out HTuple hv_Sin);
@@ -155,49 +155,49 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_RCol7 = -hv_RegLength1 * hv_Sin - hv_RegLength2 * hv_Cos;
             HTuple hv_RRow8 = hv_InspectTRow - hv_RCol7;
             HTuple hv_RCol8 = hv_InspectTCol + hv_RRow7;
-            ho_RectangleContour.Dispose();
-            HOperatorSet.GenEmptyObj(out ho_RectangleContour);
-            ho_RectangleRegion.Dispose();
+            ho_SideRegions.Dispose();
+            HOperatorSet.GenEmptyObj(out ho_SideRegions);
+            ho_SideLine.Dispose();
             // Each side is generated as a separate one-pixel line region and appended. The result
             // is four objects, so each side can be selected and tested on its own.
-            HOperatorSet.GenRegionLine(out ho_RectangleRegion, hv_InspectTRow - hv_RCol1,
+            HOperatorSet.GenRegionLine(out ho_SideLine, hv_InspectTRow - hv_RCol1,
                 hv_InspectTCol + hv_RRow1, hv_InspectTRow - hv_RCol3, hv_InspectTCol + hv_RRow3);
             {
                 HObject ExpTmpOutVar_0;
-                HOperatorSet.ConcatObj(ho_RectangleContour, ho_RectangleRegion, out ExpTmpOutVar_0
+                HOperatorSet.ConcatObj(ho_SideRegions, ho_SideLine, out ExpTmpOutVar_0
                     );
-                ho_RectangleContour.Dispose();
-                ho_RectangleContour = ExpTmpOutVar_0;
+                ho_SideRegions.Dispose();
+                ho_SideRegions = ExpTmpOutVar_0;
             }
-            ho_RectangleRegion.Dispose();
-            HOperatorSet.GenRegionLine(out ho_RectangleRegion, hv_InspectTRow - hv_RCol3,
+            ho_SideLine.Dispose();
+            HOperatorSet.GenRegionLine(out ho_SideLine, hv_InspectTRow - hv_RCol3,
                 hv_InspectTCol + hv_RRow3, hv_InspectTRow - hv_RCol5, hv_InspectTCol + hv_RRow5);
             {
                 HObject ExpTmpOutVar_0;
-                HOperatorSet.ConcatObj(ho_RectangleContour, ho_RectangleRegion, out ExpTmpOutVar_0
+                HOperatorSet.ConcatObj(ho_SideRegions, ho_SideLine, out ExpTmpOutVar_0
                     );
-                ho_RectangleContour.Dispose();
-                ho_RectangleContour = ExpTmpOutVar_0;
+                ho_SideRegions.Dispose();
+                ho_SideRegions = ExpTmpOutVar_0;
             }
-            ho_RectangleRegion.Dispose();
-            HOperatorSet.GenRegionLine(out ho_RectangleRegion, hv_InspectTRow - hv_RCol5,
+            ho_SideLine.Dispose();
+            HOperatorSet.GenRegionLine(out ho_SideLine, hv_InspectTRow - hv_RCol5,
                 hv_InspectTCol + hv_RRow5, hv_InspectTRow - hv_RCol7, hv_InspectTCol + hv_RRow7);
             {
                 HObject ExpTmpOutVar_0;
-                HOperatorSet.ConcatObj(ho_RectangleContour, ho_RectangleRegion, out ExpTmpOutVar_0
+                HOperatorSet.ConcatObj(ho_SideRegions, ho_SideLine, out ExpTmpOutVar_0
                     );
-                ho_RectangleContour.Dispose();
-                ho_RectangleContour = ExpTmpOutVar_0;
+                ho_SideRegions.Dispose();
+                ho_SideRegions = ExpTmpOutVar_0;
             }
-            ho_RectangleRegion.Dispose();
-            HOperatorSet.GenRegionLine(out ho_RectangleRegion, hv_InspectTRow - hv_RCol7,
+            ho_SideLine.Dispose();
+            HOperatorSet.GenRegionLine(out ho_SideLine, hv_InspectTRow - hv_RCol7,
                 hv_InspectTCol + hv_RRow7, hv_InspectTRow - hv_RCol1, hv_InspectTCol + hv_RRow1);
             {
                 HObject ExpTmpOutVar_0;
-                HOperatorSet.ConcatObj(ho_RectangleContour, ho_RectangleRegion, out ExpTmpOutVar_0
+                HOperatorSet.ConcatObj(ho_SideRegions, ho_SideLine, out ExpTmpOutVar_0
                     );
-                ho_RectangleContour.Dispose();
-                ho_RectangleContour = ExpTmpOutVar_0;
+                ho_SideRegions.Dispose();
+                ho_SideRegions = ExpTmpOutVar_0;
             }
             {
                 HObject ExpTmpOutVar_0;
@@ -205,18 +205,18 @@ namespace LFAOIRecipe.Algorithm
                 // side midpoints, despite rounding. If RegLength2 is below about 3.5 px,
                 // neighbouring sides can also contain a midpoint. In that case the last matching
                 // side in the loop wins.
-                HOperatorSet.DilationCircle(ho_RectangleContour, out ExpTmpOutVar_0, 3.5);
-                ho_RectangleContour.Dispose();
-                ho_RectangleContour = ExpTmpOutVar_0;
+                HOperatorSet.DilationCircle(ho_SideRegions, out ExpTmpOutVar_0, 3.5);
+                ho_SideRegions.Dispose();
+                ho_SideRegions = ExpTmpOutVar_0;
             }
-            HOperatorSet.CountObj(ho_RectangleContour, out hv_Number);
-            // This loop picks out the side that holds the start point (Edges) and the side that
-            // holds the end point (Edges1). A side that is never matched leaves its variable as an
+            HOperatorSet.CountObj(ho_SideRegions, out hv_Number);
+            // This loop picks out the side that holds the start point (StartEdges) and the side that
+            // holds the end point (EndEdges). A side that is never matched leaves its variable as an
             // empty object.
             for (hv_i = 1; hv_i.Continue(hv_Number, 1); hv_i = hv_i.TupleAdd(1))
             {
                 ho_ResultRegion.Dispose();
-                HOperatorSet.SelectObj(ho_RectangleContour, out ho_ResultRegion, hv_i);
+                HOperatorSet.SelectObj(ho_SideRegions, out ho_ResultRegion, hv_i);
                 HOperatorSet.TestRegionPoint(ho_ResultRegion, hv_RegStartRowTemp, hv_RegStartColTemp, out hv_Sel);
                 if ((int)(hv_Sel) != 0)
                 {
@@ -224,49 +224,49 @@ namespace LFAOIRecipe.Algorithm
                     // Skeletonising thins the dilated side back to a centre line before it is
                     // turned into XLD contours.
                     HOperatorSet.Skeleton(ho_ResultRegion, out ho_SkeletonRegion);
-                    ho_Cut.Dispose();
-                    HOperatorSet.GenContoursSkeletonXld(ho_SkeletonRegion, out ho_Cut, 1, "filter");
-                    ho_Edges.Dispose();
+                    ho_StartCut.Dispose();
+                    HOperatorSet.GenContoursSkeletonXld(ho_SkeletonRegion, out ho_StartCut, 1, "filter");
+                    ho_StartEdges.Dispose();
                     // CopyObj(1, -1) copies every contour in the tuple. This keeps the result
-                    // apart from Cut, which is disposed and regenerated.
-                    ho_Edges = ho_Cut.CopyObj(1, -1);
+                    // apart from StartCut, which is disposed and regenerated.
+                    ho_StartEdges = ho_StartCut.CopyObj(1, -1);
                 }
-                HOperatorSet.TestRegionPoint(ho_ResultRegion, hv_LineRow, hv_LineCol, out hv_Sel);
+                HOperatorSet.TestRegionPoint(ho_ResultRegion, hv_EndRow, hv_EndCol, out hv_Sel);
                 if ((int)(hv_Sel) != 0)
                 {
                     ho_SkeletonRegion.Dispose();
                     HOperatorSet.Skeleton(ho_ResultRegion, out ho_SkeletonRegion);
-                    ho_Cut1.Dispose();
-                    HOperatorSet.GenContoursSkeletonXld(ho_SkeletonRegion, out ho_Cut1, 1, "filter");
-                    ho_Edges1.Dispose();
-                    ho_Edges1 = ho_Cut1.CopyObj(1, -1);
+                    ho_EndCut.Dispose();
+                    HOperatorSet.GenContoursSkeletonXld(ho_SkeletonRegion, out ho_EndCut, 1, "filter");
+                    ho_EndEdges.Dispose();
+                    ho_EndEdges = ho_EndCut.CopyObj(1, -1);
                 }
             }
             ho_o_RefEdges.Dispose();
             // The order is fixed: the start-side edge comes first and the end-side edge second.
-            HOperatorSet.ConcatObj(ho_Edges, ho_Edges1, out ho_o_RefEdges);
+            HOperatorSet.ConcatObj(ho_StartEdges, ho_EndEdges, out ho_o_RefEdges);
 
             //***以下内容为获取参考边的端点和起始点
             if (hv_o_RefEndRow == null)
                 hv_o_RefEndRow = new HTuple();
             // The end point of this region is written at Regidx-1. The next region reads it at its
             // own Regidx-2.
-            hv_o_RefEndRow[hv_i_Regidx - 1] = hv_LineRow;
+            hv_o_RefEndRow[hv_i_Regidx - 1] = hv_EndRow;
             if (hv_o_RefEndCol == null)
                 hv_o_RefEndCol = new HTuple();
-            hv_o_RefEndCol[hv_i_Regidx - 1] = hv_LineCol;
+            hv_o_RefEndCol[hv_i_Regidx - 1] = hv_EndCol;
             hv_o_RegStartRow = hv_RegStartRowTemp.Clone();
             hv_o_RegStartCol = hv_RegStartColTemp.Clone();
 
-            ho_RectRegion.Dispose();
-            ho_RectangleContour.Dispose();
-            ho_RectangleRegion.Dispose();
+            ho_RectContour.Dispose();
+            ho_SideRegions.Dispose();
+            ho_SideLine.Dispose();
             ho_ResultRegion.Dispose();
             ho_SkeletonRegion.Dispose();
-            ho_Cut.Dispose();
-            ho_Edges.Dispose();
-            ho_Cut1.Dispose();
-            ho_Edges1.Dispose();
+            ho_StartCut.Dispose();
+            ho_StartEdges.Dispose();
+            ho_EndCut.Dispose();
+            ho_EndEdges.Dispose();
 
 
             return;
