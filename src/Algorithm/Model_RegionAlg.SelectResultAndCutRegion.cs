@@ -188,7 +188,7 @@ namespace LFAOIRecipe.Algorithm
             HObject[] OTemp = new HObject[20];
 
             // Local iconic variables 
-            HObject ho_i_TailReg = ho_i_RawFailReg.CopyObj(1, -1);
+            HObject ho_LeftoverReg = ho_i_RawFailReg.CopyObj(1, -1);
 
             HObject ho_ConnectionReg, ho_ObjectsSelected, ho_RegionUnion = null;
             HObject ho_NothingReg = null;
@@ -214,7 +214,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = new HTuple(-1);
                     hv_o_ErrStr = "the para i_MinWidth must greater than 0";
-                    ho_i_TailReg.Dispose();
+                    ho_LeftoverReg.Dispose();
                     ho_ConnectionReg.Dispose();
                     ho_ObjectsSelected.Dispose();
                     ho_RegionUnion.Dispose();
@@ -225,20 +225,20 @@ namespace LFAOIRecipe.Algorithm
 
                 // Wire, pad and bond areas are subtracted one after another. Whatever survives all
                 // three is the candidate defect area.
-                HOperatorSet.Difference(ho_i_TailReg, ho_i_WireReg, out OTemp[0]);
-                ho_i_TailReg.Dispose();
-                ho_i_TailReg = OTemp[0];
-                HOperatorSet.Difference(ho_i_TailReg, ho_i_PadReg, out OTemp[1]);
-                ho_i_TailReg.Dispose();
-                ho_i_TailReg = OTemp[1];
-                HOperatorSet.Difference(ho_i_TailReg, ho_i_BondReg, out OTemp[2]);
-                ho_i_TailReg.Dispose();
-                ho_i_TailReg = OTemp[2];
+                HOperatorSet.Difference(ho_LeftoverReg, ho_i_WireReg, out OTemp[0]);
+                ho_LeftoverReg.Dispose();
+                ho_LeftoverReg = OTemp[0];
+                HOperatorSet.Difference(ho_LeftoverReg, ho_i_PadReg, out OTemp[1]);
+                ho_LeftoverReg.Dispose();
+                ho_LeftoverReg = OTemp[1];
+                HOperatorSet.Difference(ho_LeftoverReg, ho_i_BondReg, out OTemp[2]);
+                ho_LeftoverReg.Dispose();
+                ho_LeftoverReg = OTemp[2];
 
                 ho_ConnectionReg.Dispose();
                 // Splitting into connected pieces lets each leftover fragment be judged on its own
                 // size instead of as one union.
-                HOperatorSet.Connection(ho_i_TailReg, out ho_ConnectionReg);
+                HOperatorSet.Connection(ho_LeftoverReg, out ho_ConnectionReg);
                 ho_ObjectsSelected.Dispose();
                 HOperatorSet.SelectShape(ho_ConnectionReg, out ho_ObjectsSelected, ((new HTuple("rect2_len1")).TupleConcat("rect2_len2")).TupleConcat("area"),
                     hv_i_SelOperation, ((hv_i_MinLength - 0.5).TupleConcat(hv_i_MinWidth - 0.5)).TupleConcat(hv_i_MinArea), new HTuple(99999).TupleConcat(99999).TupleConcat(99999));
@@ -256,7 +256,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_o_FailReg = ho_RegionUnion.CopyObj(1, -1);
                     hv_o_ErrCode = new HTuple(1);
                     hv_o_ErrStr = "something is dirty";
-                    ho_i_TailReg.Dispose();
+                    ho_LeftoverReg.Dispose();
                     ho_ConnectionReg.Dispose();
                     ho_ObjectsSelected.Dispose();
                     ho_RegionUnion.Dispose();
@@ -272,7 +272,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_o_FailReg = ho_NothingReg.CopyObj(1, -1);
                 hv_o_ErrCode = new HTuple(0);
                 hv_o_ErrStr = "something is clear";
-                ho_i_TailReg.Dispose();
+                ho_LeftoverReg.Dispose();
                 ho_ConnectionReg.Dispose();
                 ho_ObjectsSelected.Dispose();
                 ho_RegionUnion.Dispose();
@@ -282,7 +282,7 @@ namespace LFAOIRecipe.Algorithm
             }
             catch (HalconException HDevExpDefaultException)
             {
-                ho_i_TailReg.Dispose();
+                ho_LeftoverReg.Dispose();
                 ho_ConnectionReg.Dispose();
                 ho_ObjectsSelected.Dispose();
                 ho_RegionUnion.Dispose();
