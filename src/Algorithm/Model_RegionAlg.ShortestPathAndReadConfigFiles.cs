@@ -20,14 +20,14 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HTuple hv_Indices = null, hv_LineLengths = null;
-            HTuple hv_LineLengthsCumSum = null, hv_RowBeginLine = null;
+            HTuple hv_NodeLengths = null, hv_RowBeginLine = null;
             HTuple hv_ColBeginLine = null, hv_RowEndLine = null, hv_ColEndLine = null;
             HTuple hv_RowBegin = null, hv_ColBegin = null, hv_RowEnd = null, hv_ColEnd = null;
             HTuple hv_MaxDist = null, hv_NumLines = null, hv_DistsPath = null;
             HTuple hv_Row1 = null, hv_Col1 = null, hv_Dist = new HTuple();
             HTuple hv_Index = null, hv_Index2 = null;
             HTuple hv_Phi = new HTuple(), hv_Diff = new HTuple(), hv_DistMax = new HTuple();
-            HTuple hv_DistsPathPlus = null, hv_AccDist = null, hv_Predecessors = null;
+            HTuple hv_DistsPathPlus = null, hv_IsSettled = null, hv_Predecessors = null;
             HTuple hv_IsLabeled = null, hv_Seek = new HTuple(), hv_SeekTemp = new HTuple();
             HTuple hv_ActPath = new HTuple();
             HTuple hv_exception = new HTuple(), hv_Indices_inverse = null;
@@ -59,10 +59,10 @@ namespace LFAOIRecipe.Algorithm
             // Holds [0, len1..lenN, 0], so entry k is the length of node k, with zero for the
             // start and end points. It is not a running sum. An edge leaving a line adds that
             // line's own length.
-            hv_LineLengthsCumSum = new HTuple();
-            hv_LineLengthsCumSum[0] = 0;
-            hv_LineLengthsCumSum = hv_LineLengthsCumSum.TupleConcat(hv_LineLengths);
-            hv_LineLengthsCumSum = hv_LineLengthsCumSum.TupleConcat(0);
+            hv_NodeLengths = new HTuple();
+            hv_NodeLengths[0] = 0;
+            hv_NodeLengths = hv_NodeLengths.TupleConcat(hv_LineLengths);
+            hv_NodeLengths = hv_NodeLengths.TupleConcat(0);
 
             // Nodes are laid out as 0 = start point, 1..N = sorted lines, N+1 = end point. With 3
             // lines, NumLines is 5 and the end node is 4. Start and end are single points, so
@@ -170,7 +170,7 @@ namespace LFAOIRecipe.Algorithm
                                 hv_DistsPath = new HTuple();
                             // Cost is the weighted gap plus the length of the line being left. A
                             // line 40 px long followed by a 10 px gap costs 40 + 11 = 51.
-                            hv_DistsPath[(hv_Index * hv_NumLines) + hv_Index2] = (hv_Dist * 1.1) + (hv_LineLengthsCumSum.TupleSelect(hv_Index));
+                            hv_DistsPath[(hv_Index * hv_NumLines) + hv_Index2] = (hv_Dist * 1.1) + (hv_NodeLengths.TupleSelect(hv_Index));
                         }
                     }
                 }
@@ -191,23 +191,23 @@ namespace LFAOIRecipe.Algorithm
 
                     if (hv_DistsPath == null)
                         hv_DistsPath = new HTuple();
-                    hv_DistsPath[(hv_Index * hv_NumLines) + hv_Index2] = (hv_Dist * 1.1) + (hv_LineLengthsCumSum.TupleSelect(hv_Index));
+                    hv_DistsPath[(hv_Index * hv_NumLines) + hv_Index2] = (hv_Dist * 1.1) + (hv_NodeLengths.TupleSelect(hv_Index));
                 }
                 //----
             }
             //++++++++
             hv_DistsPathPlus = hv_DistsPath.TupleSelectRange(0, hv_NumLines - 1);
             //++++++++
-            HOperatorSet.TupleGenConst(hv_NumLines, 0, out hv_AccDist);
+            HOperatorSet.TupleGenConst(hv_NumLines, 0, out hv_IsSettled);
             // Nodes directly reachable from the start get predecessor 0. All others get -1, which
             // later marks "unreachable" if it is never overwritten.
             HOperatorSet.TupleLessElem(hv_DistsPathPlus, hv_MaxDist, out hv_IsLabeled);
 
             hv_Predecessors = hv_IsLabeled - 1;
-            if (hv_AccDist == null)
-                hv_AccDist = new HTuple();
-            // AccDist marks nodes whose distance is final. Node 0 is final from the outset.
-            hv_AccDist[0] = 1;
+            if (hv_IsSettled == null)
+                hv_IsSettled = new HTuple();
+            // IsSettled marks nodes whose distance is final. Node 0 is final from the outset.
+            hv_IsSettled[0] = 1;
             HTuple end_val51 = hv_NumLines - 1;
             HTuple step_val51 = 1;
             hv_Index = 1;
@@ -222,16 +222,16 @@ namespace LFAOIRecipe.Algorithm
                 {
                     // This picks the unfinished node with the smallest tentative cost. If none is
                     // below 9999, Seek stays 0 and no new node is settled.
-                    if ((int)(new HTuple((hv_AccDist.TupleSelect(index2)).TupleEqual(0))).TupleAnd(new HTuple((hv_DistsPathPlus.TupleSelect(index2)).TupleLess(
+                    if ((int)(new HTuple((hv_IsSettled.TupleSelect(index2)).TupleEqual(0))).TupleAnd(new HTuple((hv_DistsPathPlus.TupleSelect(index2)).TupleLess(
                         hv_SeekTemp))) != 0)
                     {
                         hv_SeekTemp = hv_DistsPathPlus.TupleSelect(index2);
                         hv_Seek = index2.Clone();
                     }
                 }
-                if (hv_AccDist == null)
-                    hv_AccDist = new HTuple();
-                hv_AccDist[hv_Seek] = 1;
+                if (hv_IsSettled == null)
+                    hv_IsSettled = new HTuple();
+                hv_IsSettled[hv_Seek] = 1;
                 // Once the end node is settled, its predecessor chain is final and the search can
                 // stop.
                 if ((int)(new HTuple(hv_Seek.TupleEqual(hv_NumLines - 1))) != 0)
@@ -244,7 +244,7 @@ namespace LFAOIRecipe.Algorithm
                 //------------------
                 for (index2 = hv_Seek + 1; index2.Continue(end_val63, step_val63); index2 = index2.TupleAdd(step_val63))
                 {
-                    if ((int)(new HTuple(hv_AccDist.TupleSelect(index2).TupleEqual(0))) != 0)
+                    if ((int)(new HTuple(hv_IsSettled.TupleSelect(index2).TupleEqual(0))) != 0)
                     {
                         hv_ActPath = hv_DistsPath.TupleSelect((hv_Seek * hv_NumLines) + index2);
                         if ((int)(new HTuple(hv_ActPath.TupleLess(hv_MaxDist))) != 0)
