@@ -408,33 +408,33 @@ namespace LFAOIRecipe.Algorithm
             out HTupleVector hvec_o_InspectItemName, out HTupleVector hvec_o_DieGrpInspectParas,
             out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
         {
-            HObject ho_DieGrpRegionTemp, ho_DieGrpInspectObjTemp;
+            HObject ho_EmptyObject, ho_DieRegions;
 
             //循环读取各类文件，将检测参数保存至向量中。
-            HObjectVector hvec_BrokenMetalsObjs = new HObjectVector(2);
-            HObjectVector hvec_MetalsObjs = new HObjectVector(2);
-            HObjectVector hvec_MetalEdgeHLines = new HObjectVector(2);
-            HObjectVector hvec_MetalEdgeVLines = new HObjectVector(2);
-            HObjectVector hvec_AreaSelenoidDefectEdges = new HObjectVector(2);
-            HTuple hv_DieGrpRegionNumberOfLevel = null, hv_DieFilePath = null;
+            HObjectVector hvec_FrameObjs = new HObjectVector(2);
+            HObjectVector hvec_IcObjs = new HObjectVector(2);
+            HObjectVector hvec_EpoxyObjs = new HObjectVector(2);
+            HObjectVector hvec_BondObjs = new HObjectVector(2);
+            HObjectVector hvec_WireObjs = new HObjectVector(2);
+            HTuple hv_DieGrpIndex = null, hv_DieFilePath = null;
             HTuple hv_ModelsPath = null, hv_RecipePath = null;
             HTuple hv_InspectItemNum = null, hv_ModelErrCode = null;
             HTuple hv_ModelErrStr = null, hv_RowColOffset = null;
             HTuple hv_RecipeErrCode = null, hv_RecipeErrStr = null;
             HTupleVector hvec_InspectItemName = new HTupleVector(1);
-            HTupleVector hvec_ModelParas1 = new HTupleVector(2);
-            HTupleVector hvec_ModelParas2 = new HTupleVector(2);
-            HTupleVector hvec_ModelParas3 = new HTupleVector(2);
-            HTupleVector hvec_ModelParas4 = new HTupleVector(2);
-            HTupleVector hvec_ModelParas5 = new HTupleVector(2);
-            HTupleVector hvec_ModelParas6 = new HTupleVector(1);
+            HTupleVector hvec_FrameModels = new HTupleVector(2);
+            HTupleVector hvec_IcModels = new HTupleVector(2);
+            HTupleVector hvec_EpoxyModels = new HTupleVector(2);
+            HTupleVector hvec_BondModels = new HTupleVector(2);
+            HTupleVector hvec_WireModels = new HTupleVector(2);
+            HTupleVector hvec_CutRegModels = new HTupleVector(1);
             HTupleVector hvec_TaskNameMap = new HTupleVector(1);
-            HTupleVector hvec_RecipeParas1 = new HTupleVector(2);
-            HTupleVector hvec_RecipeParas2 = new HTupleVector(2);
-            HTupleVector hvec_RecipeParas3 = new HTupleVector(3);
-            HTupleVector hvec_RecipeParas4 = new HTupleVector(3);
-            HTupleVector hvec_RecipeParas5 = new HTupleVector(3);
-            HTupleVector hvec_RecipeParas6 = new HTupleVector(3);
+            HTupleVector hvec_FrameParas = new HTupleVector(2);
+            HTupleVector hvec_IcParas = new HTupleVector(2);
+            HTupleVector hvec_EpoxyParas = new HTupleVector(3);
+            HTupleVector hvec_BondParas = new HTupleVector(3);
+            HTupleVector hvec_WireParas = new HTupleVector(3);
+            HTupleVector hvec_AroundBallParas = new HTupleVector(3);
             HTupleVector hvec_InspectParas1 = new HTupleVector(3);
             HTupleVector hvec_InspectParas2 = new HTupleVector(3);
             HTupleVector hvec_InspectParas3 = new HTupleVector(4);
@@ -442,8 +442,8 @@ namespace LFAOIRecipe.Algorithm
             HTupleVector hvec_InspectParas5 = new HTupleVector(4);
             HTupleVector hvec_InspectParas6 = new HTupleVector(4);
             // Initialize local and output iconic variables 
-            HOperatorSet.GenEmptyObj(out ho_DieGrpRegionTemp);
-            HOperatorSet.GenEmptyObj(out ho_DieGrpInspectObjTemp);
+            HOperatorSet.GenEmptyObj(out ho_EmptyObject);
+            HOperatorSet.GenEmptyObj(out ho_DieRegions);
             hvec_o_DieGrpRegions = new HObjectVector(1);
             hvec_o_DieGrpInspectObjs = new HObjectVector(4);
             try
@@ -455,22 +455,22 @@ namespace LFAOIRecipe.Algorithm
 
                 //initialize region and inspect obj
 
-                ho_DieGrpRegionTemp.Dispose();
-                HOperatorSet.GenEmptyObj(out ho_DieGrpRegionTemp);
+                ho_EmptyObject.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_EmptyObject);
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
                     // Every output is seeded with one empty entry at index 0, so the nesting depth
                     // is fixed even when no die group is read. With an empty path list, the
                     // placeholders are returned with code 0.
                     hvec_o_DieGrpRegions = dh.Take(dh.Add(new HObjectVector(1)).Insert(
-                        0, dh.Add(new HObjectVector(ho_DieGrpRegionTemp))));
+                        0, dh.Add(new HObjectVector(ho_EmptyObject))));
                 }
                 using (HDevDisposeHelper dh = new HDevDisposeHelper())
                 {
                     hvec_o_DieGrpInspectObjs = dh.Take(dh.Add(new HObjectVector(4)).Insert(
                         0, dh.Add(new HObjectVector(3)).Insert(0, dh.Add(new HObjectVector(2)).Insert(
                         0, dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(
-                        ho_DieGrpRegionTemp)))))));
+                        ho_EmptyObject)))))));
                 }
                 hvec_o_DieRowColOffset = new HTupleVector(1).Insert(0, new HTupleVector(
                     new HTuple()));
@@ -489,24 +489,24 @@ namespace LFAOIRecipe.Algorithm
                 // hv_i_DieFilesPath.
                 HTuple end_val62 = new HTuple(hv_i_DieFilesPath.TupleLength()) - 1;
                 HTuple step_val62 = 1;
-                for (hv_DieGrpRegionNumberOfLevel = 0; hv_DieGrpRegionNumberOfLevel.Continue(end_val62, step_val62); hv_DieGrpRegionNumberOfLevel = hv_DieGrpRegionNumberOfLevel.TupleAdd(step_val62))
+                for (hv_DieGrpIndex = 0; hv_DieGrpIndex.Continue(end_val62, step_val62); hv_DieGrpIndex = hv_DieGrpIndex.TupleAdd(step_val62))
                 {
-                    hv_DieFilePath = hv_i_DieFilesPath.TupleSelect(hv_DieGrpRegionNumberOfLevel);
+                    hv_DieFilePath = hv_i_DieFilesPath.TupleSelect(hv_DieGrpIndex);
                     // The subfolder names are appended directly, so each die path must already end
                     // with a directory separator.
                     hv_ModelsPath = hv_DieFilePath + "Models" + "\\";
                     hv_RecipePath = hv_DieFilePath + "Recipe" + "\\";
                     //读region
-                    hvec_BrokenMetalsObjs.Dispose();
-                    hvec_MetalsObjs.Dispose();
-                    hvec_MetalEdgeHLines.Dispose();
-                    hvec_MetalEdgeVLines.Dispose();
-                    hvec_AreaSelenoidDefectEdges.Dispose();
-                    SELBEMEX_AOI_read_all_model(out hvec_BrokenMetalsObjs, out hvec_MetalsObjs,
-                        out hvec_MetalEdgeHLines, out hvec_MetalEdgeVLines, out hvec_AreaSelenoidDefectEdges,
+                    hvec_FrameObjs.Dispose();
+                    hvec_IcObjs.Dispose();
+                    hvec_EpoxyObjs.Dispose();
+                    hvec_BondObjs.Dispose();
+                    hvec_WireObjs.Dispose();
+                    SELBEMEX_AOI_read_all_model(out hvec_FrameObjs, out hvec_IcObjs,
+                        out hvec_EpoxyObjs, out hvec_BondObjs, out hvec_WireObjs,
                         hv_ModelsPath, out hv_InspectItemNum, out hvec_InspectItemName,
-                        out hvec_ModelParas1, out hvec_ModelParas2, out hvec_ModelParas3,
-                        out hvec_ModelParas4, out hvec_ModelParas5, out hvec_ModelParas6,
+                        out hvec_FrameModels, out hvec_IcModels, out hvec_EpoxyModels,
+                        out hvec_BondModels, out hvec_WireModels, out hvec_CutRegModels,
                         out hv_ModelErrCode, out hv_ModelErrStr);
                     //错误判断
                     if ((int)(new HTuple(hv_ModelErrCode.TupleLess(0))) != 0)
@@ -515,21 +515,21 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrStr = hv_ModelErrStr.Clone();
 
                         //errorCodeStr保存在hv_o_ErrStr
-                        ho_DieGrpRegionTemp.Dispose();
-                        ho_DieGrpInspectObjTemp.Dispose();
-                        hvec_BrokenMetalsObjs.Dispose();
-                        hvec_MetalsObjs.Dispose();
-                        hvec_MetalEdgeHLines.Dispose();
-                        hvec_MetalEdgeVLines.Dispose();
-                        hvec_AreaSelenoidDefectEdges.Dispose();
+                        ho_EmptyObject.Dispose();
+                        ho_DieRegions.Dispose();
+                        hvec_FrameObjs.Dispose();
+                        hvec_IcObjs.Dispose();
+                        hvec_EpoxyObjs.Dispose();
+                        hvec_BondObjs.Dispose();
+                        hvec_WireObjs.Dispose();
 
                         return;
                     }
 
                     //读inspectPara
-                    ho_DieGrpInspectObjTemp.Dispose();
+                    ho_DieRegions.Dispose();
                     // 读recipe，装载至算法
-                    SELBEMEX_AOI_read_all_inspect_parametrer(out ho_DieGrpInspectObjTemp, hv_RecipePath, out hv_RowColOffset, out hvec_TaskNameMap, out hvec_RecipeParas1, out hvec_RecipeParas2, out hvec_RecipeParas3, out hvec_RecipeParas4, out hvec_RecipeParas5, out hvec_RecipeParas6, out hv_RecipeErrCode, out hv_RecipeErrStr);
+                    SELBEMEX_AOI_read_all_inspect_parametrer(out ho_DieRegions, hv_RecipePath, out hv_RowColOffset, out hvec_TaskNameMap, out hvec_FrameParas, out hvec_IcParas, out hvec_EpoxyParas, out hvec_BondParas, out hvec_WireParas, out hvec_AroundBallParas, out hv_RecipeErrCode, out hv_RecipeErrStr);
                     //错误判断
                     if ((int)(new HTuple(hv_RecipeErrCode.TupleLess(0))) != 0)
                     {
@@ -537,55 +537,55 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrStr = hv_RecipeErrStr.Clone();
 
                         //errorCodeStr保存在hv_o_ErrStr
-                        ho_DieGrpRegionTemp.Dispose();
-                        ho_DieGrpInspectObjTemp.Dispose();
-                        hvec_BrokenMetalsObjs.Dispose();
-                        hvec_MetalsObjs.Dispose();
-                        hvec_MetalEdgeHLines.Dispose();
-                        hvec_MetalEdgeVLines.Dispose();
-                        hvec_AreaSelenoidDefectEdges.Dispose();
+                        ho_EmptyObject.Dispose();
+                        ho_DieRegions.Dispose();
+                        hvec_FrameObjs.Dispose();
+                        hvec_IcObjs.Dispose();
+                        hvec_EpoxyObjs.Dispose();
+                        hvec_BondObjs.Dispose();
+                        hvec_WireObjs.Dispose();
 
                         return;
                     }
                     //装至hvec
-                    hvec_InspectParas1 = new HTupleVector(3).Insert(0, hvec_ModelParas1).Insert(1, hvec_RecipeParas1);
-                    hvec_InspectParas2 = new HTupleVector(3).Insert(0, hvec_ModelParas2).Insert(1, hvec_RecipeParas2);
-                    hvec_InspectParas3 = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, hvec_ModelParas3)).Insert(1, hvec_RecipeParas3);
-                    hvec_InspectParas4 = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, hvec_ModelParas4)).Insert(1, hvec_RecipeParas4);
-                    hvec_InspectParas5 = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, hvec_ModelParas5)).Insert(1, hvec_RecipeParas5);
-                    hvec_InspectParas6 = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, hvec_ModelParas6))).Insert(1, hvec_RecipeParas6);
+                    hvec_InspectParas1 = new HTupleVector(3).Insert(0, hvec_FrameModels).Insert(1, hvec_FrameParas);
+                    hvec_InspectParas2 = new HTupleVector(3).Insert(0, hvec_IcModels).Insert(1, hvec_IcParas);
+                    hvec_InspectParas3 = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, hvec_EpoxyModels)).Insert(1, hvec_EpoxyParas);
+                    hvec_InspectParas4 = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, hvec_BondModels)).Insert(1, hvec_BondParas);
+                    hvec_InspectParas5 = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, hvec_WireModels)).Insert(1, hvec_WireParas);
+                    hvec_InspectParas6 = new HTupleVector(4).Insert(0, new HTupleVector(3).Insert(0, new HTupleVector(2).Insert(0, hvec_CutRegModels))).Insert(1, hvec_AroundBallParas);
                     // Each die group's entry holds six parameter groups in slots 0 to 5. The first
                     // two are wrapped once more, so all six have depth 4.
-                    hvec_o_DieGrpInspectParas[(int)(hv_DieGrpRegionNumberOfLevel)] = new HTupleVector(5).Insert(0, new HTupleVector(4).Insert(0, hvec_InspectParas1)).Insert(1, new HTupleVector(4).Insert(0, hvec_InspectParas2)).Insert(2, hvec_InspectParas3).Insert(3, hvec_InspectParas4).Insert(4, hvec_InspectParas5).Insert(5, hvec_InspectParas6);
+                    hvec_o_DieGrpInspectParas[(int)(hv_DieGrpIndex)] = new HTupleVector(5).Insert(0, new HTupleVector(4).Insert(0, hvec_InspectParas1)).Insert(1, new HTupleVector(4).Insert(0, hvec_InspectParas2)).Insert(2, hvec_InspectParas3).Insert(3, hvec_InspectParas4).Insert(4, hvec_InspectParas5).Insert(5, hvec_InspectParas6);
                     using (HDevDisposeHelper dh = new HDevDisposeHelper())
                     {
                         // Objects are stored in fixed slots 0 to 4: broken metals, metals,
                         // horizontal edge lines, vertical edge lines, area defect edges. Consumers
                         // index by these positions.
-                        hvec_o_DieGrpInspectObjs[(int)(hv_DieGrpRegionNumberOfLevel)] = dh.Take(
-                            dh.Add(new HObjectVector(3)).Insert(0, hvec_BrokenMetalsObjs).Insert(
-                            1, hvec_MetalsObjs).Insert(2, hvec_MetalEdgeHLines).Insert(3, hvec_MetalEdgeVLines).Insert(
-                            4, hvec_AreaSelenoidDefectEdges));
+                        hvec_o_DieGrpInspectObjs[(int)(hv_DieGrpIndex)] = dh.Take(
+                            dh.Add(new HObjectVector(3)).Insert(0, hvec_FrameObjs).Insert(
+                            1, hvec_IcObjs).Insert(2, hvec_EpoxyObjs).Insert(3, hvec_BondObjs).Insert(
+                            4, hvec_WireObjs));
                     }
                     // The recipe's inspect object is copied, so the stored region stays valid
                     // after the temporary is disposed on the next pass or on exit.
-                    hvec_o_DieGrpRegions[(int)(hv_DieGrpRegionNumberOfLevel)] = new HObjectVector(ho_DieGrpInspectObjTemp.CopyObj(1, -1));
+                    hvec_o_DieGrpRegions[(int)(hv_DieGrpIndex)] = new HObjectVector(ho_DieRegions.CopyObj(1, -1));
                     // Offsets, task map, item count and item names are cloned, so later reads into
                     // the same locals do not change the stored entries.
-                    hvec_o_DieRowColOffset[(int)(hv_DieGrpRegionNumberOfLevel)] = new HTupleVector(hv_RowColOffset).Clone();
-                    hvec_o_TaskNameMap[(int)(hv_DieGrpRegionNumberOfLevel)] = hvec_TaskNameMap.Clone();
-                    hvec_o_InspectItemNum[(int)(hv_DieGrpRegionNumberOfLevel)] = new HTupleVector(hv_InspectItemNum).Clone();
-                    hvec_o_InspectItemName[(int)(hv_DieGrpRegionNumberOfLevel)] = hvec_InspectItemName.Clone();
+                    hvec_o_DieRowColOffset[(int)(hv_DieGrpIndex)] = new HTupleVector(hv_RowColOffset).Clone();
+                    hvec_o_TaskNameMap[(int)(hv_DieGrpIndex)] = hvec_TaskNameMap.Clone();
+                    hvec_o_InspectItemNum[(int)(hv_DieGrpIndex)] = new HTupleVector(hv_InspectItemNum).Clone();
+                    hvec_o_InspectItemName[(int)(hv_DieGrpIndex)] = hvec_InspectItemName.Clone();
                 }
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "Success";
-                ho_DieGrpRegionTemp.Dispose();
-                ho_DieGrpInspectObjTemp.Dispose();
-                hvec_BrokenMetalsObjs.Dispose();
-                hvec_MetalsObjs.Dispose();
-                hvec_MetalEdgeHLines.Dispose();
-                hvec_MetalEdgeVLines.Dispose();
-                hvec_AreaSelenoidDefectEdges.Dispose();
+                ho_EmptyObject.Dispose();
+                ho_DieRegions.Dispose();
+                hvec_FrameObjs.Dispose();
+                hvec_IcObjs.Dispose();
+                hvec_EpoxyObjs.Dispose();
+                hvec_BondObjs.Dispose();
+                hvec_WireObjs.Dispose();
 
                 return;
             }
@@ -593,13 +593,13 @@ namespace LFAOIRecipe.Algorithm
             {
                 // Locals are released before the HALCON error is rethrown to the caller. No error
                 // code is set on this path.
-                ho_DieGrpRegionTemp.Dispose();
-                ho_DieGrpInspectObjTemp.Dispose();
-                hvec_BrokenMetalsObjs.Dispose();
-                hvec_MetalsObjs.Dispose();
-                hvec_MetalEdgeHLines.Dispose();
-                hvec_MetalEdgeVLines.Dispose();
-                hvec_AreaSelenoidDefectEdges.Dispose();
+                ho_EmptyObject.Dispose();
+                ho_DieRegions.Dispose();
+                hvec_FrameObjs.Dispose();
+                hvec_IcObjs.Dispose();
+                hvec_EpoxyObjs.Dispose();
+                hvec_BondObjs.Dispose();
+                hvec_WireObjs.Dispose();
 
                 throw HDevExpDefaultException;
             }
