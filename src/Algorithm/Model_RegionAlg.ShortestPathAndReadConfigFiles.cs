@@ -559,16 +559,16 @@ namespace LFAOIRecipe.Algorithm
                     hvec_o_DieGrpInspectParas[(int)(hv_DieGrpIndex)] = new HTupleVector(5).Insert(0, new HTupleVector(4).Insert(0, hvec_InspectParas1)).Insert(1, new HTupleVector(4).Insert(0, hvec_InspectParas2)).Insert(2, hvec_InspectParas3).Insert(3, hvec_InspectParas4).Insert(4, hvec_InspectParas5).Insert(5, hvec_InspectParas6);
                     using (HDevDisposeHelper dh = new HDevDisposeHelper())
                     {
-                        // Objects are stored in fixed slots 0 to 4: broken metals, metals,
-                        // horizontal edge lines, vertical edge lines, area defect edges. Consumers
+                        // Objects are stored in fixed slots 0 to 4: frame, IC, epoxy, bond and
+                        // wire objects, in the order the model reader returns them. Consumers
                         // index by these positions.
                         hvec_o_DieGrpInspectObjs[(int)(hv_DieGrpIndex)] = dh.Take(
                             dh.Add(new HObjectVector(3)).Insert(0, hvec_FrameObjs).Insert(
                             1, hvec_IcObjs).Insert(2, hvec_EpoxyObjs).Insert(3, hvec_BondObjs).Insert(
                             4, hvec_WireObjs));
                     }
-                    // The recipe's inspect object is copied, so the stored region stays valid
-                    // after the temporary is disposed on the next pass or on exit.
+                    // The die regions read from the recipe are copied, so the stored region stays
+                    // valid after the temporary is disposed on the next pass or on exit.
                     hvec_o_DieGrpRegions[(int)(hv_DieGrpIndex)] = new HObjectVector(ho_DieRegions.CopyObj(1, -1));
                     // Offsets, task map, item count and item names are cloned, so later reads into
                     // the same locals do not change the stored entries.
