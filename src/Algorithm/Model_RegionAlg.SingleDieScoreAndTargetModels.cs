@@ -44,7 +44,7 @@ namespace LFAOIRecipe.Algorithm
                 HObject ho_Image = null, ho_ImageAll = null, ho_Image_Gray = null;
                 HObject ho_GoldenImage = null, ho_TarRegion = null, ho_InspectReg_Matched = null;
                 HObject ho_TarRegion_matched = null, ho_MatchRegionDilation = null;
-                HObject ho_ImageReduced = null, ho_o_InspectReg = null;
+                HObject ho_ImageReduced = null, ho_InspectRegsToImage = null;
                 HObjectVector hvec_image = new HObjectVector(1), hvec_images = new HObjectVector(1);
 
                 // Local control variables 
@@ -55,7 +55,7 @@ namespace LFAOIRecipe.Algorithm
                 HTuple hv_Len1 = new HTuple(), hv_AreaAll = new HTuple(), hv_PointOrder = new HTuple();
                 HTuple hv_MatchScore_Max = new HTuple();
                 HTuple hv_MatchRow_Diff = new HTuple(), hv_MatchCol_Diff = new HTuple(), hv_RotationAngle_Diff = new HTuple();
-                HTuple hv_Len = new HTuple(), hv_i_idx = new HTuple();
+                HTuple hv_BestScores = new HTuple(), hv_ModelIndex = new HTuple();
                 HTuple hv_HomMat2D = new HTuple(), hv_HomMat2DInvert = new HTuple();
                 HTuple hv_Status = new HTuple(), hv_StatusStr = new HTuple();
                 HTuple hv_Width = new HTuple(), hv_Height = new HTuple();
@@ -79,7 +79,7 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.GenEmptyObj(out ho_TarRegion_matched);
                 HOperatorSet.GenEmptyObj(out ho_MatchRegionDilation);
                 HOperatorSet.GenEmptyObj(out ho_ImageReduced);
-                HOperatorSet.GenEmptyObj(out ho_o_InspectReg);
+                HOperatorSet.GenEmptyObj(out ho_InspectRegsToImage);
                 hvec_o_IcInspectRegs = new HObjectVector(1);
                 try
                 {
@@ -210,18 +210,18 @@ namespace LFAOIRecipe.Algorithm
                         hv_MatchRow_Diff = -1;
                         hv_MatchCol_Diff = -1;
                         hv_RotationAngle_Diff = 0;
-                        hv_Len = new HTuple();
+                        hv_BestScores = new HTuple();
                         hvec_HomMat2DToImage = new HTupleVector(1).Insert(0, new HTupleVector(new HTuple()));
 
                         HTuple end_val108 = hv_Length;
                         HTuple step_val108 = 1;
-                        hv_i_idx = 1;
+                        hv_ModelIndex = 1;
                         // Models and match regions are both walked 1-based, from 1 to the number
                         // of model IDs.
-                        for (; hv_i_idx.Continue(end_val108, step_val108); hv_i_idx = hv_i_idx.TupleAdd(step_val108))
+                        for (; hv_ModelIndex.Continue(end_val108, step_val108); hv_ModelIndex = hv_ModelIndex.TupleAdd(step_val108))
                         {
                             ho_TarRegion.Dispose();
-                            HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_TarRegion, hv_i_idx);
+                            HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_TarRegion, hv_ModelIndex);
                             // The mapping into this batch's images comes from the calibration
                             // regions and the stored model. Matching for this model is attempted
                             // only when the status is 0. A nonzero status skips the model and
@@ -253,11 +253,11 @@ namespace LFAOIRecipe.Algorithm
                                 //直接找model
                                 if ((int)(new HTuple(hv_i_ModelType.TupleEqual(0))) != 0)
                                 {
-                                    // The model tuple is 0-based while hv_i_idx is 1-based. Both
+                                    // The model tuple is 0-based while hv_ModelIndex is 1-based. Both
                                     // search calls use a minimum score of 0.2 and a maximum
                                     // overlap of 0.5, with the pyramid levels taken from the model
                                     // (0).
-                                    HOperatorSet.FindNccModel(ho_ImageReduced, hv_i_ModelID.TupleSelect(hv_i_idx - 1), 
+                                    HOperatorSet.FindNccModel(ho_ImageReduced, hv_i_ModelID.TupleSelect(hv_ModelIndex - 1), 
                                         hv_i_AngleStart, hv_i_AngleExt, 0.2, hv_i_MatchNum, 0.5, "true", 0, out hv_MatchRow, 
                                         out hv_MatchCol, out hv_MatchRotationAngle, out hv_Score);
                                 }
@@ -265,7 +265,7 @@ namespace LFAOIRecipe.Algorithm
                                 {
                                     // The shape search refines by least squares and uses a
                                     // greediness of 0.9, which favors speed over exhaustiveness.
-                                    HOperatorSet.FindShapeModel(ho_ImageReduced, hv_i_ModelID.TupleSelect(hv_i_idx - 1), 
+                                    HOperatorSet.FindShapeModel(ho_ImageReduced, hv_i_ModelID.TupleSelect(hv_ModelIndex - 1), 
                                         hv_i_AngleStart, hv_i_AngleExt, 0.2, hv_i_MatchNum, 0.5, "least_squares", 
                                         0, 0.9, out hv_MatchRow, out hv_MatchCol, out hv_MatchRotationAngle, out hv_Score);
                                 }
@@ -285,9 +285,9 @@ namespace LFAOIRecipe.Algorithm
                             }
                         }
 
-                        // This holds only the best score for this batch. hv_Len is reset for every
+                        // This holds only the best score for this batch. hv_BestScores is reset for every
                         // batch.
-                        hv_Len = hv_Len.TupleConcat(hv_MatchScore_Max);
+                        hv_BestScores = hv_BestScores.TupleConcat(hv_MatchScore_Max);
                         //求出模板匹配完的附加搜索偏量
                         HOperatorSet.VectorAngleToRigid(hv_MatchRow_Diff, hv_MatchCol_Diff, hv_RotationAngle_Diff, 
                             0, 0, 0, out hv_HomMat2D_max);
@@ -295,13 +295,13 @@ namespace LFAOIRecipe.Algorithm
                         //求出反变换  label和模型位置对齐
                         HOperatorSet.VectorAngleToRigid(0, 0, 0, hv_MatchRow_Diff, hv_MatchCol_Diff, hv_RotationAngle_Diff, 
                             out hv_Tmp);
-                        ho_o_InspectReg.Dispose();
-                        HOperatorSet.AffineTransRegion(ho_i_InspectRegs, out ho_o_InspectReg, hv_Tmp, 
+                        ho_InspectRegsToImage.Dispose();
+                        HOperatorSet.AffineTransRegion(ho_i_InspectRegs, out ho_InspectRegsToImage, hv_Tmp, 
                             "nearest_neighbor");
                         // The inspect regions are copied into the slot, so later disposals of
-                        // ho_o_InspectReg do not touch the output.
-                        hvec_o_IcInspectRegs[(int)hv_Index] = new HObjectVector(ho_o_InspectReg.CopyObj(1, -1));
-                        hvec_o_MatchScore[(int)hv_Index] = new HTupleVector(hv_Len).Clone();
+                        // ho_InspectRegsToImage do not touch the output.
+                        hvec_o_IcInspectRegs[(int)hv_Index] = new HObjectVector(ho_InspectRegsToImage.CopyObj(1, -1));
+                        hvec_o_MatchScore[(int)hv_Index] = new HTupleVector(hv_BestScores).Clone();
                         hvec_o_HomMat2DToImage[(int)hv_Index] = hvec_HomMat2DToImage.Clone();
                     }
                     // Success is reported only after every batch has been processed.
@@ -316,7 +316,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_TarRegion_matched.Dispose();
                     ho_MatchRegionDilation.Dispose();
                     ho_ImageReduced.Dispose();
-                    ho_o_InspectReg.Dispose();
+                    ho_InspectRegsToImage.Dispose();
                     hvec_image.Dispose();
                     hvec_images.Dispose();
 
@@ -333,7 +333,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_TarRegion_matched.Dispose();
                     ho_MatchRegionDilation.Dispose();
                     ho_ImageReduced.Dispose();
-                    ho_o_InspectReg.Dispose();
+                    ho_InspectRegsToImage.Dispose();
                     hvec_image.Dispose();
                     hvec_images.Dispose();
 
