@@ -30,8 +30,8 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_SelMetricDeviation = null, hv_Useless = null;
             HTuple hv_lineNum = null;
             HTuple hv_RowBegin = new HTuple(), hv_ColBegin = new HTuple();
-            HTuple hv_cornerWidth = null, hv_cornerHeight = null, hv_i_Width = null;
-            HTuple hv_i_Height = null;
+            HTuple hv_CropRow1 = null, hv_CropCol1 = null, hv_CropRow2 = null;
+            HTuple hv_CropCol2 = null;
             HTuple hv_Max = new HTuple(), hv_Max1 = new HTuple();
             HTuple hv_Max2 = null, hv_Max3 = null;
             HTuple hv_Max4 = null, hv_Rows = new HTuple(), hv_Cols = new HTuple();
@@ -181,13 +181,13 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.DilationRectangle1(ho_i_InspectReg, out ho_InspectRegDiff, hv_i_MorphSize,
                         hv_i_MorphSize);
                     // SmallestRectangle1 returns the top row, left column, bottom row and right
-                    // column. So hv_cornerWidth is the top row offset and hv_cornerHeight is the
+                    // column. So hv_CropRow1 is the top row offset and hv_CropCol1 is the
                     // left column offset of the crop.
-                    HOperatorSet.SmallestRectangle1(ho_InspectRegDiff, out hv_cornerWidth, out hv_cornerHeight,
-                        out hv_i_Width, out hv_i_Height);
+                    HOperatorSet.SmallestRectangle1(ho_InspectRegDiff, out hv_CropRow1, out hv_CropCol1,
+                        out hv_CropRow2, out hv_CropCol2);
                     ho_ImageReduced1.Dispose();
-                    HOperatorSet.CropRectangle1(ho_i_Image, out ho_ImageReduced1, hv_cornerWidth, hv_cornerHeight,
-                        hv_i_Width, hv_i_Height);
+                    HOperatorSet.CropRectangle1(ho_i_Image, out ho_ImageReduced1, hv_CropRow1, hv_CropCol1,
+                        hv_CropRow2, hv_CropCol2);
                     // Gray closing removes dark gaps narrower than the mask, which joins two light
                     // edges. Gray opening removes thin light gaps, which joins two dark edges.
                     if ((int)(new HTuple(hv_i_DoubleLinesType.TupleEqual("light_dark_light"))) != 0)
@@ -205,7 +205,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_RegionMoved.Dispose();
                     // The cropped image starts at (0,0), so the inspection region is shifted by
                     // the crop offset to line up with it.
-                    HOperatorSet.MoveRegion(ho_i_InspectReg, out ho_RegionMoved, -hv_cornerWidth, -hv_cornerHeight);
+                    HOperatorSet.MoveRegion(ho_i_InspectReg, out ho_RegionMoved, -hv_CropRow1, -hv_CropCol1);
                     ho_ImageReduced.Dispose();
                     HOperatorSet.ReduceDomain(ho_MorphImage, ho_RegionMoved, out ho_ImageReduced);
                     calculate_lines_gauss_parameters(hv_i_WireWidth, hv_i_WireContrast, out hv_MinSigma,
@@ -247,8 +247,8 @@ namespace LFAOIRecipe.Algorithm
                         // back puts them in full-image coordinates, the same space as the start
                         // region and the reference points. For example, a point at row 5 in a crop
                         // whose top row is 100 ends up at row 105.
-                        hv_Row1 = hv_Row1 + hv_cornerWidth;
-                        hv_Column1 = hv_Column1 + hv_cornerHeight;
+                        hv_Row1 = hv_Row1 + hv_CropRow1;
+                        hv_Column1 = hv_Column1 + hv_CropCol1;
                         ho_SingleXLD.Dispose();
                         HOperatorSet.GenContourPolygonXld(out ho_SingleXLD, hv_Row1, hv_Column1);
                         {
