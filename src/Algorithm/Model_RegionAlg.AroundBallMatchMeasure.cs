@@ -41,8 +41,8 @@ namespace LFAOIRecipe.Algorithm
   HTuple hv_ErrStr = new HTuple();
   HTuple hv_Row1 = null, hv_Column1 = null;
   HTuple hv_Lenth1 = null, hv_Lenth2 = null, hv_Deg = null;
-  HTuple hv_Selected = new HTuple();
-  HTuple hv_BallGrayThr = new HTuple(), hv_BallState = new HTuple();
+  HTuple hv_BallErrCode = new HTuple();
+  HTuple hv_BallRadius = new HTuple(), hv_BallErrStr = new HTuple();
   HTuple hv_ShiftRatio = new HTuple(), hv_DefectType = new HTuple();
   HTuple hv_DefectValue = new HTuple(), hv_SumType = new HTuple();
   // Initialize local and output iconic variables 
@@ -158,12 +158,12 @@ namespace LFAOIRecipe.Algorithm
         HTV_ball_measure_lacation_shift(ho_i_Image, ho_PadMeasureReg, ho_BondReg, 
             out ho_BallReg, hv_i_isBallMeasure, hv_i_ballGrayThresh, hv_i_ballMeasureType, 
             hv_i_ballMeasureSize, hv_i_ballMeasureGrayThr, hv_i_ballMeasureTrans, hv_i_ballShiftRatioThr, 
-            hv_PadSize, out hv_ShiftRatio, out hv_BallGrayThr, out hv_Selected, out hv_BallState);
+            hv_PadSize, out hv_ShiftRatio, out hv_BallRadius, out hv_BallErrCode, out hv_BallErrStr);
         // Slot 0 receives the ball gray threshold only when ball measurement is on; slot 1 always
         // receives the shift ratio.
         if ((int)(hv_i_isBallMeasure) != 0)
         {
-          hvec_o_DefectValue[(int)(hv_i)][0] = new HTupleVector(1).Insert(0, new HTupleVector(hv_BallGrayThr));
+          hvec_o_DefectValue[(int)(hv_i)][0] = new HTupleVector(1).Insert(0, new HTupleVector(hv_BallRadius));
         }
         hvec_o_DefectValue[(int)(hv_i)][1] = new HTupleVector(1).Insert(0, new HTupleVector(hv_ShiftRatio));
         {
@@ -182,11 +182,11 @@ namespace LFAOIRecipe.Algorithm
         }
         // Any positive selection counts as a defect: the whole pad becomes this bond's fail region
         // and the selection is stored as its defect types.
-        if ((int)(new HTuple(hv_Selected.TupleGreater(0))) != 0)
+        if ((int)(new HTuple(hv_BallErrCode.TupleGreater(0))) != 0)
         {
               hvec_o_FailReg[(int)(hv_i)] = new HObjectVector(ho_PadReg.CopyObj(
                   1, -1));
-              hvec_o_DefectType[(int)(hv_i)] = new HTupleVector(hv_Selected).Clone();
+              hvec_o_DefectType[(int)(hv_i)] = new HTupleVector(hv_BallErrCode).Clone();
               hvec_o_DefectImgIdx[(int)(hv_i)] = new HTupleVector(hv_i_ImgIdx).Clone();
           {
           HObject ExpTmpOutVar_0;
