@@ -31,20 +31,20 @@ namespace LFAOIRecipe.Algorithm
   // Local iconic variables 
   HObject /*Region*/ ho_BondReg0, ho_PadReg0, ho_PadMeasureReg;
   HObject /*Region*/ ho_ImageReduced, ho_PadReg, ho_BondReg, ho_Contours;
-  HObject /*Region*/ ho_Rectangle;
+  HObject /*Region*/ ho_PadThreshReg;
   HObject ho_BallReg;
 
   // Local control variables 
   HTuple hv_Num = null, hv_Area = new HTuple();
   HTuple hv_Row = new HTuple(), hv_Column = new HTuple();
-  HTuple hv_i = null, hv_PadSize = new HTuple(), hv_ErrCode = new HTuple();
-  HTuple hv_ErrStr = new HTuple();
+  HTuple hv_i = null, hv_PadSize = new HTuple(), hv_PadErrCode = new HTuple();
+  HTuple hv_PadErrStr = new HTuple();
   HTuple hv_Row1 = null, hv_Column1 = null;
   HTuple hv_Lenth1 = null, hv_Lenth2 = null, hv_Deg = null;
   HTuple hv_BallErrCode = new HTuple();
   HTuple hv_BallRadius = new HTuple(), hv_BallErrStr = new HTuple();
-  HTuple hv_ShiftRatio = new HTuple(), hv_DefectType = new HTuple();
-  HTuple hv_DefectValue = new HTuple(), hv_SumType = new HTuple();
+  HTuple hv_ShiftRatio = new HTuple(), hv_DefectTypeSum = new HTuple();
+  HTuple hv_BondDefectTypes = new HTuple(), hv_BondTypeSum = new HTuple();
   // Initialize local and output iconic variables 
   HOperatorSet.GenEmptyObj(out ho_BondReg0);
   HOperatorSet.GenEmptyObj(out ho_PadReg0);
@@ -53,7 +53,7 @@ namespace LFAOIRecipe.Algorithm
   HOperatorSet.GenEmptyObj(out ho_PadReg);
   HOperatorSet.GenEmptyObj(out ho_BondReg);
   HOperatorSet.GenEmptyObj(out ho_Contours);
-  HOperatorSet.GenEmptyObj(out ho_Rectangle);
+  HOperatorSet.GenEmptyObj(out ho_PadThreshReg);
   HOperatorSet.GenEmptyObj(out ho_BallReg);
   HOperatorSet.GenEmptyObj(out ho_o_BondContours);
   HOperatorSet.GenEmptyObj(out ho_o_PadContours);
@@ -122,7 +122,7 @@ namespace LFAOIRecipe.Algorithm
           // region.
           HTV_pad_measure_location(ho_i_Image, ho_PadReg, out ho_PadMeasureReg, hv_i_padMeasureType, 
               hv_i_padMeasureSize, hv_i_padMeasureGrayThr, hv_i_padMeasureTrans, out hv_PadSize, 
-              out hv_ErrCode, out hv_ErrStr);
+              out hv_PadErrCode, out hv_PadErrStr);
         }
         else
         {
@@ -137,22 +137,22 @@ namespace LFAOIRecipe.Algorithm
         ho_ImageReduced.Dispose();
         HOperatorSet.ReduceDomain(ho_i_Image, ho_PadMeasureReg, out ho_ImageReduced
             );
-        ho_Rectangle.Dispose();
+        ho_PadThreshReg.Dispose();
         // padGrayThresh needs at least two elements, min at index 0 and max at index 1, or
         // TupleSelect throws.
-        HOperatorSet.Threshold(ho_ImageReduced, out ho_Rectangle, hv_i_padGrayThresh.TupleSelect(
+        HOperatorSet.Threshold(ho_ImageReduced, out ho_PadThreshReg, hv_i_padGrayThresh.TupleSelect(
             0), hv_i_padGrayThresh.TupleSelect(1));
         // For rectangular pads the threshold result is closed with the pad shape itself; otherwise
         // the bond shape is used as the structuring element.
         if ((int)(new HTuple(hv_i_padMeasureType.TupleEqual("rectangle2"))) != 0)
         {
           ho_Contours.Dispose();
-          HOperatorSet.Closing(ho_Rectangle, ho_PadReg, out ho_Contours);
+          HOperatorSet.Closing(ho_PadThreshReg, ho_PadReg, out ho_Contours);
         }
         else
         {
           ho_Contours.Dispose();
-          HOperatorSet.Closing(ho_Rectangle, ho_BondReg, out ho_Contours);
+          HOperatorSet.Closing(ho_PadThreshReg, ho_BondReg, out ho_Contours);
         }
         ho_BallReg.Dispose();
         HTV_ball_measure_lacation_shift(ho_i_Image, ho_PadMeasureReg, ho_BondReg, 
@@ -216,16 +216,16 @@ namespace LFAOIRecipe.Algorithm
     }
     // Sums every per-bond defect type across all bonds; a total above zero is what flags the
     // image. This assumes defect type codes are non-negative, otherwise they could cancel out.
-    hv_DefectType = 0;
+    hv_DefectTypeSum = 0;
     HTuple end_val73 = (new HTuple(hvec_o_DefectType.Length)) - 1;
     HTuple step_val73 = 1;
     for (hv_i=0; hv_i.Continue(end_val73, step_val73); hv_i = hv_i.TupleAdd(step_val73))
     {
-      hv_DefectValue = hvec_o_DefectType[(int)(hv_i)].T.Clone();
-      HOperatorSet.TupleSum(hv_DefectValue, out hv_SumType);
-      hv_DefectType = hv_DefectType+hv_SumType;
+      hv_BondDefectTypes = hvec_o_DefectType[(int)(hv_i)].T.Clone();
+      HOperatorSet.TupleSum(hv_BondDefectTypes, out hv_BondTypeSum);
+      hv_DefectTypeSum = hv_DefectTypeSum+hv_BondTypeSum;
     }
-    if ((int)(new HTuple(hv_DefectType.TupleGreater(0))) != 0)
+    if ((int)(new HTuple(hv_DefectTypeSum.TupleGreater(0))) != 0)
     {
       hv_o_ErrCode = 1;
       hv_o_ErrStr = "around Bond region has defect";
@@ -236,7 +236,7 @@ namespace LFAOIRecipe.Algorithm
       ho_PadReg.Dispose();
       ho_BondReg.Dispose();
       ho_Contours.Dispose();
-      ho_Rectangle.Dispose();
+      ho_PadThreshReg.Dispose();
       ho_BallReg.Dispose();
 
       return;
@@ -250,7 +250,7 @@ namespace LFAOIRecipe.Algorithm
     ho_PadReg.Dispose();
     ho_BondReg.Dispose();
     ho_Contours.Dispose();
-    ho_Rectangle.Dispose();
+    ho_PadThreshReg.Dispose();
     ho_BallReg.Dispose();
 
     return;
@@ -264,7 +264,7 @@ namespace LFAOIRecipe.Algorithm
     ho_PadReg.Dispose();
     ho_BondReg.Dispose();
     ho_Contours.Dispose();
-    ho_Rectangle.Dispose();
+    ho_PadThreshReg.Dispose();
     ho_BallReg.Dispose();
 
     throw HDevExpDefaultException;
