@@ -514,10 +514,9 @@ public static void HTV_pad_threshold_location (HObject ho_i_Image, HObject ho_i_
     HOperatorSet.OpeningCircle(ho_PadReg, out ho_PadRegOpen, hv_i_OpenSize);
     ho_PadRegClosed.Dispose();
     HOperatorSet.Closing(ho_PadRegOpen, ho_i_RefPadRegion, out ho_PadRegClosed);
-    // The output order here is (Phi, Len1, Len2) but the names differ; only the centre row and
-    // column are used below, so the mismatch does not affect the result.
+    // Only the centre row and column are used below.
     HOperatorSet.SmallestRectangle2(ho_PadRegClosed, out hv_Row1, out hv_Column1, 
-        out hv_Lenth1, out hv_Lenth2, out hv_Deg);
+        out hv_Deg, out hv_Lenth1, out hv_Lenth2);
     ho_o_PadContour.Dispose();
     // If thresholding finds nothing, SmallestRectangle2 gives an empty or zero centre, so the
     // rectangle can land at the image origin without raising an error.
