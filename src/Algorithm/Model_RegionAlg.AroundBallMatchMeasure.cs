@@ -159,7 +159,7 @@ namespace LFAOIRecipe.Algorithm
             out ho_BallReg, hv_i_isBallMeasure, hv_i_ballGrayThresh, hv_i_ballMeasureType, 
             hv_i_ballMeasureSize, hv_i_ballMeasureGrayThr, hv_i_ballMeasureTrans, hv_i_ballShiftRatioThr, 
             hv_PadSize, out hv_ShiftRatio, out hv_BallRadius, out hv_BallErrCode, out hv_BallErrStr);
-        // Slot 0 receives the ball gray threshold only when ball measurement is on; slot 1 always
+        // Slot 0 receives the ball radius only when ball measurement is on; slot 1 always
         // receives the shift ratio.
         if ((int)(hv_i_isBallMeasure) != 0)
         {
@@ -180,8 +180,8 @@ namespace LFAOIRecipe.Algorithm
         ho_o_PadContourMs.Dispose();
         ho_o_PadContourMs = ExpTmpOutVar_0;
         }
-        // Any positive selection counts as a defect: the whole pad becomes this bond's fail region
-        // and the selection is stored as its defect types.
+        // A positive ball error code (14 missing, 15 shifted) counts as a defect: the whole pad
+        // becomes this bond's fail region and the code is stored as its defect type.
         if ((int)(new HTuple(hv_BallErrCode.TupleGreater(0))) != 0)
         {
               hvec_o_FailReg[(int)(hv_i)] = new HObjectVector(ho_PadReg.CopyObj(
@@ -336,8 +336,8 @@ public static void HTV_pad_measure_location (HObject ho_i_Image, HObject ho_i_Me
     }
     else if ((int)(new HTuple(hv_i_padMeasureType.TupleEqual("rectangle2"))) != 0)
     {
-      // Orientation is fixed at 0, so the pad is assumed to be axis-aligned; the measure length is
-      // half of padMeasureSize[0], and the measure width is 2 px; min_score 0.5 and
+      // Orientation is fixed at 0, so the pad is assumed to be axis-aligned; the measure half-length
+      // is half of padMeasureSize[0], and the measure half-width is 2 px; min_score 0.5 and
       // measure_distance 2 are fixed.
       HOperatorSet.AddMetrologyObjectRectangle2Measure(hv_MetrologyHandle, hv_Row, 
           hv_Column, 0, hv_i_padMeasureSize.TupleSelect(0), hv_i_padMeasureSize.TupleSelect(
