@@ -22,7 +22,7 @@ namespace LFAOIRecipe.Algorithm
 
             HTuple hv_Area = new HTuple();
             HTuple hv_Row1 = new HTuple(), hv_Column1 = new HTuple();
-            HTuple hv_Indices = new HTuple(), hv_Number = new HTuple();
+            HTuple hv_Indices = new HTuple(), hv_MaxArea = new HTuple();
             HTuple hv_MetrologyHandle = new HTuple(), hv_Index = new HTuple();
             HTuple hv_Row = new HTuple(), hv_Column = new HTuple(), hv_Phi = new HTuple();
             HTuple hv_Length1 = new HTuple(), hv_Length2 = new HTuple();
@@ -165,9 +165,9 @@ namespace LFAOIRecipe.Algorithm
 
                     // Only the largest connected blob is taken as the ball, so smaller bright
                     // specks in the region are ignored.
-                    HOperatorSet.TupleMax(hv_Area, out hv_Number);
+                    HOperatorSet.TupleMax(hv_Area, out hv_MaxArea);
 
-                    HOperatorSet.TupleFind(hv_Area, hv_Number, out hv_Indices);
+                    HOperatorSet.TupleFind(hv_Area, hv_MaxArea, out hv_Indices);
 
                     ho_SelectedRegions.Dispose();
                     // SelectObj counts from 1 while TupleFind counts from 0, hence the +1. On
@@ -312,10 +312,10 @@ namespace LFAOIRecipe.Algorithm
                         // The limit is in pixels, and the outgoing ratio is relative to pad size.
                         // Example: pad 100 and ratio threshold 0.2 give a 20 px limit. A distance
                         // of 25 gives a ratio of 0.25 and error code 15.
-                        HTuple hv_i_ball_Shift_Ratio_Thr = hv_i_PadSize * hv_i_ballShiftRatioThr;
+                        HTuple hv_ShiftDistThr = hv_i_PadSize * hv_i_ballShiftRatioThr;
                         hv_o_BallShiftRatio = hv_Distance / hv_i_PadSize;
 
-                        if ((int)(new HTuple(hv_Distance.TupleGreater(hv_i_ball_Shift_Ratio_Thr))) != 0)
+                        if ((int)(new HTuple(hv_Distance.TupleGreater(hv_ShiftDistThr))) != 0)
                         {
                             hv_o_ErrCode = 15;
                             hv_o_ErrStr = "Ball is shift";
@@ -361,10 +361,10 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.AreaCenter(ho_i_RefBall, out HTuple hv_Area2, out hv_Row1, out hv_Column1);
                     HOperatorSet.DistancePp(hv_Row, hv_Column, hv_Row1, hv_Column1, out HTuple hv_Distance);
 
-                    HTuple hv_i_ball_Shift_Ratio_Thr = hv_i_PadSize * hv_i_ballShiftRatioThr;
+                    HTuple hv_ShiftDistThr = hv_i_PadSize * hv_i_ballShiftRatioThr;
                     hv_o_BallShiftRatio = hv_Distance / hv_i_PadSize;
 
-                    if ((int)(new HTuple(hv_Distance.TupleGreater(hv_i_ball_Shift_Ratio_Thr))) != 0)
+                    if ((int)(new HTuple(hv_Distance.TupleGreater(hv_ShiftDistThr))) != 0)
                     {
                         hv_o_ErrCode = 15;
                         hv_o_ErrStr = "Ball is shift";
@@ -422,23 +422,23 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_Image_ROI, ho_ImageReduced;
-            HObject ho_ErrRegion, ho_FailRegion, ho_TmpRegion_4;
+            HObject ho_Image_ROI, ho_SegImage;
+            HObject ho_ErrRegion, ho_FailRegion, ho_DirtyUnion;
 
             // Local control variables 
 
-            HTuple hv_DirtyRgn = null, hv_ThreshErrStr = null;
-            HTuple hv_No_Region = new HTuple(), hv_BlobErrStr = new HTuple();
-            HTuple hv_DirtyPixel1 = new HTuple();
+            HTuple hv_ThreshErrCode = null, hv_ThreshErrStr = null;
+            HTuple hv_BlobErrCode = new HTuple(), hv_BlobErrStr = new HTuple();
+            HTuple hv_DirtyBlobNum = new HTuple();
             HTuple hv_Row = new HTuple(), hv_Column = new HTuple();
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_FailReg);
             HOperatorSet.GenEmptyObj(out ho_Image_ROI);
-            HOperatorSet.GenEmptyObj(out ho_ImageReduced);
+            HOperatorSet.GenEmptyObj(out ho_SegImage);
             HOperatorSet.GenEmptyObj(out ho_ErrRegion);
             HOperatorSet.GenEmptyObj(out ho_FailRegion);
-            HOperatorSet.GenEmptyObj(out ho_TmpRegion_4);
+            HOperatorSet.GenEmptyObj(out ho_DirtyUnion);
             try
             {
                 ho_o_FailReg.Dispose();
@@ -455,60 +455,60 @@ namespace LFAOIRecipe.Algorithm
                 ho_Image_ROI.Dispose();
                 HOperatorSet.ReduceDomain(ho_i_Image, ho_i_InspectReg, out ho_Image_ROI);
 
-                ho_ImageReduced.Dispose();
-                HTV_Adaptive_Threshold(ho_Image_ROI, out ho_ImageReduced, hv_i_adaptiveMethod,
-                    hv_i_blockSize, hv_i_contrast, hv_i_lightOrDark, out hv_DirtyRgn, out hv_ThreshErrStr);
+                ho_SegImage.Dispose();
+                HTV_Adaptive_Threshold(ho_Image_ROI, out ho_SegImage, hv_i_adaptiveMethod,
+                    hv_i_blockSize, hv_i_contrast, hv_i_lightOrDark, out hv_ThreshErrCode, out hv_ThreshErrStr);
                 // A zero status from the adaptive threshold means it succeeded. Any other value is
                 // reported with its message below.
-                if ((int)(new HTuple(hv_DirtyRgn.TupleEqual(0))) != 0)
+                if ((int)(new HTuple(hv_ThreshErrCode.TupleEqual(0))) != 0)
                 {
                     ho_ErrRegion.Dispose();
                     // An empty error region is passed so that blob extraction adds nothing extra
                     // beyond the thresholded defects.
                     HOperatorSet.GenEmptyObj(out ho_ErrRegion);
                     ho_FailRegion.Dispose();
-                    HTV_BLOB_Extract(ho_ImageReduced, ho_i_InspectReg, ho_ErrRegion, out ho_FailRegion,
+                    HTV_BLOB_Extract(ho_SegImage, ho_i_InspectReg, ho_ErrRegion, out ho_FailRegion,
                         hv_i_closeSize, hv_i_minLength, hv_i_minWidth, hv_i_minArea, hv_i_selOperation,
-                        out hv_No_Region, out hv_BlobErrStr);
-                    HOperatorSet.CountObj(ho_FailRegion, out hv_DirtyPixel1);
+                        out hv_BlobErrCode, out hv_BlobErrStr);
+                    HOperatorSet.CountObj(ho_FailRegion, out hv_DirtyBlobNum);
                     // Blob extraction succeeded and found at least one defect.
-                    if ((int)((new HTuple(hv_No_Region.TupleEqual(0))).TupleAnd(new HTuple(hv_DirtyPixel1.TupleGreaterEqual(
+                    if ((int)((new HTuple(hv_BlobErrCode.TupleEqual(0))).TupleAnd(new HTuple(hv_DirtyBlobNum.TupleGreaterEqual(
                         1)))) != 0)
                     {
-                        ho_TmpRegion_4.Dispose();
+                        ho_DirtyUnion.Dispose();
                         // Defects are merged into one region so the area output is a single total
                         // rather than one value per blob.
-                        HOperatorSet.Union1(ho_FailRegion, out ho_TmpRegion_4);
+                        HOperatorSet.Union1(ho_FailRegion, out ho_DirtyUnion);
                         {
                             HObject ho_ExpTmpOutVar_0;
-                            HOperatorSet.ConcatObj(ho_o_FailReg, ho_TmpRegion_4, out ho_ExpTmpOutVar_0);
+                            HOperatorSet.ConcatObj(ho_o_FailReg, ho_DirtyUnion, out ho_ExpTmpOutVar_0);
                             ho_o_FailReg.Dispose();
                             ho_o_FailReg = ho_ExpTmpOutVar_0;
                         }
-                        HOperatorSet.AreaCenter(ho_TmpRegion_4, out hv_o_DirtyArea, out hv_Row,
+                        HOperatorSet.AreaCenter(ho_DirtyUnion, out hv_o_DirtyArea, out hv_Row,
                             out hv_Column);
                         hv_o_ErrCode = 31;
                         hv_o_ErrStr = "around ball region is dirty";
                         ho_Image_ROI.Dispose();
-                        ho_ImageReduced.Dispose();
+                        ho_SegImage.Dispose();
                         ho_ErrRegion.Dispose();
                         ho_FailRegion.Dispose();
-                        ho_TmpRegion_4.Dispose();
+                        ho_DirtyUnion.Dispose();
 
                         return;
                     }
                     // Success with zero defects is the only path that reports the region as clear.
-                    if ((int)((new HTuple(hv_No_Region.TupleEqual(0))).TupleAnd(new HTuple(hv_DirtyPixel1.TupleEqual(
+                    if ((int)((new HTuple(hv_BlobErrCode.TupleEqual(0))).TupleAnd(new HTuple(hv_DirtyBlobNum.TupleEqual(
                         0)))) != 0)
                     {
                         hv_o_DirtyArea = 0;
                         hv_o_ErrCode = 0;
                         hv_o_ErrStr = "around ball region is clear";
                         ho_Image_ROI.Dispose();
-                        ho_ImageReduced.Dispose();
+                        ho_SegImage.Dispose();
                         ho_ErrRegion.Dispose();
                         ho_FailRegion.Dispose();
-                        ho_TmpRegion_4.Dispose();
+                        ho_DirtyUnion.Dispose();
 
                         return;
                     }
@@ -516,20 +516,20 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "Fail to Surface Blob_Extract--" + hv_BlobErrStr;
                     ho_Image_ROI.Dispose();
-                    ho_ImageReduced.Dispose();
+                    ho_SegImage.Dispose();
                     ho_ErrRegion.Dispose();
                     ho_FailRegion.Dispose();
-                    ho_TmpRegion_4.Dispose();
+                    ho_DirtyUnion.Dispose();
 
                     return;
                 }
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "Fail to Surface threshold" + hv_ThreshErrStr;
                 ho_Image_ROI.Dispose();
-                ho_ImageReduced.Dispose();
+                ho_SegImage.Dispose();
                 ho_ErrRegion.Dispose();
                 ho_FailRegion.Dispose();
-                ho_TmpRegion_4.Dispose();
+                ho_DirtyUnion.Dispose();
 
                 return;
             }
@@ -537,10 +537,10 @@ namespace LFAOIRecipe.Algorithm
             catch (HalconException HDevExpDefaultException)
             {
                 ho_Image_ROI.Dispose();
-                ho_ImageReduced.Dispose();
+                ho_SegImage.Dispose();
                 ho_ErrRegion.Dispose();
                 ho_FailRegion.Dispose();
-                ho_TmpRegion_4.Dispose();
+                ho_DirtyUnion.Dispose();
 
                 throw HDevExpDefaultException;
             }
