@@ -221,31 +221,29 @@ namespace LFAOIRecipe.Algorithm
                             if ((int)(new HTuple(((hv_MetrologyResult.TupleLength())).TupleEqual(
                                 3))) != 0)
                             {
-                                hv_Area = hv_MetrologyResult.Clone();
                                 ho_TmpRegion_1.Dispose();
-                                HOperatorSet.GenCircle(out ho_TmpRegion_1, hv_Area.TupleSelect(
-                                    0), hv_Area.TupleSelect(1), hv_Area.TupleSelect(2));
+                                HOperatorSet.GenCircle(out ho_TmpRegion_1, hv_MetrologyResult.TupleSelect(
+                                    0), hv_MetrologyResult.TupleSelect(1), hv_MetrologyResult.TupleSelect(2));
 
                                 ho_o_BallContour.Dispose();
                                 ho_o_BallContour = ho_TmpRegion_1.CopyObj(1, -1);
-                                hv_o_BallRadius = hv_Area[2];
+                                hv_o_BallRadius = hv_MetrologyResult[2];
                             }
                             else if ((int)(new HTuple(((hv_MetrologyResult.TupleLength())).TupleEqual(
                                 5))) != 0)
                             {
-                                hv_Area = hv_MetrologyResult.Clone();
                                 ho_TmpRegion_1.Dispose();
-                                HOperatorSet.GenEllipse(out ho_TmpRegion_1, hv_Area.TupleSelect(
-                                    0), hv_Area.TupleSelect(1), hv_Area.TupleSelect(2), hv_Area.TupleSelect(
-                                    3), hv_Area.TupleSelect(4));
+                                HOperatorSet.GenEllipse(out ho_TmpRegion_1, hv_MetrologyResult.TupleSelect(
+                                    0), hv_MetrologyResult.TupleSelect(1), hv_MetrologyResult.TupleSelect(2), hv_MetrologyResult.TupleSelect(
+                                    3), hv_MetrologyResult.TupleSelect(4));
 
                                 ho_o_BallContour.Dispose();
                                 ho_o_BallContour = ho_TmpRegion_1.CopyObj(1, -1);
 
                                 hv_o_BallRadius = new HTuple();
-                                hv_o_BallRadius = hv_o_BallRadius.TupleConcat(hv_Area.TupleSelect(
+                                hv_o_BallRadius = hv_o_BallRadius.TupleConcat(hv_MetrologyResult.TupleSelect(
                                     3));
-                                hv_o_BallRadius = hv_o_BallRadius.TupleConcat(hv_Area.TupleSelect(
+                                hv_o_BallRadius = hv_o_BallRadius.TupleConcat(hv_MetrologyResult.TupleSelect(
                                     4));
                             }
                             else
