@@ -185,10 +185,10 @@ namespace LFAOIRecipe.Algorithm
                         if ((int)(new HTuple(hv_i_ballMeasureType_COPY_INP_TMP.TupleEqual(
                             "circle"))) != 0)
                         {
-                            // Measure half-length is the ball size and half-width is half of it.
-                            // Smoothing sigma is 2 and the amplitude threshold is the given gray
-                            // threshold. Edges closer than 2 px merge, and fits scoring below 0.5
-                            // are rejected.
+                            // The circle radius is the ball size, the measure half-length is half
+                            // of it and the half-width is 2 px. Smoothing sigma is 1 and the
+                            // amplitude threshold is the given gray threshold. Measure regions are
+                            // spaced 2 px apart, and fits scoring below 0.5 are rejected.
                             HOperatorSet.AddMetrologyObjectCircleMeasure(hv_MetrologyHandle,
                                 hv_Row1, hv_Column1, hv_i_ballMeasureSize, hv_i_ballMeasureSize * 0.5,
                                 2, 1, hv_i_ballMeasureGrayThr, (new HTuple("measure_transition").TupleConcat(
