@@ -37,8 +37,8 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_i = null, hv_Row = null, hv_Column = null;
-            HTuple hv_ObjNum = null, hv_BallNum = new HTuple();
+            HTuple hv_i = null, hv_ConcatErrCode = null, hv_ConcatErrStr = null;
+            HTuple hv_AllBallNum = null, hv_BallNum = new HTuple();
             HTuple hv_AroundBallInspect = new HTuple(), hv_BondInspect = new HTuple();
             HTuple hv_j = new HTuple(), hv_Method = new HTuple();
             HTuple hv_ImgIdx_Bond = new HTuple(), hv_BondPara3 = new HTuple();
@@ -47,8 +47,8 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_BondPara8 = new HTuple(), hv_BondPara9 = new HTuple();
             HTuple hv_BondPara10 = new HTuple(), hv_BondPara11 = new HTuple();
             HTuple hv_BondPara12 = new HTuple(), hv_BondPara13 = new HTuple();
-            HTuple hv_BondPara14 = new HTuple(), hv_BallBlob = new HTuple();
-            HTuple hv_BondOut1 = new HTuple(), hv_BondOut2 = new HTuple();
+            HTuple hv_BondPara14 = new HTuple(), hv_BallShiftRatioThr = new HTuple();
+            HTuple hv_BondErrCode = new HTuple(), hv_BondErrStr = new HTuple();
             HTuple hv_NeckInspect = new HTuple(), hv_NeckMethod = new HTuple();
             HTuple hv_ImgIdx_Neck = new HTuple(), hv_NeckPara3 = new HTuple();
             HTuple hv_NeckPara4 = new HTuple(), hv_NeckPara5 = new HTuple();
@@ -56,18 +56,18 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_NeckPara8 = new HTuple(), hv_NeckPara9 = new HTuple();
             HTuple hv_NeckPara10 = new HTuple(), hv_NeckPara11 = new HTuple();
             HTuple hv_NeckPara12 = new HTuple(), hv_NeckPara13 = new HTuple();
-            HTuple hv_NeckOut1 = new HTuple(), hv_NeckOut2 = new HTuple();
+            HTuple hv_NeckErrCode = new HTuple(), hv_NeckErrStr = new HTuple();
             HTuple hv_PadInspect = new HTuple(), hv_ImgIdx_Pad = new HTuple();
             HTuple hv_AdativePara1 = new HTuple(), hv_AdativePara2 = new HTuple();
             HTuple hv_AdativePara3 = new HTuple(), hv_AdativePara4 = new HTuple();
             HTuple hv_AdativePara5 = new HTuple(), hv_PadPara1 = new HTuple();
             HTuple hv_PadPara2 = new HTuple(), hv_PadPara3 = new HTuple();
             HTuple hv_PadPara4 = new HTuple(), hv_PadPara5 = new HTuple();
-            HTuple hv_PadOut1 = new HTuple(), hv_PadOut2 = new HTuple();
+            HTuple hv_PadErrCode = new HTuple(), hv_PadErrStr = new HTuple();
             HTuple hv_GlobalPara1 = new HTuple(), hv_GlobalPara2 = new HTuple();
             HTuple hv_GlobalPara3 = new HTuple(), hv_GlobalPara4 = new HTuple();
-            HTuple hv_AllDefectNum = null, hv_PadDefectCheck = null;
-            HTuple hv_BondDefectCheck = null, hv_DefectNumSum = null;
+            HTuple hv_AllDefectTypes = null, hv_FlattenErrCode = null;
+            HTuple hv_FlattenErrStr = null, hv_DefectTypeSum = null;
 
             // Local control vector variables 
 
@@ -151,12 +151,12 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "initializing";
                 ho_AllBalls.Dispose();
-                HTV_Vector_to_ObjectConcat_1d(hvec_i_RealBalls, out ho_AllBalls, out hv_Row,
-                    out hv_Column);
+                HTV_Vector_to_ObjectConcat_1d(hvec_i_RealBalls, out ho_AllBalls, out hv_ConcatErrCode,
+                    out hv_ConcatErrStr);
                 // Counts the balls of all objects together. A total of zero ends the call with -1
                 // and leaves the empty outputs prepared above.
-                HOperatorSet.CountObj(ho_AllBalls, out hv_ObjNum);
-                if ((int)(new HTuple(hv_ObjNum.TupleEqual(0))) != 0)
+                HOperatorSet.CountObj(ho_AllBalls, out hv_AllBallNum);
+                if ((int)(new HTuple(hv_AllBallNum.TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "i_RealBalls is empty";
@@ -265,12 +265,12 @@ namespace LFAOIRecipe.Algorithm
                                         hv_BondPara14 = hvec_InspectParas[1][14].T.Clone();
                                         // Parameter 15 feeds the inspection and is also stored as
                                         // each ball's bond reference value below.
-                                        hv_BallBlob = hvec_InspectParas[1][15].T.Clone();
+                                        hv_BallShiftRatioThr = hvec_InspectParas[1][15].T.Clone();
                                         HTuple end_val_Bond = hv_BallNum - 1;
                                         HTuple step_val_Bond = 1;
                                         for (hv_j = 0; hv_j.Continue(end_val_Bond, step_val_Bond); hv_j = hv_j.TupleAdd(step_val_Bond))
                                         {
-                                            hvec_RefValue[hv_j][1] = new HTupleVector(1).Insert(0, new HTupleVector(hv_BallBlob));
+                                            hvec_RefValue[hv_j][1] = new HTupleVector(1).Insert(0, new HTupleVector(hv_BallShiftRatioThr));
                                         }
                                         hvec_FailRegs_Bond.Dispose();
                                         ho_BondContour.Dispose(); ho_BondInspectReg.Dispose(); ho_PadContour.Dispose();
@@ -281,10 +281,10 @@ namespace LFAOIRecipe.Algorithm
                                             out hvec_FailRegs_Bond, out ho_BondContour, out ho_BondInspectReg,
                                             out ho_PadContour, hv_BondPara3, hv_BondPara4, hv_BondPara5,
                                             hv_BondPara6, hv_BondPara7, hv_BondPara8, hv_BondPara9, hv_BondPara10,
-                                            hv_BondPara11, hv_BondPara12, hv_BondPara13, hv_BondPara14, hv_BallBlob,
+                                            hv_BondPara11, hv_BondPara12, hv_BondPara13, hv_BondPara14, hv_BallShiftRatioThr,
                                             hv_ImgIdx_Bond, hvec_DefectValue, out hvec_DefectTypes_Bond,
-                                            out hvec_DefectValue, out hvec_DefectImgIdx_Bond, out hv_BondOut1,
-                                            out hv_BondOut2);
+                                            out hvec_DefectValue, out hvec_DefectImgIdx_Bond, out hv_BondErrCode,
+                                            out hv_BondErrStr);
                                         hvec_o_BondContours[hv_i] = new HObjectVector(ho_BondContour.CopyObj(1, -1));
                                         hvec_o_PadContours[hv_i] = new HObjectVector(ho_PadContour.CopyObj(1, -1));
                                         {
@@ -382,8 +382,8 @@ namespace LFAOIRecipe.Algorithm
                                             hv_NeckPara3, hv_NeckPara4, hv_NeckPara5, hv_NeckPara7, hv_NeckPara6,
                                             hv_NeckPara8, hv_NeckPara9, hv_NeckPara10, hv_NeckPara11, hv_NeckPara12,
                                             hv_ImgIdx_Neck, hv_NeckPara13, hvec_DefectValue, out hvec_DefectTypes_Neck,
-                                            out hvec_DefectValue, out hvec_DefectImgIdx_Neck, out hv_NeckOut1,
-                                            out hv_NeckOut2);
+                                            out hvec_DefectValue, out hvec_DefectImgIdx_Neck, out hv_NeckErrCode,
+                                            out hv_NeckErrStr);
                                         ho_PadContourUnion.Dispose();
                                         // Merges the pad contour from the bond stage with the neck
                                         // region into one region. The result replaces this
@@ -471,8 +471,8 @@ namespace LFAOIRecipe.Algorithm
                                             hv_AdativePara1, hv_AdativePara2, hv_AdativePara3, hv_AdativePara4,
                                             hv_AdativePara5, hv_PadPara1, hv_PadPara2, hv_PadPara3, hv_PadPara4,
                                             hv_PadPara5, hv_ImgIdx_Pad, hvec_DefectValue, out hvec_DefectTypes_Pad,
-                                            out hvec_DefectValue, out hvec_DefectImgIdx_Pad, out hv_PadOut1,
-                                            out hv_PadOut2);
+                                            out hvec_DefectValue, out hvec_DefectImgIdx_Pad, out hv_PadErrCode,
+                                            out hv_PadErrStr);
                                         break;
                                     case 1:
                                         hv_ImgIdx_Pad = hvec_InspectParas[3][2].T.Clone();
@@ -501,8 +501,8 @@ namespace LFAOIRecipe.Algorithm
                                             hv_GlobalPara1, hv_GlobalPara2, hv_GlobalPara3, hv_GlobalPara4,
                                             hv_PadPara1, hv_PadPara2, hv_PadPara3, hv_PadPara4, hv_PadPara5,
                                             hv_ImgIdx_Pad, hvec_DefectValue, out hvec_DefectTypes_Pad,
-                                            out hvec_DefectValue, out hvec_DefectImgIdx_Pad, out hv_PadOut1,
-                                            out hv_PadOut2);
+                                            out hvec_DefectValue, out hvec_DefectImgIdx_Pad, out hv_PadErrCode,
+                                            out hv_PadErrStr);
                                         break;
                                 }
                             }
@@ -588,12 +588,12 @@ namespace LFAOIRecipe.Algorithm
                 }
                 // The overall result is decided by defect types alone. Failure regions and values
                 // do not enter the error code.
-                HTV_Vector_to_Tuple_2d(hvec_o_DefectTypes, out hv_AllDefectNum, out hv_PadDefectCheck,
-                   out hv_BondDefectCheck);
-                HOperatorSet.TupleSum(hv_AllDefectNum, out hv_DefectNumSum);
+                HTV_Vector_to_Tuple_2d(hvec_o_DefectTypes, out hv_AllDefectTypes, out hv_FlattenErrCode,
+                   out hv_FlattenErrStr);
+                HOperatorSet.TupleSum(hv_AllDefectTypes, out hv_DefectTypeSum);
                 // Any positive sum yields 1. For example, per-object counts of 0, 2 and 0 sum to
                 // 2, which gives ErrCode 1.
-                if ((int)(new HTuple(hv_DefectNumSum.TupleGreater(0))) != 0)
+                if ((int)(new HTuple(hv_DefectTypeSum.TupleGreater(0))) != 0)
                 {
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "aroundBond has defcet";
