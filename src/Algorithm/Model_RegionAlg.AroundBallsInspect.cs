@@ -591,8 +591,9 @@ namespace LFAOIRecipe.Algorithm
                 HTV_Vector_to_Tuple_2d(hvec_o_DefectTypes, out hv_AllDefectTypes, out hv_FlattenErrCode,
                    out hv_FlattenErrStr);
                 HOperatorSet.TupleSum(hv_AllDefectTypes, out hv_DefectTypeSum);
-                // Any positive sum yields 1. For example, per-object counts of 0, 2 and 0 sum to
-                // 2, which gives ErrCode 1.
+                // The defect type codes of all balls of all objects are summed, and any positive
+                // sum yields 1. For example, one ball with type 32 and all others empty gives 32,
+                // which gives ErrCode 1.
                 if ((int)(new HTuple(hv_DefectTypeSum.TupleGreater(0))) != 0)
                 {
                     hv_o_ErrCode = 1;
