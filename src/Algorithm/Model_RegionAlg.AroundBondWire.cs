@@ -24,7 +24,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_Select_Con_Num;
+            HTuple hv_InputObjNum;
 
             HTuple hv_Sigma = null, hv_Low = null, hv_High = null;
 
@@ -32,7 +32,7 @@ namespace LFAOIRecipe.Algorithm
 
             HTuple hv_Length2 = null, hv_LineLength = null;
 
-            HTuple hv_Tree = null, hv_Indices_Wire_Select = null;
+            HTuple hv_IsDirectionMetric = null, hv_DirectionMetricIdx = null;
 
             HTuple hv_StartAngle = new HTuple(), hv_EndAngle = new HTuple(), hv_CheckNum = null;
 
@@ -64,8 +64,8 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.GenEmptyObj(out ho_o_WireReg);
                 // Each early exit disposes every local object before returning, so these checks
                 // leak nothing; the output objects stay allocated for the caller.
-                HOperatorSet.CountObj(ho_i_Image, out hv_Select_Con_Num);
-                if ((int)(new HTuple(hv_Select_Con_Num.TupleEqual(0))) != 0)
+                HOperatorSet.CountObj(ho_i_Image, out hv_InputObjNum);
+                if ((int)(new HTuple(hv_InputObjNum.TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "input image is empty!";
@@ -85,8 +85,8 @@ namespace LFAOIRecipe.Algorithm
 
                     return;
                 }
-                HOperatorSet.CountObj(ho_i_InspectReg, out hv_Select_Con_Num);
-                if ((int)(new HTuple(hv_Select_Con_Num.TupleEqual(0))) != 0)
+                HOperatorSet.CountObj(ho_i_InspectReg, out hv_InputObjNum);
+                if ((int)(new HTuple(hv_InputObjNum.TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "inspect region is empty!";
@@ -237,19 +237,19 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.SegmentContoursXld(ho_UseLine, out ho_ContoursLine, "lines", 2, 1,
                     1);
 
-                HTuple tempangle;
+                HTuple hv_DirectionPos;
                 //取方向mertic值区域的最大最小值作为方向lib
-                HOperatorSet.TupleStrstr(hv_i_SelMetric, "direction", out tempangle);
-                HOperatorSet.TupleGreaterEqualElem(tempangle, 0, out hv_Tree);
-                HOperatorSet.TupleFind(hv_Tree, 1, out hv_Indices_Wire_Select);
+                HOperatorSet.TupleStrstr(hv_i_SelMetric, "direction", out hv_DirectionPos);
+                HOperatorSet.TupleGreaterEqualElem(hv_DirectionPos, 0, out hv_IsDirectionMetric);
+                HOperatorSet.TupleFind(hv_IsDirectionMetric, 1, out hv_DirectionMetricIdx);
                 // If no metric holds "direction", TupleFind gives -1 and Start/EndAngle stay empty
                 // tuples.
-                if ((int)(new HTuple(hv_Indices_Wire_Select.TupleGreaterEqual(0))) != 0)
+                if ((int)(new HTuple(hv_DirectionMetricIdx.TupleGreaterEqual(0))) != 0)
                 {
                     // With more than one "direction" metric the angles become multi-element
                     // tuples.
-                    hv_StartAngle = hv_i_RefDirection + (hv_i_SelMin.TupleSelect(hv_Indices_Wire_Select));
-                    hv_EndAngle = hv_i_RefDirection + (hv_i_SelMax.TupleSelect(hv_Indices_Wire_Select));
+                    hv_StartAngle = hv_i_RefDirection + (hv_i_SelMin.TupleSelect(hv_DirectionMetricIdx));
+                    hv_EndAngle = hv_i_RefDirection + (hv_i_SelMax.TupleSelect(hv_DirectionMetricIdx));
                 }
                 //备选线出现方向的wire方向，选择出在一定角度范围的线死哪一条，防止出线多个wire被筛掉
                 ho_ObjectsSelected.Dispose();
@@ -375,8 +375,8 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_TupleNum, hv_Index, hv_Tree, hv_TupleList1;
-            HTuple hv_TupleList2, hv_TupleList3;
+            HTuple hv_TupleNum, hv_Index, hv_AllDefectTypes, hv_ConvErrCode;
+            HTuple hv_ConvErrStr, hv_DefectTypeSum;
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_Balls);
@@ -524,7 +524,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_TempReg.Dispose();
                     // Wires arrive as contours and are turned into regions before merging, so
                     // ho_o_Wires holds regions while ho_o_Balls keeps whatever objects were given.
-                    HTV_contours_to_region(ho_TempWire, out ho_TempReg, 1, out hv_TupleList1, out hv_TupleList2);
+                    HTV_contours_to_region(ho_TempWire, out ho_TempReg, 1, out hv_ConvErrCode, out hv_ConvErrStr);
 
                     //输出需要合并wire region功能时处理，分开就不需要合并
                     HObject ho_WiresConcat;
@@ -535,9 +535,9 @@ namespace LFAOIRecipe.Algorithm
                 }
 
                 //计数结果
-                HTV_Vector_to_Tuple_3d(hvec_o_DefectType, out hv_Tree, out hv_TupleList1, out hv_TupleList2);
-                HOperatorSet.TupleSum(hv_Tree, out hv_TupleList3);
-                if ((int)(new HTuple(hv_TupleList3.TupleEqual(0))) != 0)
+                HTV_Vector_to_Tuple_3d(hvec_o_DefectType, out hv_AllDefectTypes, out hv_ConvErrCode, out hv_ConvErrStr);
+                HOperatorSet.TupleSum(hv_AllDefectTypes, out hv_DefectTypeSum);
+                if ((int)(new HTuple(hv_DefectTypeSum.TupleEqual(0))) != 0)
                 {
                     hv_o_OKorNG = 0;
                 }
