@@ -27,8 +27,8 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_Is = new HTuple(), hv_Is1 = new HTuple();
             HTuple hv_Is2 = new HTuple(), hv_Length = new HTuple();
             HTuple hv_Number3 = new HTuple(), hv_Index = new HTuple();
-            HTuple hv_Row = new HTuple(), hv_Column = new HTuple();
-            HTuple hv_Phi = new HTuple(), hv_IsOverlapping = new HTuple();
+            HTuple hv_Area = new HTuple(), hv_Row = new HTuple();
+            HTuple hv_Column = new HTuple(), hv_IsOverlapping = new HTuple();
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_Targets);
             HOperatorSet.GenEmptyObj(out ho_i_Backup);
@@ -283,14 +283,13 @@ namespace LFAOIRecipe.Algorithm
                         ho_ObjectSelectedTemp.Dispose();
                         HOperatorSet.Intersection(ho_ObjectSelected1, ho_ObjectSelected2, out ho_ObjectSelectedTemp
                             );
-                        // The first output of area_center is the area, despite the name hv_Row. A
-                        // positive value means this component overlaps the current area.
-                        HOperatorSet.AreaCenter(ho_ObjectSelectedTemp, out hv_Row, out hv_Column, 
-                            out hv_Phi);
+                        // A positive area means this component overlaps the current area.
+                        HOperatorSet.AreaCenter(ho_ObjectSelectedTemp, out hv_Area, out hv_Row, 
+                            out hv_Column);
                         // Only non-empty intersections are merged into the per-area result, so a
                         // component that touches several areas is split, and each piece is judged
                         // by that area's own thresholds.
-                        if ((int)(new HTuple(hv_Row.TupleGreater(0))) != 0)
+                        if ((int)(new HTuple(hv_Area.TupleGreater(0))) != 0)
                         {
                             HObject ho_UnionTemp;
                             HOperatorSet.Union2(ho_ConnectedRegions, ho_ObjectSelectedTemp, out ho_UnionTemp
