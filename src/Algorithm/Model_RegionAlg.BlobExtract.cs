@@ -15,8 +15,8 @@ namespace LFAOIRecipe.Algorithm
               HTuple hv_i_MinArea, HTuple hv_i_SelOperation, out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
         {
             // Local iconic variables 
-            HObject ho_i_Backup = null, ho_ObjectSelected1 = null, ho_ObjectSelected2 = null;
-            HObject ho_ObjectSelectedTemp = null, ho_SubFeatureDefectRegion = null, ho_TempConcatObj = null;
+            HObject ho_SegComponents = null, ho_ObjectSelected1 = null, ho_ObjectSelected2 = null;
+            HObject ho_ObjectSelectedTemp = null, ho_RemainderReg = null, ho_RemainderUnion = null;
             HObject ho_RegionTwo = null, ho_ObjectSelected = null, ho_SubRegion = null;
             HObject ho_Region = null, ho_ConnectedRegions = null, ho_SelectedRegions2 = null;
             // Local control variables 
@@ -31,12 +31,12 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_Column = new HTuple(), hv_IsOverlapping = new HTuple();
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_Targets);
-            HOperatorSet.GenEmptyObj(out ho_i_Backup);
+            HOperatorSet.GenEmptyObj(out ho_SegComponents);
             HOperatorSet.GenEmptyObj(out ho_ObjectSelected1);
             HOperatorSet.GenEmptyObj(out ho_ObjectSelected2);
             HOperatorSet.GenEmptyObj(out ho_ObjectSelectedTemp);
-            HOperatorSet.GenEmptyObj(out ho_SubFeatureDefectRegion);
-            HOperatorSet.GenEmptyObj(out ho_TempConcatObj);
+            HOperatorSet.GenEmptyObj(out ho_RemainderReg);
+            HOperatorSet.GenEmptyObj(out ho_RemainderUnion);
             HOperatorSet.GenEmptyObj(out ho_RegionTwo);
             HOperatorSet.GenEmptyObj(out ho_ObjectSelected);
             HOperatorSet.GenEmptyObj(out ho_SubRegion);
@@ -58,12 +58,12 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "input image is null";
-                ho_i_Backup.Dispose();
+                ho_SegComponents.Dispose();
                 ho_ObjectSelected1.Dispose();
                 ho_ObjectSelected2.Dispose();
                 ho_ObjectSelectedTemp.Dispose();
-                ho_SubFeatureDefectRegion.Dispose();
-                ho_TempConcatObj.Dispose();
+                ho_RemainderReg.Dispose();
+                ho_RemainderUnion.Dispose();
                 ho_RegionTwo.Dispose();
                 ho_ObjectSelected.Dispose();
                 ho_SubRegion.Dispose();
@@ -79,12 +79,12 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "ispect region is null";
-                ho_i_Backup.Dispose();
+                ho_SegComponents.Dispose();
                 ho_ObjectSelected1.Dispose();
                 ho_ObjectSelected2.Dispose();
                 ho_ObjectSelectedTemp.Dispose();
-                ho_SubFeatureDefectRegion.Dispose();
-                ho_TempConcatObj.Dispose();
+                ho_RemainderReg.Dispose();
+                ho_RemainderUnion.Dispose();
                 ho_RegionTwo.Dispose();
                 ho_ObjectSelected.Dispose();
                 ho_SubRegion.Dispose();
@@ -101,12 +101,12 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_CloseSize must be greater than 0";
-                ho_i_Backup.Dispose();
+                ho_SegComponents.Dispose();
                 ho_ObjectSelected1.Dispose();
                 ho_ObjectSelected2.Dispose();
                 ho_ObjectSelectedTemp.Dispose();
-                ho_SubFeatureDefectRegion.Dispose();
-                ho_TempConcatObj.Dispose();
+                ho_RemainderReg.Dispose();
+                ho_RemainderUnion.Dispose();
                 ho_RegionTwo.Dispose();
                 ho_ObjectSelected.Dispose();
                 ho_SubRegion.Dispose();
@@ -124,12 +124,12 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_MinLength must be an array and the value be greater than 0";
-                ho_i_Backup.Dispose();
+                ho_SegComponents.Dispose();
                 ho_ObjectSelected1.Dispose();
                 ho_ObjectSelected2.Dispose();
                 ho_ObjectSelectedTemp.Dispose();
-                ho_SubFeatureDefectRegion.Dispose();
-                ho_TempConcatObj.Dispose();
+                ho_RemainderReg.Dispose();
+                ho_RemainderUnion.Dispose();
                 ho_RegionTwo.Dispose();
                 ho_ObjectSelected.Dispose();
                 ho_SubRegion.Dispose();
@@ -145,12 +145,12 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_MinWidth must be an array and the value be greater than 0";
-                ho_i_Backup.Dispose();
+                ho_SegComponents.Dispose();
                 ho_ObjectSelected1.Dispose();
                 ho_ObjectSelected2.Dispose();
                 ho_ObjectSelectedTemp.Dispose();
-                ho_SubFeatureDefectRegion.Dispose();
-                ho_TempConcatObj.Dispose();
+                ho_RemainderReg.Dispose();
+                ho_RemainderUnion.Dispose();
                 ho_RegionTwo.Dispose();
                 ho_ObjectSelected.Dispose();
                 ho_SubRegion.Dispose();
@@ -166,12 +166,12 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_MinArea must be an array and the value be greater than 0";
-                ho_i_Backup.Dispose();
+                ho_SegComponents.Dispose();
                 ho_ObjectSelected1.Dispose();
                 ho_ObjectSelected2.Dispose();
                 ho_ObjectSelectedTemp.Dispose();
-                ho_SubFeatureDefectRegion.Dispose();
-                ho_TempConcatObj.Dispose();
+                ho_RemainderReg.Dispose();
+                ho_RemainderUnion.Dispose();
                 ho_RegionTwo.Dispose();
                 ho_ObjectSelected.Dispose();
                 ho_SubRegion.Dispose();
@@ -189,12 +189,12 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_SelOperation must be string";
-                ho_i_Backup.Dispose();
+                ho_SegComponents.Dispose();
                 ho_ObjectSelected1.Dispose();
                 ho_ObjectSelected2.Dispose();
                 ho_ObjectSelectedTemp.Dispose();
-                ho_SubFeatureDefectRegion.Dispose();
-                ho_TempConcatObj.Dispose();
+                ho_RemainderReg.Dispose();
+                ho_RemainderUnion.Dispose();
                 ho_RegionTwo.Dispose();
                 ho_ObjectSelected.Dispose();
                 ho_SubRegion.Dispose();
@@ -206,10 +206,10 @@ namespace LFAOIRecipe.Algorithm
             }
 
 
-            ho_i_Backup.Dispose();
+            ho_SegComponents.Dispose();
             // The segmented image is split into its connected components once. Both branches below
             // select from these components.
-            HOperatorSet.Connection(ho_i_SegImage, out ho_i_Backup);
+            HOperatorSet.Connection(ho_i_SegImage, out ho_SegComponents);
 
             HOperatorSet.CountObj(ho_i_SubReg, out hv_Number1);            
 
@@ -249,20 +249,20 @@ namespace LFAOIRecipe.Algorithm
 
             if ((int)(new HTuple(hv_Number1.TupleGreater(0))) != 0)
             {
-                ho_SubFeatureDefectRegion.Dispose();
-                HOperatorSet.Difference(ho_i_InspectReg, ho_i_SubReg, out ho_SubFeatureDefectRegion
+                ho_RemainderReg.Dispose();
+                HOperatorSet.Difference(ho_i_InspectReg, ho_i_SubReg, out ho_RemainderReg
                     );
-                ho_TempConcatObj.Dispose();
-                HOperatorSet.Union1(ho_SubFeatureDefectRegion, out ho_TempConcatObj);
+                ho_RemainderUnion.Dispose();
+                HOperatorSet.Union1(ho_RemainderReg, out ho_RemainderUnion);
                 ho_RegionTwo.Dispose();
                 // Object 1 of RegionTwo is the inspect area outside every sub-region, merged into
                 // one region. Objects 2..N+1 are the sub-regions in input order. This order must
                 // match the threshold index used below, where index 0 is the remainder.
-                HOperatorSet.ConcatObj(ho_TempConcatObj, ho_i_SubReg, out ho_RegionTwo);
+                HOperatorSet.ConcatObj(ho_RemainderUnion, ho_i_SubReg, out ho_RegionTwo);
 
                 // Component count of the segmented image, the inner loop bound. The components are
                 // intersected with every area on each outer pass.
-                HOperatorSet.CountObj(ho_i_Backup, out hv_Number2);
+                HOperatorSet.CountObj(ho_SegComponents, out hv_Number2);
 
                 ho_SelectedRegions2.Dispose();
                 HOperatorSet.GenEmptyObj(out ho_SelectedRegions2);
@@ -279,7 +279,7 @@ namespace LFAOIRecipe.Algorithm
                         1))
                     {
                         ho_ObjectSelected2.Dispose();
-                        HOperatorSet.SelectObj(ho_i_Backup, out ho_ObjectSelected2, hv_Index);
+                        HOperatorSet.SelectObj(ho_SegComponents, out ho_ObjectSelected2, hv_Index);
                         ho_ObjectSelectedTemp.Dispose();
                         HOperatorSet.Intersection(ho_ObjectSelected1, ho_ObjectSelected2, out ho_ObjectSelectedTemp
                             );
@@ -331,19 +331,19 @@ namespace LFAOIRecipe.Algorithm
                 ho_o_Targets.Dispose();
                 // Without sub-regions, each feature uses the smallest value in its tuple, so the
                 // loosest limit applies to every blob of the segmented image.
-                HOperatorSet.SelectShape(ho_i_Backup, out ho_o_Targets, new HTuple("rect2_len1").TupleConcat(
+                HOperatorSet.SelectShape(ho_SegComponents, out ho_o_Targets, new HTuple("rect2_len1").TupleConcat(
                     "rect2_len2").TupleConcat("area"), hv_i_SelOperation, ((hv_i_MinLength2_COPY_INP_TMP.TupleMin()).TupleConcat(
                     hv_i_MinWidth2_COPY_INP_TMP.TupleMin())).TupleConcat(hv_i_MinArea2_COPY_INP_TMP.TupleMin()), 
                     new HTuple(999999).TupleConcat(999999).TupleConcat(999999));
             }
             hv_o_ErrCode = 0;
             hv_o_ErrStr = "blob extraction successful!";
-            ho_i_Backup.Dispose();
+            ho_SegComponents.Dispose();
             ho_ObjectSelected1.Dispose();
             ho_ObjectSelected2.Dispose();
             ho_ObjectSelectedTemp.Dispose();
-            ho_SubFeatureDefectRegion.Dispose();
-            ho_TempConcatObj.Dispose();
+            ho_RemainderReg.Dispose();
+            ho_RemainderUnion.Dispose();
             ho_RegionTwo.Dispose();
             ho_ObjectSelected.Dispose();
             ho_SubRegion.Dispose();
