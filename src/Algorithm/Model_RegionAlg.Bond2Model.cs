@@ -262,8 +262,8 @@ namespace LFAOIRecipe.Algorithm
 
 
 
-            HTuple hv_RegNum = null, hv_I = null, hv_Text = null;
-            HTuple hv_Index3 = null, hv_Score3 = null;
+            HTuple hv_BondIdx = null, hv_I = null, hv_Text = null;
+            HTuple hv_BondRows = null, hv_BondCols = null;
             HTuple hv_LocErrCode = null, hv_LocErrStr = null;
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_BondContour);
@@ -290,12 +290,12 @@ namespace LFAOIRecipe.Algorithm
                 //Init value
                 HTuple end_val = hv_i_BondNum - 1;
                 HTuple step_val = 1;
-                for (hv_RegNum = 0; hv_RegNum.Continue(end_val, step_val); hv_RegNum = hv_RegNum.TupleAdd(step_val))
+                for (hv_BondIdx = 0; hv_BondIdx.Continue(end_val, step_val); hv_BondIdx = hv_BondIdx.TupleAdd(step_val))
                 {
                     // The -2 placeholders mark "not measured". They stay in the outputs when the
                     // method returns early on an empty region or a location error.
-                    hvec_o_DefectValue[hv_RegNum] = new HTupleVector(new HTuple(-2));
-                    hvec_o_RefValue[hv_RegNum] = new HTupleVector(new HTuple(-2).TupleConcat(
+                    hvec_o_DefectValue[hv_BondIdx] = new HTupleVector(new HTuple(-2));
+                    hvec_o_RefValue[hv_BondIdx] = new HTupleVector(new HTuple(-2).TupleConcat(
                         -2));
                 }
                 hv_o_ErrCode = -2;
@@ -327,15 +327,15 @@ namespace LFAOIRecipe.Algorithm
                     ho_o_BondContour.Dispose();
                     HTV_Bond_Location_Refine(ho_ModelImg, ho_i_ModelImg, ho_i_InspectReg, out ho_o_BondContour,
                         hv_i_BondNum, hv_i_ModelType, hv_i_ModelID, hv_i_Score, hv_i_OverLap, hv_i_AngleStart,
-                        hv_i_AngleExt, hv_i_BondSize, hv_i_AddNum, hv_i_MinHistScore, out hv_Index3,
-                        out hv_Score3, out hv_LocErrCode, out hv_LocErrStr);
+                        hv_i_AngleExt, hv_i_BondSize, hv_i_AddNum, hv_i_MinHistScore, out hv_BondRows,
+                        out hv_BondCols, out hv_LocErrCode, out hv_LocErrStr);
                 }
                 else
                 {
                     ho_o_BondContour.Dispose();
                     HTV_Bond_Location(ho_ModelImg,  ho_i_InspectReg, out ho_o_BondContour, hv_i_BondNum,
                         hv_i_ModelType, hv_i_ModelID, hv_i_Score, hv_i_AngleStart, hv_i_AngleExt,
-                        hv_i_BondSize, out hv_Text, out hv_Index3, out hv_Score3, out hv_LocErrCode,
+                        hv_i_BondSize, out hv_Text, out hv_BondRows, out hv_BondCols, out hv_LocErrCode,
                         out hv_LocErrStr);
                 }
                 // A negative code from the locator is returned as ErrCode -1 with its message, and
