@@ -105,10 +105,10 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_ImageArray = null, ho_ImageArraySum, ho_TmpRegion;
+            HObject ho_ImageArray = null, ho_ImageArraySum, ho_RefineReg;
             HObject ho_GrayImg = null, ho_ImagePart = null, ho_ImageScal = null;
-            HObject ho_ReduceTmpRegion = null, ho_ImageAffineTran = null;
-            HObject ho_ConvertImageReal = null, ho_ModelROI = null;
+            HObject ho_RefineRegImage = null, ho_ImageAffineTran = null;
+            HObject ho_ConvertImageReal = null, ho_ModelImage = null;
             // Local control variables 
 
             HTuple hv_ImageNum = null, hv_Index = null;
@@ -119,14 +119,14 @@ namespace LFAOIRecipe.Algorithm
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_ImageArray);
             HOperatorSet.GenEmptyObj(out ho_ImageArraySum);
-            HOperatorSet.GenEmptyObj(out ho_TmpRegion);
+            HOperatorSet.GenEmptyObj(out ho_RefineReg);
             HOperatorSet.GenEmptyObj(out ho_GrayImg);
             HOperatorSet.GenEmptyObj(out ho_ImagePart);
             HOperatorSet.GenEmptyObj(out ho_ImageScal);
-            HOperatorSet.GenEmptyObj(out ho_ReduceTmpRegion);
+            HOperatorSet.GenEmptyObj(out ho_RefineRegImage);
             HOperatorSet.GenEmptyObj(out ho_ImageAffineTran);
             HOperatorSet.GenEmptyObj(out ho_ConvertImageReal);
-            HOperatorSet.GenEmptyObj(out ho_ModelROI);
+            HOperatorSet.GenEmptyObj(out ho_ModelImage);
             //Main procedure start
             hv_o_ModelID = new HTuple();
             ho_GrayImg.Dispose();
@@ -143,10 +143,10 @@ namespace LFAOIRecipe.Algorithm
             HTuple step_val21 = 1;
             for (hv_Index = 1; hv_Index.Continue(end_val21, step_val21); hv_Index = hv_Index.TupleAdd(step_val21))
             {
-                ho_TmpRegion.Dispose();
+                ho_RefineReg.Dispose();
                 // IndexStart is an offset, so the region number is IndexStart + 1 through
                 // IndexStart + RegsNum.
-                HOperatorSet.SelectObj(ho_i_RefineRegs, out ho_TmpRegion, hv_Index + hv_i_IndexStart);
+                HOperatorSet.SelectObj(ho_i_RefineRegs, out ho_RefineReg, hv_Index + hv_i_IndexStart);
                 if ((int)(hv_i_IsPreProcess) != 0)
                 {
                     //灰階處理
@@ -154,7 +154,7 @@ namespace LFAOIRecipe.Algorithm
                     // GrayImg is overwritten here, but each pass starts fresh from the original
                     // image, so gamma and scaling are applied once per region.
                     HOperatorSet.PowImage(ho_i_Image, out ho_ImagePart, hv_i_Gamma);
-                    HOperatorSet.MinMaxGray(ho_TmpRegion, ho_ImagePart, 0, out hv_Min, out hv_Max,
+                    HOperatorSet.MinMaxGray(ho_RefineReg, ho_ImagePart, 0, out hv_Min, out hv_Max,
                         out hv_Range);
                     ho_ImageScal.Dispose();
                     HOperatorSet.ScaleImage(ho_ImagePart, out ho_ImageScal, 255 / hv_Max, 0);
@@ -162,24 +162,24 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.ConvertImageType(ho_ImageScal, out ho_GrayImg, "byte");
                 }
 
-                ho_ReduceTmpRegion.Dispose();
+                ho_RefineRegImage.Dispose();
                 // The search is limited to this region, so only a match inside it can add to the
                 // average.
-                HOperatorSet.ReduceDomain(ho_GrayImg, ho_TmpRegion, out ho_ReduceTmpRegion);
+                HOperatorSet.ReduceDomain(ho_GrayImg, ho_RefineReg, out ho_RefineRegImage);
 
                 // Type 0 selects NCC, and any other value selects a shape model. Clear and create
                 // must use the same type.
                 if ((int)((new HTuple(hv_i_ModelType.TupleEqual(0)))) != 0)
                 {
                     //NCC
-                    HOperatorSet.FindNccModel(ho_ReduceTmpRegion, hv_i_ModelID, (new HTuple(-180)).TupleRad()
+                    HOperatorSet.FindNccModel(ho_RefineRegImage, hv_i_ModelID, (new HTuple(-180)).TupleRad()
                         , ((new HTuple(360)).TupleRad()), 0.6, 1, 0.5, "true", 0, out hv_Row,
                         out hv_Column, out hv_Angle, out hv_Score);
                 }
                 else
                 {
                     //Shape
-                    HOperatorSet.FindShapeModel(ho_ReduceTmpRegion, hv_i_ModelID, (new HTuple(-180)).TupleRad()
+                    HOperatorSet.FindShapeModel(ho_RefineRegImage, hv_i_ModelID, (new HTuple(-180)).TupleRad()
                         , ((new HTuple(360)).TupleRad()), 0.6, 1, 0.5, "least_squares", 0, 0.9,
                         out hv_Row, out hv_Column, out hv_Angle, out hv_Score);
                 }
@@ -214,13 +214,13 @@ namespace LFAOIRecipe.Algorithm
                     0);
                 ho_ConvertImageReal.Dispose();
                 HOperatorSet.ConvertImageType(ho_ImageScal, out ho_ConvertImageReal, "byte");
-                ho_ModelROI.Dispose();
-                HOperatorSet.ReduceDomain(ho_ConvertImageReal, ho_i_ModelROI, out ho_ModelROI);
+                ho_ModelImage.Dispose();
+                HOperatorSet.ReduceDomain(ho_ConvertImageReal, ho_i_ModelROI, out ho_ModelImage);
                 // The temporary model is cleared before being replaced, so the caller gets only
                 // the new ID. Passing the old ID on after this point would refer to a cleared
                 // model.
                 HTV_clear_model_recipe(hv_i_ModelID, hv_i_ModelType);
-                HTV_create_model_recipe(ho_ModelROI, ho_i_ModelROI, hv_i_ModelType, (new HTuple(-180)).TupleRad()
+                HTV_create_model_recipe(ho_ModelImage, ho_i_ModelROI, hv_i_ModelType, (new HTuple(-180)).TupleRad()
                     , ((new HTuple(360)).TupleRad()), out hv_o_ModelID);
             }
             else
@@ -231,14 +231,14 @@ namespace LFAOIRecipe.Algorithm
             //Main procedure end
             ho_ImageArray.Dispose();
             ho_ImageArraySum.Dispose();
-            ho_TmpRegion.Dispose();
+            ho_RefineReg.Dispose();
             ho_GrayImg.Dispose();
             ho_ImagePart.Dispose();
             ho_ImageScal.Dispose();
-            ho_ReduceTmpRegion.Dispose();
+            ho_RefineRegImage.Dispose();
             ho_ImageAffineTran.Dispose();
             ho_ConvertImageReal.Dispose();
-            ho_ModelROI.Dispose();
+            ho_ModelImage.Dispose();
            
             return;
         }
