@@ -415,9 +415,10 @@ namespace LFAOIRecipe.Algorithm
                     }
                 }
 
-                // TupleGreater on a tuple compares element-wise and the if tests only the result,
-                // so this branch is taken when every entry is above 0. Type 14 (location error)
-                // fills all entries and gives ErrCode 1, and all zeros gives 0. An empty
+                // TupleGreater compares the whole tuple with 0 lexicographically, not element by
+                // element: the first entry decides, and if it equals 0 a longer tuple still counts
+                // as greater. Type 14 (location error) fills all entries and gives ErrCode 1; all
+                // zeros give 0 only for a single bond, since [0, 0] is greater than [0]. An empty
                 // DefectType only happens when BondNum is 0.
                 if ((int)(new HTuple(hv_o_DefectType.TupleGreater(0))) != 0)
                 {
