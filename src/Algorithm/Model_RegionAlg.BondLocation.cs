@@ -17,15 +17,15 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_MatchReg;
+            HObject ho_ImageReduced;
 
             // Local control variables 
 
-            HTuple hv_RregNum = null, hv_RegErrCode = new HTuple();
+            HTuple hv_RregNum = null, hv_MatchIdx = new HTuple();
             HTuple hv_Rows = new HTuple(), hv_Cols = new HTuple(), hv_Angles = new HTuple();
 
             // Initialize local and output iconic variables 
-            HOperatorSet.GenEmptyObj(out ho_MatchReg);
+            HOperatorSet.GenEmptyObj(out ho_ImageReduced);
             hv_o_LocPara = new HTuple();
             hv_o_Score = new HTuple();
             try
@@ -61,7 +61,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "input image is null";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
@@ -70,7 +70,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "search region is empty";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
@@ -79,7 +79,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_ModelType is illegal";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
@@ -88,7 +88,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_ModelID is illegal";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
@@ -100,7 +100,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_MinScore is illegal";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
@@ -110,7 +110,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_MaxOverlap is illegal";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
@@ -119,7 +119,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_AngleStart is illegal";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
@@ -128,7 +128,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_AngleExt is illegal";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
@@ -138,20 +138,20 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_MatchNum is illegal";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
-                ho_MatchReg.Dispose();
+                ho_ImageReduced.Dispose();
                 // ReduceDomain limits the search to the region, but the returned coordinates stay
                 // in full-image pixels.
-                HOperatorSet.ReduceDomain(ho_i_Image, ho_i_SearchReg, out ho_MatchReg);
+                HOperatorSet.ReduceDomain(ho_i_Image, ho_i_SearchReg, out ho_ImageReduced);
                 // The model type must be exactly "ncc" or "shape". Any other non-empty value
                 // passes the checks above and fails here with code -1.
                 if ((int)(new HTuple(hv_i_ModelType.TupleEqual("ncc"))) != 0)
                 {
                     // The "true" argument turns on subpixel refinement for NCC.
-                    HOperatorSet.FindNccModel(ho_MatchReg, hv_i_ModelID, hv_i_AngleStart, hv_i_AngleExt,
+                    HOperatorSet.FindNccModel(ho_ImageReduced, hv_i_ModelID, hv_i_AngleStart, hv_i_AngleExt,
                         hv_i_MinScore, hv_i_MatchNum, hv_i_MaxOverlap, "true", 0, out hv_Rows, out hv_Cols,
                         out hv_Angles, out hv_o_Score);
                 }
@@ -159,7 +159,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     // Shape matching uses least-squares subpixel refinement, with 0 pyramid levels
                     // passed and a greediness of 0.9.
-                    HOperatorSet.FindShapeModel(ho_MatchReg, hv_i_ModelID, hv_i_AngleStart, hv_i_AngleExt,
+                    HOperatorSet.FindShapeModel(ho_ImageReduced, hv_i_ModelID, hv_i_AngleStart, hv_i_AngleExt,
                         hv_i_MinScore, hv_i_MatchNum, hv_i_MaxOverlap, "least_squares", 0, 0.9, out hv_Rows,
                         out hv_Cols, out hv_Angles, out hv_o_Score);
                 }
@@ -167,7 +167,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "unsupported model type!";
-                    ho_MatchReg.Dispose();
+                    ho_ImageReduced.Dispose();
 
                     return;
                 }
@@ -176,28 +176,28 @@ namespace LFAOIRecipe.Algorithm
                 // ordered row, column, angle. For example, two matches give [r0,c0,a0,r1,c1,a1],
                 // so match k sits at 3k, 3k+1 and 3k+2. No matches leaves hv_o_LocPara empty while
                 // the code is still 0.
-                for (hv_RegErrCode = 0; (int)hv_RegErrCode <= (int)((new HTuple(hv_o_Score.TupleLength()
-                    )) - 1); hv_RegErrCode = (int)hv_RegErrCode + 1)
+                for (hv_MatchIdx = 0; (int)hv_MatchIdx <= (int)((new HTuple(hv_o_Score.TupleLength()
+                    )) - 1); hv_MatchIdx = (int)hv_MatchIdx + 1)
                 {
                     if (hv_o_LocPara == null)
                         hv_o_LocPara = new HTuple();
-                    hv_o_LocPara[(int)hv_RegErrCode * 3] = hv_Rows.TupleSelect(hv_RegErrCode);
+                    hv_o_LocPara[(int)hv_MatchIdx * 3] = hv_Rows.TupleSelect(hv_MatchIdx);
                     if (hv_o_LocPara == null)
                         hv_o_LocPara = new HTuple();
-                    hv_o_LocPara[(int)hv_RegErrCode * 3+1] = hv_Cols.TupleSelect(hv_RegErrCode);
+                    hv_o_LocPara[(int)hv_MatchIdx * 3+1] = hv_Cols.TupleSelect(hv_MatchIdx);
                     if (hv_o_LocPara == null)
                         hv_o_LocPara = new HTuple();
-                    hv_o_LocPara[(int)hv_RegErrCode * 3+2] = hv_Angles.TupleSelect(hv_RegErrCode);
+                    hv_o_LocPara[(int)hv_MatchIdx * 3+2] = hv_Angles.TupleSelect(hv_MatchIdx);
                 }
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "model match successful";
-                ho_MatchReg.Dispose();
+                ho_ImageReduced.Dispose();
 
                 return;
             }
             catch (HalconException HDevExpDefaultException)
             {
-                ho_MatchReg.Dispose();
+                ho_ImageReduced.Dispose();
 
                 // Local objects are released before rethrowing, so a HALCON failure does not leak
                 // the reduced image.
@@ -224,7 +224,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_i = null, hv_IsMeshPadFlag = null;
+            HTuple hv_i = null, hv_IsDisjointFlag = null;
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_BestReg);
@@ -274,8 +274,8 @@ namespace LFAOIRecipe.Algorithm
                     // A flag of 1 means the intersection equals the empty region, so the two
                     // regions do not touch. Only such matches are kept. Any match that overlaps by
                     // even one pixel counts as the same object as the best match and is dropped.
-                    HOperatorSet.TestEqualObj(ho_Intersection, ho_EmptyReg, out hv_IsMeshPadFlag);
-                    if ((int)(new HTuple(hv_IsMeshPadFlag.TupleEqual(1))) != 0)
+                    HOperatorSet.TestEqualObj(ho_Intersection, ho_EmptyReg, out hv_IsDisjointFlag);
+                    if ((int)(new HTuple(hv_IsDisjointFlag.TupleEqual(1))) != 0)
                     {
                         hv_o_OtherScores = hv_o_OtherScores.TupleConcat(hv_i_Scores.TupleSelect(
                             hv_i));
