@@ -20,15 +20,15 @@ namespace LFAOIRecipe.Algorithm
             HObject ho_BlankReg, ho_BondShape = null;
 
             HTuple hv_fid_rows, hv_fid_cols;
-            HTuple hv_Model_Radius = new HTuple(), hv_Target_Radius = new HTuple();
-            HTuple hv_DdgLevels, hv_HistLevels, hv_ObjNum;
+            HTuple hv_Model_Radius = new HTuple(), hv_MatchNum = new HTuple();
+            HTuple hv_HistBinNum, hv_ModelHisto, hv_BinSize;
             HTuple hv_Area, hv_RowModel, hv_ColModel;
             HTuple hv_MatchPos, hv_MatchScore, hv_MatchErrCode, hv_MatchErrStr;
             HTuple hv_RowC, hv_ColC, hv_Phi, hv_i;
             HTuple hv_Row1 = new HTuple(), hv_Col1 = new HTuple();
             HTuple hv_Angle1 = new HTuple(), hv_TolScores;
-            HTuple hv_tmpArg1 = new HTuple(), hv_tmpArg2 = new HTuple();
-            HTuple hv_tmpArg3 = new HTuple(), hv_tmpArg4 = new HTuple();
+            HTuple hv_CandHisto = new HTuple(), hv_CandBinSize = new HTuple();
+            HTuple hv_CandHistoNorm = new HTuple(), hv_SqrtProducts = new HTuple();
             HTuple hv_metric = new HTuple(), hv_Index;
             HTuple hv_SelectScores, hv_BondRowBetter, hv_BondColBetter, hv_BondAngleBetter;
             HTuple hv_CandNum, hv_bestRow = new HTuple(), hv_bestCol = new HTuple();
@@ -36,12 +36,12 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_RestScores = new HTuple(), hv_RestRows = new HTuple();
             HTuple hv_RestCols = new HTuple(), hv_RestAngles = new HTuple();
             HTuple hv_ctrl_Locate_Num, hv_LocFail = new HTuple();
-            HTuple hv_AngleExt = new HTuple(), hv_HomMat2DIdentity = new HTuple();
+            HTuple hv_SortAngle = new HTuple(), hv_HomMat2DIdentity = new HTuple();
             HTuple hv_HomMat2DRotate = new HTuple(), hv_unsortedX = new HTuple();
             HTuple hv_unsortedY = new HTuple(), hv_xSorted_indices = new HTuple();
             HTuple hv_Norder = new HTuple(), hv_BondAngle_new = new HTuple();
             HTuple hv_N, hv_R1 = new HTuple(), hv_C1 = new HTuple();
-            HTuple hv_Norder_out = new HTuple(), hv_MinorRadius = new HTuple();
+            HTuple hv_Bond_Radius = new HTuple(), hv_MinorRadius = new HTuple();
             HTuple hv_MajoRadius = new HTuple();
             HTuple hv_Kept = new HTuple();
 
@@ -93,28 +93,28 @@ namespace LFAOIRecipe.Algorithm
                 // 64 bins over 0..255 means each bin covers 4 grey levels. Candidate histograms
                 // must use the same bin count, or the element-wise product further down would
                 // misalign.
-                hv_DdgLevels = 64;
-                HOperatorSet.GrayHistoRange(ho_ModelCircle, ho_i_ModelImage, 0, 255, hv_DdgLevels, out hv_HistLevels, out hv_ObjNum);
+                hv_HistBinNum = 64;
+                HOperatorSet.GrayHistoRange(ho_ModelCircle, ho_i_ModelImage, 0, 255, hv_HistBinNum, out hv_ModelHisto, out hv_BinSize);
                 HOperatorSet.AreaCenter(ho_ModelCircle, out hv_Area, out hv_RowModel, out hv_ColModel);
                 hv_Area = hv_Area * 1.00;
                 // Dividing by the model area turns bin counts into fractions that sum to 1 over
                 // the model outline.
-                HOperatorSet.TupleDiv(hv_HistLevels, hv_Area, out hv_HistLevels);
+                HOperatorSet.TupleDiv(hv_ModelHisto, hv_Area, out hv_ModelHisto);
 
                 // A negative AddNum gives a requested match count of 0. Otherwise the matcher is
                 // asked for BondNum + AddNum hits, so spare candidates remain for the ranking
                 // below.
                 if ((int)new HTuple(hv_i_AddNum.TupleLess((new HTuple(0)))) != 0)
                 {
-                    hv_Target_Radius = 0;
+                    hv_MatchNum = 0;
                 }
                 else
                 {
-                    hv_Target_Radius = hv_i_BondNum + hv_i_AddNum;
+                    hv_MatchNum = hv_i_BondNum + hv_i_AddNum;
                 }
 
                 HTV_Loc_Match_All(ho_i_Image, ho_i_BondInspectReg, hv_i_ModelType, hv_i_ModelID,
-                    hv_i_Score, hv_i_AngleStart, hv_i_AngleExt, hv_Target_Radius, hv_i_OverLap,
+                    hv_i_Score, hv_i_AngleStart, hv_i_AngleExt, hv_MatchNum, hv_i_OverLap,
                     out hv_MatchPos, out hv_MatchScore, out hv_MatchErrCode, out hv_MatchErrStr);
 
                 // On a match failure the matcher's message is passed through unchanged and no
@@ -181,17 +181,17 @@ namespace LFAOIRecipe.Algorithm
                     // Each candidate region is clipped to the inspection region before its
                     // histogram is taken. A candidate partly outside that region therefore has
                     // fewer pixels counted.
-                    HOperatorSet.GrayHistoRange(ho_SingleReg, ho_i_Image, 0, 255, hv_DdgLevels,
-                        out hv_tmpArg1, out hv_tmpArg2);
+                    HOperatorSet.GrayHistoRange(ho_SingleReg, ho_i_Image, 0, 255, hv_HistBinNum,
+                        out hv_CandHisto, out hv_CandBinSize);
                     // The candidate histogram is divided by the model area, not by the candidate's
                     // own area. Clipping therefore lowers the score rather than being normalised
                     // away.
-                    HOperatorSet.TupleDiv(hv_tmpArg1, hv_Area, out hv_tmpArg3);
+                    HOperatorSet.TupleDiv(hv_CandHisto, hv_Area, out hv_CandHistoNorm);
                     // Summing sqrt(p*q) over the bins gives 1 for identical normalised histograms
                     // and 0 for histograms with no overlapping bins. For example, p = q = (0.5,
                     // 0.5) gives 0.5 + 0.5 = 1.
-                    hv_tmpArg4 = (hv_HistLevels * hv_tmpArg3).TupleSqrt();
-                    HOperatorSet.TupleSum(hv_tmpArg4, out hv_metric);
+                    hv_SqrtProducts = (hv_ModelHisto * hv_CandHistoNorm).TupleSqrt();
+                    HOperatorSet.TupleSum(hv_SqrtProducts, out hv_metric);
                     // Only scores strictly above MinHistScore are kept. A score equal to the
                     // threshold is dropped.
                     if ((int)new HTuple(hv_metric.TupleGreater(hv_i_MinHistScore)) != 0)
@@ -283,12 +283,12 @@ namespace LFAOIRecipe.Algorithm
 
                     if ((int)new HTuple(new HTuple(hv_RowC.TupleLength()).TupleGreater(1)) != 0)
                     {
-                        hv_AngleExt = hv_i_AngleStart.Clone();
+                        hv_SortAngle = hv_i_AngleStart.Clone();
                         HOperatorSet.HomMat2dIdentity(out hv_HomMat2DIdentity);
                         // Rotating by -AngleStart about the origin and sorting on the first
                         // transformed coordinate orders the bonds along the AngleStart direction.
                         // With AngleStart = 0 this is plain ascending row order.
-                        HOperatorSet.HomMat2dRotate(hv_HomMat2DIdentity, -hv_AngleExt, 0, 0, out hv_HomMat2DRotate);
+                        HOperatorSet.HomMat2dRotate(hv_HomMat2DIdentity, -hv_SortAngle, 0, 0, out hv_HomMat2DRotate);
                         HOperatorSet.AffineTransPoint2d(hv_HomMat2DRotate, hv_RowC, hv_ColC, out hv_unsortedX, out hv_unsortedY);
                         HOperatorSet.TupleSortIndex(hv_unsortedX, out hv_xSorted_indices);
                         // Reversing the ascending index order gives descending order along that
@@ -312,9 +312,9 @@ namespace LFAOIRecipe.Algorithm
 
                     if ((int)new HTuple(new HTuple(hv_RowC.TupleLength()).TupleGreater(1)) != 0)
                     {
-                        hv_AngleExt = hv_i_AngleStart.Clone();
+                        hv_SortAngle = hv_i_AngleStart.Clone();
                         HOperatorSet.HomMat2dIdentity(out hv_HomMat2DIdentity);
-                        HOperatorSet.HomMat2dRotate(hv_HomMat2DIdentity, -hv_AngleExt, 0, 0, out hv_HomMat2DRotate);
+                        HOperatorSet.HomMat2dRotate(hv_HomMat2DIdentity, -hv_SortAngle, 0, 0, out hv_HomMat2DRotate);
                         HOperatorSet.AffineTransPoint2d(hv_HomMat2DRotate, hv_RowC, hv_ColC, out hv_unsortedX, out hv_unsortedY);
                         HOperatorSet.TupleSortIndex(hv_unsortedX, out hv_xSorted_indices);
                         HOperatorSet.TupleInverse(hv_xSorted_indices, out hv_Norder);
@@ -348,14 +348,14 @@ namespace LFAOIRecipe.Algorithm
                         // the empty-region branch below.
                         if ((int)(new HTuple(hv_R1.TupleLess(0)).TupleOr(new HTuple(hv_C1.TupleLess(0)))) != 0)
                         {
-                            hv_Norder_out = 0;
+                            hv_Bond_Radius = 0;
                         }
                         else
                         {
-                            hv_Norder_out = (new HTuple(hv_i_BondSize[0]));
+                            hv_Bond_Radius = (new HTuple(hv_i_BondSize[0]));
                         }
                         ho_BondShape.Dispose();
-                        HOperatorSet.GenCircle(out ho_BondShape, hv_o_BondRows.TupleSelect(hv_i), hv_o_BondCols.TupleSelect(hv_i), hv_Norder_out);
+                        HOperatorSet.GenCircle(out ho_BondShape, hv_o_BondRows.TupleSelect(hv_i), hv_o_BondCols.TupleSelect(hv_i), hv_Bond_Radius);
                     }
                     else
                     {
