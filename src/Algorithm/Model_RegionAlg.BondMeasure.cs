@@ -25,7 +25,7 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
             HTuple hv_HomMatSum = null, hv_Indices = null, hv_Num = null;
             HTuple hv_BondDirverParam = null;
-            HTuple hv_Mea_OutLine_Type = null, hv_Mea_OutLine_Radius = null;
+            HTuple hv_Mea_OutLine_Type = null, hv_Mea_OutLine_Para = null;
             HTuple hv_ErrCodeTemp = null, hv_ErrStrTemp = null;
             HTuple hv_MeasureType = null;
             HTuple hv_BondDriver_Row = new HTuple(), hv_BondDriver_Col = new HTuple();
@@ -152,7 +152,7 @@ namespace LFAOIRecipe.Algorithm
                 // treated as a measured outline and any value above 0 as no usable outline.
                 HTV_Apply_Measurement(ho_ObjectSelected, ho_i_BondInspectReg, out ho_TransContourOuter,
                                                     hv_i_MetrologyHandle, hv_i_HomMatMod2Img, hv_i_MeasureIndex,
-                                                    hv_i_MeasureType, out hv_Mea_OutLine_Type, out hv_Mea_OutLine_Radius,
+                                                    hv_i_MeasureType, out hv_Mea_OutLine_Type, out hv_Mea_OutLine_Para,
                                                     out hv_ErrCodeTemp, out hv_ErrStrTemp);
                 // Only a negative code from the measurement aborts; a positive code falls through
                 // and is judged by the outline type below.
@@ -198,9 +198,9 @@ namespace LFAOIRecipe.Algorithm
                         hv_BondDriver_Radius = hv_BondDirverParam[2];
                         HOperatorSet.AffineTransPoint2d(hv_i_HomMatMod2Img, hv_BondDriver_Row, hv_BondDriver_Col,
                             out hv_BondDriver_RowTrans, out hv_BondDriver_ColTrans);
-                        hv_Mea_Row = hv_Mea_OutLine_Radius[0];
-                        hv_Mea_Column = hv_Mea_OutLine_Radius[1];
-                        hv_Mea_Radius = hv_Mea_OutLine_Radius[2];
+                        hv_Mea_Row = hv_Mea_OutLine_Para[0];
+                        hv_Mea_Column = hv_Mea_OutLine_Para[1];
+                        hv_Mea_Radius = hv_Mea_OutLine_Para[2];
                         // Pre-judging only runs when the measurement already found an outline; it
                         // can downgrade a found outline to missing, or replace it, but never turn
                         // a missing one into found.
@@ -336,11 +336,11 @@ namespace LFAOIRecipe.Algorithm
                         hv_BondDriver_Radius = (hv_BondDriver_Radius1 + hv_BondDriver_Radius2) / 2;
                         HOperatorSet.AffineTransPoint2d(hv_i_HomMatMod2Img, hv_BondDriver_Row, hv_BondDriver_Col,
                             out hv_BondDriver_RowTrans, out hv_BondDriver_ColTrans);
-                        hv_Mea_Row = hv_Mea_OutLine_Radius[0];
-                        hv_Mea_Column = hv_Mea_OutLine_Radius[1];
-                        hv_Mea_Ell_phi = hv_Mea_OutLine_Radius[2];
-                        hv_Mea_Ell_lenA = hv_Mea_OutLine_Radius[3];
-                        hv_Mea_Ell_lenB = hv_Mea_OutLine_Radius[4];
+                        hv_Mea_Row = hv_Mea_OutLine_Para[0];
+                        hv_Mea_Column = hv_Mea_OutLine_Para[1];
+                        hv_Mea_Ell_phi = hv_Mea_OutLine_Para[2];
+                        hv_Mea_Ell_lenA = hv_Mea_OutLine_Para[3];
+                        hv_Mea_Ell_lenB = hv_Mea_OutLine_Para[4];
                         // The size check uses the mean of the two measured lengths, compared with
                         // the mean reference radius.
                         hv_Mea_Radius = (hv_Mea_Ell_lenA + hv_Mea_Ell_lenB) / 2;
