@@ -517,8 +517,8 @@ namespace LFAOIRecipe.Algorithm
 
             //
             ho_o_BondContours.Dispose();
-            // The reference bond parameters are passed where HTV_Bond_Inspect_measure passes the
-            // measure index.
+            // hv_i_MeasureType is passed where HTV_Bond_Inspect_measure passes the measure index,
+            // and the reference bond parameters where it passes the measure type.
             HTV_Apply_Measurement(ho_i_Image, ho_i_BondRegs, out ho_o_BondContours, hv_i_MetrologyHandle,
                                             hv_i_HomMatMod2Img, hv_i_MeasureType, hv_i_RefBondParas,
                                             out hv_o_MeasureResult, out hv_o_BondParas, out hv_ErrCodeTemp,
