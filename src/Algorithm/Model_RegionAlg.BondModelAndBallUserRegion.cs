@@ -20,67 +20,65 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_Cross, ho_CheckImage, ho_Bond_Contours;
+            HObject ho_EmptyObj, ho_CheckImage, ho_Bond_Contours;
             HObject ho_Bond_Reg = null;
 
             // Local control variables 
 
-            HTuple hv_Area = null, hv_BondReg = null;
-            HTuple hv_BondWid = null;
+            HTuple hv_InspectRegNum = null, hv_ImgNum = null;
+            HTuple hv_ModelImgNum = null;
             HTuple hv_BondRows = new HTuple(), hv_BondCols = new HTuple();
             HTuple hv_ErrCode = new HTuple(), hv_ErrStr = new HTuple();
             HTuple hv_BondAngle = new HTuple();
             // Initialize local and output iconic variables 
 
             HOperatorSet.GenEmptyObj(out ho_o_BondContour);
-            HOperatorSet.GenEmptyObj(out ho_Cross);
+            HOperatorSet.GenEmptyObj(out ho_EmptyObj);
             HOperatorSet.GenEmptyObj(out ho_CheckImage);
             HOperatorSet.GenEmptyObj(out ho_Bond_Reg);
             HOperatorSet.GenEmptyObj(out ho_Bond_Contours);
             try
             {
-                ho_Cross.Dispose();
-                HOperatorSet.GenEmptyObj(out ho_Cross);
+                ho_EmptyObj.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_EmptyObj);
                 ho_o_BondContour.Dispose();
-                ho_o_BondContour = ho_Cross.CopyObj(1, -1);
+                ho_o_BondContour = ho_EmptyObj.CopyObj(1, -1);
                 hv_o_BondRows = new HTuple();
                 hv_o_BondCols = new HTuple();
                 // -2 marks "not finished". Every normal exit overwrites it, so a caller only sees
                 // -2 if an exception escapes.
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "Initializing";
-                // Despite their names, hv_Area, hv_BondReg and hv_BondWid hold object counts, not
-                // areas or widths.
-                HOperatorSet.CountObj(ho_i_InspectReg, out hv_Area);
-                if ((int)(new HTuple(hv_Area.TupleEqual(0))) != 0)
+                HOperatorSet.CountObj(ho_i_InspectReg, out hv_InspectRegNum);
+                if ((int)(new HTuple(hv_InspectRegNum.TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "bond region is empty";
-                    ho_Cross.Dispose();
+                    ho_EmptyObj.Dispose();
                     ho_CheckImage.Dispose();
                     ho_Bond_Reg.Dispose();
                     ho_Bond_Contours.Dispose();
 
                     return;
                 }
-                HOperatorSet.CountObj(ho_i_Imgs, out hv_BondReg);
-                if ((int)(new HTuple(hv_BondReg.TupleEqual(0))) != 0)
+                HOperatorSet.CountObj(ho_i_Imgs, out hv_ImgNum);
+                if ((int)(new HTuple(hv_ImgNum.TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "bond Image is empty";
-                    ho_Cross.Dispose();
+                    ho_EmptyObj.Dispose();
                     ho_CheckImage.Dispose();
                     ho_Bond_Reg.Dispose();
                     ho_Bond_Contours.Dispose();
 
                     return;
                 }
-                HOperatorSet.CountObj(ho_i_ModelImg, out hv_BondWid);
-                if ((int)(new HTuple(hv_BondWid.TupleEqual(0))) != 0)
+                HOperatorSet.CountObj(ho_i_ModelImg, out hv_ModelImgNum);
+                if ((int)(new HTuple(hv_ModelImgNum.TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "bond ModelImgNum is empty";
-                    ho_Cross.Dispose();
+                    ho_EmptyObj.Dispose();
                     ho_CheckImage.Dispose();
                     ho_Bond_Reg.Dispose();
                     ho_Bond_Contours.Dispose();
@@ -112,7 +110,7 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = hv_ErrStr.Clone();
-                    ho_Cross.Dispose();
+                    ho_EmptyObj.Dispose();
                     ho_CheckImage.Dispose();
                     ho_Bond_Reg.Dispose();
                     ho_Bond_Contours.Dispose();
@@ -140,7 +138,7 @@ namespace LFAOIRecipe.Algorithm
                 // code is not passed back to the caller.
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "Bond Regions gen success ";
-                ho_Cross.Dispose();
+                ho_EmptyObj.Dispose();
                 ho_CheckImage.Dispose();
                 ho_Bond_Reg.Dispose();
                 ho_Bond_Contours.Dispose();
@@ -149,7 +147,7 @@ namespace LFAOIRecipe.Algorithm
             }
             catch (HalconException HDevExpDefaultException)
             {
-                ho_Cross.Dispose();
+                ho_EmptyObj.Dispose();
                 ho_CheckImage.Dispose();
                 ho_Bond_Reg.Dispose();
                 ho_Bond_Contours.Dispose();
