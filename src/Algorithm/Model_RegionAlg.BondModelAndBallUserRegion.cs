@@ -180,7 +180,7 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HTuple hv_ModelFolders = null, hv_UserBallBelongCount = null;
-            HTuple hv_SearchFileSuc = null, hv_modelPathFiles = null;
+            HTuple hv_ModelPathDirs = null, hv_modelPathFiles = null;
             HTuple hv_modelOriFiles = null, hv_userIdx = null;
             HTuple hv_BelongTo = new HTuple(), hv_SelectedFiles = new HTuple();
             HTuple hv_ModelPathList = null, hv_readModelStatus = null;
@@ -190,17 +190,17 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_MappingParam = new HTuple(), hv_AffineTrans = new HTuple();
             HTuple hv_hasModelRegion = new HTuple(), hv_mappingErrCode = new HTuple();
             HTuple hv_mappingErrStr = new HTuple(), hv_inspectType = new HTuple();
-            HTuple hv_MetrologyInfo = new HTuple(), hv_MetrologyHandle = new HTuple();
+            HTuple hv_MetrologyType = new HTuple(), hv_MetrologyHandle = new HTuple();
             HTuple hv_MatchModelType = new HTuple(), hv_ModelID = new HTuple();
             HTuple hv_RegNum = new HTuple(), hv_BondRows = new HTuple();
             HTuple hv_BondCols = new HTuple(), hv_regIdx = new HTuple();
             HTuple hv_BondType = new HTuple(), hv_ImgIdx = new HTuple();
-            HTuple hv_GrayThres = new HTuple(), hv_SizeThres = new HTuple();
-            HTuple hv_AreaThres = new HTuple(), hv_RegBondRows = new HTuple();
+            HTuple hv_ThreshBallSize = new HTuple(), hv_ThreshGray = new HTuple();
+            HTuple hv_ClosingSize = new HTuple(), hv_RegBondRows = new HTuple();
             HTuple hv_RegBondCols = new HTuple(), hv_thresErrCode = new HTuple();
-            HTuple hv_thresErrStr = new HTuple(), hv_CaliperNum = new HTuple();
-            HTuple hv_CaliperLength = new HTuple(), hv_EdgeThres = new HTuple();
-            HTuple hv_BondWidth = new HTuple(), hv_measureErrCode = new HTuple();
+            HTuple hv_thresErrStr = new HTuple(), hv_BondOverSizeFactor = new HTuple();
+            HTuple hv_BondUnderSizeFactor = new HTuple(), hv_IsPreJudge = new HTuple();
+            HTuple hv_SegRegAreaFactor = new HTuple(), hv_measureErrCode = new HTuple();
             HTuple hv_measureErrStr = new HTuple(), hv_BondNum = new HTuple();
             HTuple hv_Score = new HTuple(), hv_AngleStart = new HTuple();
             HTuple hv_AngleExt = new HTuple(), hv_BondSize = new HTuple();
@@ -233,8 +233,8 @@ namespace LFAOIRecipe.Algorithm
                 hv_UserBallBelongCount = new HTuple(hv_i_UserBallBelongTo.TupleLength()
                     );
                 //get model path and Recipe Path
-                HOperatorSet.ListFiles(hv_i_ModelPath, "directories", out hv_SearchFileSuc);
-                HOperatorSet.TupleRegexpMatch(hv_SearchFileSuc, "Models.*", out hv_modelPathFiles
+                HOperatorSet.ListFiles(hv_i_ModelPath, "directories", out hv_ModelPathDirs);
+                HOperatorSet.TupleRegexpMatch(hv_ModelPathDirs, "Models.*", out hv_modelPathFiles
                     );
                 HOperatorSet.TupleRegexpReplace(hv_modelPathFiles, "Models/" + "*", "", out hv_modelOriFiles
                     );
@@ -287,11 +287,11 @@ namespace LFAOIRecipe.Algorithm
                     {
                         hv_inspectType = hvec_ModelRecipe[1].T.Clone();
                         // inspectType 1 means slots 2 and 3 of the model recipe are a metrology
-                        // info and handle. Any other value means a match model type and model ID,
+                        // type and handle. Any other value means a match model type and model ID,
                         // plus a model image in the object slot 3.
                         if ((int)(new HTuple(hv_inspectType.TupleEqual(1))) != 0)
                         {
-                            hv_MetrologyInfo = hvec_ModelRecipe[2].T.Clone();
+                            hv_MetrologyType = hvec_ModelRecipe[2].T.Clone();
                             hv_MetrologyHandle = hvec_ModelRecipe[3].T.Clone();
                         }
                         else
@@ -332,21 +332,21 @@ namespace LFAOIRecipe.Algorithm
                             {
                                 case 0:
                                     hv_ImgIdx = hvec_RegParam[1].T.Clone();
-                                    hv_GrayThres = hvec_RegParam[2].T.Clone();
-                                    hv_SizeThres = hvec_RegParam[3].T.Clone();
-                                    hv_AreaThres = hvec_RegParam[4].T.Clone();
+                                    hv_ThreshBallSize = hvec_RegParam[2].T.Clone();
+                                    hv_ThreshGray = hvec_RegParam[3].T.Clone();
+                                    hv_ClosingSize = hvec_RegParam[4].T.Clone();
                                     ho_BondContour.Dispose();
                                     HTV_Gen_Bond_threshold(ho_i_Imgs, ho_SelectedReg, out ho_BondContour,
-                                        hv_ImgIdx, hv_GrayThres, hv_SizeThres, hv_AreaThres, out hv_RegBondRows,
+                                        hv_ImgIdx, hv_ThreshBallSize, hv_ThreshGray, hv_ClosingSize, out hv_RegBondRows,
                                         out hv_RegBondCols, out hv_thresErrCode, out hv_thresErrStr);
                                     break;
                                 case 1:
                                     hv_ImgIdx = hvec_RegParam[1].T.Clone();
-                                    hv_CaliperNum = hvec_RegParam[2].T.Clone();
-                                    hv_CaliperLength = hvec_RegParam[3].T.Clone();
-                                    hv_EdgeThres = hvec_RegParam[4].T.Clone();
-                                    hv_SizeThres = hvec_RegParam[5].T.Clone();
-                                    hv_BondWidth = hvec_RegParam[6].T.Clone();
+                                    hv_BondOverSizeFactor = hvec_RegParam[2].T.Clone();
+                                    hv_BondUnderSizeFactor = hvec_RegParam[3].T.Clone();
+                                    hv_IsPreJudge = hvec_RegParam[4].T.Clone();
+                                    hv_ThreshGray = hvec_RegParam[5].T.Clone();
+                                    hv_SegRegAreaFactor = hvec_RegParam[6].T.Clone();
                                     ho_BondContour.Dispose();
                                     // The measure method gets the metrology data from the last
                                     // model with inspectType 1. The model-match method gets the
@@ -354,8 +354,8 @@ namespace LFAOIRecipe.Algorithm
                                     // consistent when the bond type matches the model's
                                     // inspectType.
                                     PRITAVEL_Gen_Bond_measure(ho_i_Imgs, ho_SelectedReg, out ho_BondContour,
-                                        hv_AffineTrans, hv_regIdx, hv_ImgIdx, hv_MetrologyInfo, hv_MetrologyHandle,
-                                        hv_EdgeThres, hv_SizeThres, hv_BondWidth, out hv_RegBondRows,
+                                        hv_AffineTrans, hv_regIdx, hv_ImgIdx, hv_MetrologyType, hv_MetrologyHandle,
+                                        hv_IsPreJudge, hv_ThreshGray, hv_SegRegAreaFactor, out hv_RegBondRows,
                                         out hv_RegBondCols, out hv_measureErrCode, out hv_measureErrStr);
                                     break;
                                 case 2:
