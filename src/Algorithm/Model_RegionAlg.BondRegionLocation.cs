@@ -30,7 +30,7 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HTuple hv_num = null, hv_Index = null, hv_BondNum = new HTuple();
-            HTuple hv_MatchScore = new HTuple(), hv_Scores = new HTuple();
+            HTuple hv_LocPara = new HTuple(), hv_Scores = new HTuple();
             HTuple hv_ErrorCode = new HTuple();
             HTuple hv_ErrorStr = new HTuple(), hv_Flag = new HTuple();
             HTuple hv_Row = new HTuple(), hv_Col = new HTuple(), hv_Angle = new HTuple();
@@ -38,7 +38,7 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_ColsTemp = new HTuple(), hv_AnglesTemp = new HTuple();
             HTuple hv_Rows = new HTuple(), hv_Cols = new HTuple();
             HTuple hv_Index2 = new HTuple();
-            HTuple hv_RowInValid = new HTuple();
+            HTuple hv_FirstFailIdx = new HTuple();
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_BondContours);
             HOperatorSet.GenEmptyObj(out ho_BondRegion);
@@ -71,7 +71,7 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.SelectObj(ho_i_InspectRegs, out ho_BondRegion, hv_Index + 1);
                     hv_BondNum = hv_i_BondNum.TupleSelect(hv_Index);
                     HTV_Loc_Match(ho_i_Image, ho_BondRegion, hv_i_ModelType, hv_i_ModelID, hv_i_Score,
-                        hv_i_AngleStart.TupleSelect(hv_Index), hv_i_AngleExt, hv_BondNum, out hv_MatchScore,
+                        hv_i_AngleStart.TupleSelect(hv_Index), hv_i_AngleExt, hv_BondNum, out hv_LocPara,
                         out hv_Scores, out hv_ErrorCode, out hv_ErrorStr);
                     // A negative code from matching aborts the whole call at once, and results
                     // from earlier regions are still in the outputs.
@@ -86,11 +86,11 @@ namespace LFAOIRecipe.Algorithm
                     }
                     // Entries equal to -2 are removed before the tuple is read as groups of (row,
                     // col, angle).
-                    HOperatorSet.TupleFind(hv_MatchScore, -2, out hv_Flag);
-                    HOperatorSet.TupleRemove(hv_MatchScore, hv_Flag, out hv_MatchScore);
+                    HOperatorSet.TupleFind(hv_LocPara, -2, out hv_Flag);
+                    HOperatorSet.TupleRemove(hv_LocPara, hv_Flag, out hv_LocPara);
                     // The group count uses integer division, so a leftover one or two values are
                     // ignored; for example, 7 values give 2 groups, indices 0 to 1.
-                    HTuple end_val33 = (new HTuple(hv_MatchScore.TupleLength()) / 3) - 1;
+                    HTuple end_val33 = (new HTuple(hv_LocPara.TupleLength()) / 3) - 1;
                     HTuple step_val33 = 1;
                     // A positive code means this region failed to locate. Flag 1 is recorded, but
                     // any coordinates it returned are still appended, the same way as on success.
@@ -102,9 +102,9 @@ namespace LFAOIRecipe.Algorithm
                         hv_Angle = new HTuple();
                         for (hv_Indices = 0; hv_Indices.Continue(end_val33, step_val33); hv_Indices = hv_Indices.TupleAdd(step_val33))
                         {
-                            hv_RowsTemp = hv_MatchScore.TupleSelect(hv_Indices * 3);
-                            hv_ColsTemp = hv_MatchScore.TupleSelect(hv_Indices * 3 + 1);
-                            hv_AnglesTemp = hv_MatchScore.TupleSelect(hv_Indices * 3 + 2);
+                            hv_RowsTemp = hv_LocPara.TupleSelect(hv_Indices * 3);
+                            hv_ColsTemp = hv_LocPara.TupleSelect(hv_Indices * 3 + 1);
+                            hv_AnglesTemp = hv_LocPara.TupleSelect(hv_Indices * 3 + 2);
 
                             hv_Row = hv_Row.TupleConcat(hv_RowsTemp);
                             hv_Col = hv_Col.TupleConcat(hv_ColsTemp);
@@ -129,9 +129,9 @@ namespace LFAOIRecipe.Algorithm
                         hv_Angle = new HTuple();
                         for (hv_Indices = 0; hv_Indices.Continue(end_val33, step_val33); hv_Indices = hv_Indices.TupleAdd(step_val33))
                         {
-                            hv_RowsTemp = hv_MatchScore.TupleSelect(hv_Indices * 3);
-                            hv_ColsTemp = hv_MatchScore.TupleSelect(hv_Indices * 3 + 1);
-                            hv_AnglesTemp = hv_MatchScore.TupleSelect(hv_Indices * 3 + 2);
+                            hv_RowsTemp = hv_LocPara.TupleSelect(hv_Indices * 3);
+                            hv_ColsTemp = hv_LocPara.TupleSelect(hv_Indices * 3 + 1);
+                            hv_AnglesTemp = hv_LocPara.TupleSelect(hv_Indices * 3 + 2);
 
                             hv_Row = hv_Row.TupleConcat(hv_RowsTemp);
                             hv_Col = hv_Col.TupleConcat(hv_ColsTemp);
@@ -179,8 +179,8 @@ namespace LFAOIRecipe.Algorithm
                 }
                 // TupleFindFirst returns -1 when no flag equals 1, so any value of 0 or more means
                 // at least one region failed.
-                HOperatorSet.TupleFindFirst(hv_o_BondLocFlags, 1, out hv_RowInValid);
-                if ((int)(new HTuple(hv_RowInValid.TupleGreaterEqual(0))) != 0)
+                HOperatorSet.TupleFindFirst(hv_o_BondLocFlags, 1, out hv_FirstFailIdx);
+                if ((int)(new HTuple(hv_FirstFailIdx.TupleGreaterEqual(0))) != 0)
                 {
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "Fail to Locate one or more bond";
@@ -353,7 +353,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_InspectReg, ho_ModelImage, ho_BondRegion;
+            HObject ho_EmptyRegion, ho_CheckImage, ho_BondRegion;
             HObject ho_RegionErosion, ho_RegularionDil, ho_BondReg;
             HObject ho_ShapeBondTmp = null, ho_BondRect = null;
 
@@ -367,8 +367,8 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_BondRow = new HTuple(), hv_BondCol = new HTuple();
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_BondContour);
-            HOperatorSet.GenEmptyObj(out ho_InspectReg);
-            HOperatorSet.GenEmptyObj(out ho_ModelImage);
+            HOperatorSet.GenEmptyObj(out ho_EmptyRegion);
+            HOperatorSet.GenEmptyObj(out ho_CheckImage);
             HOperatorSet.GenEmptyObj(out ho_BondRegion);
             HOperatorSet.GenEmptyObj(out ho_RegionErosion);
             HOperatorSet.GenEmptyObj(out ho_RegularionDil);
@@ -379,12 +379,12 @@ namespace LFAOIRecipe.Algorithm
             {
                 //检查输入检查域
                 //检查了检查域是否为空
-                ho_InspectReg.Dispose();
-                HOperatorSet.GenEmptyRegion(out ho_InspectReg);
+                ho_EmptyRegion.Dispose();
+                HOperatorSet.GenEmptyRegion(out ho_EmptyRegion);
                 ho_o_BondContour.Dispose();
                 // The contour starts as an empty region, so every early return leaves an empty
                 // output.
-                ho_o_BondContour = ho_InspectReg.CopyObj(1, -1);
+                ho_o_BondContour = ho_EmptyRegion.CopyObj(1, -1);
 
                 hv_o_BondRow = new HTuple();
                 hv_o_BondCol = new HTuple();
@@ -397,8 +397,8 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "input image is null";
-                    ho_InspectReg.Dispose();
-                    ho_ModelImage.Dispose();
+                    ho_EmptyRegion.Dispose();
+                    ho_CheckImage.Dispose();
                     ho_BondRegion.Dispose();
                     ho_RegionErosion.Dispose();
                     ho_RegularionDil.Dispose();
@@ -413,8 +413,8 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "Bond inspect region empty";
-                    ho_InspectReg.Dispose();
-                    ho_ModelImage.Dispose();
+                    ho_EmptyRegion.Dispose();
+                    ho_CheckImage.Dispose();
                     ho_BondRegion.Dispose();
                     ho_RegionErosion.Dispose();
                     ho_RegularionDil.Dispose();
@@ -430,8 +430,8 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "the para i_BallSize must greater than 0";
-                    ho_InspectReg.Dispose();
-                    ho_ModelImage.Dispose();
+                    ho_EmptyRegion.Dispose();
+                    ho_CheckImage.Dispose();
                     ho_BondRegion.Dispose();
                     ho_RegionErosion.Dispose();
                     ho_RegularionDil.Dispose();
@@ -441,17 +441,17 @@ namespace LFAOIRecipe.Algorithm
 
                     return;
                 }
-                ho_ModelImage.Dispose();
-                HOperatorSet.SelectObj(ho_i_Imgs, out ho_ModelImage, hv_i_ImgIdx);
+                ho_CheckImage.Dispose();
+                HOperatorSet.SelectObj(ho_i_Imgs, out ho_CheckImage, hv_i_ImgIdx);
                 ho_BondRegion.Dispose();
-                HTV_Bond_Threshold(ho_ModelImage, ho_i_InspectReg, out ho_BondRegion, hv_i_ThreshGray,
+                HTV_Bond_Threshold(ho_CheckImage, ho_i_InspectReg, out ho_BondRegion, hv_i_ThreshGray,
                     hv_i_ClosingSize, out hv_ErrorCode, out hv_ErrorStr);
                 if ((int)(new HTuple(hv_ErrorCode.TupleLess(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = hv_ErrorStr.Clone();
-                    ho_InspectReg.Dispose();
-                    ho_ModelImage.Dispose();
+                    ho_EmptyRegion.Dispose();
+                    ho_CheckImage.Dispose();
                     ho_BondRegion.Dispose();
                     ho_RegionErosion.Dispose();
                     ho_RegularionDil.Dispose();
@@ -511,8 +511,8 @@ namespace LFAOIRecipe.Algorithm
                 }
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "Bond Location is successful";
-                ho_InspectReg.Dispose();
-                ho_ModelImage.Dispose();
+                ho_EmptyRegion.Dispose();
+                ho_CheckImage.Dispose();
                 ho_BondRegion.Dispose();
                 ho_RegionErosion.Dispose();
                 ho_RegularionDil.Dispose();
@@ -524,8 +524,8 @@ namespace LFAOIRecipe.Algorithm
             }
             catch (HalconException HDevExpDefaultException)
             {
-                ho_InspectReg.Dispose();
-                ho_ModelImage.Dispose();
+                ho_EmptyRegion.Dispose();
+                ho_CheckImage.Dispose();
                 ho_BondRegion.Dispose();
                 ho_RegionErosion.Dispose();
                 ho_RegularionDil.Dispose();
