@@ -18,7 +18,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_Regions, ho_GrayRegion = null, ho_ImageR;
+            HObject ho_Regions, ho_EmptyRegion = null, ho_ImageR;
             HObject ho_DilatedReg, ho_Circle, ho_ErodedReg, ho_Rectangle;
 
             // Local control variables 
@@ -30,7 +30,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_BondContour);
             HOperatorSet.GenEmptyObj(out ho_o_FailReg);
             HOperatorSet.GenEmptyObj(out ho_Regions);
-            HOperatorSet.GenEmptyObj(out ho_GrayRegion);
+            HOperatorSet.GenEmptyObj(out ho_EmptyRegion);
             HOperatorSet.GenEmptyObj(out ho_ImageR);
             HOperatorSet.GenEmptyObj(out ho_DilatedReg);
             HOperatorSet.GenEmptyObj(out ho_Circle);
@@ -57,13 +57,13 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrStr = "Initializing";
                 //一些列前置条件判断，错误报警
                 //输入图像为空
-                HOperatorSet.CountObj(ho_i_Imgs, out HTuple hv_i_ImgCount);
-                if ((int)hv_i_ImgCount.TupleEqual(0) != 0)
+                HOperatorSet.CountObj(ho_i_Imgs, out HTuple hv_ImgCount);
+                if ((int)hv_ImgCount.TupleEqual(0) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "input image is null";
                     ho_Regions.Dispose();
-                    ho_GrayRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_ImageR.Dispose();
                     ho_DilatedReg.Dispose();
                     ho_Circle.Dispose();
@@ -80,7 +80,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "Bond inspect region empty";
                     ho_Regions.Dispose();
-                    ho_GrayRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_ImageR.Dispose();
                     ho_DilatedReg.Dispose();
                     ho_Circle.Dispose();
@@ -98,7 +98,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "the para i_BallSize must greater than 0";
                     ho_Regions.Dispose();
-                    ho_GrayRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_ImageR.Dispose();
                     ho_DilatedReg.Dispose();
                     ho_Circle.Dispose();
@@ -117,7 +117,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "the para i_BondOverSizeFactor must greater than 0";
                     ho_Regions.Dispose();
-                    ho_GrayRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_ImageR.Dispose();
                     ho_DilatedReg.Dispose();
                     ho_Circle.Dispose();
@@ -134,7 +134,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "the para i_BondUnderSizeFactor must greater than 0";
                     ho_Regions.Dispose();
-                    ho_GrayRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_ImageR.Dispose();
                     ho_DilatedReg.Dispose();
                     ho_Circle.Dispose();
@@ -161,7 +161,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = hv_BondAlgErrStr.Clone();
                     ho_Regions.Dispose();
-                    ho_GrayRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_ImageR.Dispose();
                     ho_DilatedReg.Dispose();
                     ho_Circle.Dispose();
@@ -172,8 +172,8 @@ namespace LFAOIRecipe.Algorithm
                 }
 
                 //如果Err不小于0，继续判断是圆形Bond还是椭圆Bond
-                ho_GrayRegion.Dispose();
-                HOperatorSet.GenEmptyRegion(out ho_GrayRegion);
+                ho_EmptyRegion.Dispose();
+                HOperatorSet.GenEmptyRegion(out ho_EmptyRegion);
 
                 // The number of BallSize entries picks the measurement: one entry means a round
                 // bond, and two or more mean an elliptical one.
@@ -218,8 +218,8 @@ namespace LFAOIRecipe.Algorithm
                 hvec_o_RefValue = new HTupleVector(1).Insert(0, new HTupleVector(
                     (hv_RefSize * hv_i_BondUnderSizeFactor).TupleConcat(hv_RefSize * hv_i_BondOverSizeFactor)));
                 // A positive code from the threshold step means no bond blob was found, giving
-                // defect 22 with value -1. At this point GrayRegion is still the empty region just
-                // created, so the contour output is empty.
+                // defect 22 with value -1. The contour output is a copy of the empty region created
+                // above.
                 if ((int)hv_BondAlgErrCode.TupleGreater(0) != 0)
                 {
                     //当Err大于0,存在Fail Bond,打印错误信息并判为NG
@@ -229,7 +229,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_o_FailReg.Dispose();
                     ho_o_FailReg = ho_i_BondInspectReg.CopyObj(1, -1);
                     ho_o_BondContour.Dispose();
-                    ho_o_BondContour = ho_GrayRegion.CopyObj(1, -1);
+                    ho_o_BondContour = ho_EmptyRegion.CopyObj(1, -1);
                 }
                 else if ((int)hv_BondAlgErrCode.TupleEqual(0) != 0)
                 {
@@ -243,7 +243,7 @@ namespace LFAOIRecipe.Algorithm
                         ho_o_FailReg.Dispose();
                         ho_o_FailReg = ho_i_BondInspectReg.CopyObj(1, -1);
                         ho_o_BondContour.Dispose();
-                        ho_o_BondContour = ho_GrayRegion.CopyObj(1, -1);
+                        ho_o_BondContour = ho_EmptyRegion.CopyObj(1, -1);
                     }
                     else if ((int)hv_BondSize.TupleLess(hv_RefSize * hv_i_BondUnderSizeFactor) != 0)
                     {
@@ -254,7 +254,7 @@ namespace LFAOIRecipe.Algorithm
                         ho_o_FailReg.Dispose();
                         ho_o_FailReg = ho_i_BondInspectReg.CopyObj(1, -1);
                         ho_o_BondContour.Dispose();
-                        ho_o_BondContour = ho_GrayRegion.CopyObj(1, -1);
+                        ho_o_BondContour = ho_EmptyRegion.CopyObj(1, -1);
                     }
                     else
                     {
@@ -280,7 +280,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "Fail to one  Bond";
                     ho_Regions.Dispose();
-                    ho_GrayRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_ImageR.Dispose();
                     ho_DilatedReg.Dispose();
                     ho_Circle.Dispose();
@@ -293,7 +293,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "Bond Location is successful";
                 ho_Regions.Dispose();
-                ho_GrayRegion.Dispose();
+                ho_EmptyRegion.Dispose();
                 ho_ImageR.Dispose();
                 ho_DilatedReg.Dispose();
                 ho_Circle.Dispose();
@@ -305,7 +305,7 @@ namespace LFAOIRecipe.Algorithm
             catch (HalconException HDevExpDefaultException)
             {
                 ho_Regions.Dispose();
-                ho_GrayRegion.Dispose();
+                ho_EmptyRegion.Dispose();
                 ho_ImageR.Dispose();
                 ho_DilatedReg.Dispose();
                 ho_Circle.Dispose();
@@ -330,15 +330,15 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_ImageReduced, ho_BondRegions, ho_ConnectedBondRegions;
-            HObject ho_SelectedBondRegs, ho_MaxBondReg;
+            HObject ho_ImageReduced, ho_BondRegions, ho_OpenedBondRegions;
+            HObject ho_ConnectedBondRegions, ho_MaxBondReg;
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_BondContour);
             HOperatorSet.GenEmptyObj(out ho_ImageReduced);
             HOperatorSet.GenEmptyObj(out ho_BondRegions);
+            HOperatorSet.GenEmptyObj(out ho_OpenedBondRegions);
             HOperatorSet.GenEmptyObj(out ho_ConnectedBondRegions);
-            HOperatorSet.GenEmptyObj(out ho_SelectedBondRegs);
             HOperatorSet.GenEmptyObj(out ho_MaxBondReg);
             try
             {
@@ -348,15 +348,15 @@ namespace LFAOIRecipe.Algorithm
                 ho_o_BondContour.Dispose();
                 HOperatorSet.GenEmptyRegion(out ho_o_BondContour);
                 HTuple hv_PosX = new HTuple();
-                HOperatorSet.CountObj(ho_i_Image, out HTuple hv_i_ImgCount);
-                if ((int)hv_i_ImgCount.TupleEqual(0) != 0)
+                HOperatorSet.CountObj(ho_i_Image, out HTuple hv_ImgCount);
+                if ((int)hv_ImgCount.TupleEqual(0) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "input image is null";
                     ho_ImageReduced.Dispose();
                     ho_BondRegions.Dispose();
+                    ho_OpenedBondRegions.Dispose();
                     ho_ConnectedBondRegions.Dispose();
-                    ho_SelectedBondRegs.Dispose();
                     ho_MaxBondReg.Dispose();
 
                     return;
@@ -369,8 +369,8 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrStr = "inspect region is empty";
                     ho_ImageReduced.Dispose();
                     ho_BondRegions.Dispose();
+                    ho_OpenedBondRegions.Dispose();
                     ho_ConnectedBondRegions.Dispose();
-                    ho_SelectedBondRegs.Dispose();
                     ho_MaxBondReg.Dispose();
 
                     return;
@@ -384,8 +384,8 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrStr = "the para i_ThreshGray must be a integer greater than 3";
                     ho_ImageReduced.Dispose();
                     ho_BondRegions.Dispose();
+                    ho_OpenedBondRegions.Dispose();
                     ho_ConnectedBondRegions.Dispose();
-                    ho_SelectedBondRegs.Dispose();
                     ho_MaxBondReg.Dispose();
 
                     return;
@@ -399,8 +399,8 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrStr = "the para i_ClosingSize must be a integer greater than 3";
                     ho_ImageReduced.Dispose();
                     ho_BondRegions.Dispose();
+                    ho_OpenedBondRegions.Dispose();
                     ho_ConnectedBondRegions.Dispose();
-                    ho_SelectedBondRegs.Dispose();
                     ho_MaxBondReg.Dispose();
 
                     return;
@@ -413,14 +413,14 @@ namespace LFAOIRecipe.Algorithm
                 // not empty and that the first value is not negative.
                 HOperatorSet.Threshold(ho_ImageReduced, out ho_BondRegions, hv_i_ThreshGray.TupleSelect(0),
                     hv_i_ThreshGray.TupleSelect(1));
+                ho_OpenedBondRegions.Dispose();
+                HOperatorSet.OpeningCircle(ho_BondRegions, out ho_OpenedBondRegions, hv_i_ClosingSize);
                 ho_ConnectedBondRegions.Dispose();
-                HOperatorSet.OpeningCircle(ho_BondRegions, out ho_ConnectedBondRegions, hv_i_ClosingSize);
-                ho_SelectedBondRegs.Dispose();
                 // Opening first and splitting afterwards means a thin neck narrower than the
                 // opening disc separates blobs; the area is then judged on the largest remaining
                 // piece alone.
-                HOperatorSet.Connection(ho_ConnectedBondRegions, out ho_SelectedBondRegs);
-                HOperatorSet.AreaCenter(ho_SelectedBondRegs, out hv_Area, out HTuple hv_I, out HTuple hv_J);
+                HOperatorSet.Connection(ho_OpenedBondRegions, out ho_ConnectedBondRegions);
+                HOperatorSet.AreaCenter(ho_ConnectedBondRegions, out hv_Area, out HTuple hv_I, out HTuple hv_J);
                 // If no pixel passes the threshold, Connection gives one empty region, so Area is
                 // [0] and the check below returns code 1 (bond missing).
                 HOperatorSet.TupleMax(hv_Area, out HTuple hv_MaxArea);
@@ -428,7 +428,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_MaxBondReg.Dispose();
                 // TupleFind gives 0-based indices while SelectObj counts from 1, hence the +1;
                 // only the first of equally large blobs is kept.
-                HOperatorSet.SelectObj(ho_SelectedBondRegs, out ho_MaxBondReg,
+                HOperatorSet.SelectObj(ho_ConnectedBondRegions, out ho_MaxBondReg,
                     hv_Indices.TupleSelect(0) + 1);
                 HOperatorSet.AreaCenter(ho_MaxBondReg, out hv_Area, out hv_PosX, out HTuple _);
 
@@ -443,8 +443,8 @@ namespace LFAOIRecipe.Algorithm
                     ho_o_BondContour = ho_MaxBondReg.CopyObj(1, -1);
                     ho_ImageReduced.Dispose();
                     ho_BondRegions.Dispose();
+                    ho_OpenedBondRegions.Dispose();
                     ho_ConnectedBondRegions.Dispose();
-                    ho_SelectedBondRegs.Dispose();
                     ho_MaxBondReg.Dispose();
 
                     return;
@@ -454,8 +454,8 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrStr = "fail to get bond region ";
                 ho_ImageReduced.Dispose();
                 ho_BondRegions.Dispose();
+                ho_OpenedBondRegions.Dispose();
                 ho_ConnectedBondRegions.Dispose();
-                ho_SelectedBondRegs.Dispose();
                 ho_MaxBondReg.Dispose();
 
                 return;
@@ -464,8 +464,8 @@ namespace LFAOIRecipe.Algorithm
             {
                 ho_ImageReduced.Dispose();
                 ho_BondRegions.Dispose();
+                ho_OpenedBondRegions.Dispose();
                 ho_ConnectedBondRegions.Dispose();
-                ho_SelectedBondRegs.Dispose();
                 ho_MaxBondReg.Dispose();
 
                 throw HDevExpDefaultException;
