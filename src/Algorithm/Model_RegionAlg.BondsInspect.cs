@@ -37,20 +37,20 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_ZthBondHomMatMod2FrameTotal = new HTuple(), hv_ZthBondHomMatMod2FrameTotal_Err = new HTuple();
             HTuple hv_ZthBondHomMatMod2FrameTotal_Err_Str = new HTuple(), hv_HomMatSum = new HTuple();
             HTuple hv_BondInspectMethod = new HTuple(), hv_Bond_DetectionType = new HTuple();
-            HTuple hv_MeasureBondBallLineOn = new HTuple(), hv_MatchBondBallLineOn = new HTuple();
-            HTuple hv_ZthBond_MatchBondBallLineOn = new HTuple(), hv_ZthBond_BondBallLine = new HTuple();
+            HTuple hv_MetrologyType = new HTuple(), hv_MetrologyHandle = new HTuple();
+            HTuple hv_ModelType = new HTuple(), hv_ModelID = new HTuple();
             HTuple hv_ZthBond_PadOnOriImgInspectRegionNum = new HTuple(), hv_DetectionNum = new HTuple();
             HTuple hv_DefectType = new HTuple(), hv_DefectImgIdx = new HTuple();
             HTuple hv_InspectMethod = new HTuple(), hv_InspectImgIdx = new HTuple();
-            HTuple hv_InspectMaskDilationRadius = new HTuple(), hv_BondRegionFailAreaThreshold = new HTuple();
-            HTuple hv_BondRegionFailDistanceThreshold = new HTuple(), hv_IthBigContourRegentCenterMap = new HTuple();
-            HTuple hv_FailRegionReVerifyUnJudgeRegionChoose = new HTuple(), hv_StatusCode = new HTuple();
-            HTuple hv_StatusDescription = new HTuple(), hv_ZthPadOnOriImgBond_Limit = new HTuple();
-            HTuple hv_MinHorizonOrVerticalLength = new HTuple(), hv_BeAboveGrayMinuUpCompromiseGrayPer100 = new HTuple();
-            HTuple hv_BeAboveAreaCompromise = new HTuple(), hv_BeOnAndAboveAreaCompromise = new HTuple();
-            HTuple hv_BeBelowGrayMinuUpCompromiseGrayPer100 = new HTuple(), hv_BeBelowAreaCompromise = new HTuple();
-            HTuple hv_BeOnAndBelowAreaCompromise = new HTuple(), hv_ConstWidth = new HTuple();
-            HTuple hv_FixedLengthHeightRatio = new HTuple(), hv_BrokenDistIntercept = new HTuple();
+            HTuple hv_ThreshBallSize = new HTuple(), hv_ThreshGray = new HTuple();
+            HTuple hv_ClosingSize = new HTuple(), hv_BondOverSizeFactor = new HTuple();
+            HTuple hv_BondUnderSizeFactor = new HTuple(), hv_StatusCode = new HTuple();
+            HTuple hv_StatusDescription = new HTuple(), hv_IsPreJudge = new HTuple();
+            HTuple hv_SegRegAreaFactor = new HTuple(), hv_BondNum = new HTuple();
+            HTuple hv_Score = new HTuple(), hv_AngleStart = new HTuple();
+            HTuple hv_AngleExt = new HTuple(), hv_BondSize = new HTuple();
+            HTuple hv_IsBondRegRefine = new HTuple(), hv_AddNum = new HTuple();
+            HTuple hv_OverLap = new HTuple(), hv_MinHistScore = new HTuple();
 
             HTupleVector hvec_ZthBondInspectParas = new HTupleVector(1);
             HTupleVector hvec_ZthBondDefectParas = new HTupleVector(2);
@@ -256,8 +256,8 @@ namespace LFAOIRecipe.Algorithm
                         // bonds came in between.
                         hv_Bond_DetectionType = "BondMeasure" + hv_MeasureBondNo;
                         hv_MeasureBondNo = hv_MeasureBondNo + 1;
-                        hv_MeasureBondBallLineOn = hvec_ZthBondInspectParas[2].T.Clone();
-                        hv_MatchBondBallLineOn = hvec_ZthBondInspectParas[3].T.Clone();
+                        hv_MetrologyType = hvec_ZthBondInspectParas[2].T.Clone();
+                        hv_MetrologyHandle = hvec_ZthBondInspectParas[3].T.Clone();
                     }
                     else
                     {
@@ -287,8 +287,8 @@ namespace LFAOIRecipe.Algorithm
                             ho_d_BondContour = hvec_ZthBondObjs[3].O.CopyObj(1, -1);
                         }
 
-                        hv_ZthBond_MatchBondBallLineOn = hvec_ZthBondInspectParas[2].T.Clone();
-                        hv_ZthBond_BondBallLine = hvec_ZthBondInspectParas[3].T.Clone();
+                        hv_ModelType = hvec_ZthBondInspectParas[2].T.Clone();
+                        hv_ModelID = hvec_ZthBondInspectParas[3].T.Clone();
                     }
 
                     hvec_ZthBondDefectParas = hvec_i_BondInspectParas[1][hv_Index];
@@ -366,11 +366,11 @@ namespace LFAOIRecipe.Algorithm
                             {
                                 case 0:
                                     hv_InspectImgIdx = hvec_CurDefectParas[1].T.Clone();
-                                    hv_InspectMaskDilationRadius = hvec_CurDefectParas[2].T.Clone();
-                                    hv_BondRegionFailAreaThreshold = hvec_CurDefectParas[3].T.Clone();
-                                    hv_BondRegionFailDistanceThreshold = hvec_CurDefectParas[4].T.Clone();
-                                    hv_IthBigContourRegentCenterMap = hvec_CurDefectParas[5].T.Clone();
-                                    hv_FailRegionReVerifyUnJudgeRegionChoose = hvec_CurDefectParas[6].T.Clone();
+                                    hv_ThreshBallSize = hvec_CurDefectParas[2].T.Clone();
+                                    hv_ThreshGray = hvec_CurDefectParas[3].T.Clone();
+                                    hv_ClosingSize = hvec_CurDefectParas[4].T.Clone();
+                                    hv_BondOverSizeFactor = hvec_CurDefectParas[5].T.Clone();
+                                    hv_BondUnderSizeFactor = hvec_CurDefectParas[6].T.Clone();
                                     // With bond inspect method 0, the threshold check runs on the
                                     // pad region that has the same index as the bond region. The
                                     // pad regions must therefore line up one-to-one with the bond
@@ -388,9 +388,9 @@ namespace LFAOIRecipe.Algorithm
                                         ho__CurBondContour.Dispose();
                                         ho__CurFailRegion.Dispose();
                                         HTV_Bond_Inspect_threshold(ho_i_Imgs, ho__CurPadRegion, out ho__CurBondContour,
-                                            out ho__CurFailRegion, hv_InspectImgIdx, hv_InspectMaskDilationRadius,
-                                            hv_BondRegionFailAreaThreshold, hv_BondRegionFailDistanceThreshold, hv_IthBigContourRegentCenterMap,
-                                            hv_FailRegionReVerifyUnJudgeRegionChoose, out hv_DefectType, out hv_DefectImgIdx,
+                                            out ho__CurFailRegion, hv_InspectImgIdx, hv_ThreshBallSize,
+                                            hv_ThreshGray, hv_ClosingSize, hv_BondOverSizeFactor,
+                                            hv_BondUnderSizeFactor, out hv_DefectType, out hv_DefectImgIdx,
                                             out hvec_CurDefectValues, out hvec_CurRefValues, out hv_StatusCode,
                                             out hv_StatusDescription);
                                     }
@@ -399,9 +399,9 @@ namespace LFAOIRecipe.Algorithm
                                         ho__CurBondContour.Dispose();
                                         ho__CurFailRegion.Dispose();
                                         HTV_Bond_Inspect_threshold(ho_i_Imgs, ho__CurBondRegion, out ho__CurBondContour,
-                                            out ho__CurFailRegion, hv_InspectImgIdx, hv_InspectMaskDilationRadius,
-                                            hv_BondRegionFailAreaThreshold, hv_BondRegionFailDistanceThreshold, hv_IthBigContourRegentCenterMap,
-                                            hv_FailRegionReVerifyUnJudgeRegionChoose, out hv_DefectType, out hv_DefectImgIdx,
+                                            out ho__CurFailRegion, hv_InspectImgIdx, hv_ThreshBallSize,
+                                            hv_ThreshGray, hv_ClosingSize, hv_BondOverSizeFactor,
+                                            hv_BondUnderSizeFactor, out hv_DefectType, out hv_DefectImgIdx,
                                             out hvec_CurDefectValues, out hvec_CurRefValues, out hv_StatusCode,
                                             out hv_StatusDescription);
                                     }
@@ -409,11 +409,11 @@ namespace LFAOIRecipe.Algorithm
                                     break;
                                 case 1:
                                     hv_InspectImgIdx = hvec_CurDefectParas[1].T.Clone();
-                                    hv_IthBigContourRegentCenterMap = hvec_CurDefectParas[2].T.Clone();
-                                    hv_FailRegionReVerifyUnJudgeRegionChoose = hvec_CurDefectParas[3].T.Clone();
-                                    hv_ZthPadOnOriImgBond_Limit = hvec_CurDefectParas[4].T.Clone();
-                                    hv_BondRegionFailAreaThreshold = hvec_CurDefectParas[5].T.Clone();
-                                    hv_MinHorizonOrVerticalLength = hvec_CurDefectParas[6].T.Clone();
+                                    hv_BondOverSizeFactor = hvec_CurDefectParas[2].T.Clone();
+                                    hv_BondUnderSizeFactor = hvec_CurDefectParas[3].T.Clone();
+                                    hv_IsPreJudge = hvec_CurDefectParas[4].T.Clone();
+                                    hv_ThreshGray = hvec_CurDefectParas[5].T.Clone();
+                                    hv_SegRegAreaFactor = hvec_CurDefectParas[6].T.Clone();
                                     ho__CurBondContour.Dispose();
                                     ho__CurFailRegion.Dispose();
                                     // Measure inspection also receives the homography and the
@@ -421,33 +421,33 @@ namespace LFAOIRecipe.Algorithm
                                     // this object's method-1 parameters.
                                     HTV_Bond_Inspect_measure(ho_i_Imgs, ho__CurBondRegion, out ho__CurBondContour,
                                         out ho__CurFailRegion, hv_ZthBondHomMatMod2FrameTotal, hv_DetectionNum, hv_InspectImgIdx,
-                                        hv_MeasureBondBallLineOn, hv_MatchBondBallLineOn, hv_IthBigContourRegentCenterMap,
-                                        hv_FailRegionReVerifyUnJudgeRegionChoose, hv_ZthPadOnOriImgBond_Limit, hv_BondRegionFailAreaThreshold,
-                                        hv_MinHorizonOrVerticalLength, out hv_DefectType, out hv_DefectImgIdx,
+                                        hv_MetrologyType, hv_MetrologyHandle, hv_BondOverSizeFactor,
+                                        hv_BondUnderSizeFactor, hv_IsPreJudge, hv_ThreshGray,
+                                        hv_SegRegAreaFactor, out hv_DefectType, out hv_DefectImgIdx,
                                         out hvec_CurDefectValues, out hvec_CurRefValues, out hv_StatusCode,
                                         out hv_StatusDescription);
                                     break;
                                 case 2:
                                     hv_InspectImgIdx = hvec_CurDefectParas[1].T.Clone();
-                                    hv_BeAboveGrayMinuUpCompromiseGrayPer100 = hvec_CurDefectParas[2].T.Clone();
-                                    hv_BeAboveAreaCompromise = hvec_CurDefectParas[3].T.Clone();
-                                    hv_BeOnAndAboveAreaCompromise = hvec_CurDefectParas[4].T.Clone();
-                                    hv_BeBelowGrayMinuUpCompromiseGrayPer100 = hvec_CurDefectParas[5].T.Clone();
-                                    hv_BeBelowAreaCompromise = hvec_CurDefectParas[6].T.Clone();
-                                    hv_BeOnAndBelowAreaCompromise = hvec_CurDefectParas[7].T.Clone();
-                                    hv_ConstWidth = hvec_CurDefectParas[8].T.Clone();
-                                    hv_FixedLengthHeightRatio = hvec_CurDefectParas[9].T.Clone();
-                                    hv_BrokenDistIntercept = hvec_CurDefectParas[10].T.Clone();
+                                    hv_BondNum = hvec_CurDefectParas[2].T.Clone();
+                                    hv_Score = hvec_CurDefectParas[3].T.Clone();
+                                    hv_AngleStart = hvec_CurDefectParas[4].T.Clone();
+                                    hv_AngleExt = hvec_CurDefectParas[5].T.Clone();
+                                    hv_BondSize = hvec_CurDefectParas[6].T.Clone();
+                                    hv_IsBondRegRefine = hvec_CurDefectParas[7].T.Clone();
+                                    hv_AddNum = hvec_CurDefectParas[8].T.Clone();
+                                    hv_OverLap = hvec_CurDefectParas[9].T.Clone();
+                                    hv_MinHistScore = hvec_CurDefectParas[10].T.Clone();
                                     ho__CurBondContour.Dispose();
                                     ho__CurFailRegion.Dispose();
                                     // Model inspection compares against this object's model bond
                                     // contour ([3]). It uses the ball-line settings taken in the
                                     // non-measure branch.
                                     HTV_Bond_Inspect_model(ho_i_Imgs, ho_d_BondContour, ho__CurBondRegion, out ho__CurBondContour,
-                                        out ho__CurFailRegion, hv_InspectImgIdx, hv_BeAboveGrayMinuUpCompromiseGrayPer100,
-                                        hv_ZthBond_MatchBondBallLineOn, hv_ZthBond_BondBallLine, hv_BeAboveAreaCompromise,
-                                        hv_BeOnAndAboveAreaCompromise, hv_BeBelowGrayMinuUpCompromiseGrayPer100, hv_BeBelowAreaCompromise,
-                                        hv_BeOnAndBelowAreaCompromise, hv_ConstWidth, hv_FixedLengthHeightRatio, hv_BrokenDistIntercept,
+                                        out ho__CurFailRegion, hv_InspectImgIdx, hv_BondNum,
+                                        hv_ModelType, hv_ModelID, hv_Score,
+                                        hv_AngleStart, hv_AngleExt, hv_BondSize,
+                                        hv_IsBondRegRefine, hv_AddNum, hv_OverLap, hv_MinHistScore,
                                         out hv_DefectType, out hv_DefectImgIdx, out hvec_CurDefectValues, out hvec_CurRefValues,
                                         out hv_StatusCode, out hv_StatusDescription);
                                     break;
