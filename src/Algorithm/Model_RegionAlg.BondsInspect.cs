@@ -20,8 +20,8 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_f_FailRegs = null, ho_i_BondObj = null, ho_i_RejectObj = null;
-            HObject ho_r_CurPadRegion = null, ho__PadRegion = null, ho_d_BondContour = null;
+            HObject ho_f_FailRegs = null, ho_BondObj = null, ho_RejectObj = null;
+            HObject ho_r_CurPadRegion = null, ho__PadRegion = null, ho_ModelImage = null;
             HObject ho_u_BondOnOriImg = null, ho_r_UnionRejectRegion = null;
             HObject ho__RejectRegionAffinTrans = null, ho__BondContours = null;
             HObject ho__EmptyFailReg = null, ho__CurBondRegion = null;
@@ -33,13 +33,13 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HTuple hv_Index = null, hv_MeasureBondNo = null, hv_MatchBondNo = null;
-            HTuple hv_Bond_Type = new HTuple(), hv_ZthBondUsedHomMatOnWhatName = new HTuple();
+            HTuple hv_BondOnWhat = new HTuple(), hv_ZthBondUsedHomMatOnWhatName = new HTuple();
             HTuple hv_ZthBondHomMatMod2FrameTotal = new HTuple(), hv_ZthBondHomMatMod2FrameTotal_Err = new HTuple();
             HTuple hv_ZthBondHomMatMod2FrameTotal_Err_Str = new HTuple(), hv_HomMatSum = new HTuple();
             HTuple hv_BondInspectMethod = new HTuple(), hv_Bond_DetectionType = new HTuple();
             HTuple hv_MetrologyType = new HTuple(), hv_MetrologyHandle = new HTuple();
             HTuple hv_ModelType = new HTuple(), hv_ModelID = new HTuple();
-            HTuple hv_ZthBond_PadOnOriImgInspectRegionNum = new HTuple(), hv_DetectionNum = new HTuple();
+            HTuple hv_ZthBondRegionNum = new HTuple(), hv_DetectionNum = new HTuple();
             HTuple hv_DefectType = new HTuple(), hv_DefectImgIdx = new HTuple();
             HTuple hv_InspectMethod = new HTuple(), hv_InspectImgIdx = new HTuple();
             HTuple hv_ThreshBallSize = new HTuple(), hv_ThreshGray = new HTuple();
@@ -63,11 +63,11 @@ namespace LFAOIRecipe.Algorithm
             HTupleVector hvec_CurRefValues = new HTupleVector(1);
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_f_FailRegs);
-            HOperatorSet.GenEmptyObj(out ho_i_BondObj);
-            HOperatorSet.GenEmptyObj(out ho_i_RejectObj);
+            HOperatorSet.GenEmptyObj(out ho_BondObj);
+            HOperatorSet.GenEmptyObj(out ho_RejectObj);
             HOperatorSet.GenEmptyObj(out ho_r_CurPadRegion);
             HOperatorSet.GenEmptyObj(out ho__PadRegion);
-            HOperatorSet.GenEmptyObj(out ho_d_BondContour);
+            HOperatorSet.GenEmptyObj(out ho_ModelImage);
             HOperatorSet.GenEmptyObj(out ho_u_BondOnOriImg);
             HOperatorSet.GenEmptyObj(out ho_r_UnionRejectRegion);
             HOperatorSet.GenEmptyObj(out ho__RejectRegionAffinTrans);
@@ -155,23 +155,23 @@ namespace LFAOIRecipe.Algorithm
                     {
                         hvec_ZthBondObjs = hvec_i_BondObjs.At(hv_Index).Clone();
                     }
-                    ho_i_BondObj.Dispose();
+                    ho_BondObj.Dispose();
                     using (HDevDisposeHelper dh = new HDevDisposeHelper())
                     {
-                        ho_i_BondObj = hvec_ZthBondObjs[0].O.CopyObj(1, -1);
+                        ho_BondObj = hvec_ZthBondObjs[0].O.CopyObj(1, -1);
                     }
 
                     // Index [0][0][i] holds the per-object inspect parameters, and [1][i] holds
-                    // the per-region defect parameters. Entry 0 is the bond type, and entry 1 is
+                    // the per-region defect parameters. Entry 0 is the OnWhat name, and entry 1 is
                     // the bond inspect method.
                     hvec_ZthBondInspectParas = hvec_i_BondInspectParas[0][0][hv_Index];
 
-                    hv_Bond_Type = hvec_ZthBondInspectParas[0].T.Clone();
+                    hv_BondOnWhat = hvec_ZthBondInspectParas[0].T.Clone();
                     // The full hvec_i_ObjOnWhatName vector is flattened and passed for every
-                    // object. The bond type selects which mapping applies.
+                    // object. The OnWhat name selects which mapping applies.
                     hv_ZthBondUsedHomMatOnWhatName = hvec_i_ObjOnWhatName.ConvertVectorToTuple();
 
-                    HTV_Gen_HomMat_onWhat(hv_Bond_Type, hv_ZthBondUsedHomMatOnWhatName, hvec_i_RefHomMatMod2ImgFrame,
+                    HTV_Gen_HomMat_onWhat(hv_BondOnWhat, hv_ZthBondUsedHomMatOnWhatName, hvec_i_RefHomMatMod2ImgFrame,
                         hvec_i_RefHomMatMod2ImgIc, out hv_ZthBondHomMatMod2FrameTotal, out hv_ZthBondHomMatMod2FrameTotal_Err,
                         out hv_ZthBondHomMatMod2FrameTotal_Err_Str);
 
@@ -183,11 +183,11 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrCode = hv_ZthBondHomMatMod2FrameTotal_Err.Clone();
                         hv_o_ErrStr = hv_ZthBondHomMatMod2FrameTotal_Err_Str.Clone();
                         ho_f_FailRegs.Dispose();
-                        ho_i_BondObj.Dispose();
-                        ho_i_RejectObj.Dispose();
+                        ho_BondObj.Dispose();
+                        ho_RejectObj.Dispose();
                         ho_r_CurPadRegion.Dispose();
                         ho__PadRegion.Dispose();
-                        ho_d_BondContour.Dispose();
+                        ho_ModelImage.Dispose();
                         ho_u_BondOnOriImg.Dispose();
                         ho_r_UnionRejectRegion.Dispose();
                         ho__RejectRegionAffinTrans.Dispose();
@@ -215,11 +215,11 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrCode = 1;
                         hv_o_ErrStr = "mapping matrix is invalid!";
                         ho_f_FailRegs.Dispose();
-                        ho_i_BondObj.Dispose();
-                        ho_i_RejectObj.Dispose();
+                        ho_BondObj.Dispose();
+                        ho_RejectObj.Dispose();
                         ho_r_CurPadRegion.Dispose();
                         ho__PadRegion.Dispose();
-                        ho_d_BondContour.Dispose();
+                        ho_ModelImage.Dispose();
                         ho_u_BondOnOriImg.Dispose();
                         ho_r_UnionRejectRegion.Dispose();
                         ho__RejectRegionAffinTrans.Dispose();
@@ -245,10 +245,10 @@ namespace LFAOIRecipe.Algorithm
                     // the two branches.
                     if ((int)(new HTuple(hv_BondInspectMethod.TupleEqual(1))) != 0)
                     {
-                        ho_i_RejectObj.Dispose();
+                        ho_RejectObj.Dispose();
                         using (HDevDisposeHelper dh = new HDevDisposeHelper())
                         {
-                            ho_i_RejectObj = hvec_ZthBondObjs[1].O.CopyObj(1, -1);
+                            ho_RejectObj = hvec_ZthBondObjs[1].O.CopyObj(1, -1);
                         }
 
                         // Measure bonds and match bonds are numbered separately from 1. For
@@ -275,16 +275,16 @@ namespace LFAOIRecipe.Algorithm
                         ho__PadRegion.Dispose();
                         HOperatorSet.AffineTransRegion(ho_r_CurPadRegion, out ho__PadRegion,
                             hv_ZthBondHomMatMod2FrameTotal, "nearest_neighbor");
-                        ho_i_RejectObj.Dispose();
+                        ho_RejectObj.Dispose();
                         using (HDevDisposeHelper dh = new HDevDisposeHelper())
                         {
-                            ho_i_RejectObj = hvec_ZthBondObjs[2].O.CopyObj(1, -1);
+                            ho_RejectObj = hvec_ZthBondObjs[2].O.CopyObj(1, -1);
                         }
 
-                        ho_d_BondContour.Dispose();
+                        ho_ModelImage.Dispose();
                         using (HDevDisposeHelper dh = new HDevDisposeHelper())
                         {
-                            ho_d_BondContour = hvec_ZthBondObjs[3].O.CopyObj(1, -1);
+                            ho_ModelImage = hvec_ZthBondObjs[3].O.CopyObj(1, -1);
                         }
 
                         hv_ModelType = hvec_ZthBondInspectParas[2].T.Clone();
@@ -293,17 +293,17 @@ namespace LFAOIRecipe.Algorithm
 
                     hvec_ZthBondDefectParas = hvec_i_BondInspectParas[1][hv_Index];
                     ho_u_BondOnOriImg.Dispose();
-                    HOperatorSet.AffineTransRegion(ho_i_BondObj, out ho_u_BondOnOriImg, hv_ZthBondHomMatMod2FrameTotal,
+                    HOperatorSet.AffineTransRegion(ho_BondObj, out ho_u_BondOnOriImg, hv_ZthBondHomMatMod2FrameTotal,
                         "nearest_neighbor");
                     // The number of mapped bond regions drives the inner loop.
                     // hvec_i_BondInspectParas[1][i] must hold at least this many detection
                     // parameter sets, one per region, in the same order.
-                    HOperatorSet.CountObj(ho_u_BondOnOriImg, out hv_ZthBond_PadOnOriImgInspectRegionNum);
+                    HOperatorSet.CountObj(ho_u_BondOnOriImg, out hv_ZthBondRegionNum);
 
                     ho_r_UnionRejectRegion.Dispose();
                     // The reject regions are merged before mapping, so each bond region needs only
                     // one Difference against a single region.
-                    HOperatorSet.Union1(ho_i_RejectObj, out ho_r_UnionRejectRegion);
+                    HOperatorSet.Union1(ho_RejectObj, out ho_r_UnionRejectRegion);
                     ho__RejectRegionAffinTrans.Dispose();
                     HOperatorSet.AffineTransRegion(ho_r_UnionRejectRegion, out ho__RejectRegionAffinTrans, hv_ZthBondHomMatMod2FrameTotal,
                         "nearest_neighbor");
@@ -325,7 +325,7 @@ namespace LFAOIRecipe.Algorithm
                         // overwritten as soon as one region is processed.
                         hvec_ZthFailRegs = dh.Take(dh.Add(new HObjectVector(1)).Insert(0, dh.Add(new HObjectVector(ho__EmptyFailReg))));
                     }
-                    HTuple end_val106 = hv_ZthBond_PadOnOriImgInspectRegionNum - 1;
+                    HTuple end_val106 = hv_ZthBondRegionNum - 1;
                     HTuple step_val106 = 1;
                     for (hv_DetectionNum = 0; hv_DetectionNum.Continue(end_val106, step_val106); hv_DetectionNum = hv_DetectionNum.TupleAdd(step_val106))
                     {
@@ -443,7 +443,7 @@ namespace LFAOIRecipe.Algorithm
                                     // Model inspection compares against this object's model bond
                                     // contour ([3]). It uses the ball-line settings taken in the
                                     // non-measure branch.
-                                    HTV_Bond_Inspect_model(ho_i_Imgs, ho_d_BondContour, ho__CurBondRegion, out ho__CurBondContour,
+                                    HTV_Bond_Inspect_model(ho_i_Imgs, ho_ModelImage, ho__CurBondRegion, out ho__CurBondContour,
                                         out ho__CurFailRegion, hv_InspectImgIdx, hv_BondNum,
                                         hv_ModelType, hv_ModelID, hv_Score,
                                         hv_AngleStart, hv_AngleExt, hv_BondSize,
@@ -492,10 +492,10 @@ namespace LFAOIRecipe.Algorithm
                     hvec_o_DefectValue[hv_Index] = hvec_DefectValue.Clone();
                     hvec_o_DefectImgIdx[hv_Index] = hvec_DefectImgIdx.Clone();
                     hvec_o_RefValue[hv_Index] = hvec_RefValue.Clone();
-                    // The ball type joins the generated detection name and the bond type. An
+                    // The ball type joins the generated detection name and the OnWhat name. An
                     // example is "BondMatch2" followed by the values of
                     // hvec_ZthBondInspectParas[0].
-                    hvec_o_BallType[hv_Index] = new HTupleVector(hv_Bond_DetectionType.TupleConcat(hv_Bond_Type));
+                    hvec_o_BallType[hv_Index] = new HTupleVector(hv_Bond_DetectionType.TupleConcat(hv_BondOnWhat));
 
                 }
 
@@ -503,11 +503,11 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrStr = "bonds inspect successful";
 
                 ho_f_FailRegs.Dispose();
-                ho_i_BondObj.Dispose();
-                ho_i_RejectObj.Dispose();
+                ho_BondObj.Dispose();
+                ho_RejectObj.Dispose();
                 ho_r_CurPadRegion.Dispose();
                 ho__PadRegion.Dispose();
-                ho_d_BondContour.Dispose();
+                ho_ModelImage.Dispose();
                 ho_u_BondOnOriImg.Dispose();
                 ho_r_UnionRejectRegion.Dispose();
                 ho__RejectRegionAffinTrans.Dispose();
@@ -526,11 +526,11 @@ namespace LFAOIRecipe.Algorithm
             catch (HalconException HDevExpDefaultException)
             {
                 ho_f_FailRegs.Dispose();
-                ho_i_BondObj.Dispose();
-                ho_i_RejectObj.Dispose();
+                ho_BondObj.Dispose();
+                ho_RejectObj.Dispose();
                 ho_r_CurPadRegion.Dispose();
                 ho__PadRegion.Dispose();
-                ho_d_BondContour.Dispose();
+                ho_ModelImage.Dispose();
                 ho_u_BondOnOriImg.Dispose();
                 ho_r_UnionRejectRegion.Dispose();
                 ho__RejectRegionAffinTrans.Dispose();
