@@ -240,8 +240,8 @@ namespace LFAOIRecipe.Algorithm
 
 
                     // Method 1 uses a different object layout: [0] bond regions, [1] reject
-                    // regions. Any other method expects [0] bond, [1] pad, [2] reject and [3] bond
-                    // contour. The inspect parameters at [2] and [3] also change meaning between
+                    // regions. Any other method expects [0] bond, [1] pad, [2] reject and [3] model
+                    // image. The inspect parameters at [2] and [3] also change meaning between
                     // the two branches.
                     if ((int)(new HTuple(hv_BondInspectMethod.TupleEqual(1))) != 0)
                     {
@@ -417,8 +417,8 @@ namespace LFAOIRecipe.Algorithm
                                     ho__CurBondContour.Dispose();
                                     ho__CurFailRegion.Dispose();
                                     // Measure inspection also receives the homography and the
-                                    // region index, plus the two ball-line switches taken from
-                                    // this object's method-1 parameters.
+                                    // region index, plus the metrology type and handle taken
+                                    // from this object's method-1 parameters.
                                     HTV_Bond_Inspect_measure(ho_i_Imgs, ho__CurBondRegion, out ho__CurBondContour,
                                         out ho__CurFailRegion, hv_ZthBondHomMatMod2FrameTotal, hv_DetectionNum, hv_InspectImgIdx,
                                         hv_MetrologyType, hv_MetrologyHandle, hv_BondOverSizeFactor,
@@ -440,9 +440,9 @@ namespace LFAOIRecipe.Algorithm
                                     hv_MinHistScore = hvec_CurDefectParas[10].T.Clone();
                                     ho__CurBondContour.Dispose();
                                     ho__CurFailRegion.Dispose();
-                                    // Model inspection compares against this object's model bond
-                                    // contour ([3]). It uses the ball-line settings taken in the
-                                    // non-measure branch.
+                                    // Model inspection compares against this object's model image
+                                    // ([3]). It uses the model type and ID taken in the non-measure
+                                    // branch.
                                     HTV_Bond_Inspect_model(ho_i_Imgs, ho_ModelImage, ho__CurBondRegion, out ho__CurBondContour,
                                         out ho__CurFailRegion, hv_InspectImgIdx, hv_BondNum,
                                         hv_ModelType, hv_ModelID, hv_Score,
