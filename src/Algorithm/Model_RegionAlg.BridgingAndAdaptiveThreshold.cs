@@ -15,22 +15,20 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_InspectRegTrans, ho_ImageTempReduced, ho_Bridging;
+            HObject ho_InspectRegTrans, ho_ImageTempReduced, ho_SubRegTrans;
             HObject ho_RejectRegTrans, ho_RejectRegUnion, ho_InspectRegTransFinal;
             HObject ho_BridgingTempReduced, ho_BridgingTempThreaded, ho_BridgingTempOpenning;
             HObject ho_BridgingTempErosion = null, ho_Bridging_Auto_Thresholded = null;
 
             // Local control variables 
 
-            HTuple hv_BlobCount = new HTuple();
-            // hv_Number receives the error code from HTV_Adaptive_Threshold, and hv_BlobCount
-            // receives the one from HTV_BLOB_Extract.
-            HTuple hv_BlobCountPad = new HTuple(), hv_Number;
+            HTuple hv_BlobErrCode = new HTuple();
+            HTuple hv_TargetNum = new HTuple(), hv_ThreshErrCode;
 
             HOperatorSet.GenEmptyObj(out ho_o_Targets);
             HOperatorSet.GenEmptyObj(out ho_InspectRegTrans);
             HOperatorSet.GenEmptyObj(out ho_ImageTempReduced);
-            HOperatorSet.GenEmptyObj(out ho_Bridging);
+            HOperatorSet.GenEmptyObj(out ho_SubRegTrans);
             HOperatorSet.GenEmptyObj(out ho_RejectRegTrans);
             HOperatorSet.GenEmptyObj(out ho_RejectRegUnion);
             HOperatorSet.GenEmptyObj(out ho_InspectRegTransFinal);
@@ -60,8 +58,8 @@ namespace LFAOIRecipe.Algorithm
             ho_ImageTempReduced.Dispose();
             HOperatorSet.ReduceDomain(ho_i_Image, ho_InspectRegTrans, out ho_ImageTempReduced);
 
-            ho_Bridging.Dispose();
-            HOperatorSet.AffineTransRegion(ho_i_SubReg, out ho_Bridging, hv_i_HomMatMod2Img, "nearest_neighbor");
+            ho_SubRegTrans.Dispose();
+            HOperatorSet.AffineTransRegion(ho_i_SubReg, out ho_SubRegTrans, hv_i_HomMatMod2Img, "nearest_neighbor");
 
             ho_RejectRegTrans.Dispose();
             HOperatorSet.AffineTransRegion(ho_i_RejectRegs, out ho_RejectRegTrans,
@@ -101,26 +99,25 @@ namespace LFAOIRecipe.Algorithm
 
             ho_Bridging_Auto_Thresholded.Dispose();
             HTV_Adaptive_Threshold(ho_BridgingTempReduced, out ho_Bridging_Auto_Thresholded, hv_i_AdaptiveMethod,
-                hv_i_BlockSize, hv_i_Contrast, hv_i_LightOrDark, out hv_Number, out hv_o_ErrStr);
+                hv_i_BlockSize, hv_i_Contrast, hv_i_LightOrDark, out hv_ThreshErrCode, out hv_o_ErrStr);
 
-            // HTV_Adaptive_Threshold reports its status through the argument bound to hv_Number,
-            // so this tests its error code, not a region count. Only code 0 continues to blob
-            // extraction; any other value is treated as a threshold failure.
-            if ((int)(new HTuple(hv_Number.TupleEqual(0))) != 0)
+            // Only error code 0 from HTV_Adaptive_Threshold continues to blob extraction; any other
+            // value is treated as a threshold failure.
+            if ((int)(new HTuple(hv_ThreshErrCode.TupleEqual(0))) != 0)
             {
                 ho_o_Targets.Dispose();
                 // Blobs are passed ho_InspectRegTrans, the inspection region before the reject
-                // zones were subtracted, and ho_Bridging, the transformed sub-region.
-                HTV_BLOB_Extract(ho_Bridging_Auto_Thresholded, ho_InspectRegTrans, ho_Bridging, out ho_o_Targets,
+                // zones were subtracted, and ho_SubRegTrans, the transformed sub-region.
+                HTV_BLOB_Extract(ho_Bridging_Auto_Thresholded, ho_InspectRegTrans, ho_SubRegTrans, out ho_o_Targets,
                     hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth, hv_i_MinArea, hv_i_SelOperation,
-                    out hv_BlobCount, out hv_o_ErrStr);
+                    out hv_BlobErrCode, out hv_o_ErrStr);
 
-                HOperatorSet.CountObj(ho_o_Targets, out hv_BlobCountPad);
+                HOperatorSet.CountObj(ho_o_Targets, out hv_TargetNum);
 
-                // Dirty needs both checks: HTV_BLOB_Extract returned code 0 (held in hv_BlobCount)
+                // Dirty needs both checks: HTV_BLOB_Extract returned code 0 (held in hv_BlobErrCode)
                 // and at least one target region survived. Code 0 with no targets is the clean
                 // case, and any nonzero code falls through to the failure branch.
-                if ((int)(new HTuple(hv_BlobCount.TupleEqual(0))).TupleAnd(new HTuple(hv_BlobCountPad.TupleGreaterEqual(1)))
+                if ((int)(new HTuple(hv_BlobErrCode.TupleEqual(0))).TupleAnd(new HTuple(hv_TargetNum.TupleGreaterEqual(1)))
                     != 0)
                 {
                     hv_o_ErrCode = 1;
@@ -128,7 +125,7 @@ namespace LFAOIRecipe.Algorithm
 
                     ho_InspectRegTrans.Dispose();
                     ho_ImageTempReduced.Dispose();
-                    ho_Bridging.Dispose();
+                    ho_SubRegTrans.Dispose();
                     ho_RejectRegTrans.Dispose();
                     ho_RejectRegUnion.Dispose();
                     ho_InspectRegTransFinal.Dispose();
@@ -140,15 +137,15 @@ namespace LFAOIRecipe.Algorithm
 
                     return;
                 }
-                else if ((int)(new HTuple(hv_BlobCount.TupleEqual(0))).TupleAnd(
-                    new HTuple(hv_BlobCountPad.TupleEqual(0))) != 0)
+                else if ((int)(new HTuple(hv_BlobErrCode.TupleEqual(0))).TupleAnd(
+                    new HTuple(hv_TargetNum.TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = 0;    
                     hv_o_ErrStr = "Bridging-Surface is clear";
 
                     ho_InspectRegTrans.Dispose();
                     ho_ImageTempReduced.Dispose();
-                    ho_Bridging.Dispose();
+                    ho_SubRegTrans.Dispose();
                     ho_RejectRegTrans.Dispose();
                     ho_RejectRegUnion.Dispose();
                     ho_InspectRegTransFinal.Dispose();
@@ -177,7 +174,7 @@ namespace LFAOIRecipe.Algorithm
 
                 ho_InspectRegTrans.Dispose();
                 ho_ImageTempReduced.Dispose();
-                ho_Bridging.Dispose();
+                ho_SubRegTrans.Dispose();
                 ho_RejectRegTrans.Dispose();
                 ho_RejectRegUnion.Dispose();
                 ho_InspectRegTransFinal.Dispose();
@@ -193,7 +190,7 @@ namespace LFAOIRecipe.Algorithm
 
             ho_InspectRegTrans.Dispose();
             ho_ImageTempReduced.Dispose();
-            ho_Bridging.Dispose();
+            ho_SubRegTrans.Dispose();
             ho_RejectRegTrans.Dispose();
             ho_RejectRegUnion.Dispose();
             ho_InspectRegTransFinal.Dispose();
@@ -352,7 +349,7 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_Image_filter = null, ho_ImageSub = null, ho_Brighter = null;
+            HObject ho_Image_filter = null, ho_ImageSub = null, ho_ContrastRegion = null;
             HObject ho_BrighterThreado, ho_DarkerSub, ho_BrighterSub, ho_DarkerThreaded;
 
             // Local control variables 
@@ -363,7 +360,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_SegImage);
             HOperatorSet.GenEmptyObj(out ho_Image_filter);
             HOperatorSet.GenEmptyObj(out ho_ImageSub);
-            HOperatorSet.GenEmptyObj(out ho_Brighter);
+            HOperatorSet.GenEmptyObj(out ho_ContrastRegion);
             HOperatorSet.GenEmptyObj(out ho_BrighterThreado);
             HOperatorSet.GenEmptyObj(out ho_DarkerSub);
             HOperatorSet.GenEmptyObj(out ho_BrighterSub);
@@ -387,7 +384,7 @@ namespace LFAOIRecipe.Algorithm
 
                     ho_Image_filter.Dispose();
                     ho_ImageSub.Dispose();
-                    ho_Brighter.Dispose();
+                    ho_ContrastRegion.Dispose();
                     ho_BrighterThreado.Dispose();
                     ho_DarkerSub.Dispose();
                     ho_BrighterSub.Dispose();
@@ -403,7 +400,7 @@ namespace LFAOIRecipe.Algorithm
 
                     ho_Image_filter.Dispose();
                     ho_ImageSub.Dispose();
-                    ho_Brighter.Dispose();
+                    ho_ContrastRegion.Dispose();
                     ho_BrighterThreado.Dispose();
                     ho_DarkerSub.Dispose();
                     ho_BrighterSub.Dispose();
@@ -419,7 +416,7 @@ namespace LFAOIRecipe.Algorithm
 
                     ho_Image_filter.Dispose();
                     ho_ImageSub.Dispose();
-                    ho_Brighter.Dispose();
+                    ho_ContrastRegion.Dispose();
                     ho_BrighterThreado.Dispose();
                     ho_DarkerSub.Dispose();
                     ho_BrighterSub.Dispose();
@@ -435,7 +432,7 @@ namespace LFAOIRecipe.Algorithm
 
                     ho_Image_filter.Dispose();
                     ho_ImageSub.Dispose();
-                    ho_Brighter.Dispose();
+                    ho_ContrastRegion.Dispose();
                     ho_BrighterThreado.Dispose();
                     ho_DarkerSub.Dispose();
                     ho_BrighterSub.Dispose();
@@ -464,7 +461,7 @@ namespace LFAOIRecipe.Algorithm
 
                     ho_Image_filter.Dispose();
                     ho_ImageSub.Dispose();
-                    ho_Brighter.Dispose();
+                    ho_ContrastRegion.Dispose();
                     ho_BrighterThreado.Dispose();
                     ho_DarkerSub.Dispose();
                     ho_BrighterSub.Dispose();
@@ -479,16 +476,16 @@ namespace LFAOIRecipe.Algorithm
 
                     ho_ImageSub.Dispose();
                     HOperatorSet.SubImage(ho_i_Image, ho_Image_filter, out ho_ImageSub, 1, 0);
-                    ho_Brighter.Dispose();
-                    HOperatorSet.Threshold(ho_ImageSub, out ho_Brighter, hv_i_Contrast, 255);
+                    ho_ContrastRegion.Dispose();
+                    HOperatorSet.Threshold(ho_ImageSub, out ho_ContrastRegion, hv_i_Contrast, 255);
 
                 }
                 else if ((int)(new HTuple(hv_i_LightOrDark.TupleEqual("dark"))) != 0)
                 {
                     ho_ImageSub.Dispose();
                     HOperatorSet.SubImage(ho_Image_filter, ho_i_Image, out ho_ImageSub, 1, 0);
-                    ho_Brighter.Dispose();
-                    HOperatorSet.Threshold(ho_ImageSub, out ho_Brighter, hv_i_Contrast, 255);
+                    ho_ContrastRegion.Dispose();
+                    HOperatorSet.Threshold(ho_ImageSub, out ho_ContrastRegion, hv_i_Contrast, 255);
 
                 }
                 else if ((int)(new HTuple(hv_i_LightOrDark.TupleEqual("all"))) != 0)
@@ -503,22 +500,22 @@ namespace LFAOIRecipe.Algorithm
                     ho_DarkerThreaded.Dispose();
                     HOperatorSet.Threshold(ho_DarkerSub, out ho_DarkerThreaded, hv_i_Contrast, 255);
 
-                    ho_Brighter.Dispose();
-                    HOperatorSet.Union2(ho_BrighterThreado, ho_DarkerThreaded, out ho_Brighter);
+                    ho_ContrastRegion.Dispose();
+                    HOperatorSet.Union2(ho_BrighterThreado, ho_DarkerThreaded, out ho_ContrastRegion);
                 }
 
                 ho_o_SegImage.Dispose();
                 // A radius-1 opening removes single-pixel noise from every mode's result. An
-                // unknown hv_i_LightOrDark still leaves ho_Brighter empty, and the result is
+                // unknown hv_i_LightOrDark still leaves ho_ContrastRegion empty, and the result is
                 // empty.
-                HOperatorSet.OpeningCircle(ho_Brighter, out ho_o_SegImage, 1);
+                HOperatorSet.OpeningCircle(ho_ContrastRegion, out ho_o_SegImage, 1);
 
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "adaptive threshold successful";
 
                 ho_Image_filter.Dispose();
                 ho_ImageSub.Dispose();
-                ho_Brighter.Dispose();
+                ho_ContrastRegion.Dispose();
                 ho_BrighterThreado.Dispose();
                 ho_DarkerSub.Dispose();
                 ho_BrighterSub.Dispose();
@@ -530,7 +527,7 @@ namespace LFAOIRecipe.Algorithm
             {
                 ho_Image_filter.Dispose();
                 ho_ImageSub.Dispose();
-                ho_Brighter.Dispose();
+                ho_ContrastRegion.Dispose();
                 ho_BrighterThreado.Dispose();
                 ho_DarkerSub.Dispose();
                 ho_BrighterSub.Dispose();
