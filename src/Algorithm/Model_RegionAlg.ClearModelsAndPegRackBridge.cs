@@ -10,18 +10,18 @@ namespace LFAOIRecipe.Algorithm
             // Local iconic variables 
 
             HalconDotNet.HObject[] OTemp = new HalconDotNet.HObject[20];
-            HalconDotNet.HObject ho_EmptyObj, ho_Contours = null;
-            HalconDotNet.HObject ho_TempReg = null;
+            HalconDotNet.HObject ho_EmptyObj, ho_DilatedReg = null;
+            HalconDotNet.HObject ho_CurContours = null;
 
             // Local control variables 
 
             HalconDotNet.HTuple hv_Num = null, hv_i = null, hv_NumObjSelect = null;
-            HalconDotNet.HTuple hv_JointNum = null, hv_LineNum = null;
+            HalconDotNet.HTuple hv_ContourErrCode = null, hv_ContourErrStr = null;
             // Initialize local and output iconic variables 
             HalconDotNet.HOperatorSet.GenEmptyObj(out ho_o_DilateReg);
             HalconDotNet.HOperatorSet.GenEmptyObj(out ho_EmptyObj);
-            HalconDotNet.HOperatorSet.GenEmptyObj(out ho_Contours);
-            HalconDotNet.HOperatorSet.GenEmptyObj(out ho_TempReg);
+            HalconDotNet.HOperatorSet.GenEmptyObj(out ho_DilatedReg);
+            HalconDotNet.HOperatorSet.GenEmptyObj(out ho_CurContours);
             /* 
             This procedure dialtes the contours of rejected regions.
             for AOI HSPEG_VISION_REG
@@ -51,40 +51,40 @@ namespace LFAOIRecipe.Algorithm
             for (; hv_i.Continue(end_val3, step_val3); hv_i = hv_i.TupleAdd(step_val3))
             {
                 //Dilation process
-                ho_TempReg.Dispose();
+                ho_CurContours.Dispose();
                 using (HalconDotNet.HDevDisposeHelper dh = new HalconDotNet.HDevDisposeHelper())
                 {
-                    // Each vector entry is copied before use, so disposing ho_TempReg on the next
+                    // Each vector entry is copied before use, so disposing ho_CurContours on the next
                     // pass never frees the caller's contours.
-                    ho_TempReg = hvec_i_RejectContours[hv_i].O.CopyObj(1, -1);
+                    ho_CurContours = hvec_i_RejectContours[hv_i].O.CopyObj(1, -1);
                 }
-                HalconDotNet.HOperatorSet.CountObj(ho_TempReg, out hv_NumObjSelect);
+                HalconDotNet.HOperatorSet.CountObj(ho_CurContours, out hv_NumObjSelect);
                 // An empty entry still adds one empty region to the output. This keeps output
                 // index i aligned with input index i and with the i-th dilation size.
                 if ((int)(hv_NumObjSelect) != 0)
                 {
-                    ho_Contours.Dispose();
+                    ho_DilatedReg.Dispose();
                     // The dilation size is picked per contour, so hv_i_DilationSize must hold at
                     // least as many values as there are contours, or TupleSelect throws.
-                    HTV_contours_to_region(ho_TempReg, out ho_Contours, hv_i_DilationSize.TupleSelect(
-                        hv_i), out hv_JointNum, out hv_LineNum);
+                    HTV_contours_to_region(ho_CurContours, out ho_DilatedReg, hv_i_DilationSize.TupleSelect(
+                        hv_i), out hv_ContourErrCode, out hv_ContourErrStr);
                 }
                 else
                 {
-                    ho_Contours.Dispose();
-                    HalconDotNet.HOperatorSet.GenEmptyRegion(out ho_Contours);
+                    ho_DilatedReg.Dispose();
+                    HalconDotNet.HOperatorSet.GenEmptyRegion(out ho_DilatedReg);
                 }
                 HalconDotNet.HObject ho_ConcatObj;
                 // ConcatObj builds a new object, so the old accumulator is disposed and replaced.
                 // Freeing it before the concat would lose the regions gathered so far.
-                HalconDotNet.HOperatorSet.ConcatObj(ho_o_DilateReg, ho_Contours, out ho_ConcatObj
+                HalconDotNet.HOperatorSet.ConcatObj(ho_o_DilateReg, ho_DilatedReg, out ho_ConcatObj
                     );
                 ho_o_DilateReg.Dispose();
                 ho_o_DilateReg = ho_ConcatObj;
             }
             ho_EmptyObj.Dispose();
-            ho_Contours.Dispose();
-            ho_TempReg.Dispose();
+            ho_DilatedReg.Dispose();
+            ho_CurContours.Dispose();
 
             return;
         }
@@ -134,9 +134,9 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HalconDotNet.HTuple hv_AddFrameNum = null;
-            HalconDotNet.HTuple hv_i = null, hv_Tmp_FrameModels = null, hv_Tmp_FrameModelIDs = null;
+            HalconDotNet.HTuple hv_i = null, hv_Tmp_FrameModelTypes = null, hv_Tmp_FrameModelIDs = null;
             HalconDotNet.HTuple hv_Tmp_IcModels = null, hv_Tmp_IcModelIDs = null;
-            HalconDotNet.HTuple hv_AddBondNum = null, hv_Tmp_BondModels = null, hv_Tmp_BondMetrologyFlag = null;
+            HalconDotNet.HTuple hv_AddBondNum = null, hv_Tmp_BondModelTypes = null, hv_Tmp_BondMetrologyFlag = null;
             HalconDotNet.HTuple hv_Tmp_BondModelIDs = null;
 
             //****************************************************** 
@@ -158,10 +158,10 @@ namespace LFAOIRecipe.Algorithm
             for (; hv_i.Continue(end_val13, step_val13); hv_i = hv_i.TupleAdd(step_val13))
             {
                 // Each frame entry holds model types at slot 1 and model IDs at slot 2.
-                hv_Tmp_FrameModels = hvec_i_FrameModels[hv_i][1].T.Clone();
+                hv_Tmp_FrameModelTypes = hvec_i_FrameModels[hv_i][1].T.Clone();
                 hv_Tmp_FrameModelIDs = hvec_i_FrameModels[hv_i][2].T.Clone();
                 //inline procedure
-                PRITAVEL_clear_model(hv_Tmp_FrameModelIDs, hv_Tmp_FrameModels);
+                PRITAVEL_clear_model(hv_Tmp_FrameModelIDs, hv_Tmp_FrameModelTypes);
             }
             //clear ic 
             hv_AddFrameNum = hv_i_InspectItemNum[1];
@@ -190,7 +190,7 @@ namespace LFAOIRecipe.Algorithm
                 // A flag of 1 means the IDs are metrology handles and must go to
                 // ClearMetrologyModel, not to the NCC or shape clear.
                 hv_Tmp_BondMetrologyFlag = hvec_i_BondModels[hv_i][1].T.Clone();
-                hv_Tmp_BondModels = hvec_i_BondModels[hv_i][2].T.Clone();
+                hv_Tmp_BondModelTypes = hvec_i_BondModels[hv_i][2].T.Clone();
                 hv_Tmp_BondModelIDs = hvec_i_BondModels[hv_i][3].T.Clone();
                 if ((int)(new HalconDotNet.HTuple(hv_Tmp_BondMetrologyFlag.TupleEqual(1))) != 0)
                 {
@@ -199,7 +199,7 @@ namespace LFAOIRecipe.Algorithm
                 }
                 else
                 {
-                    PRITAVEL_clear_model(hv_Tmp_BondModelIDs, hv_Tmp_BondModels);
+                    PRITAVEL_clear_model(hv_Tmp_BondModelIDs, hv_Tmp_BondModelTypes);
                 }
             }
             hv_o_ErrCode = 0;
@@ -226,8 +226,8 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HalconDotNet.HTuple hv_Number = null, hv_Row = new HalconDotNet.HTuple();
-            HalconDotNet.HTuple hv_Column = new HalconDotNet.HTuple(), hv_Phi = new HalconDotNet.HTuple();
+            HalconDotNet.HTuple hv_SurfaceErrCode = null, hv_Area = new HalconDotNet.HTuple();
+            HalconDotNet.HTuple hv_Row = new HalconDotNet.HTuple(), hv_Column = new HalconDotNet.HTuple();
 
             // Initialize local and output iconic variables 
             HalconDotNet.HOperatorSet.GenEmptyObj(out ho_o_FailPegRackRegs);
@@ -256,14 +256,14 @@ namespace LFAOIRecipe.Algorithm
                 ho_Test_Regs.Dispose();
                 HTV_Region_Surface_Inspect(ho_i_Image, ho_i_PegRackReg, ho_i_RejectReg, out ho_Test_Regs,
                     hv_i_FrameHomMat2D, hvec_i_RegSegParas, hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth,
-                    hv_i_MinArea, hv_i_SelOperation, out hv_Number, out hv_o_ErrStr);
+                    hv_i_MinArea, hv_i_SelOperation, out hv_SurfaceErrCode, out hv_o_ErrStr);
                 //
-                if ((int)(new HalconDotNet.HTuple(hv_Number.TupleLess(0))) != 0)
+                if ((int)(new HalconDotNet.HTuple(hv_SurfaceErrCode.TupleLess(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = (HTuple)"PegRack Region " + hv_o_ErrStr;
                 }
-                else if ((int)(new HalconDotNet.HTuple(hv_Number.TupleGreater(0))) != 0)
+                else if ((int)(new HalconDotNet.HTuple(hv_SurfaceErrCode.TupleGreater(0))) != 0)
                 {
                     // Defect type 17 marks a dirty PegRack surface, and one type and image index
                     // is added per call, however many blobs were found.
@@ -280,11 +280,10 @@ namespace LFAOIRecipe.Algorithm
                     ho_o_FailPegRackRegs.Dispose();
                     ho_o_FailPegRackRegs = ExpTmpOutVar_0;
 
-                    // AreaCenter returns area, row and column in that order, so hv_Row here holds
-                    // areas, hv_Column rows and hv_Phi columns. The three vector slots follow that
-                    // order.
-                    HalconDotNet.HOperatorSet.AreaCenter(ho_Test_Regs, out hv_Row, out hv_Column, out hv_Phi);
-                    hvec_o_DefectValue = new HalconDotNet.HTupleVector(1).Insert(0, new HalconDotNet.HTupleVector(hv_Row)).Insert(1, new HalconDotNet.HTupleVector(hv_Column)).Insert(2, new HalconDotNet.HTupleVector(hv_Phi));
+                    // The three vector slots hold the blobs' areas, rows and columns, in the order
+                    // AreaCenter returns them.
+                    HalconDotNet.HOperatorSet.AreaCenter(ho_Test_Regs, out hv_Area, out hv_Row, out hv_Column);
+                    hvec_o_DefectValue = new HalconDotNet.HTupleVector(1).Insert(0, new HalconDotNet.HTupleVector(hv_Area)).Insert(1, new HalconDotNet.HTupleVector(hv_Row)).Insert(2, new HalconDotNet.HTupleVector(hv_Column));
 
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "PegRack Region Surface is dirty";
@@ -332,8 +331,8 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HalconDotNet.HTuple hv_Number = null, hv_Row = new HalconDotNet.HTuple();
-            HalconDotNet.HTuple hv_Column = new HalconDotNet.HTuple(), hv_Phi = new HalconDotNet.HTuple();
+            HalconDotNet.HTuple hv_SurfaceErrCode = null, hv_Area = new HalconDotNet.HTuple();
+            HalconDotNet.HTuple hv_Row = new HalconDotNet.HTuple(), hv_Column = new HalconDotNet.HTuple();
 
             // Initialize local and output iconic variables 
             HalconDotNet.HOperatorSet.GenEmptyObj(out ho_o_FailBridgeRegs);
@@ -360,14 +359,14 @@ namespace LFAOIRecipe.Algorithm
                 ho_Test_Regs.Dispose();
                 HTV_Region_Surface_Inspect(ho_i_Image, ho_i_BridgeReg, ho_i_RejectReg, out ho_Test_Regs,
                     hv_i_FrameHomMat2D, hvec_i_RegSegParas, hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth,
-                    hv_i_MinArea, hv_i_SelOperation, out hv_Number, out hv_o_ErrStr);
+                    hv_i_MinArea, hv_i_SelOperation, out hv_SurfaceErrCode, out hv_o_ErrStr);
                 //
-                if ((int)(new HalconDotNet.HTuple(hv_Number.TupleLess(0))) != 0)
+                if ((int)(new HalconDotNet.HTuple(hv_SurfaceErrCode.TupleLess(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = (HalconDotNet.HTuple)"Bridge Region " + hv_o_ErrStr;
                 }
-                else if ((int)(new HalconDotNet.HTuple(hv_Number.TupleGreater(0))) != 0)
+                else if ((int)(new HalconDotNet.HTuple(hv_SurfaceErrCode.TupleGreater(0))) != 0)
                 {
                     // Defect type 29 marks a dirty Bridge surface. The rest of this method works
                     // the same way as the PegRack check, except for the message prefix.
@@ -381,10 +380,9 @@ namespace LFAOIRecipe.Algorithm
                     ho_o_FailBridgeRegs.Dispose();
                     ho_o_FailBridgeRegs = ExpTmpOutVar_0;
 
-                    // As in the PegRack check, the slots hold area, row and column in that order,
-                    // despite the variable names.
-                    HalconDotNet.HOperatorSet.AreaCenter(ho_Test_Regs, out hv_Row, out hv_Column, out hv_Phi);
-                    hvec_o_DefectValue = new HalconDotNet.HTupleVector(1).Insert(0, new HalconDotNet.HTupleVector(hv_Row)).Insert(1, new HalconDotNet.HTupleVector(hv_Column)).Insert(2, new HalconDotNet.HTupleVector(hv_Phi));
+                    // As in the PegRack check, the slots hold area, row and column in that order.
+                    HalconDotNet.HOperatorSet.AreaCenter(ho_Test_Regs, out hv_Area, out hv_Row, out hv_Column);
+                    hvec_o_DefectValue = new HalconDotNet.HTupleVector(1).Insert(0, new HalconDotNet.HTupleVector(hv_Area)).Insert(1, new HalconDotNet.HTupleVector(hv_Row)).Insert(2, new HalconDotNet.HTupleVector(hv_Column));
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "Bridge Region Surface is dirty";
                 }
@@ -425,9 +423,9 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HalconDotNet.HTuple hv_mean = null;
+            HalconDotNet.HTuple hv_HomMatSum = null;
             HalconDotNet.HTuple hv_NumObjInputRegs = new HalconDotNet.HTuple();
-            HalconDotNet.HTuple hv_Num = null, hv_Err = new HalconDotNet.HTuple(), hv_Err2 = new HalconDotNet.HTuple();
+            HalconDotNet.HTuple hv_BondLocFlags = null, hv_LocErrCode = new HalconDotNet.HTuple(), hv_LocErrStr = new HalconDotNet.HTuple();
 
             // Initialize local and output iconic variables 
             HalconDotNet.HOperatorSet.GenEmptyObj(out ho_o_BondContours);
@@ -450,12 +448,12 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_BondAngles = new HalconDotNet.HTuple();
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "Initializing";
-                HalconDotNet.HOperatorSet.TupleSum(hv_i_HomMatMod2Img, out hv_mean);
+                HalconDotNet.HOperatorSet.TupleSum(hv_i_HomMatMod2Img, out hv_HomMatSum);
 
                 // A sum of -12 over the twelve-value transform slot is the sentinel the caller
                 // passes when no valid mapping exists. A real matrix that happened to sum to -12
                 // would also be rejected here. Note that ErrCode is 1 for this case, not negative.
-                if ((int)(new HalconDotNet.HTuple(hv_mean.TupleEqual(-12))) != 0)
+                if ((int)(new HalconDotNet.HTuple(hv_HomMatSum.TupleEqual(-12))) != 0)
                 {
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "mapping matrix is invalid!";
@@ -483,15 +481,15 @@ namespace LFAOIRecipe.Algorithm
                 ho_o_BondContours.Dispose();
                 HTV_Bond_Region_Location(ho_i_Image, ho_BondRegs, out ho_o_BondContours, hv_i_BondNum,
                     hv_i_ModelType, hv_i_ModelID, hv_i_Score, hv_i_AngleStart, hv_i_AngleExt, hv_i_BondSize,
-                    out hv_Num, out hv_o_BondRows, out hv_o_BondCols, out hv_o_BondAngles, out hv_Err,
-                    out hv_Err2);
+                    out hv_BondLocFlags, out hv_o_BondRows, out hv_o_BondCols, out hv_o_BondAngles, out hv_LocErrCode,
+                    out hv_LocErrStr);
 
                 // Only a negative location error is treated as failure. Any partial bond contours
                 // the locate step produced are still returned in ho_o_BondContours.
-                if ((int)(new HalconDotNet.HTuple(hv_Err.TupleLess(0))) != 0)
+                if ((int)(new HalconDotNet.HTuple(hv_LocErrCode.TupleLess(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
-                    hv_o_ErrStr = hv_Err2.Clone();
+                    hv_o_ErrStr = hv_LocErrStr.Clone();
                     ho_EmptyObj.Dispose();
                     ho_BondRegs.Dispose();
                     return;
