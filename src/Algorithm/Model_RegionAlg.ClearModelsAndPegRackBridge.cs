@@ -99,7 +99,7 @@ namespace LFAOIRecipe.Algorithm
             //
             hv_index = 0;
             for (; (int)(hv_index) <= (int)((new HalconDotNet.HTuple(hv_i_ModelID.TupleLength()
-                )) - 1); hv_index = (HTuple)hv_index + 1)
+                )) - 1); hv_index = hv_index + 1)
             {
                 // The type is tested once per ID, so every ID in one call must be of the same
                 // kind. Any type other than "ncc" or "shape" throws on the first ID, leaving
