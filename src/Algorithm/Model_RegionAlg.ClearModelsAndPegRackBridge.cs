@@ -450,9 +450,10 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrStr = "Initializing";
                 HalconDotNet.HOperatorSet.TupleSum(hv_i_HomMatMod2Img, out hv_HomMatSum);
 
-                // A sum of -12 over the twelve-value transform slot is the sentinel the caller
-                // passes when no valid mapping exists. A real matrix that happened to sum to -12
-                // would also be rejected here. Note that ErrCode is 1 for this case, not negative.
+                // A sum of -12, the six -2 placeholders of a matrix that was not found, is the
+                // sentinel the caller passes when no valid mapping exists. A real matrix that happened
+                // to sum to -12 would also be rejected here. Note that ErrCode is 1 for this case, not
+                // negative.
                 if ((int)(new HalconDotNet.HTuple(hv_HomMatSum.TupleEqual(-12))) != 0)
                 {
                     hv_o_ErrCode = 1;
