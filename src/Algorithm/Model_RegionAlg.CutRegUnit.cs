@@ -15,23 +15,23 @@ namespace LFAOIRecipe.Algorithm
     
     {
         HObject ho_AvoidReg;
-        HObjectVector hvec_o_FrameRegs = new HObjectVector(2);
-        HObjectVector hvec_o_IcRegs = new HObjectVector(2);
-        HObjectVector hvec_o_IcInspectRegs = new HObjectVector(1);
-        HObjectVector hvec_o_EpoxyRegs = new HObjectVector(1);
-        HObjectVector hvec_o_EpoxyPlusBond = new HObjectVector(2);
-        HObjectVector hvec_o_BondRegs = new HObjectVector(1);
-        HObjectVector hvec_o_BondInspectRegs = new HObjectVector(1);
-        HObjectVector hvec_o_BondCoorReg = new HObjectVector(1);
-        HObjectVector hvec_o_WirePointsCoorReg = new HObjectVector(2);
-        HObjectVector hvec_o_WireContours = new HObjectVector(1);
-        HObjectVector hvec_o_WireAndPointsReg = new HObjectVector(2);
-        HObjectVector hvec_o_RejectRegs = new HObjectVector(1);
+        HObjectVector hvec_FrameFailRegs = new HObjectVector(2);
+        HObjectVector hvec_IcFailRegs = new HObjectVector(2);
+        HObjectVector hvec_IcInspectRegs = new HObjectVector(1);
+        HObjectVector hvec_EpoxyRegs = new HObjectVector(1);
+        HObjectVector hvec_EpoxyFailRegs = new HObjectVector(2);
+        HObjectVector hvec_BondRegs = new HObjectVector(1);
+        HObjectVector hvec_BondPadRegs = new HObjectVector(1);
+        HObjectVector hvec_BondPadRejectRegs = new HObjectVector(1);
+        HObjectVector hvec_BondFailRegs = new HObjectVector(2);
+        HObjectVector hvec_WireContours = new HObjectVector(1);
+        HObjectVector hvec_WireFailRegs = new HObjectVector(2);
+        HObjectVector hvec_RejectRegs = new HObjectVector(1);
 
         // Local control variables 
         HTuple hv_o_AvoidReg = null, hv_i = null;
-        HTuple hv_i_InspectFrameNum = null, hv_i_InspectIcNum = null;
-        HTuple hv_i_InspectEpoxyNum = null, hv_i_InspectBondNum = null, hv_i_InspectWireNum = null;
+        HTuple hv_InspectFrameNum = null, hv_InspectIcNum = null;
+        HTuple hv_InspectEpoxyNum = null, hv_InspectBondNum = null, hv_InspectWireNum = null;
         HTuple hv_FrameErrCode = null, hv_FrameErrStr = null;
         HTuple hv_IcErrCode = null, hv_IcErrStr = null;
         HTuple hv_EpoxyErrCode = null, hv_EpoxyErrStr = null;
@@ -57,7 +57,7 @@ namespace LFAOIRecipe.Algorithm
         HTupleVector hvec_EpoxyDefectType = new HTupleVector(2);
         HTupleVector hvec_EpoxyDefectImgIdx = new HTupleVector(2);
         HTupleVector hvec_EpoxyDefectInfo = new HTupleVector(4);
-        HTupleVector hvec_BondCoorInfo = new HTupleVector(1);
+        HTupleVector hvec_BallType = new HTupleVector(1);
         HTupleVector hvec_BondDefectType = new HTupleVector(2);
         HTupleVector hvec_BondDefectData = new HTupleVector(4);
         HTupleVector hvec_BondDefectImgIdx = new HTupleVector(2);
@@ -121,60 +121,60 @@ namespace LFAOIRecipe.Algorithm
             }
             ho_o_RejectReg.Dispose();
             HOperatorSet.GenEmptyObj(out ho_o_RejectReg);
-            hv_i_InspectFrameNum = hv_i_InspectItemNum[0];
-            hvec_o_FrameRegs.Dispose();
-            HTV_frames_locate(ho_i_Imgs, ho_i_SearchReg, hvec_i_FrameObjs, out hvec_o_FrameRegs,
-              hv_i_InspectFrameNum, hvec_i_FrameInspectParas, out hvec_FrameLocateParas, out hvec_FrameHomMat2D,
+            hv_InspectFrameNum = hv_i_InspectItemNum[0];
+            hvec_FrameFailRegs.Dispose();
+            HTV_frames_locate(ho_i_Imgs, ho_i_SearchReg, hvec_i_FrameObjs, out hvec_FrameFailRegs,
+              hv_InspectFrameNum, hvec_i_FrameInspectParas, out hvec_FrameLocateParas, out hvec_FrameHomMat2D,
               out hvec_FrameDefectType, out hvec_FrameDefectData, out hvec_FrameDefectImgIdx,
               out hvec_FrameDefectInfo, out hv_FrameErrCode, out hv_FrameErrStr);
             hvec_o_FrameHomMat2D = hvec_FrameHomMat2D.Clone();
-            hv_i_InspectIcNum = hv_i_InspectItemNum[1];
-            hvec_o_IcRegs.Dispose();
-            hvec_o_IcInspectRegs.Dispose();
+            hv_InspectIcNum = hv_i_InspectItemNum[1];
+            hvec_IcFailRegs.Dispose();
+            hvec_IcInspectRegs.Dispose();
             // IC inspection is placed with the frame matrices and locate parameters, so frames
             // must be located before this call.
-            HTV_ics_inspect(ho_i_Imgs, hvec_i_IcObjs, out hvec_o_IcRegs, out hvec_o_IcInspectRegs,
-                hv_i_InspectIcNum, hvec_i_InspectItemName, hvec_FrameHomMat2D, hvec_FrameLocateParas,
+            HTV_ics_inspect(ho_i_Imgs, hvec_i_IcObjs, out hvec_IcFailRegs, out hvec_IcInspectRegs,
+                hv_InspectIcNum, hvec_i_InspectItemName, hvec_FrameHomMat2D, hvec_FrameLocateParas,
                 hvec_i_IcInspectParas, out hvec_IcHomMat2D, out hvec_IcDefectType,
                 out hvec_IcDefectData, out hvec_IcDefectImgIdx, out hvec_IcDefectInfo,
                 out hv_IcErrCode, out hv_IcErrStr);
             hvec_o_IcHomMat2D = hvec_IcHomMat2D.Clone();
-            hv_i_InspectEpoxyNum = hv_i_InspectItemNum[2];
-            hvec_o_EpoxyRegs.Dispose();
-            hvec_o_EpoxyPlusBond.Dispose();
+            hv_InspectEpoxyNum = hv_i_InspectItemNum[2];
+            hvec_EpoxyRegs.Dispose();
+            hvec_EpoxyFailRegs.Dispose();
             // Epoxy regions are aligned with the IC matrices only, so the IC step must run first.
-            HTV_epoxys_inspect(ho_i_Imgs, hvec_i_EpoxyObjs, out hvec_o_EpoxyRegs, out hvec_o_EpoxyPlusBond,
-                hv_i_InspectEpoxyNum, hvec_i_InspectItemName, hvec_IcHomMat2D, hvec_i_EpoxyInspectParas,
+            HTV_epoxys_inspect(ho_i_Imgs, hvec_i_EpoxyObjs, out hvec_EpoxyRegs, out hvec_EpoxyFailRegs,
+                hv_InspectEpoxyNum, hvec_i_InspectItemName, hvec_IcHomMat2D, hvec_i_EpoxyInspectParas,
                 out hvec_EpoxyDefectType, out hvec_EpoxyDefectValue, out hvec_EpoxyDefectImgIdx,
                 out hvec_EpoxyDefectInfo, out hv_EpoxyErrCode, out hv_EpoxyErrStr);
-            hv_i_InspectBondNum = hv_i_InspectItemNum[3];
-            hvec_o_BondRegs.Dispose();
-            hvec_o_BondInspectRegs.Dispose();
-            hvec_o_BondCoorReg.Dispose();
-            hvec_o_WirePointsCoorReg.Dispose();
+            hv_InspectBondNum = hv_i_InspectItemNum[3];
+            hvec_BondRegs.Dispose();
+            hvec_BondPadRegs.Dispose();
+            hvec_BondPadRejectRegs.Dispose();
+            hvec_BondFailRegs.Dispose();
             // Bonds are placed using both the frame and the IC matrices, so this call has to come
             // after both locating steps.
-            HTV_bonds_inspect(ho_i_Imgs, hvec_i_BondObjs, out hvec_o_BondRegs, out hvec_o_BondInspectRegs, out hvec_o_BondCoorReg,
-                out hvec_o_WirePointsCoorReg, hv_i_InspectBondNum, hvec_i_InspectItemName, hvec_FrameHomMat2D,
-                hvec_IcHomMat2D, hvec_i_BondInspectParas, out hvec_BondCoorInfo,
+            HTV_bonds_inspect(ho_i_Imgs, hvec_i_BondObjs, out hvec_BondRegs, out hvec_BondPadRegs, out hvec_BondPadRejectRegs,
+                out hvec_BondFailRegs, hv_InspectBondNum, hvec_i_InspectItemName, hvec_FrameHomMat2D,
+                hvec_IcHomMat2D, hvec_i_BondInspectParas, out hvec_BallType,
                 out hvec_BondDefectType, out hvec_BondDefectData, out hvec_BondDefectImgIdx,
                 out hvec_BondDefectInfo, out hv_BondErrCode, out hv_BondErrStr);
-            hv_i_InspectWireNum = hv_i_InspectItemNum[4];
-            hvec_o_WireContours.Dispose();
-            hvec_o_WireAndPointsReg.Dispose();
-            // The wire step takes the bond regions produced by the bond step and its coordinate
-            // info, so bonds must be inspected before wires.
-            HTV_wires_inspect(ho_i_Imgs, hvec_i_WireObjs, hvec_o_BondRegs, out hvec_o_WireContours, out hvec_o_WireAndPointsReg,
-                hv_i_InspectWireNum, hvec_i_InspectItemName, hvec_FrameHomMat2D, hvec_IcHomMat2D,
-                hvec_i_WireInspectParas, hvec_BondCoorInfo, out hvec_WireDefectType, out hvec_WireDefectValue,
+            hv_InspectWireNum = hv_i_InspectItemNum[4];
+            hvec_WireContours.Dispose();
+            hvec_WireFailRegs.Dispose();
+            // The wire step takes the bond regions produced by the bond step and its ball
+            // types, so bonds must be inspected before wires.
+            HTV_wires_inspect(ho_i_Imgs, hvec_i_WireObjs, hvec_BondRegs, out hvec_WireContours, out hvec_WireFailRegs,
+                hv_InspectWireNum, hvec_i_InspectItemName, hvec_FrameHomMat2D, hvec_IcHomMat2D,
+                hvec_i_WireInspectParas, hvec_BallType, out hvec_WireDefectType, out hvec_WireDefectValue,
                 out hvec_WireDefectImgIdx, out hvec_WireDefectInfo, out hv_WireErrCode,
                 out hv_WireErrStr);
             ho_AvoidReg.Dispose();
-            hvec_o_RejectRegs.Dispose();
+            hvec_RejectRegs.Dispose();
             // Only the IC inspect, epoxy, bond and wire results feed the cut region. The frame
             // regions are computed for their matrices only.
-            HTV_gen_inspect_cutReg(hvec_o_IcInspectRegs, hvec_o_EpoxyRegs, hvec_o_BondRegs, hvec_o_WireContours,
-                out ho_AvoidReg, out hvec_o_RejectRegs, hvec_i_CutRegionParas, out hv_CutErrCode,
+            HTV_gen_inspect_cutReg(hvec_IcInspectRegs, hvec_EpoxyRegs, hvec_BondRegs, hvec_WireContours,
+                out ho_AvoidReg, out hvec_RejectRegs, hvec_i_CutRegionParas, out hv_CutErrCode,
                 out hv_CutErrStr);
             // The error code of the first sub-step that returned a negative code is passed on to
             // the caller. Without wires the wire step's -1 for missing bond balls is no error.
@@ -203,7 +203,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrCode = hv_BondErrCode.Clone();
                 hv_o_ErrStr = hv_BondErrStr.Clone();
             }
-            else if ((int)((new HTuple(hv_i_InspectWireNum.TupleGreater(0))).TupleAnd(
+            else if ((int)((new HTuple(hv_InspectWireNum.TupleGreater(0))).TupleAnd(
                 new HTuple(hv_WireErrCode.TupleLess(0)))) != 0)
             {
                 hv_o_ErrCode = hv_WireErrCode.Clone();
@@ -216,18 +216,18 @@ namespace LFAOIRecipe.Algorithm
             }
 
             ho_AvoidReg.Dispose();
-            hvec_o_FrameRegs.Dispose();
-            hvec_o_IcRegs.Dispose();
-            hvec_o_IcInspectRegs.Dispose();
-            hvec_o_EpoxyRegs.Dispose();
-            hvec_o_EpoxyPlusBond.Dispose();
-            hvec_o_BondRegs.Dispose();
-            hvec_o_BondInspectRegs.Dispose();
-            hvec_o_BondCoorReg.Dispose();
-            hvec_o_WirePointsCoorReg.Dispose();
-            hvec_o_WireContours.Dispose();
-            hvec_o_WireAndPointsReg.Dispose();
-            hvec_o_RejectRegs.Dispose();
+            hvec_FrameFailRegs.Dispose();
+            hvec_IcFailRegs.Dispose();
+            hvec_IcInspectRegs.Dispose();
+            hvec_EpoxyRegs.Dispose();
+            hvec_EpoxyFailRegs.Dispose();
+            hvec_BondRegs.Dispose();
+            hvec_BondPadRegs.Dispose();
+            hvec_BondPadRejectRegs.Dispose();
+            hvec_BondFailRegs.Dispose();
+            hvec_WireContours.Dispose();
+            hvec_WireFailRegs.Dispose();
+            hvec_RejectRegs.Dispose();
 
             return;
         }
@@ -236,18 +236,18 @@ namespace LFAOIRecipe.Algorithm
             // Every local vector is disposed before the exception is rethrown, so a failed run
             // does not leak iconic objects. The output region, however, is left for the caller.
             ho_AvoidReg.Dispose();
-            hvec_o_FrameRegs.Dispose();
-            hvec_o_IcRegs.Dispose();
-            hvec_o_IcInspectRegs.Dispose();
-            hvec_o_EpoxyRegs.Dispose();
-            hvec_o_EpoxyPlusBond.Dispose();
-            hvec_o_BondRegs.Dispose();
-            hvec_o_BondInspectRegs.Dispose();
-            hvec_o_BondCoorReg.Dispose();
-            hvec_o_WirePointsCoorReg.Dispose();
-            hvec_o_WireContours.Dispose();
-            hvec_o_WireAndPointsReg.Dispose();
-            hvec_o_RejectRegs.Dispose();
+            hvec_FrameFailRegs.Dispose();
+            hvec_IcFailRegs.Dispose();
+            hvec_IcInspectRegs.Dispose();
+            hvec_EpoxyRegs.Dispose();
+            hvec_EpoxyFailRegs.Dispose();
+            hvec_BondRegs.Dispose();
+            hvec_BondPadRegs.Dispose();
+            hvec_BondPadRejectRegs.Dispose();
+            hvec_BondFailRegs.Dispose();
+            hvec_WireContours.Dispose();
+            hvec_WireFailRegs.Dispose();
+            hvec_RejectRegs.Dispose();
 
             throw HDevExpDefaultException;
         }
