@@ -290,10 +290,10 @@ namespace LFAOIRecipe.Algorithm
         }
         else
         {
-            // The pattern "Frame*" means "Fram" followed by any number of "e", so the match result
-            // is "Fram", "Frame" or "Frameee"... and only an exact "Frame" selects the frame
-            // branch. Any other name, for example "Frame1", matches only "Frame" and falls through
-            // to the IC search.
+            // The pattern "Frame*" means "Fram" followed by any number of "e", and the first match
+            // in the name must equal "Frame". So "Frame1" selects the frame branch, while a name
+            // without "Fram" (for example "Ic1"), or whose first match is "Fram" or "Framee", falls
+            // through to the IC search.
             HOperatorSet.TupleRegexpMatch(hv_i_RegOnWhat, "Frame*", out hv_InspectType
                 );
             hv_InspectFrameNum = new HTuple(hvec_i_RefHomMatMod2ImgFrmae.Length);
