@@ -488,7 +488,7 @@ namespace LFAOIRecipe.Algorithm
 
         HObject ho_TempReg = null, ho_CurrentRegs = null, ho_DilateReg = null;
         // Local control variables 
-        HTuple hv_j = null, hv_RegNum = null, hv_RealReg = new HTuple();
+        HTuple hv_j = null, hv_RegNum = null, hv_CurRegNum = new HTuple();
         HTuple end_val23 = null;
         HTuple step_val23 = null;
         // Initialize local and output iconic variables 
@@ -516,8 +516,8 @@ namespace LFAOIRecipe.Algorithm
                 // caller's vector contents.
                 ho_CurrentRegs = hvec_i_RejectRegs[(int)hv_j].O.CopyObj(1, -1);
                 //当前的禁止区域不为空
-                HOperatorSet.CountObj(ho_CurrentRegs, out hv_RealReg);
-                if ((int)(hv_RealReg) != 0)
+                HOperatorSet.CountObj(ho_CurrentRegs, out hv_CurRegNum);
+                if ((int)(hv_CurRegNum) != 0)
                 {
                     // Size j belongs to region group j, so the size tuple must have at least as
                     // many entries as the vector has groups. A size of 0 means this item is
