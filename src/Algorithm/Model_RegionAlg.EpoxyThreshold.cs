@@ -332,8 +332,8 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
     {
       // Local iconic variables 
 
-      HObject ho_EmptyObj, ho_Epoxy = null;
-      HObject ho_ImageReduced = null, ho_DarkRegion = null;
+      HObject ho_EmptyObj, ho_CurInspectReg = null;
+      HObject ho_ImageReduced = null, ho_ThreshRegion = null;
       HObject ho_RegionOpening = null, ho_ConnectedRegions = null;
       HObject ho_Epoxys = null, ho_Obj = null, ho_Union = null, ho_RegionClosing = null;
 
@@ -354,9 +354,9 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
       HTuple hv_Number1 = new HTuple();
       // Initialize local and output iconic variables 
       HOperatorSet.GenEmptyObj(out ho_EmptyObj);
-      HOperatorSet.GenEmptyObj(out ho_Epoxy);
+      HOperatorSet.GenEmptyObj(out ho_CurInspectReg);
       HOperatorSet.GenEmptyObj(out ho_ImageReduced);
-      HOperatorSet.GenEmptyObj(out ho_DarkRegion);
+      HOperatorSet.GenEmptyObj(out ho_ThreshRegion);
       HOperatorSet.GenEmptyObj(out ho_RegionOpening);
       HOperatorSet.GenEmptyObj(out ho_ConnectedRegions);
       HOperatorSet.GenEmptyObj(out ho_Epoxys);
@@ -402,9 +402,9 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
           hv_o_ErrCode = -1;
           hv_o_ErrStr = "input image is null";
           ho_EmptyObj.Dispose();
-          ho_Epoxy.Dispose();
+          ho_CurInspectReg.Dispose();
           ho_ImageReduced.Dispose();
-          ho_DarkRegion.Dispose();
+          ho_ThreshRegion.Dispose();
           ho_RegionOpening.Dispose();
           ho_ConnectedRegions.Dispose();
           ho_Epoxys.Dispose();
@@ -422,9 +422,9 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
           hv_o_ErrCode = -1;
           hv_o_ErrStr = "Epoxy inspect region empty";
           ho_EmptyObj.Dispose();
-          ho_Epoxy.Dispose();
+          ho_CurInspectReg.Dispose();
           ho_ImageReduced.Dispose();
-          ho_DarkRegion.Dispose();
+          ho_ThreshRegion.Dispose();
           ho_RegionOpening.Dispose();
           ho_ConnectedRegions.Dispose();
           ho_Epoxys.Dispose();
@@ -441,9 +441,9 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
           hv_o_ErrCode = -1;
           hv_o_ErrStr = "the para i_OpeningSize must greater than 0";
           ho_EmptyObj.Dispose();
-          ho_Epoxy.Dispose();
+          ho_CurInspectReg.Dispose();
           ho_ImageReduced.Dispose();
-          ho_DarkRegion.Dispose();
+          ho_ThreshRegion.Dispose();
           ho_RegionOpening.Dispose();
           ho_ConnectedRegions.Dispose();
           ho_Epoxys.Dispose();
@@ -460,13 +460,13 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
             )
         {
           //a
-          ho_Epoxy.Dispose();
+          ho_CurInspectReg.Dispose();
           // SelectObj is 1-based, so the loop index is shifted by one to pick the current inspect
           // region.
-          HOperatorSet.SelectObj(ho_i_InspectReg, out ho_Epoxy, hv_Index1 + 1);
-          HOperatorSet.SmallestRectangle2(ho_Epoxy, out hv_Row, out hv_Col, out hv_Phi,
+          HOperatorSet.SelectObj(ho_i_InspectReg, out ho_CurInspectReg, hv_Index1 + 1);
+          HOperatorSet.SmallestRectangle2(ho_CurInspectReg, out hv_Row, out hv_Col, out hv_Phi,
               out hv_Length1, out hv_Length2);
-          HOperatorSet.AreaCenter(ho_Epoxy, out hv_Area, out hv_CenterRow, out hv_CenterCol);
+          HOperatorSet.AreaCenter(ho_CurInspectReg, out hv_Area, out hv_CenterRow, out hv_CenterCol);
 
           //reference line through the reference point along the region direction
           hv_LineRow1 = hv_i_RefRow + (hv_Length1 * (hv_Phi.TupleSin()));
@@ -486,17 +486,17 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
           //d
           //extract epoxy region is satisfied all restricte conditon of input region
           ho_ImageReduced.Dispose();
-          HOperatorSet.ReduceDomain(ho_i_Image, ho_Epoxy, out ho_ImageReduced);
+          HOperatorSet.ReduceDomain(ho_i_Image, ho_CurInspectReg, out ho_ImageReduced);
 
           //e
           //threshold
-          ho_DarkRegion.Dispose();
-          HOperatorSet.Threshold(ho_ImageReduced, out ho_DarkRegion, hv_GrayMin, hv_GrayMax);
+          ho_ThreshRegion.Dispose();
+          HOperatorSet.Threshold(ho_ImageReduced, out ho_ThreshRegion, hv_GrayMin, hv_GrayMax);
           //f
           ho_RegionOpening.Dispose();
           // The opening size is indexed by region, so it needs one entry per inspect region. The
           // same radius is used again for the closing.
-          HOperatorSet.OpeningCircle(ho_DarkRegion, out ho_RegionOpening, hv_i_OpeningSize.TupleSelect(
+          HOperatorSet.OpeningCircle(ho_ThreshRegion, out ho_RegionOpening, hv_i_OpeningSize.TupleSelect(
               hv_Index1));
           ho_ConnectedRegions.Dispose();
           HOperatorSet.Connection(ho_RegionOpening, out ho_ConnectedRegions);
@@ -557,9 +557,9 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
         hv_o_ErrCode = 0;
         hv_o_ErrStr = "Epoxy extract successful";
         ho_EmptyObj.Dispose();
-        ho_Epoxy.Dispose();
+        ho_CurInspectReg.Dispose();
         ho_ImageReduced.Dispose();
-        ho_DarkRegion.Dispose();
+        ho_ThreshRegion.Dispose();
         ho_RegionOpening.Dispose();
         ho_ConnectedRegions.Dispose();
         ho_Epoxys.Dispose();
@@ -572,9 +572,9 @@ out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
       catch (HalconException HDevExpDefaultException)
       {
         ho_EmptyObj.Dispose();
-        ho_Epoxy.Dispose();
+        ho_CurInspectReg.Dispose();
         ho_ImageReduced.Dispose();
-        ho_DarkRegion.Dispose();
+        ho_ThreshRegion.Dispose();
         ho_RegionOpening.Dispose();
         ho_ConnectedRegions.Dispose();
         ho_Epoxys.Dispose();
