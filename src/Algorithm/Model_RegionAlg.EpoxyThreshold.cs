@@ -321,9 +321,9 @@ namespace LFAOIRecipe.Algorithm
     }
     /// <summary>
     /// This function extracts the glue inside each inspect region. It keeps only the connected
-    /// parts that lie nearer to the reference line than the region's center does. It returns one
-    /// region per inspect region and a result tuple in which 0 means glue was extracted and 1 means
-    /// it was not.
+    /// parts whose centroid lies nearer to the reference line than the region's center lies to the
+    /// reference point. It returns one region per inspect region and a result tuple in which 0
+    /// means glue was extracted and 1 means it was not.
     /// </summary>
     public static void HTV_Epoxy_Threshold(HObject ho_i_Image, HObject ho_i_InspectReg,
 out HObjectVector hvec_o_EpoxyReg, HTupleVector hvec_i_ThreshGray, HTuple hv_i_LightOrDark,
