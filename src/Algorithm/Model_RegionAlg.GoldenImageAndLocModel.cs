@@ -17,7 +17,7 @@ namespace LFAOIRecipe.Algorithm
         {
 
             // Local iconic variables 
-            HObject ho_SubRegion, ho_Light, ho_Dark;
+            HObject ho_EmptyRegion, ho_Light, ho_Dark;
             HObject ho_RegionDifference, ho_SumRegion, ho_UIRegs, ho_GoldMean, ho_GoldStd;
             HObject ho_GoldSobel, ho_UIReg, ho_SobelScaled, ho_StdSobel, ho_DarkOffset;
             HObject ho_ImageDark, ho_ImageDark_Gold, ho_LightOffset, ho_ImageLight;
@@ -30,7 +30,7 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_GoldROIRow2 = null, hv_GoldROICol2 = null;
             HTuple hv_ObjNum = null, hv_I = null, hv_NumRegUI = null, hv_NumRegs = null;
             HTuple hv_LightFactorNum = null, hv_DarkFactorNum = null, hv_SobelLength = null;
-            HTuple hv_RepeatNumber = new HTuple(), hv_Index = new HTuple(), hv_TestEqual_1 = new HTuple();
+            HTuple hv_RepeatNumber = new HTuple(), hv_PadValues = new HTuple(), hv_IsEmptyUIReg = new HTuple();
 
             // The factor tuples are cloned so the padding below never changes the caller's tuples.
             HTuple hv_i_DarkFactorCopy = hv_i_DarkFactor.Clone();
@@ -40,7 +40,7 @@ namespace LFAOIRecipe.Algorithm
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_LightImage);
             HOperatorSet.GenEmptyObj(out ho_o_DarkImage);
-            HOperatorSet.GenEmptyObj(out ho_SubRegion);
+            HOperatorSet.GenEmptyObj(out ho_EmptyRegion);
             HOperatorSet.GenEmptyObj(out ho_Light);
             HOperatorSet.GenEmptyObj(out ho_Dark);
             HOperatorSet.GenEmptyObj(out ho_RegionDifference);
@@ -65,8 +65,8 @@ namespace LFAOIRecipe.Algorithm
 
             try
             {
-                ho_SubRegion.Dispose();
-                HOperatorSet.GenEmptyRegion(out ho_SubRegion);
+                ho_EmptyRegion.Dispose();
+                HOperatorSet.GenEmptyRegion(out ho_EmptyRegion);
                 ho_o_LightImage.Dispose();
                 HOperatorSet.GenEmptyObj(out ho_o_LightImage);
                 ho_o_DarkImage.Dispose();
@@ -87,7 +87,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "std image is null";
 
-                    ho_SubRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_Light.Dispose();
                     ho_Dark.Dispose();
                     ho_RegionDifference.Dispose();
@@ -119,7 +119,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "mean image is null";
 
-                    ho_SubRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_Light.Dispose();
                     ho_Dark.Dispose();
                     ho_RegionDifference.Dispose();
@@ -151,7 +151,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "inspect regions is null";
 
-                    ho_SubRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_Light.Dispose();
                     ho_Dark.Dispose();
                     ho_RegionDifference.Dispose();
@@ -187,7 +187,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_LightFactor is illegal";
 
-                    ho_SubRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_Light.Dispose();
                     ho_Dark.Dispose();
                     ho_RegionDifference.Dispose();
@@ -219,7 +219,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_DarkFactor is illegal";
 
-                    ho_SubRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_Light.Dispose();
                     ho_Dark.Dispose();
                     ho_RegionDifference.Dispose();
@@ -251,7 +251,7 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "para i_SobelFactor is illegal";
 
-                    ho_SubRegion.Dispose();
+                    ho_EmptyRegion.Dispose();
                     ho_Light.Dispose();
                     ho_Dark.Dispose();
                     ho_RegionDifference.Dispose();
@@ -286,22 +286,22 @@ namespace LFAOIRecipe.Algorithm
                 {
                     hv_RepeatNumber = (hv_NumRegUI + 1) - hv_LightFactorNum;
                     HOperatorSet.TupleGenConst(hv_RepeatNumber, hv_i_LightFactorCopy.TupleSelect(
-                        hv_LightFactorNum - 1), out hv_Index);
-                    hv_i_LightFactorCopy = hv_i_LightFactorCopy.TupleConcat(hv_Index);
+                        hv_LightFactorNum - 1), out hv_PadValues);
+                    hv_i_LightFactorCopy = hv_i_LightFactorCopy.TupleConcat(hv_PadValues);
                 }
                 if ((int)(new HTuple(hv_DarkFactorNum.TupleLess(hv_NumRegUI + 1))) != 0)
                 {
                     hv_RepeatNumber = (hv_NumRegUI + 1) - hv_DarkFactorNum;
                     HOperatorSet.TupleGenConst(hv_RepeatNumber, hv_i_DarkFactorCopy.TupleSelect(
-                        hv_DarkFactorNum - 1), out hv_Index);
-                    hv_i_DarkFactorCopy = hv_i_DarkFactorCopy.TupleConcat(hv_Index);
+                        hv_DarkFactorNum - 1), out hv_PadValues);
+                    hv_i_DarkFactorCopy = hv_i_DarkFactorCopy.TupleConcat(hv_PadValues);
                 }
                 if ((int)(new HTuple(hv_SobelLength.TupleLess(hv_NumRegUI + 1))) != 0)
                 {
                     hv_RepeatNumber = (hv_NumRegUI + 1) - hv_SobelLength;
                     HOperatorSet.TupleGenConst(hv_RepeatNumber, hv_i_SobelFactorCopy.TupleSelect(
-                        hv_SobelLength - 1), out hv_Index);
-                    hv_i_SobelFactorCopy = hv_i_SobelFactorCopy.TupleConcat(hv_Index);
+                        hv_SobelLength - 1), out hv_PadValues);
+                    hv_i_SobelFactorCopy = hv_i_SobelFactorCopy.TupleConcat(hv_PadValues);
                 }
 
                 ho_Light.Dispose();
@@ -362,11 +362,11 @@ namespace LFAOIRecipe.Algorithm
                 {
                     ho_UIReg.Dispose();
                     HOperatorSet.SelectObj(ho_UIRegs, out ho_UIReg, hv_I + 1);
-                    // SubRegion is the empty region, so regions that are empty are skipped. This
-                    // happens when a sub-region lies fully outside the inspect area, or when the
+                    // UIReg is compared with an empty region, so regions that are empty are skipped.
+                    // This happens when a sub-region lies fully outside the inspect area, or when the
                     // remainder is empty because the sub-regions cover everything.
-                    HOperatorSet.TestEqualObj(ho_UIReg, ho_SubRegion, out hv_TestEqual_1);
-                    if ((int)(new HTuple(hv_TestEqual_1.TupleEqual(0))) != 0)
+                    HOperatorSet.TestEqualObj(ho_UIReg, ho_EmptyRegion, out hv_IsEmptyUIReg);
+                    if ((int)(new HTuple(hv_IsEmptyUIReg.TupleEqual(0))) != 0)
                     {
                         ho_SobelScaled.Dispose();
                         // tolerance = std + SobelFactor * sobel. Example: std 4, sobel 10,
@@ -442,7 +442,7 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "golden images created";
 
-                ho_SubRegion.Dispose();
+                ho_EmptyRegion.Dispose();
                 ho_Light.Dispose();
                 ho_Dark.Dispose();
                 ho_RegionDifference.Dispose();
@@ -469,7 +469,7 @@ namespace LFAOIRecipe.Algorithm
             }
             catch (HalconException HDevExpDefaultException)
             {
-                ho_SubRegion.Dispose();
+                ho_EmptyRegion.Dispose();
                 ho_Light.Dispose();
                 ho_Dark.Dispose();
                 ho_RegionDifference.Dispose();
@@ -505,17 +505,17 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_SubImges;
+            HObject ho_ZeroImage;
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_Image);
-            HOperatorSet.GenEmptyObj(out ho_SubImges);
+            HOperatorSet.GenEmptyObj(out ho_ZeroImage);
 
-            ho_SubImges.Dispose();
-            HOperatorSet.GenImageProto(ho_i_Image, out ho_SubImges, 0);
+            ho_ZeroImage.Dispose();
+            HOperatorSet.GenImageProto(ho_i_Image, out ho_ZeroImage, 0);
             ho_o_Image.Dispose();
-            HOperatorSet.ConvertImageType(ho_SubImges, out ho_o_Image, hv_i_Type);
+            HOperatorSet.ConvertImageType(ho_ZeroImage, out ho_o_Image, hv_i_Type);
 
-            ho_SubImges.Dispose();
+            ho_ZeroImage.Dispose();
 
             return;
         }
