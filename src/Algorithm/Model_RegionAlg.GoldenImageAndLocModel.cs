@@ -280,8 +280,8 @@ namespace LFAOIRecipe.Algorithm
 
                 // Each factor tuple is padded to NumRegUI + 1 entries by repeating its last value,
                 // one entry per region in UIRegs. Example: 2 sub-regions and LightFactor [3, 4]
-                // give 3 needed entries, so [3, 4] is used as is; LightFactor [3] becomes [3, 3,
-                // 3]. Longer tuples are left alone and their extra entries are never read.
+                // give 3 needed entries, so [3, 4] becomes [3, 4, 4]; LightFactor [3] becomes [3,
+                // 3, 3]. Longer tuples are left alone and their extra entries are never read.
                 if ((int)(new HTuple(hv_LightFactorNum.TupleLess(hv_NumRegUI + 1))) != 0)
                 {
                     hv_RepeatNumber = (hv_NumRegUI + 1) - hv_LightFactorNum;
