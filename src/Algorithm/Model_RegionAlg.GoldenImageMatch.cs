@@ -40,16 +40,16 @@ namespace LFAOIRecipe.Algorithm
      out HTuple hv_o_ErrCode, out HTuple hv_o_ErrString)
         {
             // Local iconic variables 
-            HObject ho_s1 = null, ho_WLreg = null, ho_MeanImage = null;
-            HObject ho_SumMeans = null, ho_SumStds = null, ho_TarRegion = null;
-            HObject ho_TileRegionM = null, ho_TileRegionS = null;
-            HObject ho_ModMeanImage = null, ho_ModStdIamge = null, ho_Imgs = null;
+            HObject ho_s1 = null, ho_MeanOutImage = null, ho_StdOutImage = null;
+            HObject ho_SumImages = null, ho_SumSqImages = null, ho_TarRegion = null;
+            HObject ho_SumImage = null, ho_SumSqImage = null;
+            HObject ho_SumImageCrop = null, ho_SumSqImageCrop = null, ho_Imgs = null;
             HObject ho_m1 = null, ho_Channels = null, ho_I = null, ho_MatchRegion = null;
             HObject ho_rr = null, ho_rs = null, ho_RegionDilation = null;
-            HObject ho_LocImage = null, ho_LocateImage = null, ho_TwoCh = null;
+            HObject ho_LocImage = null, ho_LocateImage = null, ho_LocateImageReduced = null;
             HObject ho_Im = null, ho_ImReal = null, ho_ImSquare = null, ho_MultiCh = null;
             HObject ho_sImgMUI = null, ho_sImgMUIS = null, ho_iModMean = null;
-            HObject ho_iModStd = null, ho_arili = null, ho_VarImage = null;
+            HObject ho_iModMeanSq = null, ho_MeanSquare = null, ho_VarImage = null;
             HObject ho_stdMImage = null, ho_M2 = null, ho_ImgRank = null, ho_MeanN = null;
             HObject ho_LocN = null, ho_TmpCtrl = null, ho_TmpSub = null;
             HObject ho_MeanByte = null, ho_MeanHigh = null, ho_MeanLow = null;
@@ -60,13 +60,13 @@ namespace LFAOIRecipe.Algorithm
             HObject ho_RegionUnion2 = null, ho_RegionUnion = null, ho_Cconnect = null;
             HObject ho_AreaRegion = null, ho_CUnion = null, ho_tr_dilation = null;
             HObject ho_tr_bin = null, ho_tr_im = null, ho_tr_real = null;
-            HObject ho_tr_masked = null, ho_tr_square = null, ho_Region = null;
-            HObject ho_lr = null, ho_lr_im = null, ho_CountLow = null, ho_rr_bin = null;
-            HObject ho_rr_im = null, ho_KeepMean = null, ho_KeepSqr = null;
+            HObject ho_tr_masked = null, ho_tr_square = null, ho_LowCountRegion = null;
+            HObject ho_HighCountMask = null, ho_HighCountMaskReal = null, ho_HighCountImage = null, ho_LowCountMask = null;
+            HObject ho_LowCountMaskReal = null, ho_KeepMean = null, ho_KeepSqr = null;
             HObject ho_RefMean = null, ho_RefSqr = null, ho_RefVar = null;
             HObjectVector ho_ImgsVec = new HObjectVector(1);
             // Local control variables 
-            HTuple hv_isFirstCh = new HTuple();
+            HTuple hv_SampleCount = new HTuple();
             HTuple hv_Row1 = new HTuple(), hv_Column1 = new HTuple();
             HTuple hv_Row2 = new HTuple(), hv_Column2 = new HTuple();
             HTuple hv_Width = new HTuple(), hv_Height = new HTuple();
@@ -75,14 +75,14 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_tmpTmp = new HTuple(), hv_i = new HTuple(), hv_FileIdx = new HTuple();
             HTuple hv_Max_rr = new HTuple(), hv_BestRow = new HTuple();
             HTuple hv_BestColumn = new HTuple(), hv_BestAngle = new HTuple();
-            HTuple hv_isTraJudge = new HTuple(), hv_j = new HTuple();
+            HTuple hv_NumMatches = new HTuple(), hv_j = new HTuple();
             HTuple hv_HomMat2D = new HTuple(), hv_MapResult = new HTuple();
             HTuple hv_MapErrCode = new HTuple(), hv_MapErrString = new HTuple();
             HTuple hv_DilErrCode = new HTuple(), hv_DilErrString = new HTuple();
             HTuple hv_Row = new HTuple(), hv_Column = new HTuple();
             HTuple hv_Angle = new HTuple(), hv_Score = new HTuple();
-            HTuple hv_HomMat3D = new HTuple(), hv_Multi_Train_Num = new HTuple();
-            HTuple hv_tempMean = new HTuple(), hv_k = new HTuple();
+            HTuple hv_AlignHomMat2D = new HTuple(), hv_Multi_Train_Num = new HTuple();
+            HTuple hv_TrainSum = new HTuple(), hv_k = new HTuple();
             HTuple hv_Count = new HTuple(), hv_n = new HTuple(), hv_t = new HTuple();
             HTuple hv_AreaNum = new HTuple(), hv_Min = new HTuple();
             HTuple hv_Max = new HTuple(), hv_Range = new HTuple();
@@ -91,15 +91,15 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_MeanImage);
             HOperatorSet.GenEmptyObj(out ho_o_StdImage);
             HOperatorSet.GenEmptyObj(out ho_s1);
-            HOperatorSet.GenEmptyObj(out ho_WLreg);
-            HOperatorSet.GenEmptyObj(out ho_MeanImage);
-            HOperatorSet.GenEmptyObj(out ho_SumMeans);
-            HOperatorSet.GenEmptyObj(out ho_SumStds);
+            HOperatorSet.GenEmptyObj(out ho_MeanOutImage);
+            HOperatorSet.GenEmptyObj(out ho_StdOutImage);
+            HOperatorSet.GenEmptyObj(out ho_SumImages);
+            HOperatorSet.GenEmptyObj(out ho_SumSqImages);
             HOperatorSet.GenEmptyObj(out ho_TarRegion);
-            HOperatorSet.GenEmptyObj(out ho_TileRegionM);
-            HOperatorSet.GenEmptyObj(out ho_TileRegionS);
-            HOperatorSet.GenEmptyObj(out ho_ModMeanImage);
-            HOperatorSet.GenEmptyObj(out ho_ModStdIamge);
+            HOperatorSet.GenEmptyObj(out ho_SumImage);
+            HOperatorSet.GenEmptyObj(out ho_SumSqImage);
+            HOperatorSet.GenEmptyObj(out ho_SumImageCrop);
+            HOperatorSet.GenEmptyObj(out ho_SumSqImageCrop);
             HOperatorSet.GenEmptyObj(out ho_Imgs);
             HOperatorSet.GenEmptyObj(out ho_m1);
             HOperatorSet.GenEmptyObj(out ho_Channels);
@@ -110,7 +110,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_RegionDilation);
             HOperatorSet.GenEmptyObj(out ho_LocImage);
             HOperatorSet.GenEmptyObj(out ho_LocateImage);
-            HOperatorSet.GenEmptyObj(out ho_TwoCh);
+            HOperatorSet.GenEmptyObj(out ho_LocateImageReduced);
             HOperatorSet.GenEmptyObj(out ho_Im);
             HOperatorSet.GenEmptyObj(out ho_ImReal);
             HOperatorSet.GenEmptyObj(out ho_ImSquare);
@@ -118,8 +118,8 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_sImgMUI);
             HOperatorSet.GenEmptyObj(out ho_sImgMUIS);
             HOperatorSet.GenEmptyObj(out ho_iModMean);
-            HOperatorSet.GenEmptyObj(out ho_iModStd);
-            HOperatorSet.GenEmptyObj(out ho_arili);
+            HOperatorSet.GenEmptyObj(out ho_iModMeanSq);
+            HOperatorSet.GenEmptyObj(out ho_MeanSquare);
             HOperatorSet.GenEmptyObj(out ho_VarImage);
             HOperatorSet.GenEmptyObj(out ho_stdMImage);
             HOperatorSet.GenEmptyObj(out ho_M2);
@@ -155,12 +155,12 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_tr_real);
             HOperatorSet.GenEmptyObj(out ho_tr_masked);
             HOperatorSet.GenEmptyObj(out ho_tr_square);
-            HOperatorSet.GenEmptyObj(out ho_Region);
-            HOperatorSet.GenEmptyObj(out ho_lr);
-            HOperatorSet.GenEmptyObj(out ho_lr_im);
-            HOperatorSet.GenEmptyObj(out ho_CountLow);
-            HOperatorSet.GenEmptyObj(out ho_rr_bin);
-            HOperatorSet.GenEmptyObj(out ho_rr_im);
+            HOperatorSet.GenEmptyObj(out ho_LowCountRegion);
+            HOperatorSet.GenEmptyObj(out ho_HighCountMask);
+            HOperatorSet.GenEmptyObj(out ho_HighCountMaskReal);
+            HOperatorSet.GenEmptyObj(out ho_HighCountImage);
+            HOperatorSet.GenEmptyObj(out ho_LowCountMask);
+            HOperatorSet.GenEmptyObj(out ho_LowCountMaskReal);
             HOperatorSet.GenEmptyObj(out ho_KeepMean);
             HOperatorSet.GenEmptyObj(out ho_KeepSqr);
             HOperatorSet.GenEmptyObj(out ho_RefMean);
@@ -173,20 +173,20 @@ namespace LFAOIRecipe.Algorithm
                 // not set on that path.
                 hv_o_ErrCode = -2;
                 hv_o_ErrString = "initializing";
-                ho_WLreg.Dispose();
+                ho_MeanOutImage.Dispose();
                 // Copies the full white-light mean image with the inspection region set to 0. The
                 // computed reference is painted into this copy later, so pixels outside the region
                 // keep the input values.
-                HOperatorSet.PaintRegion(ho_i_InspectRegs, ho_i_MeanImageAll, out ho_WLreg, 0,
+                HOperatorSet.PaintRegion(ho_i_InspectRegs, ho_i_MeanImageAll, out ho_MeanOutImage, 0,
                     "fill");
-                ho_MeanImage.Dispose();
-                // The same base copy, built from the full deviation image. Despite its name,
-                // ho_MeanImage holds the deviation output base from here on.
-                HOperatorSet.PaintRegion(ho_i_InspectRegs, ho_i_StdImageAll, out ho_MeanImage,
+                ho_StdOutImage.Dispose();
+                // The same base copy, built from the full deviation image. ho_StdOutImage holds
+                // the deviation output base from here on.
+                HOperatorSet.PaintRegion(ho_i_InspectRegs, ho_i_StdImageAll, out ho_StdOutImage,
                     0.0, "fill");
                 // Counts the aligned samples appended to ho_MultiCh. It is not reset per target,
                 // so ho_MultiCh holds the samples of every target in the order they were found.
-                hv_isFirstCh = 0;
+                hv_SampleCount = 0;
                 //检测区域的外接矩形和整幅图像尺寸
                 HOperatorSet.SmallestRectangle1(ho_i_InspectRegs, out hv_Row1, out hv_Column1,
                     out hv_Row2, out hv_Column2);
@@ -200,10 +200,10 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.GenEmptyObj(out ho_o_MeanImage);
                 ho_o_StdImage.Dispose();
                 HOperatorSet.GenEmptyObj(out ho_o_StdImage);
-                ho_SumMeans.Dispose();
-                HOperatorSet.GenEmptyObj(out ho_SumMeans);
-                ho_SumStds.Dispose();
-                HOperatorSet.GenEmptyObj(out ho_SumStds);
+                ho_SumImages.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_SumImages);
+                ho_SumSqImages.Dispose();
+                HOperatorSet.GenEmptyObj(out ho_SumSqImages);
                 HOperatorSet.CountObj(ho_i_TarRegs, out hv_TarNum);
                 // One sample counter per target. Each is incremented only when a file's best match
                 // passes hv_i_MinScore.
@@ -218,12 +218,12 @@ namespace LFAOIRecipe.Algorithm
                 {
                     ho_TarRegion.Dispose();
                     HOperatorSet.SelectObj(ho_i_TarRegs, out ho_TarRegion, hv_i);
-                    ho_ModMeanImage.Dispose();
+                    ho_SumImageCrop.Dispose();
                     // Sum and sum-of-squares accumulators for one target, in real type so the
                     // squares do not overflow.
-                    HOperatorSet.GenImageConst(out ho_ModMeanImage, "real", hv_Width, hv_Height);
-                    ho_ModStdIamge.Dispose();
-                    HOperatorSet.GenImageConst(out ho_ModStdIamge, "real", hv_Width, hv_Height);
+                    HOperatorSet.GenImageConst(out ho_SumImageCrop, "real", hv_Width, hv_Height);
+                    ho_SumSqImageCrop.Dispose();
+                    HOperatorSet.GenImageConst(out ho_SumSqImageCrop, "real", hv_Width, hv_Height);
                     ho_Imgs.Dispose();
                     HOperatorSet.GenEmptyObj(out ho_Imgs);
                     HTuple end_val_file = new HTuple(hv_i_ImageFiles.TupleLength());
@@ -252,7 +252,7 @@ namespace LFAOIRecipe.Algorithm
                         hv_BestColumn = -1;
                         hv_BestAngle = 0;
                         // Asks each model search for a single match.
-                        hv_isTraJudge = 1;
+                        hv_NumMatches = 1;
                         HTuple end_val_model = new HTuple(hv_tmpTmp);
                         HTuple step_val_model = 1;
                         for (hv_j = 1; hv_j.Continue(end_val_model, step_val_model); hv_j = hv_j.TupleAdd(step_val_model))
@@ -285,13 +285,13 @@ namespace LFAOIRecipe.Algorithm
                                 if ((int)(new HTuple(hv_i_ModelType.TupleEqual(0))) != 0)
                                 {
                                     HOperatorSet.FindNccModel(ho_LocImage, hv_i_ModelID.TupleSelect(hv_j - 1), hv_i_AngleStart,
-                                        hv_i_AngleExt, 0.2, hv_isTraJudge, 0.5, "true", 0, out hv_Row, out hv_Column,
+                                        hv_i_AngleExt, 0.2, hv_NumMatches, 0.5, "true", 0, out hv_Row, out hv_Column,
                                         out hv_Angle, out hv_Score);
                                 }
                                 else
                                 {
                                     HOperatorSet.FindShapeModel(ho_LocImage, hv_i_ModelID.TupleSelect(hv_j - 1), hv_i_AngleStart,
-                                        hv_i_AngleExt, 0.2, hv_isTraJudge, 0.5, "least_squares", 0, 0.9, out hv_Row,
+                                        hv_i_AngleExt, 0.2, hv_NumMatches, 0.5, "least_squares", 0, 0.9, out hv_Row,
                                         out hv_Column, out hv_Angle, out hv_Score);
                                 }
                                 //保留得分最高的匹配结果
@@ -312,14 +312,14 @@ namespace LFAOIRecipe.Algorithm
                             hv_TrainNum[hv_i - 1] = hv_TrainNum.TupleSelect(hv_i - 1) + 1;
                             //把金样通道对齐到模板位置
                             HOperatorSet.VectorAngleToRigid(hv_BestRow, hv_BestColumn, hv_BestAngle,
-                                0, 0, 0, out hv_HomMat3D);
+                                0, 0, 0, out hv_AlignHomMat2D);
                             ho_LocateImage.Dispose();
-                            HOperatorSet.AffineTransImage(ho_I, out ho_LocateImage, hv_HomMat3D,
+                            HOperatorSet.AffineTransImage(ho_I, out ho_LocateImage, hv_AlignHomMat2D,
                                 "nearest_neighbor", "false");
-                            ho_TwoCh.Dispose();
+                            ho_LocateImageReduced.Dispose();
                             // Domain-reduced aligned image, kept for the outlier pass that runs
                             // later.
-                            HOperatorSet.ReduceDomain(ho_LocateImage, ho_i_InspectRegs, out ho_TwoCh);
+                            HOperatorSet.ReduceDomain(ho_LocateImage, ho_i_InspectRegs, out ho_LocateImageReduced);
                             // Recomputes the same box as before. Row1 and Column1 are reused as
                             // the tile offsets below.
                             HOperatorSet.SmallestRectangle1(ho_i_InspectRegs, out hv_Row1, out hv_Column1,
@@ -333,28 +333,28 @@ namespace LFAOIRecipe.Algorithm
                                 HObject ExpTmpOutVar_0;
                                 // Running sum of x and x² per pixel. Mean and deviation are
                                 // derived later as sum/N and sqrt(E[x²] - mean²).
-                                HOperatorSet.AddImage(ho_ModMeanImage, ho_ImReal, out ExpTmpOutVar_0, 1, 0);
-                                ho_ModMeanImage.Dispose();
-                                ho_ModMeanImage = ExpTmpOutVar_0;
+                                HOperatorSet.AddImage(ho_SumImageCrop, ho_ImReal, out ExpTmpOutVar_0, 1, 0);
+                                ho_SumImageCrop.Dispose();
+                                ho_SumImageCrop = ExpTmpOutVar_0;
                             }
                             ho_ImSquare.Dispose();
                             HOperatorSet.MultImage(ho_ImReal, ho_ImReal, out ho_ImSquare, 1, 0);
                             {
                                 HObject ExpTmpOutVar_0;
-                                HOperatorSet.AddImage(ho_ModStdIamge, ho_ImSquare, out ExpTmpOutVar_0, 1, 0);
-                                ho_ModStdIamge.Dispose();
-                                ho_ModStdIamge = ExpTmpOutVar_0;
+                                HOperatorSet.AddImage(ho_SumSqImageCrop, ho_ImSquare, out ExpTmpOutVar_0, 1, 0);
+                                ho_SumSqImageCrop.Dispose();
+                                ho_SumSqImageCrop = ExpTmpOutVar_0;
                             }
                             {
                                 HObject ExpTmpOutVar_0;
-                                HOperatorSet.ConcatObj(ho_Imgs, ho_TwoCh, out ExpTmpOutVar_0);
+                                HOperatorSet.ConcatObj(ho_Imgs, ho_LocateImageReduced, out ExpTmpOutVar_0);
                                 ho_Imgs.Dispose();
                                 ho_Imgs = ExpTmpOutVar_0;
                             }
                             // The first sample is copied in; later ones are appended as channels.
                             // That makes ho_MultiCh one channel per accepted sample, for the rank
                             // filtering.
-                            if ((int)(new HTuple(hv_isFirstCh.TupleLess(1))) != 0)
+                            if ((int)(new HTuple(hv_SampleCount.TupleLess(1))) != 0)
                             {
                                 ho_MultiCh.Dispose();
                                 HOperatorSet.CopyObj(ho_ImReal, out ho_MultiCh, 1, 1);
@@ -366,28 +366,28 @@ namespace LFAOIRecipe.Algorithm
                                 ho_MultiCh.Dispose();
                                 ho_MultiCh = ExpTmpOutVar_0;
                             }
-                            hv_isFirstCh = hv_isFirstCh + 1;
+                            hv_SampleCount = hv_SampleCount + 1;
                         }
                     }
-                    ho_TileRegionM.Dispose();
+                    ho_SumImage.Dispose();
                     // Places the box-sized sums back at their offset in a full-size image, so sums
                     // from different targets can be added pixel for pixel.
-                    HOperatorSet.TileImagesOffset(ho_ModMeanImage, out ho_TileRegionM, hv_Row1, hv_Column1,
+                    HOperatorSet.TileImagesOffset(ho_SumImageCrop, out ho_SumImage, hv_Row1, hv_Column1,
                         -1, -1, -1, -1, hv_IW, hv_IH);
-                    ho_TileRegionS.Dispose();
-                    HOperatorSet.TileImagesOffset(ho_ModStdIamge, out ho_TileRegionS, hv_Row1, hv_Column1,
+                    ho_SumSqImage.Dispose();
+                    HOperatorSet.TileImagesOffset(ho_SumSqImageCrop, out ho_SumSqImage, hv_Row1, hv_Column1,
                         -1, -1, -1, -1, hv_IW, hv_IH);
                     {
                         HObject ExpTmpOutVar_0;
-                        HOperatorSet.ConcatObj(ho_SumMeans, ho_TileRegionM, out ExpTmpOutVar_0);
-                        ho_SumMeans.Dispose();
-                        ho_SumMeans = ExpTmpOutVar_0;
+                        HOperatorSet.ConcatObj(ho_SumImages, ho_SumImage, out ExpTmpOutVar_0);
+                        ho_SumImages.Dispose();
+                        ho_SumImages = ExpTmpOutVar_0;
                     }
                     {
                         HObject ExpTmpOutVar_0;
-                        HOperatorSet.ConcatObj(ho_SumStds, ho_TileRegionS, out ExpTmpOutVar_0);
-                        ho_SumStds.Dispose();
-                        ho_SumStds = ExpTmpOutVar_0;
+                        HOperatorSet.ConcatObj(ho_SumSqImages, ho_SumSqImage, out ExpTmpOutVar_0);
+                        ho_SumSqImages.Dispose();
+                        ho_SumSqImages = ExpTmpOutVar_0;
                     }
                     // Stores this target's aligned samples at index i-1 for the outlier pass.
                     ho_ImgsVec[(int)(hv_i - 1)] = new HObjectVector(ho_Imgs.CopyObj(1, -1));
@@ -400,23 +400,23 @@ namespace LFAOIRecipe.Algorithm
                 }
                 else
                 {
-                    HOperatorSet.TupleSum(hv_TrainNum, out hv_tempMean);
+                    HOperatorSet.TupleSum(hv_TrainNum, out hv_TrainSum);
                     // The pooled mode needs the total of accepted samples to reach
                     // hv_i_MinTrainSet.
-                    if ((int)(new HTuple(hv_tempMean.TupleLess(hv_i_MinTrainSet))) != 0)
+                    if ((int)(new HTuple(hv_TrainSum.TupleLess(hv_i_MinTrainSet))) != 0)
                     {
                         hv_o_ErrCode = -1;
                         hv_o_ErrString = "Training set not enough";
                         ho_s1.Dispose();
-                        ho_WLreg.Dispose();
-                        ho_MeanImage.Dispose();
-                        ho_SumMeans.Dispose();
-                        ho_SumStds.Dispose();
+                        ho_MeanOutImage.Dispose();
+                        ho_StdOutImage.Dispose();
+                        ho_SumImages.Dispose();
+                        ho_SumSqImages.Dispose();
                         ho_TarRegion.Dispose();
-                        ho_TileRegionM.Dispose();
-                        ho_TileRegionS.Dispose();
-                        ho_ModMeanImage.Dispose();
-                        ho_ModStdIamge.Dispose();
+                        ho_SumImage.Dispose();
+                        ho_SumSqImage.Dispose();
+                        ho_SumImageCrop.Dispose();
+                        ho_SumSqImageCrop.Dispose();
                         ho_Imgs.Dispose();
                         ho_m1.Dispose();
                         ho_Channels.Dispose();
@@ -427,7 +427,7 @@ namespace LFAOIRecipe.Algorithm
                         ho_RegionDilation.Dispose();
                         ho_LocImage.Dispose();
                         ho_LocateImage.Dispose();
-                        ho_TwoCh.Dispose();
+                        ho_LocateImageReduced.Dispose();
                         ho_Im.Dispose();
                         ho_ImReal.Dispose();
                         ho_ImSquare.Dispose();
@@ -435,8 +435,8 @@ namespace LFAOIRecipe.Algorithm
                         ho_sImgMUI.Dispose();
                         ho_sImgMUIS.Dispose();
                         ho_iModMean.Dispose();
-                        ho_iModStd.Dispose();
-                        ho_arili.Dispose();
+                        ho_iModMeanSq.Dispose();
+                        ho_MeanSquare.Dispose();
                         ho_VarImage.Dispose();
                         ho_stdMImage.Dispose();
                         ho_M2.Dispose();
@@ -472,12 +472,12 @@ namespace LFAOIRecipe.Algorithm
                         ho_tr_real.Dispose();
                         ho_tr_masked.Dispose();
                         ho_tr_square.Dispose();
-                        ho_Region.Dispose();
-                        ho_lr.Dispose();
-                        ho_lr_im.Dispose();
-                        ho_CountLow.Dispose();
-                        ho_rr_bin.Dispose();
-                        ho_rr_im.Dispose();
+                        ho_LowCountRegion.Dispose();
+                        ho_HighCountMask.Dispose();
+                        ho_HighCountMaskReal.Dispose();
+                        ho_HighCountImage.Dispose();
+                        ho_LowCountMask.Dispose();
+                        ho_LowCountMaskReal.Dispose();
                         ho_KeepMean.Dispose();
                         ho_KeepSqr.Dispose();
                         ho_RefMean.Dispose();
@@ -489,7 +489,7 @@ namespace LFAOIRecipe.Algorithm
                     }
                     // In the pooled mode, slot 0 holds the total count, so the loop below divides
                     // the pooled sums by it.
-                    hv_TrainNum[0] = hv_tempMean;
+                    hv_TrainNum[0] = hv_TrainSum;
                     ho_Imgs.Dispose();
                     HOperatorSet.GenEmptyObj(out ho_Imgs);
                     //用训练集取平均值
@@ -503,19 +503,19 @@ namespace LFAOIRecipe.Algorithm
                     // into one set.
                     for (hv_k = 0; hv_k.Continue(end_val_sum, step_val_sum); hv_k = hv_k.TupleAdd(step_val_sum))
                     {
-                        ho_TileRegionM.Dispose();
-                        HOperatorSet.SelectObj(ho_SumMeans, out ho_TileRegionM, hv_k + 1);
-                        ho_TileRegionS.Dispose();
-                        HOperatorSet.SelectObj(ho_SumStds, out ho_TileRegionS, hv_k + 1);
+                        ho_SumImage.Dispose();
+                        HOperatorSet.SelectObj(ho_SumImages, out ho_SumImage, hv_k + 1);
+                        ho_SumSqImage.Dispose();
+                        HOperatorSet.SelectObj(ho_SumSqImages, out ho_SumSqImage, hv_k + 1);
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.AddImage(ho_sImgMUI, ho_TileRegionM, out ExpTmpOutVar_0, 1, 0);
+                            HOperatorSet.AddImage(ho_sImgMUI, ho_SumImage, out ExpTmpOutVar_0, 1, 0);
                             ho_sImgMUI.Dispose();
                             ho_sImgMUI = ExpTmpOutVar_0;
                         }
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.AddImage(ho_sImgMUIS, ho_TileRegionS, out ExpTmpOutVar_0, 1, 0);
+                            HOperatorSet.AddImage(ho_sImgMUIS, ho_SumSqImage, out ExpTmpOutVar_0, 1, 0);
                             ho_sImgMUIS.Dispose();
                             ho_sImgMUIS = ExpTmpOutVar_0;
                         }
@@ -526,10 +526,10 @@ namespace LFAOIRecipe.Algorithm
                             ho_Imgs = ExpTmpOutVar_0;
                         }
                     }
-                    ho_SumMeans.Dispose();
-                    HOperatorSet.CopyObj(ho_sImgMUI, out ho_SumMeans, 1, 1);
-                    ho_SumStds.Dispose();
-                    HOperatorSet.CopyObj(ho_sImgMUIS, out ho_SumStds, 1, 1);
+                    ho_SumImages.Dispose();
+                    HOperatorSet.CopyObj(ho_sImgMUI, out ho_SumImages, 1, 1);
+                    ho_SumSqImages.Dispose();
+                    HOperatorSet.CopyObj(ho_sImgMUIS, out ho_SumSqImages, 1, 1);
                     ho_ImgsVec[0] = new HObjectVector(ho_Imgs.CopyObj(1, -1));
                     // The pooled mode produces exactly one output pair.
                     hv_Multi_Train_Num = 1;
@@ -546,15 +546,15 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrCode = -1;
                         hv_o_ErrString = "Training set not enough";
                         ho_s1.Dispose();
-                        ho_WLreg.Dispose();
-                        ho_MeanImage.Dispose();
-                        ho_SumMeans.Dispose();
-                        ho_SumStds.Dispose();
+                        ho_MeanOutImage.Dispose();
+                        ho_StdOutImage.Dispose();
+                        ho_SumImages.Dispose();
+                        ho_SumSqImages.Dispose();
                         ho_TarRegion.Dispose();
-                        ho_TileRegionM.Dispose();
-                        ho_TileRegionS.Dispose();
-                        ho_ModMeanImage.Dispose();
-                        ho_ModStdIamge.Dispose();
+                        ho_SumImage.Dispose();
+                        ho_SumSqImage.Dispose();
+                        ho_SumImageCrop.Dispose();
+                        ho_SumSqImageCrop.Dispose();
                         ho_Imgs.Dispose();
                         ho_m1.Dispose();
                         ho_Channels.Dispose();
@@ -565,7 +565,7 @@ namespace LFAOIRecipe.Algorithm
                         ho_RegionDilation.Dispose();
                         ho_LocImage.Dispose();
                         ho_LocateImage.Dispose();
-                        ho_TwoCh.Dispose();
+                        ho_LocateImageReduced.Dispose();
                         ho_Im.Dispose();
                         ho_ImReal.Dispose();
                         ho_ImSquare.Dispose();
@@ -573,8 +573,8 @@ namespace LFAOIRecipe.Algorithm
                         ho_sImgMUI.Dispose();
                         ho_sImgMUIS.Dispose();
                         ho_iModMean.Dispose();
-                        ho_iModStd.Dispose();
-                        ho_arili.Dispose();
+                        ho_iModMeanSq.Dispose();
+                        ho_MeanSquare.Dispose();
                         ho_VarImage.Dispose();
                         ho_stdMImage.Dispose();
                         ho_M2.Dispose();
@@ -610,12 +610,12 @@ namespace LFAOIRecipe.Algorithm
                         ho_tr_real.Dispose();
                         ho_tr_masked.Dispose();
                         ho_tr_square.Dispose();
-                        ho_Region.Dispose();
-                        ho_lr.Dispose();
-                        ho_lr_im.Dispose();
-                        ho_CountLow.Dispose();
-                        ho_rr_bin.Dispose();
-                        ho_rr_im.Dispose();
+                        ho_LowCountRegion.Dispose();
+                        ho_HighCountMask.Dispose();
+                        ho_HighCountMaskReal.Dispose();
+                        ho_HighCountImage.Dispose();
+                        ho_LowCountMask.Dispose();
+                        ho_LowCountMaskReal.Dispose();
                         ho_KeepMean.Dispose();
                         ho_KeepSqr.Dispose();
                         ho_RefMean.Dispose();
@@ -625,24 +625,24 @@ namespace LFAOIRecipe.Algorithm
 
                         return;
                     }
-                    ho_TileRegionM.Dispose();
-                    HOperatorSet.SelectObj(ho_SumMeans, out ho_TileRegionM, hv_k + 1);
-                    ho_TileRegionS.Dispose();
-                    HOperatorSet.SelectObj(ho_SumStds, out ho_TileRegionS, hv_k + 1);
+                    ho_SumImage.Dispose();
+                    HOperatorSet.SelectObj(ho_SumImages, out ho_SumImage, hv_k + 1);
+                    ho_SumSqImage.Dispose();
+                    HOperatorSet.SelectObj(ho_SumSqImages, out ho_SumSqImage, hv_k + 1);
                     //均值与标准差
                     ho_iModMean.Dispose();
                     // Mean and E[x²]. For example, samples 10 and 14 give sums 24 and 296 with
                     // N=2. The mean is 12, E[x²] is 148, the variance is 148-144 = 4, and the
                     // deviation is 2.
-                    HOperatorSet.ScaleImage(ho_TileRegionM, out ho_iModMean, 1.0 / (hv_TrainNum.TupleSelect(
+                    HOperatorSet.ScaleImage(ho_SumImage, out ho_iModMean, 1.0 / (hv_TrainNum.TupleSelect(
                         hv_k)), 0);
-                    ho_iModStd.Dispose();
-                    HOperatorSet.ScaleImage(ho_TileRegionS, out ho_iModStd, 1.0 / (hv_TrainNum.TupleSelect(
+                    ho_iModMeanSq.Dispose();
+                    HOperatorSet.ScaleImage(ho_SumSqImage, out ho_iModMeanSq, 1.0 / (hv_TrainNum.TupleSelect(
                         hv_k)), 0);
-                    ho_arili.Dispose();
-                    HOperatorSet.MultImage(ho_iModMean, ho_iModMean, out ho_arili, 1, 0);
+                    ho_MeanSquare.Dispose();
+                    HOperatorSet.MultImage(ho_iModMean, ho_iModMean, out ho_MeanSquare, 1, 0);
                     ho_VarImage.Dispose();
-                    HOperatorSet.SubImage(ho_iModStd, ho_arili, out ho_VarImage, 1, 0);
+                    HOperatorSet.SubImage(ho_iModMeanSq, ho_MeanSquare, out ho_VarImage, 1, 0);
                     ho_stdMImage.Dispose();
                     HOperatorSet.SqrtImage(ho_VarImage, out ho_stdMImage);
                     if ((int)(hv_i_IsRefine) != 0)
@@ -740,10 +740,10 @@ namespace LFAOIRecipe.Algorithm
                         // Fresh accumulators for the filtered sums and for a per-pixel count of
                         // kept samples.
                         HOperatorSet.GenImageConst(out ho_ValidCount, "real", hv_Width, hv_Height);
-                        ho_ModMeanImage.Dispose();
-                        HOperatorSet.GenImageConst(out ho_ModMeanImage, "real", hv_Width, hv_Height);
-                        ho_ModStdIamge.Dispose();
-                        HOperatorSet.GenImageConst(out ho_ModStdIamge, "real", hv_Width, hv_Height);
+                        ho_SumImageCrop.Dispose();
+                        HOperatorSet.GenImageConst(out ho_SumImageCrop, "real", hv_Width, hv_Height);
+                        ho_SumSqImageCrop.Dispose();
+                        HOperatorSet.GenImageConst(out ho_SumSqImageCrop, "real", hv_Width, hv_Height);
                         ho_Crop_rr1.Dispose();
                         HOperatorSet.CropRectangle1(ho_TmpCtrl, out ho_Crop_rr1, hv_Row1, hv_Column1,
                             hv_Row2, hv_Column2);
@@ -821,9 +821,9 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.MultImage(ho_tr_im, ho_tr_real, out ho_tr_masked, 1, 0);
                             {
                                 HObject ExpTmpOutVar_0;
-                                HOperatorSet.AddImage(ho_ModMeanImage, ho_tr_masked, out ExpTmpOutVar_0, 1, 0);
-                                ho_ModMeanImage.Dispose();
-                                ho_ModMeanImage = ExpTmpOutVar_0;
+                                HOperatorSet.AddImage(ho_SumImageCrop, ho_tr_masked, out ExpTmpOutVar_0, 1, 0);
+                                ho_SumImageCrop.Dispose();
+                                ho_SumImageCrop = ExpTmpOutVar_0;
                             }
                             ho_tr_square.Dispose();
                             // Because the mask is 0 or 1, squaring the masked value equals mask ×
@@ -831,9 +831,9 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.MultImage(ho_tr_masked, ho_tr_masked, out ho_tr_square, 1, 0);
                             {
                                 HObject ExpTmpOutVar_0;
-                                HOperatorSet.AddImage(ho_ModStdIamge, ho_tr_square, out ExpTmpOutVar_0, 1, 0);
-                                ho_ModStdIamge.Dispose();
-                                ho_ModStdIamge = ExpTmpOutVar_0;
+                                HOperatorSet.AddImage(ho_SumSqImageCrop, ho_tr_square, out ExpTmpOutVar_0, 1, 0);
+                                ho_SumSqImageCrop.Dispose();
+                                ho_SumSqImageCrop = ExpTmpOutVar_0;
                             }
                             {
                                 HObject ExpTmpOutVar_0;
@@ -843,11 +843,11 @@ namespace LFAOIRecipe.Algorithm
                                 ho_ValidCount = ExpTmpOutVar_0;
                             }
                         }
-                        ho_TileRegionM.Dispose();
-                        HOperatorSet.TileImagesOffset(ho_ModMeanImage, out ho_TileRegionM, hv_Row1, hv_Column1,
+                        ho_SumImage.Dispose();
+                        HOperatorSet.TileImagesOffset(ho_SumImageCrop, out ho_SumImage, hv_Row1, hv_Column1,
                             -1, -1, -1, -1, hv_IW, hv_IH);
-                        ho_TileRegionS.Dispose();
-                        HOperatorSet.TileImagesOffset(ho_ModStdIamge, out ho_TileRegionS, hv_Row1, hv_Column1,
+                        ho_SumSqImage.Dispose();
+                        HOperatorSet.TileImagesOffset(ho_SumSqImageCrop, out ho_SumSqImage, hv_Row1, hv_Column1,
                             -1, -1, -1, -1, hv_IW, hv_IH);
                         ho_CountTile.Dispose();
                         HOperatorSet.TileImagesOffset(ho_ValidCount, out ho_CountTile, hv_Row1, hv_Column1,
@@ -857,41 +857,41 @@ namespace LFAOIRecipe.Algorithm
                         // The cutoff is half the best kept count plus 1. For example, Max 10 gives
                         // 6, so pixels kept in 6 or fewer samples are treated as unreliable.
                         hv_RangeThred = (hv_Max / 2) + 1;
-                        ho_Region.Dispose();
-                        HOperatorSet.Threshold(ho_CountTile, out ho_Region, 0, hv_RangeThred);
-                        ho_lr.Dispose();
-                        HOperatorSet.RegionToBin(ho_Region, out ho_lr, 0, 1, hv_IW, hv_IH);
-                        ho_lr_im.Dispose();
-                        HOperatorSet.ConvertImageType(ho_lr, out ho_lr_im, "real");
-                        ho_CountLow.Dispose();
+                        ho_LowCountRegion.Dispose();
+                        HOperatorSet.Threshold(ho_CountTile, out ho_LowCountRegion, 0, hv_RangeThred);
+                        ho_HighCountMask.Dispose();
+                        HOperatorSet.RegionToBin(ho_LowCountRegion, out ho_HighCountMask, 0, 1, hv_IW, hv_IH);
+                        ho_HighCountMaskReal.Dispose();
+                        HOperatorSet.ConvertImageType(ho_HighCountMask, out ho_HighCountMaskReal, "real");
+                        ho_HighCountImage.Dispose();
                         // Kept count where it is above the cutoff, 0 elsewhere. It is the divisor
                         // for the filtered mean.
-                        HOperatorSet.MultImage(ho_lr_im, ho_CountTile, out ho_CountLow, 1, 0);
-                        ho_rr_bin.Dispose();
-                        HOperatorSet.RegionToBin(ho_Region, out ho_rr_bin, 1, 0, hv_IW, hv_IH);
-                        ho_rr_im.Dispose();
-                        HOperatorSet.ConvertImageType(ho_rr_bin, out ho_rr_im, "real");
+                        HOperatorSet.MultImage(ho_HighCountMaskReal, ho_CountTile, out ho_HighCountImage, 1, 0);
+                        ho_LowCountMask.Dispose();
+                        HOperatorSet.RegionToBin(ho_LowCountRegion, out ho_LowCountMask, 1, 0, hv_IW, hv_IH);
+                        ho_LowCountMaskReal.Dispose();
+                        HOperatorSet.ConvertImageType(ho_LowCountMask, out ho_LowCountMaskReal, "real");
                         ho_KeepMean.Dispose();
                         // Where the kept count is at or below the cutoff, the earlier mean and
                         // E[x²] are used instead of the filtered ones. This includes the
                         // zero-count area outside the box.
-                        HOperatorSet.MultImage(ho_rr_im, ho_iModMean, out ho_KeepMean, 1, 0);
+                        HOperatorSet.MultImage(ho_LowCountMaskReal, ho_iModMean, out ho_KeepMean, 1, 0);
                         ho_KeepSqr.Dispose();
-                        HOperatorSet.MultImage(ho_rr_im, ho_iModStd, out ho_KeepSqr, 1, 0);
+                        HOperatorSet.MultImage(ho_LowCountMaskReal, ho_iModMeanSq, out ho_KeepSqr, 1, 0);
                         ho_RefMean.Dispose();
-                        HOperatorSet.DivImage(ho_TileRegionM, ho_CountLow, out ho_RefMean, 1, 0);
+                        HOperatorSet.DivImage(ho_SumImage, ho_HighCountImage, out ho_RefMean, 1, 0);
                         ho_RefSqr.Dispose();
-                        HOperatorSet.DivImage(ho_TileRegionS, ho_CountLow, out ho_RefSqr, 1, 0);
+                        HOperatorSet.DivImage(ho_SumSqImage, ho_HighCountImage, out ho_RefSqr, 1, 0);
                         ho_iModMean.Dispose();
                         // Combines the two cases per pixel. Each pixel takes exactly one of the
                         // two, because the masks are complementary.
                         HOperatorSet.AddImage(ho_KeepMean, ho_RefMean, out ho_iModMean, 1, 0);
-                        ho_iModStd.Dispose();
-                        HOperatorSet.AddImage(ho_KeepSqr, ho_RefSqr, out ho_iModStd, 1, 0);
-                        ho_arili.Dispose();
-                        HOperatorSet.MultImage(ho_iModMean, ho_iModMean, out ho_arili, 1, 0);
+                        ho_iModMeanSq.Dispose();
+                        HOperatorSet.AddImage(ho_KeepSqr, ho_RefSqr, out ho_iModMeanSq, 1, 0);
+                        ho_MeanSquare.Dispose();
+                        HOperatorSet.MultImage(ho_iModMean, ho_iModMean, out ho_MeanSquare, 1, 0);
                         ho_RefVar.Dispose();
-                        HOperatorSet.SubImage(ho_iModStd, ho_arili, out ho_RefVar, 1, 0);
+                        HOperatorSet.SubImage(ho_iModMeanSq, ho_MeanSquare, out ho_RefVar, 1, 0);
                         ho_stdMImage.Dispose();
                         HOperatorSet.SqrtImage(ho_RefVar, out ho_stdMImage);
                     }
@@ -910,31 +910,31 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.ReduceDomain(ho_iModMean, ho_i_InspectRegs, out ExpTmpOutVar_0);
                         ho_iModMean.Dispose();
                         ho_iModMean = ExpTmpOutVar_0;
-                        HOperatorSet.PaintGray(ho_iModMean, ho_WLreg, out ExpTmpOutVar_0);
-                        ho_WLreg.Dispose();
-                        ho_WLreg = ExpTmpOutVar_0;
+                        HOperatorSet.PaintGray(ho_iModMean, ho_MeanOutImage, out ExpTmpOutVar_0);
+                        ho_MeanOutImage.Dispose();
+                        ho_MeanOutImage = ExpTmpOutVar_0;
                     }
                     {
                         HObject ExpTmpOutVar_0;
                         HOperatorSet.ReduceDomain(ho_stdMImage, ho_i_InspectRegs, out ExpTmpOutVar_0);
                         ho_stdMImage.Dispose();
                         ho_stdMImage = ExpTmpOutVar_0;
-                        HOperatorSet.PaintGray(ho_stdMImage, ho_MeanImage, out ExpTmpOutVar_0);
-                        ho_MeanImage.Dispose();
-                        ho_MeanImage = ExpTmpOutVar_0;
+                        HOperatorSet.PaintGray(ho_stdMImage, ho_StdOutImage, out ExpTmpOutVar_0);
+                        ho_StdOutImage.Dispose();
+                        ho_StdOutImage = ExpTmpOutVar_0;
                     }
                     {
                         HObject ExpTmpOutVar_0;
                         // Each iteration appends one mean and one deviation image. The pooled mode
                         // yields a single pair; the per-target mode yields one pair per target, in
                         // target order.
-                        HOperatorSet.ConcatObj(ho_o_MeanImage, ho_WLreg, out ExpTmpOutVar_0);
+                        HOperatorSet.ConcatObj(ho_o_MeanImage, ho_MeanOutImage, out ExpTmpOutVar_0);
                         ho_o_MeanImage.Dispose();
                         ho_o_MeanImage = ExpTmpOutVar_0;
                     }
                     {
                         HObject ExpTmpOutVar_0;
-                        HOperatorSet.ConcatObj(ho_o_StdImage, ho_MeanImage, out ExpTmpOutVar_0);
+                        HOperatorSet.ConcatObj(ho_o_StdImage, ho_StdOutImage, out ExpTmpOutVar_0);
                         ho_o_StdImage.Dispose();
                         ho_o_StdImage = ExpTmpOutVar_0;
                     }
@@ -942,15 +942,15 @@ namespace LFAOIRecipe.Algorithm
                 hv_o_ErrCode = 0;
                 hv_o_ErrString = "Gen GoldenImage Success";
                 ho_s1.Dispose();
-                ho_WLreg.Dispose();
-                ho_MeanImage.Dispose();
-                ho_SumMeans.Dispose();
-                ho_SumStds.Dispose();
+                ho_MeanOutImage.Dispose();
+                ho_StdOutImage.Dispose();
+                ho_SumImages.Dispose();
+                ho_SumSqImages.Dispose();
                 ho_TarRegion.Dispose();
-                ho_TileRegionM.Dispose();
-                ho_TileRegionS.Dispose();
-                ho_ModMeanImage.Dispose();
-                ho_ModStdIamge.Dispose();
+                ho_SumImage.Dispose();
+                ho_SumSqImage.Dispose();
+                ho_SumImageCrop.Dispose();
+                ho_SumSqImageCrop.Dispose();
                 ho_Imgs.Dispose();
                 ho_m1.Dispose();
                 ho_Channels.Dispose();
@@ -961,7 +961,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_RegionDilation.Dispose();
                 ho_LocImage.Dispose();
                 ho_LocateImage.Dispose();
-                ho_TwoCh.Dispose();
+                ho_LocateImageReduced.Dispose();
                 ho_Im.Dispose();
                 ho_ImReal.Dispose();
                 ho_ImSquare.Dispose();
@@ -969,8 +969,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_sImgMUI.Dispose();
                 ho_sImgMUIS.Dispose();
                 ho_iModMean.Dispose();
-                ho_iModStd.Dispose();
-                ho_arili.Dispose();
+                ho_iModMeanSq.Dispose();
+                ho_MeanSquare.Dispose();
                 ho_VarImage.Dispose();
                 ho_stdMImage.Dispose();
                 ho_M2.Dispose();
@@ -1006,12 +1006,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_tr_real.Dispose();
                 ho_tr_masked.Dispose();
                 ho_tr_square.Dispose();
-                ho_Region.Dispose();
-                ho_lr.Dispose();
-                ho_lr_im.Dispose();
-                ho_CountLow.Dispose();
-                ho_rr_bin.Dispose();
-                ho_rr_im.Dispose();
+                ho_LowCountRegion.Dispose();
+                ho_HighCountMask.Dispose();
+                ho_HighCountMaskReal.Dispose();
+                ho_HighCountImage.Dispose();
+                ho_LowCountMask.Dispose();
+                ho_LowCountMaskReal.Dispose();
                 ho_KeepMean.Dispose();
                 ho_KeepSqr.Dispose();
                 ho_RefMean.Dispose();
@@ -1024,15 +1024,15 @@ namespace LFAOIRecipe.Algorithm
             catch (HalconException HDevExpDefaultException)
             {
                 ho_s1.Dispose();
-                ho_WLreg.Dispose();
-                ho_MeanImage.Dispose();
-                ho_SumMeans.Dispose();
-                ho_SumStds.Dispose();
+                ho_MeanOutImage.Dispose();
+                ho_StdOutImage.Dispose();
+                ho_SumImages.Dispose();
+                ho_SumSqImages.Dispose();
                 ho_TarRegion.Dispose();
-                ho_TileRegionM.Dispose();
-                ho_TileRegionS.Dispose();
-                ho_ModMeanImage.Dispose();
-                ho_ModStdIamge.Dispose();
+                ho_SumImage.Dispose();
+                ho_SumSqImage.Dispose();
+                ho_SumImageCrop.Dispose();
+                ho_SumSqImageCrop.Dispose();
                 ho_Imgs.Dispose();
                 ho_m1.Dispose();
                 ho_Channels.Dispose();
@@ -1043,7 +1043,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_RegionDilation.Dispose();
                 ho_LocImage.Dispose();
                 ho_LocateImage.Dispose();
-                ho_TwoCh.Dispose();
+                ho_LocateImageReduced.Dispose();
                 ho_Im.Dispose();
                 ho_ImReal.Dispose();
                 ho_ImSquare.Dispose();
@@ -1051,8 +1051,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_sImgMUI.Dispose();
                 ho_sImgMUIS.Dispose();
                 ho_iModMean.Dispose();
-                ho_iModStd.Dispose();
-                ho_arili.Dispose();
+                ho_iModMeanSq.Dispose();
+                ho_MeanSquare.Dispose();
                 ho_VarImage.Dispose();
                 ho_stdMImage.Dispose();
                 ho_M2.Dispose();
@@ -1088,12 +1088,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_tr_real.Dispose();
                 ho_tr_masked.Dispose();
                 ho_tr_square.Dispose();
-                ho_Region.Dispose();
-                ho_lr.Dispose();
-                ho_lr_im.Dispose();
-                ho_CountLow.Dispose();
-                ho_rr_bin.Dispose();
-                ho_rr_im.Dispose();
+                ho_LowCountRegion.Dispose();
+                ho_HighCountMask.Dispose();
+                ho_HighCountMaskReal.Dispose();
+                ho_HighCountImage.Dispose();
+                ho_LowCountMask.Dispose();
+                ho_LowCountMaskReal.Dispose();
                 ho_KeepMean.Dispose();
                 ho_KeepSqr.Dispose();
                 ho_RefMean.Dispose();
