@@ -40,26 +40,26 @@ namespace LFAOIRecipe.Algorithm
      out HTuple hv_o_ErrCode, out HTuple hv_o_ErrString)
         {
             // Local iconic variables 
-            HObject ho_s1 = null, ho_MeanOutImage = null, ho_StdOutImage = null;
+            HObject ho_FindImage = null, ho_MeanOutImage = null, ho_StdOutImage = null;
             HObject ho_SumImages = null, ho_SumSqImages = null, ho_TarRegion = null;
             HObject ho_SumImage = null, ho_SumSqImage = null;
             HObject ho_SumImageCrop = null, ho_SumSqImageCrop = null, ho_Imgs = null;
-            HObject ho_m1 = null, ho_Channels = null, ho_I = null, ho_MatchRegion = null;
-            HObject ho_rr = null, ho_rs = null, ho_RegionDilation = null;
+            HObject ho_Image = null, ho_Channels = null, ho_GoldenImage = null, ho_MatchRegion = null;
+            HObject ho_InspectRegTrans = null, ho_MatchRegTrans = null, ho_RegionDilation = null;
             HObject ho_LocImage = null, ho_LocateImage = null, ho_LocateImageReduced = null;
             HObject ho_Im = null, ho_ImReal = null, ho_ImSquare = null, ho_MultiCh = null;
-            HObject ho_sImgMUI = null, ho_sImgMUIS = null, ho_iModMean = null;
+            HObject ho_SumImageAll = null, ho_SumSqImageAll = null, ho_iModMean = null;
             HObject ho_iModMeanSq = null, ho_MeanSquare = null, ho_VarImage = null;
-            HObject ho_stdMImage = null, ho_M2 = null, ho_ImgRank = null, ho_MeanN = null;
-            HObject ho_LocN = null, ho_TmpCtrl = null, ho_TmpSub = null;
+            HObject ho_stdMImage = null, ho_RankImage = null, ho_RankImages = null, ho_MeanN = null;
+            HObject ho_StdScaled = null, ho_UpperImage = null, ho_LowerImage = null;
             HObject ho_MeanByte = null, ho_MeanHigh = null, ho_MeanLow = null;
             HObject ho_CountTile = null, ho_ValidCount = null;
-            HObject ho_Crop_rr1 = null, ho_Crop_rs1 = null, ho_Crop_rr2 = null, ho_Crop_rs2 = null;
+            HObject ho_UpperPart = null, ho_LowerPart = null, ho_MeanHighPart = null, ho_MeanLowPart = null;
             HObject ho_tr = null, ho_tr_crop = null, ho_Light1 = null, ho_Dark1 = null;
             HObject ho_RegionUnion1 = null, ho_Light2 = null, ho_Dark2 = null;
             HObject ho_RegionUnion2 = null, ho_RegionUnion = null, ho_Cconnect = null;
             HObject ho_AreaRegion = null, ho_CUnion = null, ho_tr_dilation = null;
-            HObject ho_tr_bin = null, ho_tr_im = null, ho_tr_real = null;
+            HObject ho_BinImage = null, ho_BinImageReal = null, ho_tr_real = null;
             HObject ho_tr_masked = null, ho_tr_square = null, ho_LowCountRegion = null;
             HObject ho_HighCountMask = null, ho_HighCountMaskReal = null, ho_HighCountImage = null, ho_LowCountMask = null;
             HObject ho_LowCountMaskReal = null, ho_KeepMean = null, ho_KeepSqr = null;
@@ -72,8 +72,8 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_Width = new HTuple(), hv_Height = new HTuple();
             HTuple hv_IW = new HTuple(), hv_IH = new HTuple();
             HTuple hv_TarNum = new HTuple(), hv_TrainNum = new HTuple();
-            HTuple hv_tmpTmp = new HTuple(), hv_i = new HTuple(), hv_FileIdx = new HTuple();
-            HTuple hv_Max_rr = new HTuple(), hv_BestRow = new HTuple();
+            HTuple hv_ModelNum = new HTuple(), hv_i = new HTuple(), hv_FileIdx = new HTuple();
+            HTuple hv_BestScore = new HTuple(), hv_BestRow = new HTuple();
             HTuple hv_BestColumn = new HTuple(), hv_BestAngle = new HTuple();
             HTuple hv_NumMatches = new HTuple(), hv_j = new HTuple();
             HTuple hv_HomMat2D = new HTuple(), hv_MapResult = new HTuple();
@@ -86,11 +86,11 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_Count = new HTuple(), hv_n = new HTuple(), hv_t = new HTuple();
             HTuple hv_AreaNum = new HTuple(), hv_Min = new HTuple();
             HTuple hv_Max = new HTuple(), hv_Range = new HTuple();
-            HTuple hv_RangeThred = new HTuple();
+            HTuple hv_CountThresh = new HTuple();
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_MeanImage);
             HOperatorSet.GenEmptyObj(out ho_o_StdImage);
-            HOperatorSet.GenEmptyObj(out ho_s1);
+            HOperatorSet.GenEmptyObj(out ho_FindImage);
             HOperatorSet.GenEmptyObj(out ho_MeanOutImage);
             HOperatorSet.GenEmptyObj(out ho_StdOutImage);
             HOperatorSet.GenEmptyObj(out ho_SumImages);
@@ -101,12 +101,12 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_SumImageCrop);
             HOperatorSet.GenEmptyObj(out ho_SumSqImageCrop);
             HOperatorSet.GenEmptyObj(out ho_Imgs);
-            HOperatorSet.GenEmptyObj(out ho_m1);
+            HOperatorSet.GenEmptyObj(out ho_Image);
             HOperatorSet.GenEmptyObj(out ho_Channels);
-            HOperatorSet.GenEmptyObj(out ho_I);
+            HOperatorSet.GenEmptyObj(out ho_GoldenImage);
             HOperatorSet.GenEmptyObj(out ho_MatchRegion);
-            HOperatorSet.GenEmptyObj(out ho_rr);
-            HOperatorSet.GenEmptyObj(out ho_rs);
+            HOperatorSet.GenEmptyObj(out ho_InspectRegTrans);
+            HOperatorSet.GenEmptyObj(out ho_MatchRegTrans);
             HOperatorSet.GenEmptyObj(out ho_RegionDilation);
             HOperatorSet.GenEmptyObj(out ho_LocImage);
             HOperatorSet.GenEmptyObj(out ho_LocateImage);
@@ -115,28 +115,28 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_ImReal);
             HOperatorSet.GenEmptyObj(out ho_ImSquare);
             HOperatorSet.GenEmptyObj(out ho_MultiCh);
-            HOperatorSet.GenEmptyObj(out ho_sImgMUI);
-            HOperatorSet.GenEmptyObj(out ho_sImgMUIS);
+            HOperatorSet.GenEmptyObj(out ho_SumImageAll);
+            HOperatorSet.GenEmptyObj(out ho_SumSqImageAll);
             HOperatorSet.GenEmptyObj(out ho_iModMean);
             HOperatorSet.GenEmptyObj(out ho_iModMeanSq);
             HOperatorSet.GenEmptyObj(out ho_MeanSquare);
             HOperatorSet.GenEmptyObj(out ho_VarImage);
             HOperatorSet.GenEmptyObj(out ho_stdMImage);
-            HOperatorSet.GenEmptyObj(out ho_M2);
-            HOperatorSet.GenEmptyObj(out ho_ImgRank);
+            HOperatorSet.GenEmptyObj(out ho_RankImage);
+            HOperatorSet.GenEmptyObj(out ho_RankImages);
             HOperatorSet.GenEmptyObj(out ho_MeanN);
-            HOperatorSet.GenEmptyObj(out ho_LocN);
-            HOperatorSet.GenEmptyObj(out ho_TmpCtrl);
-            HOperatorSet.GenEmptyObj(out ho_TmpSub);
+            HOperatorSet.GenEmptyObj(out ho_StdScaled);
+            HOperatorSet.GenEmptyObj(out ho_UpperImage);
+            HOperatorSet.GenEmptyObj(out ho_LowerImage);
             HOperatorSet.GenEmptyObj(out ho_MeanByte);
             HOperatorSet.GenEmptyObj(out ho_MeanHigh);
             HOperatorSet.GenEmptyObj(out ho_MeanLow);
             HOperatorSet.GenEmptyObj(out ho_CountTile);
             HOperatorSet.GenEmptyObj(out ho_ValidCount);
-            HOperatorSet.GenEmptyObj(out ho_Crop_rr1);
-            HOperatorSet.GenEmptyObj(out ho_Crop_rs1);
-            HOperatorSet.GenEmptyObj(out ho_Crop_rr2);
-            HOperatorSet.GenEmptyObj(out ho_Crop_rs2);
+            HOperatorSet.GenEmptyObj(out ho_UpperPart);
+            HOperatorSet.GenEmptyObj(out ho_LowerPart);
+            HOperatorSet.GenEmptyObj(out ho_MeanHighPart);
+            HOperatorSet.GenEmptyObj(out ho_MeanLowPart);
             HOperatorSet.GenEmptyObj(out ho_tr);
             HOperatorSet.GenEmptyObj(out ho_tr_crop);
             HOperatorSet.GenEmptyObj(out ho_Light1);
@@ -150,8 +150,8 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_AreaRegion);
             HOperatorSet.GenEmptyObj(out ho_CUnion);
             HOperatorSet.GenEmptyObj(out ho_tr_dilation);
-            HOperatorSet.GenEmptyObj(out ho_tr_bin);
-            HOperatorSet.GenEmptyObj(out ho_tr_im);
+            HOperatorSet.GenEmptyObj(out ho_BinImage);
+            HOperatorSet.GenEmptyObj(out ho_BinImageReal);
             HOperatorSet.GenEmptyObj(out ho_tr_real);
             HOperatorSet.GenEmptyObj(out ho_tr_masked);
             HOperatorSet.GenEmptyObj(out ho_tr_square);
@@ -210,7 +210,7 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.TupleGenConst(hv_TarNum, 0, out hv_TrainNum);
                 // Number of models. Each model j is paired with the j-th match region in
                 // ho_i_MatchRegs.
-                hv_tmpTmp = new HTuple(hv_i_ModelID.TupleLength()
+                hv_ModelNum = new HTuple(hv_i_ModelID.TupleLength()
                     );
                 HTuple end_val_tar = hv_TarNum;
                 HTuple step_val_tar = 1;
@@ -231,29 +231,29 @@ namespace LFAOIRecipe.Algorithm
                     for (hv_FileIdx = 1; hv_FileIdx.Continue(end_val_file, step_val_file); hv_FileIdx = hv_FileIdx.TupleAdd(step_val_file))
                     {
                         //模板匹配
-                        ho_m1.Dispose();
+                        ho_Image.Dispose();
                         // The loop index starts at 1, but TupleSelect is 0-based, hence FileIdx -
                         // 1.
-                        HOperatorSet.ReadImage(out ho_m1, hv_i_ImageFiles.TupleSelect(hv_FileIdx - 1));
+                        HOperatorSet.ReadImage(out ho_Image, hv_i_ImageFiles.TupleSelect(hv_FileIdx - 1));
                         ho_Channels.Dispose();
-                        HOperatorSet.ImageToChannels(ho_m1, out ho_Channels);
+                        HOperatorSet.ImageToChannels(ho_Image, out ho_Channels);
                         //提取该图像用于定位的照明通道
-                        ho_s1.Dispose();
+                        ho_FindImage.Dispose();
                         // The locating channel and the golden channel may differ. Matching runs on
                         // one and averaging on the other.
-                        HOperatorSet.AccessChannel(ho_m1, out ho_s1, hv_i_FindIcImgIdx);
-                        ho_I.Dispose();
-                        HOperatorSet.AccessChannel(ho_m1, out ho_I, hv_i_IcGoldenImgIdx);
+                        HOperatorSet.AccessChannel(ho_Image, out ho_FindImage, hv_i_FindIcImgIdx);
+                        ho_GoldenImage.Dispose();
+                        HOperatorSet.AccessChannel(ho_Image, out ho_GoldenImage, hv_i_IcGoldenImgIdx);
                         // The best score starts at 0, so only a match with a positive score can
                         // replace it. The pose starts at -1 and is never used unless the score
                         // check below passes.
-                        hv_Max_rr = 0;
+                        hv_BestScore = 0;
                         hv_BestRow = -1;
                         hv_BestColumn = -1;
                         hv_BestAngle = 0;
                         // Asks each model search for a single match.
                         hv_NumMatches = 1;
-                        HTuple end_val_model = new HTuple(hv_tmpTmp);
+                        HTuple end_val_model = new HTuple(hv_ModelNum);
                         HTuple step_val_model = 1;
                         for (hv_j = 1; hv_j.Continue(end_val_model, step_val_model); hv_j = hv_j.TupleAdd(step_val_model))
                         {
@@ -264,22 +264,22 @@ namespace LFAOIRecipe.Algorithm
                                 hv_i_RecipePath, hv_i_IcOnWhat, out hv_HomMat2D, out hv_MapResult,
                                 out hv_MapErrCode, out hv_MapErrString);
                             // A model is searched only when the mapping matrix for this image was
-                            // found. If no model gets a mapping, Max_rr stays 0 and the file is
+                            // found. If no model gets a mapping, BestScore stays 0 and the file is
                             // skipped for this target.
                             if ((int)(new HTuple(hv_MapErrCode.TupleEqual(0))) != 0)
                             {
-                                ho_rr.Dispose();
-                                HOperatorSet.AffineTransRegion(ho_i_InspectRegs, out ho_rr, hv_HomMat2D,
+                                ho_InspectRegTrans.Dispose();
+                                HOperatorSet.AffineTransRegion(ho_i_InspectRegs, out ho_InspectRegTrans, hv_HomMat2D,
                                     "nearest_neighbor");
-                                ho_rs.Dispose();
-                                HOperatorSet.AffineTransRegion(ho_MatchRegion, out ho_rs, hv_HomMat2D, "nearest_neighbor");
+                                ho_MatchRegTrans.Dispose();
+                                HOperatorSet.AffineTransRegion(ho_MatchRegion, out ho_MatchRegTrans, hv_HomMat2D, "nearest_neighbor");
                                 ho_RegionDilation.Dispose();
                                 // Grows the mapped match region by 60 so the search domain
                                 // tolerates placement error.
-                                HTV_region_dilation(ho_rs, out ho_RegionDilation, 60, out hv_DilErrCode,
+                                HTV_region_dilation(ho_MatchRegTrans, out ho_RegionDilation, 60, out hv_DilErrCode,
                                     out hv_DilErrString);
                                 ho_LocImage.Dispose();
-                                HOperatorSet.ReduceDomain(ho_s1, ho_RegionDilation, out ho_LocImage);
+                                HOperatorSet.ReduceDomain(ho_FindImage, ho_RegionDilation, out ho_LocImage);
                                 // Model type 0 uses NCC matching; any other value uses shape
                                 // matching.
                                 if ((int)(new HTuple(hv_i_ModelType.TupleEqual(0))) != 0)
@@ -296,10 +296,10 @@ namespace LFAOIRecipe.Algorithm
                                 }
                                 //保留得分最高的匹配结果
                                 if ((int)((new HTuple((new HTuple(hv_Score.TupleLength()
-                                    )).TupleGreater(0))).TupleAnd(new HTuple(hv_Score.TupleGreater(hv_Max_rr
+                                    )).TupleGreater(0))).TupleAnd(new HTuple(hv_Score.TupleGreater(hv_BestScore
                                     )))) != 0)
                                 {
-                                    hv_Max_rr = hv_Score.Clone();
+                                    hv_BestScore = hv_Score.Clone();
                                     hv_BestRow = hv_Row.Clone();
                                     hv_BestColumn = hv_Column.Clone();
                                     hv_BestAngle = hv_Angle.Clone();
@@ -307,14 +307,14 @@ namespace LFAOIRecipe.Algorithm
                             }
                         }
                         // The comparison is strict, so a score equal to hv_i_MinScore is rejected.
-                        if ((int)(new HTuple(hv_Max_rr.TupleGreater(hv_i_MinScore))) != 0)
+                        if ((int)(new HTuple(hv_BestScore.TupleGreater(hv_i_MinScore))) != 0)
                         {
                             hv_TrainNum[hv_i - 1] = hv_TrainNum.TupleSelect(hv_i - 1) + 1;
                             //把金样通道对齐到模板位置
                             HOperatorSet.VectorAngleToRigid(hv_BestRow, hv_BestColumn, hv_BestAngle,
                                 0, 0, 0, out hv_AlignHomMat2D);
                             ho_LocateImage.Dispose();
-                            HOperatorSet.AffineTransImage(ho_I, out ho_LocateImage, hv_AlignHomMat2D,
+                            HOperatorSet.AffineTransImage(ho_GoldenImage, out ho_LocateImage, hv_AlignHomMat2D,
                                 "nearest_neighbor", "false");
                             ho_LocateImageReduced.Dispose();
                             // Domain-reduced aligned image, kept for the outlier pass that runs
@@ -407,7 +407,7 @@ namespace LFAOIRecipe.Algorithm
                     {
                         hv_o_ErrCode = -1;
                         hv_o_ErrString = "Training set not enough";
-                        ho_s1.Dispose();
+                        ho_FindImage.Dispose();
                         ho_MeanOutImage.Dispose();
                         ho_StdOutImage.Dispose();
                         ho_SumImages.Dispose();
@@ -418,12 +418,12 @@ namespace LFAOIRecipe.Algorithm
                         ho_SumImageCrop.Dispose();
                         ho_SumSqImageCrop.Dispose();
                         ho_Imgs.Dispose();
-                        ho_m1.Dispose();
+                        ho_Image.Dispose();
                         ho_Channels.Dispose();
-                        ho_I.Dispose();
+                        ho_GoldenImage.Dispose();
                         ho_MatchRegion.Dispose();
-                        ho_rr.Dispose();
-                        ho_rs.Dispose();
+                        ho_InspectRegTrans.Dispose();
+                        ho_MatchRegTrans.Dispose();
                         ho_RegionDilation.Dispose();
                         ho_LocImage.Dispose();
                         ho_LocateImage.Dispose();
@@ -432,28 +432,28 @@ namespace LFAOIRecipe.Algorithm
                         ho_ImReal.Dispose();
                         ho_ImSquare.Dispose();
                         ho_MultiCh.Dispose();
-                        ho_sImgMUI.Dispose();
-                        ho_sImgMUIS.Dispose();
+                        ho_SumImageAll.Dispose();
+                        ho_SumSqImageAll.Dispose();
                         ho_iModMean.Dispose();
                         ho_iModMeanSq.Dispose();
                         ho_MeanSquare.Dispose();
                         ho_VarImage.Dispose();
                         ho_stdMImage.Dispose();
-                        ho_M2.Dispose();
-                        ho_ImgRank.Dispose();
+                        ho_RankImage.Dispose();
+                        ho_RankImages.Dispose();
                         ho_MeanN.Dispose();
-                        ho_LocN.Dispose();
-                        ho_TmpCtrl.Dispose();
-                        ho_TmpSub.Dispose();
+                        ho_StdScaled.Dispose();
+                        ho_UpperImage.Dispose();
+                        ho_LowerImage.Dispose();
                         ho_MeanByte.Dispose();
                         ho_MeanHigh.Dispose();
                         ho_MeanLow.Dispose();
                         ho_CountTile.Dispose();
                         ho_ValidCount.Dispose();
-                        ho_Crop_rr1.Dispose();
-                        ho_Crop_rs1.Dispose();
-                        ho_Crop_rr2.Dispose();
-                        ho_Crop_rs2.Dispose();
+                        ho_UpperPart.Dispose();
+                        ho_LowerPart.Dispose();
+                        ho_MeanHighPart.Dispose();
+                        ho_MeanLowPart.Dispose();
                         ho_tr.Dispose();
                         ho_tr_crop.Dispose();
                         ho_Light1.Dispose();
@@ -467,8 +467,8 @@ namespace LFAOIRecipe.Algorithm
                         ho_AreaRegion.Dispose();
                         ho_CUnion.Dispose();
                         ho_tr_dilation.Dispose();
-                        ho_tr_bin.Dispose();
-                        ho_tr_im.Dispose();
+                        ho_BinImage.Dispose();
+                        ho_BinImageReal.Dispose();
                         ho_tr_real.Dispose();
                         ho_tr_masked.Dispose();
                         ho_tr_square.Dispose();
@@ -493,10 +493,10 @@ namespace LFAOIRecipe.Algorithm
                     ho_Imgs.Dispose();
                     HOperatorSet.GenEmptyObj(out ho_Imgs);
                     //用训练集取平均值
-                    ho_sImgMUI.Dispose();
-                    HOperatorSet.GenImageConst(out ho_sImgMUI, "real", hv_IW, hv_IH);
-                    ho_sImgMUIS.Dispose();
-                    HOperatorSet.GenImageConst(out ho_sImgMUIS, "real", hv_IW, hv_IH);
+                    ho_SumImageAll.Dispose();
+                    HOperatorSet.GenImageConst(out ho_SumImageAll, "real", hv_IW, hv_IH);
+                    ho_SumSqImageAll.Dispose();
+                    HOperatorSet.GenImageConst(out ho_SumSqImageAll, "real", hv_IW, hv_IH);
                     HTuple end_val_sum = hv_TarNum - 1;
                     HTuple step_val_sum = 1;
                     // Adds the full-size tiles of all targets and gathers every target's samples
@@ -509,15 +509,15 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.SelectObj(ho_SumSqImages, out ho_SumSqImage, hv_k + 1);
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.AddImage(ho_sImgMUI, ho_SumImage, out ExpTmpOutVar_0, 1, 0);
-                            ho_sImgMUI.Dispose();
-                            ho_sImgMUI = ExpTmpOutVar_0;
+                            HOperatorSet.AddImage(ho_SumImageAll, ho_SumImage, out ExpTmpOutVar_0, 1, 0);
+                            ho_SumImageAll.Dispose();
+                            ho_SumImageAll = ExpTmpOutVar_0;
                         }
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.AddImage(ho_sImgMUIS, ho_SumSqImage, out ExpTmpOutVar_0, 1, 0);
-                            ho_sImgMUIS.Dispose();
-                            ho_sImgMUIS = ExpTmpOutVar_0;
+                            HOperatorSet.AddImage(ho_SumSqImageAll, ho_SumSqImage, out ExpTmpOutVar_0, 1, 0);
+                            ho_SumSqImageAll.Dispose();
+                            ho_SumSqImageAll = ExpTmpOutVar_0;
                         }
                         {
                             HObject ExpTmpOutVar_0;
@@ -527,9 +527,9 @@ namespace LFAOIRecipe.Algorithm
                         }
                     }
                     ho_SumImages.Dispose();
-                    HOperatorSet.CopyObj(ho_sImgMUI, out ho_SumImages, 1, 1);
+                    HOperatorSet.CopyObj(ho_SumImageAll, out ho_SumImages, 1, 1);
                     ho_SumSqImages.Dispose();
-                    HOperatorSet.CopyObj(ho_sImgMUIS, out ho_SumSqImages, 1, 1);
+                    HOperatorSet.CopyObj(ho_SumSqImageAll, out ho_SumSqImages, 1, 1);
                     ho_ImgsVec[0] = new HObjectVector(ho_Imgs.CopyObj(1, -1));
                     // The pooled mode produces exactly one output pair.
                     hv_Multi_Train_Num = 1;
@@ -545,7 +545,7 @@ namespace LFAOIRecipe.Algorithm
                     {
                         hv_o_ErrCode = -1;
                         hv_o_ErrString = "Training set not enough";
-                        ho_s1.Dispose();
+                        ho_FindImage.Dispose();
                         ho_MeanOutImage.Dispose();
                         ho_StdOutImage.Dispose();
                         ho_SumImages.Dispose();
@@ -556,12 +556,12 @@ namespace LFAOIRecipe.Algorithm
                         ho_SumImageCrop.Dispose();
                         ho_SumSqImageCrop.Dispose();
                         ho_Imgs.Dispose();
-                        ho_m1.Dispose();
+                        ho_Image.Dispose();
                         ho_Channels.Dispose();
-                        ho_I.Dispose();
+                        ho_GoldenImage.Dispose();
                         ho_MatchRegion.Dispose();
-                        ho_rr.Dispose();
-                        ho_rs.Dispose();
+                        ho_InspectRegTrans.Dispose();
+                        ho_MatchRegTrans.Dispose();
                         ho_RegionDilation.Dispose();
                         ho_LocImage.Dispose();
                         ho_LocateImage.Dispose();
@@ -570,28 +570,28 @@ namespace LFAOIRecipe.Algorithm
                         ho_ImReal.Dispose();
                         ho_ImSquare.Dispose();
                         ho_MultiCh.Dispose();
-                        ho_sImgMUI.Dispose();
-                        ho_sImgMUIS.Dispose();
+                        ho_SumImageAll.Dispose();
+                        ho_SumSqImageAll.Dispose();
                         ho_iModMean.Dispose();
                         ho_iModMeanSq.Dispose();
                         ho_MeanSquare.Dispose();
                         ho_VarImage.Dispose();
                         ho_stdMImage.Dispose();
-                        ho_M2.Dispose();
-                        ho_ImgRank.Dispose();
+                        ho_RankImage.Dispose();
+                        ho_RankImages.Dispose();
                         ho_MeanN.Dispose();
-                        ho_LocN.Dispose();
-                        ho_TmpCtrl.Dispose();
-                        ho_TmpSub.Dispose();
+                        ho_StdScaled.Dispose();
+                        ho_UpperImage.Dispose();
+                        ho_LowerImage.Dispose();
                         ho_MeanByte.Dispose();
                         ho_MeanHigh.Dispose();
                         ho_MeanLow.Dispose();
                         ho_CountTile.Dispose();
                         ho_ValidCount.Dispose();
-                        ho_Crop_rr1.Dispose();
-                        ho_Crop_rs1.Dispose();
-                        ho_Crop_rr2.Dispose();
-                        ho_Crop_rs2.Dispose();
+                        ho_UpperPart.Dispose();
+                        ho_LowerPart.Dispose();
+                        ho_MeanHighPart.Dispose();
+                        ho_MeanLowPart.Dispose();
                         ho_tr.Dispose();
                         ho_tr_crop.Dispose();
                         ho_Light1.Dispose();
@@ -605,8 +605,8 @@ namespace LFAOIRecipe.Algorithm
                         ho_AreaRegion.Dispose();
                         ho_CUnion.Dispose();
                         ho_tr_dilation.Dispose();
-                        ho_tr_bin.Dispose();
-                        ho_tr_im.Dispose();
+                        ho_BinImage.Dispose();
+                        ho_BinImageReal.Dispose();
                         ho_tr_real.Dispose();
                         ho_tr_masked.Dispose();
                         ho_tr_square.Dispose();
@@ -659,21 +659,21 @@ namespace LFAOIRecipe.Algorithm
                             HTuple step_val_rank = 1;
                             for (hv_n = 2; hv_n.Continue(end_val_rank, step_val_rank); hv_n = hv_n.TupleAdd(step_val_rank))
                             {
-                                ho_M2.Dispose();
-                                HOperatorSet.RankN(ho_MultiCh, out ho_M2, hv_n + 1);
-                                // n starts at 2 here, so the first pass creates ho_ImgRank and
+                                ho_RankImage.Dispose();
+                                HOperatorSet.RankN(ho_MultiCh, out ho_RankImage, hv_n + 1);
+                                // n starts at 2 here, so the first pass creates ho_RankImages and
                                 // later passes append to it.
                                 if ((int)(new HTuple(hv_n.TupleLess(3))) != 0)
                                 {
-                                    ho_ImgRank.Dispose();
-                                    HOperatorSet.CopyObj(ho_M2, out ho_ImgRank, 1, 1);
+                                    ho_RankImages.Dispose();
+                                    HOperatorSet.CopyObj(ho_RankImage, out ho_RankImages, 1, 1);
                                 }
                                 else
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.AppendChannel(ho_ImgRank, ho_M2, out ExpTmpOutVar_0);
-                                    ho_ImgRank.Dispose();
-                                    ho_ImgRank = ExpTmpOutVar_0;
+                                    HOperatorSet.AppendChannel(ho_RankImages, ho_RankImage, out ExpTmpOutVar_0);
+                                    ho_RankImages.Dispose();
+                                    ho_RankImages = ExpTmpOutVar_0;
                                 }
                             }
                         }
@@ -683,50 +683,50 @@ namespace LFAOIRecipe.Algorithm
                             HTuple step_val_rank = 1;
                             for (hv_n = 0; hv_n.Continue(end_val_rank, step_val_rank); hv_n = hv_n.TupleAdd(step_val_rank))
                             {
-                                ho_M2.Dispose();
-                                HOperatorSet.RankN(ho_MultiCh, out ho_M2, hv_n + 1);
+                                ho_RankImage.Dispose();
+                                HOperatorSet.RankN(ho_MultiCh, out ho_RankImage, hv_n + 1);
                                 if ((int)(new HTuple(hv_n.TupleLess(1))) != 0)
                                 {
-                                    ho_ImgRank.Dispose();
-                                    HOperatorSet.CopyObj(ho_M2, out ho_ImgRank, 1, 1);
+                                    ho_RankImages.Dispose();
+                                    HOperatorSet.CopyObj(ho_RankImage, out ho_RankImages, 1, 1);
                                 }
                                 else
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.AppendChannel(ho_ImgRank, ho_M2, out ExpTmpOutVar_0);
-                                    ho_ImgRank.Dispose();
-                                    ho_ImgRank = ExpTmpOutVar_0;
+                                    HOperatorSet.AppendChannel(ho_RankImages, ho_RankImage, out ExpTmpOutVar_0);
+                                    ho_RankImages.Dispose();
+                                    ho_RankImages = ExpTmpOutVar_0;
                                 }
                             }
                         }
                         ho_MeanN.Dispose();
                         // The trimmed mean over the box, tiled back to full size. It replaces the
                         // plain mean, and the deviation from the plain sums is kept for the bands.
-                        HOperatorSet.MeanN(ho_ImgRank, out ho_MeanN);
+                        HOperatorSet.MeanN(ho_RankImages, out ho_MeanN);
                         ho_iModMean.Dispose();
                         HOperatorSet.TileImagesOffset(ho_MeanN, out ho_iModMean, hv_Row1, hv_Column1,
                             -1, -1, -1, -1, hv_IW, hv_IH);
                         //亮暗阈值图像
-                        ho_LocN.Dispose();
+                        ho_StdScaled.Dispose();
                         // The band is mean ± hv_i_RefineThresh × deviation. The byte conversion
                         // clamps both edges to 0..255.
-                        HOperatorSet.ScaleImage(ho_stdMImage, out ho_LocN, hv_i_RefineThresh,
+                        HOperatorSet.ScaleImage(ho_stdMImage, out ho_StdScaled, hv_i_RefineThresh,
                             0);
-                        ho_TmpCtrl.Dispose();
-                        HOperatorSet.AddImage(ho_iModMean, ho_LocN, out ho_TmpCtrl, 1, 0);
+                        ho_UpperImage.Dispose();
+                        HOperatorSet.AddImage(ho_iModMean, ho_StdScaled, out ho_UpperImage, 1, 0);
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.ConvertImageType(ho_TmpCtrl, out ExpTmpOutVar_0, "byte");
-                            ho_TmpCtrl.Dispose();
-                            ho_TmpCtrl = ExpTmpOutVar_0;
+                            HOperatorSet.ConvertImageType(ho_UpperImage, out ExpTmpOutVar_0, "byte");
+                            ho_UpperImage.Dispose();
+                            ho_UpperImage = ExpTmpOutVar_0;
                         }
-                        ho_TmpSub.Dispose();
-                        HOperatorSet.SubImage(ho_iModMean, ho_LocN, out ho_TmpSub, 1, 0);
+                        ho_LowerImage.Dispose();
+                        HOperatorSet.SubImage(ho_iModMean, ho_StdScaled, out ho_LowerImage, 1, 0);
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.ConvertImageType(ho_TmpSub, out ExpTmpOutVar_0, "byte");
-                            ho_TmpSub.Dispose();
-                            ho_TmpSub = ExpTmpOutVar_0;
+                            HOperatorSet.ConvertImageType(ho_LowerImage, out ExpTmpOutVar_0, "byte");
+                            ho_LowerImage.Dispose();
+                            ho_LowerImage = ExpTmpOutVar_0;
                         }
                         ho_MeanByte.Dispose();
                         HOperatorSet.ConvertImageType(ho_iModMean, out ho_MeanByte, "byte");
@@ -744,17 +744,17 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.GenImageConst(out ho_SumImageCrop, "real", hv_Width, hv_Height);
                         ho_SumSqImageCrop.Dispose();
                         HOperatorSet.GenImageConst(out ho_SumSqImageCrop, "real", hv_Width, hv_Height);
-                        ho_Crop_rr1.Dispose();
-                        HOperatorSet.CropRectangle1(ho_TmpCtrl, out ho_Crop_rr1, hv_Row1, hv_Column1,
+                        ho_UpperPart.Dispose();
+                        HOperatorSet.CropRectangle1(ho_UpperImage, out ho_UpperPart, hv_Row1, hv_Column1,
                             hv_Row2, hv_Column2);
-                        ho_Crop_rs1.Dispose();
-                        HOperatorSet.CropRectangle1(ho_TmpSub, out ho_Crop_rs1, hv_Row1, hv_Column1,
+                        ho_LowerPart.Dispose();
+                        HOperatorSet.CropRectangle1(ho_LowerImage, out ho_LowerPart, hv_Row1, hv_Column1,
                             hv_Row2, hv_Column2);
-                        ho_Crop_rr2.Dispose();
-                        HOperatorSet.CropRectangle1(ho_MeanHigh, out ho_Crop_rr2, hv_Row1, hv_Column1,
+                        ho_MeanHighPart.Dispose();
+                        HOperatorSet.CropRectangle1(ho_MeanHigh, out ho_MeanHighPart, hv_Row1, hv_Column1,
                             hv_Row2, hv_Column2);
-                        ho_Crop_rs2.Dispose();
-                        HOperatorSet.CropRectangle1(ho_MeanLow, out ho_Crop_rs2, hv_Row1, hv_Column1,
+                        ho_MeanLowPart.Dispose();
+                        HOperatorSet.CropRectangle1(ho_MeanLow, out ho_MeanLowPart, hv_Row1, hv_Column1,
                             hv_Row2, hv_Column2);
                         ho_Imgs.Dispose();
                         // In the pooled mode, index 0 holds every target's samples; otherwise it
@@ -773,15 +773,15 @@ namespace LFAOIRecipe.Algorithm
                                 hv_Row2, hv_Column2);
                             ho_Light1.Dispose();
                             // An offset of 1 flags pixels at least 1 grey level beyond the band.
-                            HOperatorSet.DynThreshold(ho_tr_crop, ho_Crop_rr1, out ho_Light1, 1, "light");
+                            HOperatorSet.DynThreshold(ho_tr_crop, ho_UpperPart, out ho_Light1, 1, "light");
                             ho_Dark1.Dispose();
-                            HOperatorSet.DynThreshold(ho_tr_crop, ho_Crop_rs1, out ho_Dark1, 1, "dark");
+                            HOperatorSet.DynThreshold(ho_tr_crop, ho_LowerPart, out ho_Dark1, 1, "dark");
                             ho_RegionUnion1.Dispose();
                             HOperatorSet.Union2(ho_Light1, ho_Dark1, out ho_RegionUnion1);
                             ho_Light2.Dispose();
-                            HOperatorSet.DynThreshold(ho_tr_crop, ho_Crop_rr2, out ho_Light2, 1, "light");
+                            HOperatorSet.DynThreshold(ho_tr_crop, ho_MeanHighPart, out ho_Light2, 1, "light");
                             ho_Dark2.Dispose();
-                            HOperatorSet.DynThreshold(ho_tr_crop, ho_Crop_rs2, out ho_Dark2, 1, "dark");
+                            HOperatorSet.DynThreshold(ho_tr_crop, ho_MeanLowPart, out ho_Dark2, 1, "dark");
                             ho_RegionUnion2.Dispose();
                             HOperatorSet.Union2(ho_Light2, ho_Dark2, out ho_RegionUnion2);
                             ho_RegionUnion.Dispose();
@@ -808,17 +808,17 @@ namespace LFAOIRecipe.Algorithm
                                 ho_tr_dilation.Dispose();
                                 HOperatorSet.GenEmptyRegion(out ho_tr_dilation);
                             }
-                            ho_tr_bin.Dispose();
+                            ho_BinImage.Dispose();
                             // The flagged region becomes 0 and the rest becomes 1. The image is a
                             // keep-mask, so flagged pixels add nothing to the sums.
-                            HOperatorSet.RegionToBin(ho_tr_dilation, out ho_tr_bin, 0, 1, hv_Width,
+                            HOperatorSet.RegionToBin(ho_tr_dilation, out ho_BinImage, 0, 1, hv_Width,
                                 hv_Height);
-                            ho_tr_im.Dispose();
-                            HOperatorSet.ConvertImageType(ho_tr_bin, out ho_tr_im, "real");
+                            ho_BinImageReal.Dispose();
+                            HOperatorSet.ConvertImageType(ho_BinImage, out ho_BinImageReal, "real");
                             ho_tr_real.Dispose();
                             HOperatorSet.ConvertImageType(ho_tr_crop, out ho_tr_real, "real");
                             ho_tr_masked.Dispose();
-                            HOperatorSet.MultImage(ho_tr_im, ho_tr_real, out ho_tr_masked, 1, 0);
+                            HOperatorSet.MultImage(ho_BinImageReal, ho_tr_real, out ho_tr_masked, 1, 0);
                             {
                                 HObject ExpTmpOutVar_0;
                                 HOperatorSet.AddImage(ho_SumImageCrop, ho_tr_masked, out ExpTmpOutVar_0, 1, 0);
@@ -838,7 +838,7 @@ namespace LFAOIRecipe.Algorithm
                             {
                                 HObject ExpTmpOutVar_0;
                                 // Per pixel, the number of samples that survived the mask.
-                                HOperatorSet.AddImage(ho_ValidCount, ho_tr_im, out ExpTmpOutVar_0, 1, 0);
+                                HOperatorSet.AddImage(ho_ValidCount, ho_BinImageReal, out ExpTmpOutVar_0, 1, 0);
                                 ho_ValidCount.Dispose();
                                 ho_ValidCount = ExpTmpOutVar_0;
                             }
@@ -856,9 +856,9 @@ namespace LFAOIRecipe.Algorithm
                             out hv_Max, out hv_Range);
                         // The cutoff is half the best kept count plus 1. For example, Max 10 gives
                         // 6, so pixels kept in 6 or fewer samples are treated as unreliable.
-                        hv_RangeThred = (hv_Max / 2) + 1;
+                        hv_CountThresh = (hv_Max / 2) + 1;
                         ho_LowCountRegion.Dispose();
-                        HOperatorSet.Threshold(ho_CountTile, out ho_LowCountRegion, 0, hv_RangeThred);
+                        HOperatorSet.Threshold(ho_CountTile, out ho_LowCountRegion, 0, hv_CountThresh);
                         ho_HighCountMask.Dispose();
                         HOperatorSet.RegionToBin(ho_LowCountRegion, out ho_HighCountMask, 0, 1, hv_IW, hv_IH);
                         ho_HighCountMaskReal.Dispose();
@@ -941,7 +941,7 @@ namespace LFAOIRecipe.Algorithm
                 }
                 hv_o_ErrCode = 0;
                 hv_o_ErrString = "Gen GoldenImage Success";
-                ho_s1.Dispose();
+                ho_FindImage.Dispose();
                 ho_MeanOutImage.Dispose();
                 ho_StdOutImage.Dispose();
                 ho_SumImages.Dispose();
@@ -952,12 +952,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_SumImageCrop.Dispose();
                 ho_SumSqImageCrop.Dispose();
                 ho_Imgs.Dispose();
-                ho_m1.Dispose();
+                ho_Image.Dispose();
                 ho_Channels.Dispose();
-                ho_I.Dispose();
+                ho_GoldenImage.Dispose();
                 ho_MatchRegion.Dispose();
-                ho_rr.Dispose();
-                ho_rs.Dispose();
+                ho_InspectRegTrans.Dispose();
+                ho_MatchRegTrans.Dispose();
                 ho_RegionDilation.Dispose();
                 ho_LocImage.Dispose();
                 ho_LocateImage.Dispose();
@@ -966,28 +966,28 @@ namespace LFAOIRecipe.Algorithm
                 ho_ImReal.Dispose();
                 ho_ImSquare.Dispose();
                 ho_MultiCh.Dispose();
-                ho_sImgMUI.Dispose();
-                ho_sImgMUIS.Dispose();
+                ho_SumImageAll.Dispose();
+                ho_SumSqImageAll.Dispose();
                 ho_iModMean.Dispose();
                 ho_iModMeanSq.Dispose();
                 ho_MeanSquare.Dispose();
                 ho_VarImage.Dispose();
                 ho_stdMImage.Dispose();
-                ho_M2.Dispose();
-                ho_ImgRank.Dispose();
+                ho_RankImage.Dispose();
+                ho_RankImages.Dispose();
                 ho_MeanN.Dispose();
-                ho_LocN.Dispose();
-                ho_TmpCtrl.Dispose();
-                ho_TmpSub.Dispose();
+                ho_StdScaled.Dispose();
+                ho_UpperImage.Dispose();
+                ho_LowerImage.Dispose();
                 ho_MeanByte.Dispose();
                 ho_MeanHigh.Dispose();
                 ho_MeanLow.Dispose();
                 ho_CountTile.Dispose();
                 ho_ValidCount.Dispose();
-                ho_Crop_rr1.Dispose();
-                ho_Crop_rs1.Dispose();
-                ho_Crop_rr2.Dispose();
-                ho_Crop_rs2.Dispose();
+                ho_UpperPart.Dispose();
+                ho_LowerPart.Dispose();
+                ho_MeanHighPart.Dispose();
+                ho_MeanLowPart.Dispose();
                 ho_tr.Dispose();
                 ho_tr_crop.Dispose();
                 ho_Light1.Dispose();
@@ -1001,8 +1001,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_AreaRegion.Dispose();
                 ho_CUnion.Dispose();
                 ho_tr_dilation.Dispose();
-                ho_tr_bin.Dispose();
-                ho_tr_im.Dispose();
+                ho_BinImage.Dispose();
+                ho_BinImageReal.Dispose();
                 ho_tr_real.Dispose();
                 ho_tr_masked.Dispose();
                 ho_tr_square.Dispose();
@@ -1023,7 +1023,7 @@ namespace LFAOIRecipe.Algorithm
             }
             catch (HalconException HDevExpDefaultException)
             {
-                ho_s1.Dispose();
+                ho_FindImage.Dispose();
                 ho_MeanOutImage.Dispose();
                 ho_StdOutImage.Dispose();
                 ho_SumImages.Dispose();
@@ -1034,12 +1034,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_SumImageCrop.Dispose();
                 ho_SumSqImageCrop.Dispose();
                 ho_Imgs.Dispose();
-                ho_m1.Dispose();
+                ho_Image.Dispose();
                 ho_Channels.Dispose();
-                ho_I.Dispose();
+                ho_GoldenImage.Dispose();
                 ho_MatchRegion.Dispose();
-                ho_rr.Dispose();
-                ho_rs.Dispose();
+                ho_InspectRegTrans.Dispose();
+                ho_MatchRegTrans.Dispose();
                 ho_RegionDilation.Dispose();
                 ho_LocImage.Dispose();
                 ho_LocateImage.Dispose();
@@ -1048,28 +1048,28 @@ namespace LFAOIRecipe.Algorithm
                 ho_ImReal.Dispose();
                 ho_ImSquare.Dispose();
                 ho_MultiCh.Dispose();
-                ho_sImgMUI.Dispose();
-                ho_sImgMUIS.Dispose();
+                ho_SumImageAll.Dispose();
+                ho_SumSqImageAll.Dispose();
                 ho_iModMean.Dispose();
                 ho_iModMeanSq.Dispose();
                 ho_MeanSquare.Dispose();
                 ho_VarImage.Dispose();
                 ho_stdMImage.Dispose();
-                ho_M2.Dispose();
-                ho_ImgRank.Dispose();
+                ho_RankImage.Dispose();
+                ho_RankImages.Dispose();
                 ho_MeanN.Dispose();
-                ho_LocN.Dispose();
-                ho_TmpCtrl.Dispose();
-                ho_TmpSub.Dispose();
+                ho_StdScaled.Dispose();
+                ho_UpperImage.Dispose();
+                ho_LowerImage.Dispose();
                 ho_MeanByte.Dispose();
                 ho_MeanHigh.Dispose();
                 ho_MeanLow.Dispose();
                 ho_CountTile.Dispose();
                 ho_ValidCount.Dispose();
-                ho_Crop_rr1.Dispose();
-                ho_Crop_rs1.Dispose();
-                ho_Crop_rr2.Dispose();
-                ho_Crop_rs2.Dispose();
+                ho_UpperPart.Dispose();
+                ho_LowerPart.Dispose();
+                ho_MeanHighPart.Dispose();
+                ho_MeanLowPart.Dispose();
                 ho_tr.Dispose();
                 ho_tr_crop.Dispose();
                 ho_Light1.Dispose();
@@ -1083,8 +1083,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_AreaRegion.Dispose();
                 ho_CUnion.Dispose();
                 ho_tr_dilation.Dispose();
-                ho_tr_bin.Dispose();
-                ho_tr_im.Dispose();
+                ho_BinImage.Dispose();
+                ho_BinImageReal.Dispose();
                 ho_tr_real.Dispose();
                 ho_tr_masked.Dispose();
                 ho_tr_square.Dispose();
