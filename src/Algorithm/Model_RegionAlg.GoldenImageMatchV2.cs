@@ -21,13 +21,13 @@ namespace LFAOIRecipe.Algorithm
         {
             using (HDevThreadContext context = new HDevThreadContext())
             {
-                HDevThread taskOwnerOfCreateDebugImage;
+                HDevThread taskOwnerOfReadImage;
                 HObject[] OTemp = new HObject[20];
 
                 // Initialize local and output iconic variables 
                 HOperatorSet.GenEmptyObj(out ho_o_MeanImage);
                 HOperatorSet.GenEmptyObj(out ho_o_StdImage);
-                HOperatorSet.GenEmptyObj(out HObject ho_MeanObt);
+                HOperatorSet.GenEmptyObj(out HObject ho_FindImage);
                 HOperatorSet.GenEmptyObj(out HObject ho_MeanOutImage);
                 HOperatorSet.GenEmptyObj(out HObject ho_StdOutImage);
                 HOperatorSet.GenEmptyObj(out HObject ho_MeanObts);
@@ -36,10 +36,10 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.GenEmptyObj(out HObject ho_SumTile);
                 HOperatorSet.GenEmptyObj(out HObject ho_PowSumTile);
                 HOperatorSet.GenEmptyObj(out HObject ho_GoldenTileImage);
-                HOperatorSet.GenEmptyObj(out HObject ho_GoldenStdTileImage);
+                HOperatorSet.GenEmptyObj(out HObject ho_GoldenPowTileImage);
                 HOperatorSet.GenEmptyObj(out HObject ho_ImageConcat);
                 HOperatorSet.GenEmptyObj(out HObject ho_ReadImages);
-                HOperatorSet.GenEmptyObj(out HObject ho_StdObt);
+                HOperatorSet.GenEmptyObj(out HObject ho_GoldenImage);
                 HOperatorSet.GenEmptyObj(out HObject ho_MatchRegion);
                 HOperatorSet.GenEmptyObj(out HObject ho_InspectRegion);
                 HOperatorSet.GenEmptyObj(out HObject ho_MatchRegionAffineTrans);
@@ -117,11 +117,11 @@ namespace LFAOIRecipe.Algorithm
                 HTuple hv_ModelNum = new HTuple(), hv_TrainRegIndex = new HTuple();
                 HTuple hv_ImageCounter = new HTuple(), hv_ImageFiles = new HTuple();
                 HTuple hv_LoopCounter = new HTuple(), hv_ThreadHandles = new HTuple();
-                HTuple hv_Score1 = new HTuple(), hv_RowMatchReg = new HTuple();
+                HTuple hv_BestScore = new HTuple(), hv_RowMatchReg = new HTuple();
                 HTuple hv_ColumnMatchReg = new HTuple(), hv_PhiMatchReg = new HTuple();
                 HTuple hv_NumMatches = new HTuple(), hv_ModelIndex = new HTuple();
                 HTuple hv_IcMapMatHom2D = new HTuple(), hv_IcOffset = new HTuple();
-                HTuple hv_Boolean = new HTuple(), hv_ErrorMsg = new HTuple();
+                HTuple hv_MapErrCode = new HTuple(), hv_MapErrStr = new HTuple();
                 HTuple hv_Row = new HTuple(), hv_Column = new HTuple();
                 HTuple hv_Angle = new HTuple(), hv_Score = new HTuple();
                 HTuple hv_HomMat2DRotate = new HTuple(), hv_ModelLoopNum = new HTuple();
@@ -206,10 +206,10 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.GenImageConst(out ho_GoldenTileImage, "real", hv_InspectRegsWidth,
                             hv_InspectRegsHeight);
 
-                        ho_GoldenStdTileImage.Dispose();
+                        ho_GoldenPowTileImage.Dispose();
                         // Running sum of squared gray values. With the sum above it gives the
                         // variance as E[x²] − E[x]².
-                        HOperatorSet.GenImageConst(out ho_GoldenStdTileImage, "real", hv_InspectRegsWidth,
+                        HOperatorSet.GenImageConst(out ho_GoldenPowTileImage, "real", hv_InspectRegsWidth,
                             hv_InspectRegsHeight);
 
                         ho_ImageConcat.Dispose();
@@ -245,7 +245,7 @@ namespace LFAOIRecipe.Algorithm
                             {
                                 // One thread per file. Each thread only reads its image and stores
                                 // it in its own output slot, so the threads share no state.
-                                taskOwnerOfCreateDebugImage = new HDevThread(context, delegate (HDevThread devThreadCB)
+                                taskOwnerOfReadImage = new HDevThread(context, delegate (HDevThread devThreadCB)
                                 {
                                     try
                                     {
@@ -274,16 +274,16 @@ namespace LFAOIRecipe.Algorithm
                                     }
                                 }, 1, 1);
 
-                                taskOwnerOfCreateDebugImage.SetInputCtrlParamTuple(0, hv_ImageFiles.TupleSelect(hv_LoopCounter));
+                                taskOwnerOfReadImage.SetInputCtrlParamTuple(0, hv_ImageFiles.TupleSelect(hv_LoopCounter));
 
                                 // Binds this thread's output to slot LoopCounter, keeping the
                                 // images in the same order as the file names.
                                 HTuple voStart = new HTuple(); voStart[0] = hv_LoopCounter;
 
-                                taskOwnerOfCreateDebugImage.BindOutputIconicParamVector(0, false,
+                                taskOwnerOfReadImage.BindOutputIconicParamVector(0, false,
                                     hvec_ReadImages, voStart);
 
-                                taskOwnerOfCreateDebugImage.ParStart(out HTuple outThreadHandle);
+                                taskOwnerOfReadImage.ParStart(out HTuple outThreadHandle);
                                 // Keeps every handle so the join below waits for all reads before
                                 // the images are used.
                                 hvec_ThreadHandles[(int)hv_LoopCounter].T = outThreadHandle;
@@ -305,19 +305,19 @@ namespace LFAOIRecipe.Algorithm
                             HTV_Vector_to_ObjectConcat_1d(hvec_ReadImages, out ho_ReadImages,
                                 out _, out _);
 
-                            ho_MeanObt.Dispose();
+                            ho_FindImage.Dispose();
                             // The image at FindIcImgIdx is used for locating the part.
-                            HOperatorSet.SelectObj(ho_ReadImages, out ho_MeanObt, hv_i_FindIcImgIdx);
+                            HOperatorSet.SelectObj(ho_ReadImages, out ho_FindImage, hv_i_FindIcImgIdx);
 
-                            ho_StdObt.Dispose();
+                            ho_GoldenImage.Dispose();
                             // The image at IcGoldenImgIdx is the one aligned and accumulated into
                             // the golden statistics.
-                            HOperatorSet.SelectObj(ho_ReadImages, out ho_StdObt, hv_i_IcGoldenImgIdx);
+                            HOperatorSet.SelectObj(ho_ReadImages, out ho_GoldenImage, hv_i_IcGoldenImgIdx);
 
                             // Best score starts at 0, so any returned match with a positive score
                             // replaces it. The -1 row and column only mark that nothing was found
                             // yet.
-                            hv_Score1 = 0;
+                            hv_BestScore = 0;
                             hv_RowMatchReg = -1;
                             hv_ColumnMatchReg = -1;
                             hv_PhiMatchReg = 0;
@@ -338,12 +338,12 @@ namespace LFAOIRecipe.Algorithm
                                 // do not depend on the model index.
                                 HTV_confirm_mapping_matrix(ho_ReadImages, ho_TrainingRegion, hv_i_ModelPath,
                                   hv_i_RecipePath, hv_i_IcOnWhat, out hv_IcMapMatHom2D, out hv_IcOffset,
-                                  out hv_Boolean, out hv_ErrorMsg);
+                                  out hv_MapErrCode, out hv_MapErrStr);
 
-                                // Matching for this model runs only when the returned flag equals
-                                // 0. Otherwise the model is skipped and the best score is
+                                // Matching for this model runs only when the mapping error code
+                                // is 0. Otherwise the model is skipped and the best score is
                                 // unchanged.
-                                if ((int)(new HTuple(hv_Boolean.TupleEqual(0))) != 0)
+                                if ((int)(new HTuple(hv_MapErrCode.TupleEqual(0))) != 0)
                                 {
                                     ho_InspectRegion.Dispose();
                                     // Maps the inspection regions through the same matrix as the
@@ -364,7 +364,7 @@ namespace LFAOIRecipe.Algorithm
                                     ho_MatchImageReduced.Dispose();
                                     // Searching only inside the widened region keeps matches on
                                     // other parts of the image from being found.
-                                    HOperatorSet.ReduceDomain(ho_MeanObt, ho_MatchRegionDilation,
+                                    HOperatorSet.ReduceDomain(ho_FindImage, ho_MatchRegionDilation,
                                         out ho_MatchImageReduced);
 
                                     // Model type 0 selects NCC matching, any other value selects
@@ -389,10 +389,10 @@ namespace LFAOIRecipe.Algorithm
                                     // first. Across models only the highest score and its pose are
                                     // kept.
                                     if ((int)(new HTuple(new HTuple(hv_Score.TupleLength()).TupleGreater(0)).TupleAnd(
-                                            new HTuple(hv_Score.TupleGreater(hv_Score1)))) != 0)
+                                            new HTuple(hv_Score.TupleGreater(hv_BestScore)))) != 0)
                                     {
                                         //store the max score
-                                        hv_Score1 = hv_Score.Clone();
+                                        hv_BestScore = hv_Score.Clone();
                                         hv_RowMatchReg = hv_Row.Clone();
                                         hv_ColumnMatchReg = hv_Column.Clone();
                                         hv_PhiMatchReg = hv_Angle.Clone();
@@ -406,7 +406,7 @@ namespace LFAOIRecipe.Algorithm
                             //***************************************************************
                             //Apply model
                             //***************************************************************
-                            if ((int)(new HTuple(hv_Score1.TupleGreater(hv_i_MinScore))) != 0)
+                            if ((int)(new HTuple(hv_BestScore.TupleGreater(hv_i_MinScore))) != 0)
                             {
                                 // Counts the accepted image for the region currently being
                                 // trained.
@@ -421,7 +421,7 @@ namespace LFAOIRecipe.Algorithm
                                 ho_MatchImage.Dispose();
                                 // "false" keeps the output the size of the input rather than
                                 // adapting it to the transformed domain.
-                                HOperatorSet.AffineTransImage(ho_StdObt, out ho_MatchImage, hv_HomMat2DRotate,
+                                HOperatorSet.AffineTransImage(ho_GoldenImage, out ho_MatchImage, hv_HomMat2DRotate,
                                     "nearest_neighbor", "false");
 
                                 ho_ImageReduced.Dispose();
@@ -458,9 +458,9 @@ namespace LFAOIRecipe.Algorithm
                                     1.0, 0);
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.AddImage(ho_GoldenStdTileImage, ho_PowerImage, out ExpTmpOutVar_0, 1.0, 0);
-                                    ho_GoldenStdTileImage.Dispose();
-                                    ho_GoldenStdTileImage = ExpTmpOutVar_0;
+                                    HOperatorSet.AddImage(ho_GoldenPowTileImage, ho_PowerImage, out ExpTmpOutVar_0, 1.0, 0);
+                                    ho_GoldenPowTileImage.Dispose();
+                                    ho_GoldenPowTileImage = ExpTmpOutVar_0;
                                 }
 
                                 {
@@ -504,7 +504,7 @@ namespace LFAOIRecipe.Algorithm
                             hv_InspectRegsY1, hv_InspectRegsX1, -1, -1, -1, -1, hv_ImageWidth, hv_ImageHeight);
 
                         ho_PowSumTile.Dispose();
-                        HOperatorSet.TileImagesOffset(ho_GoldenStdTileImage, out ho_PowSumTile,
+                        HOperatorSet.TileImagesOffset(ho_GoldenPowTileImage, out ho_PowSumTile,
                             hv_InspectRegsY1, hv_InspectRegsX1, -1, -1, -1, -1, hv_ImageWidth, hv_ImageHeight);
 
                         {
@@ -736,8 +736,8 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.GenImageConst(out ho_ValidCountTile, "real", hv_InspectRegsWidth, hv_InspectRegsHeight);
                             ho_GoldenTileImage.Dispose();
                             HOperatorSet.GenImageConst(out ho_GoldenTileImage, "real", hv_InspectRegsWidth, hv_InspectRegsHeight);
-                            ho_GoldenStdTileImage.Dispose();
-                            HOperatorSet.GenImageConst(out ho_GoldenStdTileImage, "real", hv_InspectRegsWidth, hv_InspectRegsHeight);
+                            ho_GoldenPowTileImage.Dispose();
+                            HOperatorSet.GenImageConst(out ho_GoldenPowTileImage, "real", hv_InspectRegsWidth, hv_InspectRegsHeight);
 
                             ho_ImageRankAddCrop.Dispose();
                             // All band images are cropped to the same rectangle as the training
@@ -833,9 +833,9 @@ namespace LFAOIRecipe.Algorithm
                                 HOperatorSet.MultImage(ho_ValidImage, ho_ValidImage, out ho_ValidImagePow, 1.0, 0);
                                 {
                                     HObject ExpTmpOutVar_0;
-                                    HOperatorSet.AddImage(ho_GoldenStdTileImage, ho_ValidImagePow, out ExpTmpOutVar_0, 1.0, 0);
-                                    ho_GoldenStdTileImage.Dispose();
-                                    ho_GoldenStdTileImage = ExpTmpOutVar_0;
+                                    HOperatorSet.AddImage(ho_GoldenPowTileImage, ho_ValidImagePow, out ExpTmpOutVar_0, 1.0, 0);
+                                    ho_GoldenPowTileImage.Dispose();
+                                    ho_GoldenPowTileImage = ExpTmpOutVar_0;
                                 }
                                 {
                                     HObject ExpTmpOutVar_0;
@@ -850,7 +850,7 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.TileImagesOffset(ho_GoldenTileImage, out ho_SumTile, hv_InspectRegsY1,
                                 hv_InspectRegsX1, -1, -1, -1, -1, hv_ImageWidth, hv_ImageHeight);
                             ho_PowSumTile.Dispose();
-                            HOperatorSet.TileImagesOffset(ho_GoldenStdTileImage, out ho_PowSumTile, hv_InspectRegsY1,
+                            HOperatorSet.TileImagesOffset(ho_GoldenPowTileImage, out ho_PowSumTile, hv_InspectRegsY1,
                                 hv_InspectRegsX1, -1, -1, -1, -1, hv_ImageWidth, hv_ImageHeight);
                             ho_ValidCountImage.Dispose();
                             // Full-size count image, 0 outside the bounding box.
@@ -952,7 +952,7 @@ namespace LFAOIRecipe.Algorithm
                     //***************************************************************
                     //Release Variables
                     //***************************************************************
-                    ho_MeanObt.Dispose();
+                    ho_FindImage.Dispose();
                     ho_MeanOutImage.Dispose();
                     ho_StdOutImage.Dispose();
                     ho_MeanObts.Dispose();
@@ -961,10 +961,10 @@ namespace LFAOIRecipe.Algorithm
                     ho_SumTile.Dispose();
                     ho_PowSumTile.Dispose();
                     ho_GoldenTileImage.Dispose();
-                    ho_GoldenStdTileImage.Dispose();
+                    ho_GoldenPowTileImage.Dispose();
                     ho_ImageConcat.Dispose();
                     ho_ReadImages.Dispose();
-                    ho_StdObt.Dispose();
+                    ho_GoldenImage.Dispose();
                     ho_MatchRegion.Dispose();
                     ho_InspectRegion.Dispose();
                     ho_MatchRegionAffineTrans.Dispose();
