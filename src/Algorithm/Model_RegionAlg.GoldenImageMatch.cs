@@ -245,8 +245,8 @@ namespace LFAOIRecipe.Algorithm
                         ho_GoldenImage.Dispose();
                         HOperatorSet.AccessChannel(ho_Image, out ho_GoldenImage, hv_i_IcGoldenImgIdx);
                         // The best score starts at 0, so only a match with a positive score can
-                        // replace it. The pose starts at -1 and is never used unless the score
-                        // check below passes.
+                        // replace it. The row and column start at -1 and the pose is never used
+                        // unless the score check below passes.
                         hv_BestScore = 0;
                         hv_BestRow = -1;
                         hv_BestColumn = -1;

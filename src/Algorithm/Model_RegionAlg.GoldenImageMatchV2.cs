@@ -469,7 +469,7 @@ namespace LFAOIRecipe.Algorithm
                                     ho_ImageConcat.Dispose();
                                     ho_ImageConcat = ExpTmpOutVar_0;
                                 }
-                                //debug image
+                                //one channel per accepted image, for the rank filter of the refine step
                                 if ((int)(new HTuple(hv_AssignCounter.TupleLess(1))) != 0)
                                 {
                                     ho_ObtImage.Dispose();
