@@ -14,9 +14,9 @@ namespace LFAOIRecipe.Algorithm
              out HTuple hv_o_TrainSetNum, out HTuple hv_o_ErrCode, out HTuple hv_o_ErrStr)
         {
             // Local iconic variables 
-            HObject ho_AreaMeanImages1, ho_AreaSquareImages;
+            HObject ho_AreaSumImage, ho_AreaSquareImages;
             HObject ho_IcGoldenImg = null, ho_TransSubImgR = null, ho_TransSubImg = null;
-            HObject ho_CropSubImg = null, ho_AreaMeanImages = null, ho_ImageMult = null;
+            HObject ho_CropSubImg = null, ho_CropSubImgReal = null, ho_ImageMult = null;
 
             // Local control variables 
             HTuple hv_MutiCount = null;
@@ -33,13 +33,13 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_Img2Sum);
             HOperatorSet.GenEmptyObj(out ho_o_ImgArr);
             HOperatorSet.GenEmptyObj(out ho_o_MutiImage);
-            HOperatorSet.GenEmptyObj(out ho_AreaMeanImages1);
+            HOperatorSet.GenEmptyObj(out ho_AreaSumImage);
             HOperatorSet.GenEmptyObj(out ho_AreaSquareImages);
             HOperatorSet.GenEmptyObj(out ho_IcGoldenImg);
             HOperatorSet.GenEmptyObj(out ho_TransSubImgR);
             HOperatorSet.GenEmptyObj(out ho_TransSubImg);
             HOperatorSet.GenEmptyObj(out ho_CropSubImg);
-            HOperatorSet.GenEmptyObj(out ho_AreaMeanImages);
+            HOperatorSet.GenEmptyObj(out ho_CropSubImgReal);
             HOperatorSet.GenEmptyObj(out ho_ImageMult);
             try
             {
@@ -72,10 +72,10 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.CountObj(ho_i_GoldenIcImages, out hv_IcGoldenImgNum);
 
                 //初始化
-                ho_AreaMeanImages1.Dispose();
+                ho_AreaSumImage.Dispose();
                 // Zero-filled real accumulators sized to the bounding box of the inspect regions.
                 // Every crop below has this size, so the running sums stay compatible.
-                HOperatorSet.GenImageConst(out ho_AreaMeanImages1, "real", hv_Width, hv_Height);
+                HOperatorSet.GenImageConst(out ho_AreaSumImage, "real", hv_Width, hv_Height);
                 ho_AreaSquareImages.Dispose();
                 HOperatorSet.GenImageConst(out ho_AreaSquareImages, "real", hv_Width, hv_Height);
                 //将训练图片从   ho_i_GoldenIcImages   获取
@@ -125,20 +125,20 @@ namespace LFAOIRecipe.Algorithm
                                 hv_Row2, hv_Column2);
 
                             //float
-                            ho_AreaMeanImages.Dispose();
+                            ho_CropSubImgReal.Dispose();
                             // Converted to real before summing and squaring so the sums do not
                             // saturate or wrap as byte images would. A grey value of 200 adds
                             // 40000 to the squared sum.
-                            HOperatorSet.ConvertImageType(ho_CropSubImg, out ho_AreaMeanImages, "real");
+                            HOperatorSet.ConvertImageType(ho_CropSubImg, out ho_CropSubImgReal, "real");
                             {
                                 HObject ExpTmpOutVar_0;
-                                HOperatorSet.AddImage(ho_AreaMeanImages1, ho_AreaMeanImages, out ExpTmpOutVar_0,
+                                HOperatorSet.AddImage(ho_AreaSumImage, ho_CropSubImgReal, out ExpTmpOutVar_0,
                                     1.0, 0);
-                                ho_AreaMeanImages1.Dispose();
-                                ho_AreaMeanImages1 = ExpTmpOutVar_0;
+                                ho_AreaSumImage.Dispose();
+                                ho_AreaSumImage = ExpTmpOutVar_0;
                             }
                             ho_ImageMult.Dispose();
-                            HOperatorSet.MultImage(ho_AreaMeanImages, ho_AreaMeanImages, out ho_ImageMult,
+                            HOperatorSet.MultImage(ho_CropSubImgReal, ho_CropSubImgReal, out ho_ImageMult,
                                 1.0, 0);
                             {
                                 HObject ExpTmpOutVar_0;
@@ -152,12 +152,12 @@ namespace LFAOIRecipe.Algorithm
                             if ((int)(new HTuple(hv_MutiCount.TupleLess(1))) != 0)
                             {
                                 ho_o_MutiImage.Dispose();
-                                HOperatorSet.CopyObj(ho_AreaMeanImages, out ho_o_MutiImage, 1, 1);
+                                HOperatorSet.CopyObj(ho_CropSubImgReal, out ho_o_MutiImage, 1, 1);
                             }
                             else
                             {
                                 HObject ExpTmpOutVar_0;
-                                HOperatorSet.AppendChannel(ho_o_MutiImage, ho_AreaMeanImages, out ExpTmpOutVar_0);
+                                HOperatorSet.AppendChannel(ho_o_MutiImage, ho_CropSubImgReal, out ExpTmpOutVar_0);
                                 ho_o_MutiImage.Dispose();
                                 ho_o_MutiImage = ExpTmpOutVar_0;
                             }
@@ -168,7 +168,7 @@ namespace LFAOIRecipe.Algorithm
                     // Runs once per golden image, after all its matches, so ImgSum always holds
                     // the totals so far. If no golden image is present, the loop never runs and
                     // ImgSum and Img2Sum stay empty objects.
-                    HOperatorSet.TileImagesOffset(ho_AreaMeanImages1, out ho_o_ImgSum, hv_Row1,
+                    HOperatorSet.TileImagesOffset(ho_AreaSumImage, out ho_o_ImgSum, hv_Row1,
                         hv_Column1, -1, -1, -1, -1, hv_ImgWidth, hv_ImgHeight);
                     ho_o_Img2Sum.Dispose();
                     HOperatorSet.TileImagesOffset(ho_AreaSquareImages, out ho_o_Img2Sum, hv_Row1, hv_Column1,
@@ -176,26 +176,26 @@ namespace LFAOIRecipe.Algorithm
                 }
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "get golden images ok";
-                ho_AreaMeanImages1.Dispose();
+                ho_AreaSumImage.Dispose();
                 ho_AreaSquareImages.Dispose();
                 ho_IcGoldenImg.Dispose();
                 ho_TransSubImgR.Dispose();
                 ho_TransSubImg.Dispose();
                 ho_CropSubImg.Dispose();
-                ho_AreaMeanImages.Dispose();
+                ho_CropSubImgReal.Dispose();
                 ho_ImageMult.Dispose();
 
                 return;
             }
             catch (HalconException HDevExpDefaultException)
             {
-                ho_AreaMeanImages1.Dispose();
+                ho_AreaSumImage.Dispose();
                 ho_AreaSquareImages.Dispose();
                 ho_IcGoldenImg.Dispose();
                 ho_TransSubImgR.Dispose();
                 ho_TransSubImg.Dispose();
                 ho_CropSubImg.Dispose();
-                ho_AreaMeanImages.Dispose();
+                ho_CropSubImgReal.Dispose();
                 ho_ImageMult.Dispose();
 
                 throw HDevExpDefaultException;
@@ -210,7 +210,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
             HTuple hv_SubDirs = null, hv_SubDirsMatch = null;
-            HTuple hv_MathFovPath = null, hv_TestImages = null;
+            HTuple hv_FovNameIdx = null, hv_TestImages = null;
             HTuple hv_ChannelFiles = null, hv_Index = null;
             HTuple hv_NoGoldenPath = new HTuple(), hv_ChannelNum = new HTuple();
             HTuple hv_ChannelIdx = new HTuple(), hv_TaskFile = new HTuple();
@@ -240,8 +240,8 @@ namespace LFAOIRecipe.Algorithm
                 }
                 // TupleFind returns -1 when the name is absent, which is rejected before any image
                 // is listed.
-                HOperatorSet.TupleFind(hv_SubDirsMatch, hv_i_FovName, out hv_MathFovPath);
-                if ((int)(hv_MathFovPath.TupleLess(0)) != 0)
+                HOperatorSet.TupleFind(hv_SubDirsMatch, hv_i_FovName, out hv_FovNameIdx);
+                if ((int)(hv_FovNameIdx.TupleLess(0)) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "fovName is illegal";
