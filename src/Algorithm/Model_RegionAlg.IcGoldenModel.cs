@@ -21,25 +21,25 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_EmptyReg, ho_InspectRegTrans, ho_RejectRegTrans;
-            HObject ho_ImageReduced1 = null, ho_IcReg = null, ho_InspToModelRegs = null;
-            HObject ho_ModelContours = null, ho_ErrorReg = null, ho_ErrorRegTrans = null;
-            HObject ho_TemplateContours = null, ho_AddFailReg = null, ho_AddFailRegTrans = null;
-            HObject ho_Exclusion = null;
+            HObject ho_EmptyReg, ho_InspectRegTrans, ho_MatchRegTrans;
+            HObject ho_SelectedImage = null, ho_IcReg = null, ho_InspToModelRegs = null;
+            HObject ho_DefectUnion = null, ho_ErrorReg = null, ho_ErrorRegTrans = null;
+            HObject ho_ErrorRegParts = null, ho_AddFailReg = null, ho_AddFailRegTrans = null;
+            HObject ho_AddFailRegParts = null;
             HObject ExpTmpOutVar_0;
             // Local control variables 
 
             HTuple hv_HomMatSum = null;
             HTuple hv_Col = new HTuple(), hv_Row = new HTuple(), hv_Area = new HTuple();
-            HTuple hv_Angle = new HTuple(), hv_RowRight = new HTuple();
-            HTuple hv_ColRight = new HTuple();
+            HTuple hv_Angle = new HTuple(), hv_Length1 = new HTuple();
+            HTuple hv_Length2 = new HTuple();
             HTuple hv_Row1 = new HTuple(), hv_Col1 = new HTuple(), hv_Row3 = new HTuple();
             HTuple hv_Col3 = new HTuple(), hv_Row2 = new HTuple(), hv_Col2 = new HTuple();
             HTuple hv_res_icExist = new HTuple(), hv_ErrorStr_icExist = new HTuple();
-            HTuple hv_NG_Coords_icLocation = new HTuple(), hv_res_icLocation = new HTuple();
-            HTuple hv_ErrorStr_icLocation = new HTuple(), hv_ModelReg_IsExist = new HTuple();
+            HTuple hv_IcLocScore = new HTuple(), hv_res_icLocation = new HTuple();
+            HTuple hv_ErrorStr_icLocation = new HTuple(), hv_IcLocErrCode = new HTuple();
             HTuple hv_res_icError = new HTuple(), hv_ErrorStr_icError = new HTuple();
-            HTuple hv_ModelReg_IsCorrect = new HTuple();
+            HTuple hv_IcErrorErrCode = new HTuple();
             HTuple hv_res_icShift_Inspect = new HTuple();
             HTuple hv_ErrorStr_Shift_Inspect = new HTuple(), hv_ModelReg_IsShift = new HTuple();
             HTuple hv_NG_Coords_shift = new HTuple();
@@ -55,17 +55,17 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_IcReg);
             HOperatorSet.GenEmptyObj(out ho_EmptyReg);
             HOperatorSet.GenEmptyObj(out ho_InspectRegTrans);
-            HOperatorSet.GenEmptyObj(out ho_RejectRegTrans);
-            HOperatorSet.GenEmptyObj(out ho_ImageReduced1);
+            HOperatorSet.GenEmptyObj(out ho_MatchRegTrans);
+            HOperatorSet.GenEmptyObj(out ho_SelectedImage);
             HOperatorSet.GenEmptyObj(out ho_IcReg);
             HOperatorSet.GenEmptyObj(out ho_InspToModelRegs);
-            HOperatorSet.GenEmptyObj(out ho_ModelContours);
+            HOperatorSet.GenEmptyObj(out ho_DefectUnion);
             HOperatorSet.GenEmptyObj(out ho_ErrorReg);
             HOperatorSet.GenEmptyObj(out ho_ErrorRegTrans);
-            HOperatorSet.GenEmptyObj(out ho_TemplateContours);
+            HOperatorSet.GenEmptyObj(out ho_ErrorRegParts);
             HOperatorSet.GenEmptyObj(out ho_AddFailReg);
             HOperatorSet.GenEmptyObj(out ho_AddFailRegTrans);
-            HOperatorSet.GenEmptyObj(out ho_Exclusion);
+            HOperatorSet.GenEmptyObj(out ho_AddFailRegParts);
             try
             {
                 ho_EmptyReg.Dispose();
@@ -121,7 +121,7 @@ namespace LFAOIRecipe.Algorithm
                     "nearest_neighbor");
                 // The match region is mapped into the image as well; it is the search area passed
                 // to location and error checks.
-                HOperatorSet.AffineTransRegion(ho_i_MatchReg, out ho_RejectRegTrans, hv_i_HomMatMod2Img,
+                HOperatorSet.AffineTransRegion(ho_i_MatchReg, out ho_MatchRegTrans, hv_i_HomMatMod2Img,
                     "nearest_neighbor");
 
                 // Task enable slots in order: 0 presence, 1 location, 2 position and angle shift,
@@ -143,9 +143,9 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrStr = "cur Image Index is not exist";
                         return;
                     }
-                    ho_ImageReduced1.Dispose();
-                    HOperatorSet.SelectObj(ho_i_Images, out ho_ImageReduced1, hv_i_ImageIndex.TupleSelect(2));
-                    HTV_Ic_Exist(ho_ImageReduced1, ho_InspectRegTrans, hv_i_DilationSize, hv_i_ThreshGray, hv_i_LightOrDark,
+                    ho_SelectedImage.Dispose();
+                    HOperatorSet.SelectObj(ho_i_Images, out ho_SelectedImage, hv_i_ImageIndex.TupleSelect(2));
+                    HTV_Ic_Exist(ho_SelectedImage, ho_InspectRegTrans, hv_i_DilationSize, hv_i_ThreshGray, hv_i_LightOrDark,
                         hv_i_CloseSize, hv_i_IcSizeTh, out hv_res_icExist, out hv_ErrorStr_icExist);
                     if ((int)(new HTuple(hv_res_icExist.TupleLess(0))) != 0)
                     {
@@ -191,34 +191,34 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrStr = "cur Image Index is not exist";
                         return;
                     }
-                    ho_ImageReduced1.Dispose();
-                    HOperatorSet.SelectObj(ho_i_Images, out ho_ImageReduced1, hv_i_ImageIndex.TupleSelect(0));
-                    HTV_Ic_Location(ho_ImageReduced1, ho_RejectRegTrans, hv_i_DilationSize, hv_i_ModelType,
+                    ho_SelectedImage.Dispose();
+                    HOperatorSet.SelectObj(ho_i_Images, out ho_SelectedImage, hv_i_ImageIndex.TupleSelect(0));
+                    HTV_Ic_Location(ho_SelectedImage, ho_MatchRegTrans, hv_i_DilationSize, hv_i_ModelType,
                         hv_i_ModelID, hv_i_MinScore, hv_i_AngleStart, hv_i_AngleExt, hv_i_MatchNum,
-                        out hv_res_icLocation, out hv_NG_Coords_icLocation, out hv_ModelReg_IsExist, out hv_ErrorStr_icLocation);
+                        out hv_res_icLocation, out hv_IcLocScore, out hv_IcLocErrCode, out hv_ErrorStr_icLocation);
                     // The message appends the presence error string, not the location one, so its
                     // text may not describe the location failure.
-                    if ((int)(new HTuple(hv_ModelReg_IsExist.TupleLess(0))) != 0)
+                    if ((int)(new HTuple(hv_IcLocErrCode.TupleLess(0))) != 0)
                     {
                         hv_o_ErrCode = -1;
                         hv_o_ErrStr = "fail to HTV_Ic_Location" + hv_ErrorStr_icExist;
                         return;
                     }
-                    // A positive flag means the golden model was not found in the image; the error
-                    // check then decides between defect 5 and defect 4, and either one ends the
-                    // inspection.
-                    if ((int)(new HTuple(hv_ModelReg_IsExist.TupleGreater(0))) != 0)
+                    // A positive location code means the golden model was not found in the image;
+                    // the error check then decides between defect 5 and defect 4, and either one
+                    // ends the inspection.
+                    if ((int)(new HTuple(hv_IcLocErrCode.TupleGreater(0))) != 0)
                     {
-                        HTV_Ic_Error(ho_ImageReduced1, ho_InspectRegTrans, ho_RejectRegTrans, hv_i_HomMatMod2Img,
+                        HTV_Ic_Error(ho_SelectedImage, ho_InspectRegTrans, ho_MatchRegTrans, hv_i_HomMatMod2Img,
                             hv_i_DilationSize, hv_i_ModelType, hv_i_ModelID, hv_i_MinScore, hv_i_AngleStart,
-                            hv_i_AngleExt, hv_i_MatchNum, out hv_res_icError, out hv_ModelReg_IsCorrect, out hv_ErrorStr_icError);
-                        if ((int)(new HTuple(hv_ModelReg_IsCorrect.TupleLess(0))) != 0)
+                            hv_i_AngleExt, hv_i_MatchNum, out hv_res_icError, out hv_IcErrorErrCode, out hv_ErrorStr_icError);
+                        if ((int)(new HTuple(hv_IcErrorErrCode.TupleLess(0))) != 0)
                         {
                             hv_o_ErrCode = -1;
                             hv_o_ErrStr = "fail to HTV_Ic_Error" + hv_ErrorStr_icError;
                             return;
                         }
-                        if ((int)(new HTuple(hv_ModelReg_IsCorrect.TupleGreater(0))) != 0)
+                        if ((int)(new HTuple(hv_IcErrorErrCode.TupleGreater(0))) != 0)
                         {
                             hv_o_DefectType = hv_o_DefectType.TupleConcat(5);
                             hv_o_DefectImgIdx = hv_o_DefectImgIdx.TupleConcat(hv_i_ImageIndex.TupleSelect(0));
@@ -253,7 +253,7 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_LocPara = hv_res_icLocation.Clone();
                         // Only the first inner entry of slot 0 is replaced, leaving any other
                         // entries from the caller's vector intact.
-                        hvec_o_DefectValue[0][0] = new HTupleVector(hv_NG_Coords_icLocation).Clone();
+                        hvec_o_DefectValue[0][0] = new HTupleVector(hv_IcLocScore).Clone();
                         HOperatorSet.VectorAngleToRigid(0, 0, 0, hv_res_icLocation.TupleSelect(0),
                             hv_res_icLocation.TupleSelect(1), hv_res_icLocation.TupleSelect(2), out hv_o_HomMatMod2Img);
                         ho_o_IcReg.Dispose();
@@ -264,12 +264,12 @@ namespace LFAOIRecipe.Algorithm
                     }
                 }
 
-                // Shift and surface checks require the location flag to be exactly 0; if location
-                // was skipped the flag is an empty tuple and both steps are skipped too.
-                if ((int)((new HTuple(hv_i_TaskEnable.TupleSelect(2))).TupleEqual(1)) != 0 && (int)(new HTuple(hv_ModelReg_IsExist.TupleEqual(0))) != 0)
+                // Shift and surface checks require the location code to be exactly 0; if location
+                // was skipped the code is an empty tuple and both steps are skipped too.
+                if ((int)((new HTuple(hv_i_TaskEnable.TupleSelect(2))).TupleEqual(1)) != 0 && (int)(new HTuple(hv_IcLocErrCode.TupleEqual(0))) != 0)
                 {
                     HOperatorSet.SmallestRectangle2(ho_InspectRegTrans, out hv_Row, out hv_Col,
-                        out hv_Angle, out hv_RowRight, out hv_ColRight);
+                        out hv_Angle, out hv_Length1, out hv_Length2);
                     // A reference pose of all zeros means none was taught, so the smallest
                     // rectangle of the inspect region under the input matrix becomes the
                     // reference; the caller's tuple is untouched because a clone is edited.
@@ -343,7 +343,7 @@ namespace LFAOIRecipe.Algorithm
                     }
                 }
 
-                if ((int)((new HTuple(hv_i_TaskEnable.TupleSelect(3))).TupleEqual(1)) != 0 && (int)(new HTuple(hv_ModelReg_IsExist.TupleEqual(0))) != 0)
+                if ((int)((new HTuple(hv_i_TaskEnable.TupleSelect(3))).TupleEqual(1)) != 0 && (int)(new HTuple(hv_IcLocErrCode.TupleEqual(0))) != 0)
                 {
                     if ((int)(new HTuple(hv_i_ImageIndex.TupleSelect(1).TupleEqual(-1))) != 0)
                     {
@@ -359,12 +359,12 @@ namespace LFAOIRecipe.Algorithm
                         hv_o_ErrStr = "cur Image Index is not exist";
                         return;
                     }
-                    ho_ImageReduced1.Dispose();
-                    HOperatorSet.SelectObj(ho_i_Images, out ho_ImageReduced1, hv_i_ImageIndex.TupleSelect(1));
+                    ho_SelectedImage.Dispose();
+                    HOperatorSet.SelectObj(ho_i_Images, out ho_SelectedImage, hv_i_ImageIndex.TupleSelect(1));
                     ho_InspToModelRegs.Dispose();
                     // Surface inspection takes the untransformed inspect region together with the
                     // located matrix, and returns defects in model coordinates.
-                    HTV_Ic_Surface_GoldenModel(ho_ImageReduced1, ho_i_InspectReg, ho_i_RejectRegs, ho_i_SubReg,
+                    HTV_Ic_Surface_GoldenModel(ho_SelectedImage, ho_i_InspectReg, ho_i_RejectRegs, ho_i_SubReg,
                         ho_i_LightImg, ho_i_DarkImg, ho_i_MeanImg, out ho_InspToModelRegs, hv_o_HomMatMod2Img, hv_i_GrayContrast,
                         hv_i_CloseSize, hv_i_MinLength, hv_i_MinWidth, hv_i_MinArea, hv_i_SelOperation, hv_i_isChromatismProcess, hv_i_isGlobalChromatism, out hv_res_icSurface, out hv_ErrorStr_icSurface);
                     if ((int)(new HTuple(hv_res_icSurface.TupleLess(0))) != 0)
@@ -376,12 +376,12 @@ namespace LFAOIRecipe.Algorithm
                     }
                     if ((int)(new HTuple(hv_res_icSurface.TupleGreater(0))) != 0)
                     {
-                        ho_ModelContours.Dispose();
-                        HOperatorSet.Union1(ho_InspToModelRegs, out ho_ModelContours);
+                        ho_DefectUnion.Dispose();
+                        HOperatorSet.Union1(ho_InspToModelRegs, out ho_DefectUnion);
                         ho_ErrorReg.Dispose();
                         // Defects inside the sub region count as defect 7; the rest of the defect
                         // union counts as defect 8 below.
-                        HOperatorSet.Intersection(ho_ModelContours, ho_i_SubReg, out ho_ErrorReg);
+                        HOperatorSet.Intersection(ho_DefectUnion, ho_i_SubReg, out ho_ErrorReg);
                         HOperatorSet.AreaCenter(ho_ErrorReg, out hv_Area, out hv_Row1, out hv_Col1);
                         if ((int)(new HTuple(hv_Area.TupleGreater(0))) != 0)
                         {
@@ -393,12 +393,12 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.AffineTransRegion(ho_ErrorReg, out ho_ErrorRegTrans, hv_o_HomMatMod2Img,
                                 "nearest_neighbor");
 
-                            ho_TemplateContours.Dispose();
+                            ho_ErrorRegParts.Dispose();
                             // Splitting into connected parts gives one area, row and column per
                             // defect blob; for two blobs slot 3 holds two areas, two rows and two
                             // columns.
-                            HOperatorSet.Connection(ho_ErrorRegTrans, out ho_TemplateContours);
-                            HOperatorSet.AreaCenter(ho_TemplateContours, out hv_Area1, out hv_Row2,
+                            HOperatorSet.Connection(ho_ErrorRegTrans, out ho_ErrorRegParts);
+                            HOperatorSet.AreaCenter(ho_ErrorRegParts, out hv_Area1, out hv_Row2,
                                 out hv_Col2);
                             hvec_o_DefectValue[3] = new HTupleVector(1).Insert(0, new HTupleVector(
                                 hv_Area1)).Insert(1, new HTupleVector(hv_Row2)).Insert(2, new HTupleVector(
@@ -413,7 +413,7 @@ namespace LFAOIRecipe.Algorithm
                             (2, new HTupleVector(new HTuple(0)));
                         }
                         ho_AddFailReg.Dispose();
-                        HOperatorSet.Difference(ho_ModelContours, ho_ErrorReg, out ho_AddFailReg);
+                        HOperatorSet.Difference(ho_DefectUnion, ho_ErrorReg, out ho_AddFailReg);
                         HOperatorSet.AreaCenter(ho_AddFailReg, out hv_Area2, out hv_Row3, out hv_Col3);
                         // Casting the area to int assumes a single value, which holds because the
                         // union above yields one region.
@@ -425,10 +425,10 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.AffineTransRegion(ho_AddFailReg, out ho_AddFailRegTrans, hv_o_HomMatMod2Img,
                                 "nearest_neighbor");
 
-                            ho_Exclusion.Dispose();
-                            HOperatorSet.Connection(ho_AddFailRegTrans, out ho_Exclusion);
+                            ho_AddFailRegParts.Dispose();
+                            HOperatorSet.Connection(ho_AddFailRegTrans, out ho_AddFailRegParts);
 
-                            HOperatorSet.AreaCenter(ho_Exclusion, out hv_Area3, out hv_Row4, out hv_Col4);
+                            HOperatorSet.AreaCenter(ho_AddFailRegParts, out hv_Area3, out hv_Row4, out hv_Col4);
                             hvec_o_DefectValue[4] = new HTupleVector(1).Insert(0, new HTupleVector(hv_Area3)).Insert(1, new HTupleVector(
                                 hv_Row4)).Insert(2, new HTupleVector(hv_Col4));
                             HOperatorSet.ConcatObj(ho_o_FailRegs, ho_AddFailRegTrans, out ExpTmpOutVar_0);
@@ -483,17 +483,17 @@ namespace LFAOIRecipe.Algorithm
             {
                 ho_EmptyReg.Dispose();
                 ho_InspectRegTrans.Dispose();
-                ho_RejectRegTrans.Dispose();
-                ho_ImageReduced1.Dispose();
+                ho_MatchRegTrans.Dispose();
+                ho_SelectedImage.Dispose();
                 ho_IcReg.Dispose();
                 ho_InspToModelRegs.Dispose();
-                ho_ModelContours.Dispose();
+                ho_DefectUnion.Dispose();
                 ho_ErrorReg.Dispose();
                 ho_ErrorRegTrans.Dispose();
-                ho_TemplateContours.Dispose();
+                ho_ErrorRegParts.Dispose();
                 ho_AddFailReg.Dispose();
                 ho_AddFailRegTrans.Dispose();
-                ho_Exclusion.Dispose();
+                ho_AddFailRegParts.Dispose();
             }
         }
 
