@@ -175,8 +175,8 @@ namespace LFAOIRecipe.Algorithm
                     hv_res_icExist = 0;
                     hv_ErrorStr_icExist = "ic exist";
                 }
-                // Location runs only when presence passed or was skipped; res_icExist stays at its
-                // default empty tuple otherwise, and the equality check then fails.
+                // Location runs only when presence passed or was skipped; a failed presence check
+                // has already returned above, so res_icExist is 0 here.
                 if ((int)((new HTuple(hv_i_TaskEnable.TupleSelect(1))).TupleEqual(1)) != 0 && (int)(new HTuple(hv_res_icExist.TupleEqual(0))) != 0)
                 {
                     if ((int)(new HTuple(hv_i_ImageIndex.TupleSelect(0).TupleEqual(-1))) != 0)
