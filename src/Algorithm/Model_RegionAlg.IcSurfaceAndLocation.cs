@@ -18,13 +18,13 @@ namespace LFAOIRecipe.Algorithm
             HObject ho_RejectRegs, ho_InspectReg, ho_Image, ho_SegRegion;
             HObject ho_SegImage = null, ho_Expanded = null, ho_ImageInt2 = null;
             HObject ho_ImageMean = null, ho_ImageSub = null, ho_Image_Const = null;
-            HObject ho_LightAdd = null, ho_DarkAdd = null, ho_SegInspectReg = null;
+            HObject ho_LightAdd = null, ho_DarkAdd = null, ho_SegImageReduced = null;
 
             // Local control variables 
 
             HTuple hv_HomMat2DInvert = null, hv_Area = null, hv_Row = null;
-            HTuple hv_Column = null, hv_MinArea = new HTuple(), hv_Histo = new HTuple();
-            HTuple hv_RelHisto = new HTuple(), hv_Histo_bin = new HTuple();
+            HTuple hv_Column = null, hv_MinArea = new HTuple(), hv_NumBins = new HTuple();
+            HTuple hv_BinSize = new HTuple(), hv_HistoCounts = new HTuple();
             HTuple hv_Index = new HTuple(), hv_Dev = new HTuple();
             HTuple hv_Width = new HTuple(), hv_Height = new HTuple();
             HTuple hv_TargetNumber = new HTuple(), hv_TargetCount = new HTuple();
@@ -42,7 +42,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_Image_Const);
             HOperatorSet.GenEmptyObj(out ho_LightAdd);
             HOperatorSet.GenEmptyObj(out ho_DarkAdd);
-            HOperatorSet.GenEmptyObj(out ho_SegInspectReg);
+            HOperatorSet.GenEmptyObj(out ho_SegImageReduced);
 
             try
             {
@@ -100,7 +100,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_Image_Const.Dispose();
                     ho_LightAdd.Dispose();
                     ho_DarkAdd.Dispose();
-                    ho_SegInspectReg.Dispose();
+                    ho_SegImageReduced.Dispose();
 
                     return;
                 }
@@ -129,14 +129,13 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.SubImage(ho_ImageInt2, ho_ImageMean, out ho_ImageSub, 1, 0);
 
                     //*Find the pick in histogram
-                    hv_Histo = 128;
+                    hv_NumBins = 128;
                     if ((int)(hv_i_isGlobalChromatism) != 0)
                     {
-                        // The output names are swapped relative to their contents. hv_Histo_bin
-                        // receives the absolute counts and hv_RelHisto receives the bin size,
-                        // which is 4 here.
-                        HOperatorSet.GrayHistoRange(ho_InspectReg, ho_ImageSub, -256, 255, hv_Histo,
-                            out hv_Histo_bin, out hv_RelHisto);
+                        // hv_HistoCounts receives the absolute count per bin and hv_BinSize the
+                        // bin size, which is 4 here.
+                        HOperatorSet.GrayHistoRange(ho_InspectReg, ho_ImageSub, -256, 255, hv_NumBins,
+                            out hv_HistoCounts, out hv_BinSize);
                     }
                     else
                     {
@@ -148,19 +147,19 @@ namespace LFAOIRecipe.Algorithm
                         hv_Index = hv_Index.TupleMax2(5);
                         ho_Expanded.Dispose();
                         HOperatorSet.DilationCircle(ho_SegRegion, out ho_Expanded, hv_Index);
-                        HOperatorSet.GrayHistoRange(ho_Expanded, ho_ImageSub, -256, 255, hv_Histo,
-                            out hv_Histo_bin, out hv_RelHisto);
+                        HOperatorSet.GrayHistoRange(ho_Expanded, ho_ImageSub, -256, 255, hv_NumBins,
+                            out hv_HistoCounts, out hv_BinSize);
                     }
                     // Sorting the counts ascending and taking the last index gives the bin with
                     // the most pixels. That bin is the dominant colour shift between the image and
                     // the mean image.
-                    hv_Index = hv_Histo_bin.TupleSortIndex().TupleSelect(hv_Histo - 1);
+                    hv_Index = hv_HistoCounts.TupleSortIndex().TupleSelect(hv_NumBins - 1);
 
                     //*Check the threshold is valid.
-                    hv_Dev = (hv_Index - (hv_Histo / 2)) * hv_RelHisto;
+                    hv_Dev = (hv_Index - (hv_NumBins / 2)) * hv_BinSize;
                     // The threshold is corrected only when the peak lies more than one bin width
                     // (4 levels) away from zero. Smaller shifts are treated as noise.
-                    if ((int)(new HTuple(((hv_Dev.TupleAbs())).TupleGreater(hv_RelHisto))) != 0)
+                    if ((int)(new HTuple(((hv_Dev.TupleAbs())).TupleGreater(hv_BinSize))) != 0)
                     {
                         //Adjust the gray threshold
                         HOperatorSet.GetImageSize(ho_i_MeanImg, out hv_Width, out hv_Height);
@@ -175,16 +174,16 @@ namespace LFAOIRecipe.Algorithm
                         ho_DarkAdd.Dispose();
                         HOperatorSet.AddImage(ho_i_DarkImg, ho_Image_Const, out ho_DarkAdd, 1,
                             hv_Dev);
-                        ho_SegInspectReg.Dispose();
+                        ho_SegImageReduced.Dispose();
                         // The retry is restricted to the first candidate region, so the corrected
                         // threshold can only confirm or shrink that region, never add new area.
-                        HOperatorSet.ReduceDomain(ho_SegImage, ho_SegRegion, out ho_SegInspectReg);
+                        HOperatorSet.ReduceDomain(ho_SegImage, ho_SegRegion, out ho_SegImageReduced);
 
                         //Retry threshold with new gray threshold
                         ho_SegRegion.Dispose();
                         // This call overwrites hv_o_ErrCode. The check after the retry block sees
                         // the result of the last threshold call made.
-                        HTV_GlodenModel_Threshold(ho_SegInspectReg, ho_LightAdd, ho_DarkAdd, out ho_SegRegion,
+                        HTV_GlodenModel_Threshold(ho_SegImageReduced, ho_LightAdd, ho_DarkAdd, out ho_SegRegion,
                             hv_i_GrayContrast, hv_i_CloseSize, out hv_o_ErrCode, out hv_o_ErrStr);
 
                         //Check if the images are still dirty
@@ -198,12 +197,12 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.DilationCircle(ho_SegRegion, out ho_Expanded, 5);
                             // ho_ImageSub is not recomputed, so the second pass reads the same
                             // image-minus-mean differences, now sampled around the reduced region.
-                            HOperatorSet.GrayHistoRange(ho_Expanded, ho_ImageSub, -256, 255, hv_Histo,
-                                out hv_Histo_bin, out hv_RelHisto);
-                            hv_Index = hv_Histo_bin.TupleSortIndex().TupleSelect(hv_Histo - 1);
+                            HOperatorSet.GrayHistoRange(ho_Expanded, ho_ImageSub, -256, 255, hv_NumBins,
+                                out hv_HistoCounts, out hv_BinSize);
+                            hv_Index = hv_HistoCounts.TupleSortIndex().TupleSelect(hv_NumBins - 1);
                             //Check the threshold is valid.
-                            hv_Dev = (hv_Index - (hv_Histo / 2)) * hv_RelHisto;
-                            if ((int)(new HTuple(((hv_Dev.TupleAbs())).TupleGreater(hv_RelHisto))) != 0)
+                            hv_Dev = (hv_Index - (hv_NumBins / 2)) * hv_BinSize;
+                            if ((int)(new HTuple(((hv_Dev.TupleAbs())).TupleGreater(hv_BinSize))) != 0)
                             {
                                 //Adjust the gray threshold
                                 HOperatorSet.GetImageSize(ho_i_MeanImg, out hv_Width, out hv_Height);
@@ -215,12 +214,12 @@ namespace LFAOIRecipe.Algorithm
                                 ho_DarkAdd.Dispose();
                                 HOperatorSet.AddImage(ho_i_DarkImg, ho_Image_Const, out ho_DarkAdd, 1,
                                     hv_Dev);
-                                ho_SegInspectReg.Dispose();
-                                HOperatorSet.ReduceDomain(ho_SegImage, ho_SegRegion, out ho_SegInspectReg);
+                                ho_SegImageReduced.Dispose();
+                                HOperatorSet.ReduceDomain(ho_SegImage, ho_SegRegion, out ho_SegImageReduced);
 
                                 //Retry threshold with new gray threshold
                                 ho_SegRegion.Dispose();
-                                HTV_GlodenModel_Threshold(ho_SegInspectReg, ho_LightAdd, ho_DarkAdd,
+                                HTV_GlodenModel_Threshold(ho_SegImageReduced, ho_LightAdd, ho_DarkAdd,
                                     out ho_SegRegion, hv_i_GrayContrast, hv_i_CloseSize, out hv_o_ErrCode,
                                     out hv_o_ErrStr);
                             }
@@ -242,7 +241,7 @@ namespace LFAOIRecipe.Algorithm
                             ho_Image_Const.Dispose();
                             ho_LightAdd.Dispose();
                             ho_DarkAdd.Dispose();
-                            ho_SegInspectReg.Dispose();
+                            ho_SegImageReduced.Dispose();
 
                             return;
                         }
@@ -273,7 +272,7 @@ namespace LFAOIRecipe.Algorithm
                         ho_Image_Const.Dispose();
                         ho_LightAdd.Dispose();
                         ho_DarkAdd.Dispose();
-                        ho_SegInspectReg.Dispose();
+                        ho_SegImageReduced.Dispose();
 
                         return;
                     }
@@ -296,7 +295,7 @@ namespace LFAOIRecipe.Algorithm
                         ho_Image_Const.Dispose();
                         ho_LightAdd.Dispose();
                         ho_DarkAdd.Dispose();
-                        ho_SegInspectReg.Dispose();
+                        ho_SegImageReduced.Dispose();
 
                         return;
                     }
@@ -315,7 +314,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_Image_Const.Dispose();
                     ho_LightAdd.Dispose();
                     ho_DarkAdd.Dispose();
-                    ho_SegInspectReg.Dispose();
+                    ho_SegImageReduced.Dispose();
 
                     return;
                 }
@@ -334,7 +333,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_Image_Const.Dispose();
                 ho_LightAdd.Dispose();
                 ho_DarkAdd.Dispose();
-                ho_SegInspectReg.Dispose();
+                ho_SegImageReduced.Dispose();
 
                 throw HDevExpDefaultException;
             }
@@ -410,15 +409,15 @@ namespace LFAOIRecipe.Algorithm
         {
             // Local iconic variables 
 
-            HObject ho_ImageRed, ho_ImageBlue;
+            HObject ho_DarkRegion, ho_LightRegion;
 
             // Local control variables 
 
             HTuple hv_Number1 = null, hv_Number2 = null, hv_Number3 = null;
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_SegImage);
-            HOperatorSet.GenEmptyObj(out ho_ImageRed);
-            HOperatorSet.GenEmptyObj(out ho_ImageBlue);
+            HOperatorSet.GenEmptyObj(out ho_DarkRegion);
+            HOperatorSet.GenEmptyObj(out ho_LightRegion);
 
             ho_o_SegImage.Dispose();
             HOperatorSet.GenEmptyObj(out ho_o_SegImage);
@@ -433,8 +432,8 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "input image is null";
-                ho_ImageRed.Dispose();
-                ho_ImageBlue.Dispose();
+                ho_DarkRegion.Dispose();
+                ho_LightRegion.Dispose();
 
                 return;
             }
@@ -445,8 +444,8 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "Light image is null";
-                ho_ImageRed.Dispose();
-                ho_ImageBlue.Dispose();
+                ho_DarkRegion.Dispose();
+                ho_LightRegion.Dispose();
 
                 return;
             }
@@ -457,8 +456,8 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "dark image is null";
-                ho_ImageRed.Dispose();
-                ho_ImageBlue.Dispose();
+                ho_DarkRegion.Dispose();
+                ho_LightRegion.Dispose();
 
                 return;
             }
@@ -469,8 +468,8 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_GrayContrast must be greater than 0";
-                ho_ImageRed.Dispose();
-                ho_ImageBlue.Dispose();
+                ho_DarkRegion.Dispose();
+                ho_LightRegion.Dispose();
 
                 return;
             }
@@ -481,8 +480,8 @@ namespace LFAOIRecipe.Algorithm
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "i_ClosingSize must be greater than 0";
-                ho_ImageRed.Dispose();
-                ho_ImageBlue.Dispose();
+                ho_DarkRegion.Dispose();
+                ho_LightRegion.Dispose();
 
                 return;
             }
@@ -492,23 +491,23 @@ namespace LFAOIRecipe.Algorithm
             //      * 整体阈值分割：
 
             //暗区阈值：
-            ho_ImageRed.Dispose();
+            ho_DarkRegion.Dispose();
             // i_GrayContrast needs at least two entries. Entry 0 is the contrast for dark defects
             // and entry 1 for light defects. A value of 0 passes the validation above despite its
             // message.
-            HOperatorSet.DynThreshold(ho_i_Image, ho_i_ImageDark, out ho_ImageRed, hv_i_GrayContrast.TupleSelect(
+            HOperatorSet.DynThreshold(ho_i_Image, ho_i_ImageDark, out ho_DarkRegion, hv_i_GrayContrast.TupleSelect(
                 0), "dark");
 
             //亮区阈值
-            ho_ImageBlue.Dispose();
-            HOperatorSet.DynThreshold(ho_i_Image, ho_i_ImageLight, out ho_ImageBlue,
+            ho_LightRegion.Dispose();
+            HOperatorSet.DynThreshold(ho_i_Image, ho_i_ImageLight, out ho_LightRegion,
                 hv_i_GrayContrast.TupleSelect(1), "light");
 
             //融合结果，闭运算
             ho_o_SegImage.Dispose();
             // Dark and light defects are merged before closing, so nearby fragments of both kinds
             // join into one region.
-            HOperatorSet.Union2(ho_ImageRed, ho_ImageBlue, out ho_o_SegImage);
+            HOperatorSet.Union2(ho_DarkRegion, ho_LightRegion, out ho_o_SegImage);
             {
                 HObject ExpTmpOutVar_0;
                 // Only the smallest closing size is used when several are given.
@@ -520,8 +519,8 @@ namespace LFAOIRecipe.Algorithm
             //*************************
             hv_o_ErrCode = 0;
             hv_o_ErrStr = "Golden Model threshold successful";
-            ho_ImageRed.Dispose();
-            ho_ImageBlue.Dispose();
+            ho_DarkRegion.Dispose();
+            ho_LightRegion.Dispose();
 
             return;
         }
