@@ -15,9 +15,9 @@ namespace LFAOIRecipe.Algorithm {
       HTuple hv_MatchID = new HTuple(), hv_Length = new HTuple();
       HTuple hv_MatchA = new HTuple(), hv_Length1 = new HTuple();
       HTuple hv_SplitStr = new HTuple(), hv_AttrMatches = new HTuple();
-      HTuple hv_SplitStrNum = new HTuple(), hv_MatchStr = new HTuple();
+      HTuple hv_SplitPieces = new HTuple(), hv_MatchStr = new HTuple();
       HTuple hv_MatchStrV = new HTuple(), hv_Ptr = new HTuple();
-      HTuple hv_Tuple1 = new HTuple(), hv_Length2 = new HTuple();
+      HTuple hv_Piece = new HTuple(), hv_Length2 = new HTuple();
       HTuple hv_Length3 = new HTuple(), hv_Found = new HTuple();
       HTuple hv_Count = new HTuple();
       HTupleVector hvec_Element = new HTupleVector(1);
@@ -69,8 +69,8 @@ namespace LFAOIRecipe.Algorithm {
               // Splitting on single spaces yields the tag name as piece 0 and one name="value"
               // piece per attribute. A quoted value that holds a space is split too, so that
               // value's pieces fail the attribute regexp and are skipped.
-              HOperatorSet.TupleSplit(hv_MatchA, hv_SplitStr, out hv_SplitStrNum);
-              HOperatorSet.TupleRegexpMatch(hv_SplitStrNum.TupleSelect(0), new HTuple("<") + "(.*)", out hv_MatchStr);
+              HOperatorSet.TupleSplit(hv_MatchA, hv_SplitStr, out hv_SplitPieces);
+              HOperatorSet.TupleRegexpMatch(hv_SplitPieces.TupleSelect(0), new HTuple("<") + "(.*)", out hv_MatchStr);
               hv_MatchStrV = hv_MatchStr.Clone();
               // The tag name becomes a new entry whose value is an empty string; each attribute
               // that follows is appended as its own [name, value] entry.
@@ -78,12 +78,12 @@ namespace LFAOIRecipe.Algorithm {
                   )).Insert(1, new HTupleVector(new HTuple("")));
               hvec_Elements.Insert(
                   (int)(new HTuple(((HVector)hvec_Elements).Length)), hvec_Element);
-              for (hv_Ptr = 1; (int)hv_Ptr <= (int)((new HTuple(hv_SplitStrNum.TupleLength()
+              for (hv_Ptr = 1; (int)hv_Ptr <= (int)((new HTuple(hv_SplitPieces.TupleLength()
                   )) - 1); hv_Ptr = (int)hv_Ptr + 1) {
-                hv_Tuple1 = hv_SplitStrNum.TupleSelect(hv_Ptr);
+                hv_Piece = hv_SplitPieces.TupleSelect(hv_Ptr);
                 // Groups 0 and 2 are the attribute name and the unquoted value; a piece without ="
                 // gives empty groups and is skipped by the length test.
-                HOperatorSet.TupleRegexpMatch(hv_Tuple1, "(.*)(=\\\")(.*)\\\"", out hv_AttrMatches);
+                HOperatorSet.TupleRegexpMatch(hv_Piece, "(.*)(=\\\")(.*)\\\"", out hv_AttrMatches);
                 HOperatorSet.TupleStrlen(hv_AttrMatches, out hv_Length2);
                 if ((int)(new HTuple(((hv_Length2.TupleSelect(0))).TupleGreater(0))) != 0) {
                   hvec_Element = new HTupleVector(1).Insert(
@@ -165,7 +165,7 @@ namespace LFAOIRecipe.Algorithm {
 
       // Local control variables 
       HTuple hv_Index = null;
-      HTuple hv_IcPara0 = new HTuple(), hv_IcPara1 = new HTuple();
+      HTuple hv_TaskEnable = new HTuple(), hv_ImageIndex = new HTuple();
       HTuple hv_OnWhat = new HTuple(), hv_OnWhatName = new HTuple();
       HTuple hv_HomMatIdentity = new HTuple(), hv_HomMat = new HTuple();
       HTuple hv_ObjOnWhatNames = new HTuple(), hv_ErrCode = new HTuple();
@@ -180,10 +180,10 @@ namespace LFAOIRecipe.Algorithm {
       HTuple hv_Para12 = new HTuple(), hv_Para13 = new HTuple(), hv_Para14 = new HTuple();
       HTuple hv_Para15 = new HTuple(), hv_Para16 = new HTuple(), hv_Para17 = new HTuple();
       HTuple hv_Para18 = new HTuple();
-      HTuple hv_RefResult = new HTuple(), hv_DefectTypes = new HTuple();
-      HTuple hv_DefectImgIdx = new HTuple(), hv_Result1 = new HTuple();
-      HTuple hv_Result2 = new HTuple();
-      HTupleVector hvec_RefRegInspect = new HTupleVector(2);
+      HTuple hv_LocPara = new HTuple(), hv_DefectTypes = new HTuple();
+      HTuple hv_DefectImgIdx = new HTuple(), hv_IcErrCode = new HTuple();
+      HTuple hv_IcErrStr = new HTuple();
+      HTupleVector hvec_InitDefectValue = new HTupleVector(2);
       HTupleVector hvec_NoRefMats = new HTupleVector(1);
       HTupleVector hvec_Paras = new HTupleVector(1);
       HTupleVector hvec_RefValue = new HTupleVector(2);
@@ -259,9 +259,9 @@ namespace LFAOIRecipe.Algorithm {
         // replaces it with 0.
         hv_o_ErrCode = -2;
         hv_o_ErrStr = "initializing";
-        // This is a placeholder reference-inspection vector built once and passed unchanged for
+        // This is a placeholder defect-value vector built once and passed unchanged for
         // every object: -2 markers in slots 0 to 2 and zeros in slots 3 and 4.
-        hvec_RefRegInspect = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(
+        hvec_InitDefectValue = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(
             0, new HTupleVector(new HTuple(-2)))).Insert(1, new HTupleVector(1).Insert(0, new HTupleVector(
             new HTuple(-2).TupleConcat(-2)))).Insert(2, new HTupleVector(1).Insert(0, 
             new HTupleVector(new HTuple(-2)))).Insert(3, new HTupleVector(1).Insert(0, new HTupleVector(
@@ -275,8 +275,8 @@ namespace LFAOIRecipe.Algorithm {
         {
           // Paras[0][i] holds two values and an on-what tuple of the form [name, para1, para2];
           // Paras[1][i] holds at least 19 tuples, Para0 to Para18.
-          hv_IcPara0 = hvec_i_IcInspectParas[0][(int)hv_Index][0].T.Clone();
-          hv_IcPara1 = hvec_i_IcInspectParas[0][(int)hv_Index][1].T.Clone();
+          hv_TaskEnable = hvec_i_IcInspectParas[0][(int)hv_Index][0].T.Clone();
+          hv_ImageIndex = hvec_i_IcInspectParas[0][(int)hv_Index][1].T.Clone();
           hv_OnWhat = hvec_i_IcInspectParas[0][(int)hv_Index][2].T.Clone();
           hv_OnWhatName = hv_OnWhat[0];
           // The name "Identity" skips the lookup and uses the unit matrix; any other name must be
@@ -393,7 +393,7 @@ namespace LFAOIRecipe.Algorithm {
           hv_Para16 = hvec_Paras[16].T.Clone();
           hv_Para17 = hvec_Paras[17].T.Clone();
           hv_Para18 = hvec_Paras[18].T.Clone();
-          // The reference values copy the thresholds in the layout of RefRegInspect: Para5; Para9
+          // The reference values copy the thresholds in the layout of InitDefectValue: Para5; Para9
           // joined with Para10; Para11; then element 1 of Para15 and element 0 of Para15, each
           // followed by two zeros. Para15 must hold at least two values.
           hvec_RefValue = new HTupleVector(2).Insert(0, new HTupleVector(1).Insert(
@@ -408,17 +408,18 @@ namespace LFAOIRecipe.Algorithm {
           // The objects from the previous pass are freed before the out parameters overwrite them.
           ho_FailRegs.Dispose();
           ho_Ics.Dispose();
-          // The IcObj arguments are passed in the order 4, 5, 6, 0, 1, 3, 2, and IcPara1 comes
-          // before IcPara0. The inspection also returns HomMat, which replaces the transform given
-          // to it, and that returned matrix is what gets stored as the object's output.
+          // The IcObj arguments are passed in the order 4, 5, 6, 0, 1, 3, 2, and ImageIndex (slot
+          // 1) comes before TaskEnable (slot 0). The inspection also returns HomMat, which replaces
+          // the transform given to it, and that returned matrix is what gets stored as the object's
+          // output.
           HTV_Ic_Inspect_GoldenModel(ho_i_Imgs, ho_IcObj4, ho_IcObj5, ho_IcObj6, ho_IcObj0, 
-              ho_IcObj1, ho_IcObj3, ho_IcObj2, out ho_FailRegs, out ho_Ics, hv_IcPara1, 
-              hv_IcPara0, hv_HomMat, hv_RefLocPara, hv_Para0, hv_Para1, hv_Para2, hv_Para3, 
+              ho_IcObj1, ho_IcObj3, ho_IcObj2, out ho_FailRegs, out ho_Ics, hv_ImageIndex, 
+              hv_TaskEnable, hv_HomMat, hv_RefLocPara, hv_Para0, hv_Para1, hv_Para2, hv_Para3, 
               hv_Para4, hv_OnWhatPara1, hv_OnWhatPara2, hv_Para5, hv_Para6, hv_Para7, hv_Para8, 
               hv_Para9, hv_Para10, hv_Para11, hv_Para12, hv_Para13, hv_Para14, hv_Para15, 
-              hv_Para16, hv_Para17, hv_Para18, hvec_RefRegInspect, out hv_RefResult, 
+              hv_Para16, hv_Para17, hv_Para18, hvec_InitDefectValue, out hv_LocPara, 
               out hv_HomMat, out hv_DefectTypes, out hvec_DefectValue, out hv_DefectImgIdx, 
-              out hv_Result1, out hv_Result2);
+              out hv_IcErrCode, out hv_IcErrStr);
 
           using (HDevDisposeHelper dh = new HDevDisposeHelper())
           {
