@@ -29,15 +29,15 @@ namespace LFAOIRecipe.Algorithm
             // Local iconic variables 
 
             HObject ho_unionMeanImage, ho_unionStdImage, ho_ImageSubMean, ho_ImageSubMean2;
-            HObject ho_MeanImage, ho_VarianImage, ho_StdImage, ho_Img, ho_ImgBelt, ho_MeanImage3;
-            HObject ho_ErrBin, ho_ErrImage, ho_ErrDiff, ho_ErrBin1, ho_ErrImage1, ho_ErrDiff2;
-            HObject ho_RefineNum, ho_RefineImg, ho_RefineImgRegExt;
-            HObject ho_MeanRegion, ho_StdRegion, ho_ThresholdRegAbLight, ho_ThresholdRegAbDark;
-            HObject ho_TrainImg, ho_TrainImgPart, ho_ThresholdRegDark, ho_ThresholdRegLight;
-            HObject ho_ImageClosing, ho_ThresholdAbnormalImage, ho_ThresholdImage2, ho_ThresholdImage;
-            HObject ho_UnionRegion, ho_ConnectRegion, ho_ErrRegion, ho_ErrRegionUnion, ho_DilRegion;
-            HObject ho_DilBin, ho_RefineImgReg, ho_RefineErrImage, ho_RefineErrBin, ho_ImageSum3;
-            HObject ho_RefineMean, ho_RefineMeanSquare, ho_RefineNumImage, ho_LowNumRegion;
+            HObject ho_ImageMeanPow, ho_VarianImage, ho_StdImage, ho_Img, ho_ImgBelt, ho_MeanImage3;
+            HObject ho_StdScaled, ho_UpperImage, ho_LowerImage, ho_MeanByte, ho_MeanUpper, ho_MeanLower;
+            HObject ho_CountImageCrop, ho_SumImageCrop, ho_SumSqImageCrop;
+            HObject ho_UpperPart, ho_LowerPart, ho_MeanUpperPart, ho_MeanLowerPart;
+            HObject ho_TrainImg, ho_TrainImgPart, ho_RegionLight1, ho_RegionDark1;
+            HObject ho_RegionUnion1, ho_RegionLight2, ho_RegionDark2, ho_RegionUnion2;
+            HObject ho_RegionUnion3, ho_ConnectRegion, ho_ErrRegion, ho_ErrRegionUnion, ho_DilRegion;
+            HObject ho_BinImage, ho_BinImageReal, ho_TrainImageReal, ho_ValidImage, ho_ValidImageSq;
+            HObject ho_SumImage, ho_SumSqImage, ho_CountImage, ho_LowNumRegion;
             HObject ho_HighNumBin, ho_HighNumMask, ho_HighNumImage, ho_LowNumBin, ho_LowNumMask;
             HObject ho_OldMean, ho_OldMeanSquare, ho_NewMean, ho_NewMeanSquare, ho_NewVarian;
             // Local control variables 
@@ -56,46 +56,46 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_unionStdImage);
             HOperatorSet.GenEmptyObj(out ho_ImageSubMean);
             HOperatorSet.GenEmptyObj(out ho_ImageSubMean2);
-            HOperatorSet.GenEmptyObj(out ho_MeanImage);
+            HOperatorSet.GenEmptyObj(out ho_ImageMeanPow);
             HOperatorSet.GenEmptyObj(out ho_VarianImage);
             HOperatorSet.GenEmptyObj(out ho_StdImage);
             HOperatorSet.GenEmptyObj(out ho_Img);
             HOperatorSet.GenEmptyObj(out ho_ImgBelt);
             HOperatorSet.GenEmptyObj(out ho_MeanImage3);
-            HOperatorSet.GenEmptyObj(out ho_ErrBin);
-            HOperatorSet.GenEmptyObj(out ho_ErrImage);
-            HOperatorSet.GenEmptyObj(out ho_ErrDiff);
-            HOperatorSet.GenEmptyObj(out ho_ErrBin1);
-            HOperatorSet.GenEmptyObj(out ho_ErrImage1);
-            HOperatorSet.GenEmptyObj(out ho_ErrDiff2);
-            HOperatorSet.GenEmptyObj(out ho_RefineNum);
-            HOperatorSet.GenEmptyObj(out ho_RefineImg);
-            HOperatorSet.GenEmptyObj(out ho_RefineImgRegExt);
-            HOperatorSet.GenEmptyObj(out ho_MeanRegion);
-            HOperatorSet.GenEmptyObj(out ho_StdRegion);
-            HOperatorSet.GenEmptyObj(out ho_ThresholdRegAbLight);
-            HOperatorSet.GenEmptyObj(out ho_ThresholdRegAbDark);
+            HOperatorSet.GenEmptyObj(out ho_StdScaled);
+            HOperatorSet.GenEmptyObj(out ho_UpperImage);
+            HOperatorSet.GenEmptyObj(out ho_LowerImage);
+            HOperatorSet.GenEmptyObj(out ho_MeanByte);
+            HOperatorSet.GenEmptyObj(out ho_MeanUpper);
+            HOperatorSet.GenEmptyObj(out ho_MeanLower);
+            HOperatorSet.GenEmptyObj(out ho_CountImageCrop);
+            HOperatorSet.GenEmptyObj(out ho_SumImageCrop);
+            HOperatorSet.GenEmptyObj(out ho_SumSqImageCrop);
+            HOperatorSet.GenEmptyObj(out ho_UpperPart);
+            HOperatorSet.GenEmptyObj(out ho_LowerPart);
+            HOperatorSet.GenEmptyObj(out ho_MeanUpperPart);
+            HOperatorSet.GenEmptyObj(out ho_MeanLowerPart);
             HOperatorSet.GenEmptyObj(out ho_TrainImg);
             HOperatorSet.GenEmptyObj(out ho_TrainImgPart);
-            HOperatorSet.GenEmptyObj(out ho_ThresholdRegDark);
-            HOperatorSet.GenEmptyObj(out ho_ThresholdRegLight);
-            HOperatorSet.GenEmptyObj(out ho_ImageClosing);
-            HOperatorSet.GenEmptyObj(out ho_ThresholdAbnormalImage);
-            HOperatorSet.GenEmptyObj(out ho_ThresholdImage2);
-            HOperatorSet.GenEmptyObj(out ho_ThresholdImage);
-            HOperatorSet.GenEmptyObj(out ho_UnionRegion);
+            HOperatorSet.GenEmptyObj(out ho_RegionLight1);
+            HOperatorSet.GenEmptyObj(out ho_RegionDark1);
+            HOperatorSet.GenEmptyObj(out ho_RegionUnion1);
+            HOperatorSet.GenEmptyObj(out ho_RegionLight2);
+            HOperatorSet.GenEmptyObj(out ho_RegionDark2);
+            HOperatorSet.GenEmptyObj(out ho_RegionUnion2);
+            HOperatorSet.GenEmptyObj(out ho_RegionUnion3);
             HOperatorSet.GenEmptyObj(out ho_ConnectRegion);
             HOperatorSet.GenEmptyObj(out ho_ErrRegion);
             HOperatorSet.GenEmptyObj(out ho_ErrRegionUnion);
             HOperatorSet.GenEmptyObj(out ho_DilRegion);
-            HOperatorSet.GenEmptyObj(out ho_DilBin);
-            HOperatorSet.GenEmptyObj(out ho_RefineImgReg);
-            HOperatorSet.GenEmptyObj(out ho_RefineErrImage);
-            HOperatorSet.GenEmptyObj(out ho_RefineErrBin);
-            HOperatorSet.GenEmptyObj(out ho_ImageSum3);
-            HOperatorSet.GenEmptyObj(out ho_RefineMean);
-            HOperatorSet.GenEmptyObj(out ho_RefineMeanSquare);
-            HOperatorSet.GenEmptyObj(out ho_RefineNumImage);
+            HOperatorSet.GenEmptyObj(out ho_BinImage);
+            HOperatorSet.GenEmptyObj(out ho_BinImageReal);
+            HOperatorSet.GenEmptyObj(out ho_TrainImageReal);
+            HOperatorSet.GenEmptyObj(out ho_ValidImage);
+            HOperatorSet.GenEmptyObj(out ho_ValidImageSq);
+            HOperatorSet.GenEmptyObj(out ho_SumImage);
+            HOperatorSet.GenEmptyObj(out ho_SumSqImage);
+            HOperatorSet.GenEmptyObj(out ho_CountImage);
             HOperatorSet.GenEmptyObj(out ho_LowNumRegion);
             HOperatorSet.GenEmptyObj(out ho_HighNumBin);
             HOperatorSet.GenEmptyObj(out ho_HighNumMask);
@@ -134,46 +134,46 @@ namespace LFAOIRecipe.Algorithm
                     ho_unionStdImage.Dispose();
                     ho_ImageSubMean.Dispose();
                     ho_ImageSubMean2.Dispose();
-                    ho_MeanImage.Dispose();
+                    ho_ImageMeanPow.Dispose();
                     ho_VarianImage.Dispose();
                     ho_StdImage.Dispose();
                     ho_Img.Dispose();
                     ho_ImgBelt.Dispose();
                     ho_MeanImage3.Dispose();
-                    ho_ErrBin.Dispose();
-                    ho_ErrImage.Dispose();
-                    ho_ErrDiff.Dispose();
-                    ho_ErrBin1.Dispose();
-                    ho_ErrImage1.Dispose();
-                    ho_ErrDiff2.Dispose();
-                    ho_RefineNum.Dispose();
-                    ho_RefineImg.Dispose();
-                    ho_RefineImgRegExt.Dispose();
-                    ho_MeanRegion.Dispose();
-                    ho_StdRegion.Dispose();
-                    ho_ThresholdRegAbLight.Dispose();
-                    ho_ThresholdRegAbDark.Dispose();
+                    ho_StdScaled.Dispose();
+                    ho_UpperImage.Dispose();
+                    ho_LowerImage.Dispose();
+                    ho_MeanByte.Dispose();
+                    ho_MeanUpper.Dispose();
+                    ho_MeanLower.Dispose();
+                    ho_CountImageCrop.Dispose();
+                    ho_SumImageCrop.Dispose();
+                    ho_SumSqImageCrop.Dispose();
+                    ho_UpperPart.Dispose();
+                    ho_LowerPart.Dispose();
+                    ho_MeanUpperPart.Dispose();
+                    ho_MeanLowerPart.Dispose();
                     ho_TrainImg.Dispose();
                     ho_TrainImgPart.Dispose();
-                    ho_ThresholdRegDark.Dispose();
-                    ho_ThresholdRegLight.Dispose();
-                    ho_ImageClosing.Dispose();
-                    ho_ThresholdAbnormalImage.Dispose();
-                    ho_ThresholdImage2.Dispose();
-                    ho_ThresholdImage.Dispose();
-                    ho_UnionRegion.Dispose();
+                    ho_RegionLight1.Dispose();
+                    ho_RegionDark1.Dispose();
+                    ho_RegionUnion1.Dispose();
+                    ho_RegionLight2.Dispose();
+                    ho_RegionDark2.Dispose();
+                    ho_RegionUnion2.Dispose();
+                    ho_RegionUnion3.Dispose();
                     ho_ConnectRegion.Dispose();
                     ho_ErrRegion.Dispose();
                     ho_ErrRegionUnion.Dispose();
                     ho_DilRegion.Dispose();
-                    ho_DilBin.Dispose();
-                    ho_RefineImgReg.Dispose();
-                    ho_RefineErrImage.Dispose();
-                    ho_RefineErrBin.Dispose();
-                    ho_ImageSum3.Dispose();
-                    ho_RefineMean.Dispose();
-                    ho_RefineMeanSquare.Dispose();
-                    ho_RefineNumImage.Dispose();
+                    ho_BinImage.Dispose();
+                    ho_BinImageReal.Dispose();
+                    ho_TrainImageReal.Dispose();
+                    ho_ValidImage.Dispose();
+                    ho_ValidImageSq.Dispose();
+                    ho_SumImage.Dispose();
+                    ho_SumSqImage.Dispose();
+                    ho_CountImage.Dispose();
                     ho_LowNumRegion.Dispose();
                     ho_HighNumBin.Dispose();
                     ho_HighNumMask.Dispose();
@@ -201,46 +201,46 @@ namespace LFAOIRecipe.Algorithm
                     ho_unionStdImage.Dispose();
                     ho_ImageSubMean.Dispose();
                     ho_ImageSubMean2.Dispose();
-                    ho_MeanImage.Dispose();
+                    ho_ImageMeanPow.Dispose();
                     ho_VarianImage.Dispose();
                     ho_StdImage.Dispose();
                     ho_Img.Dispose();
                     ho_ImgBelt.Dispose();
                     ho_MeanImage3.Dispose();
-                    ho_ErrBin.Dispose();
-                    ho_ErrImage.Dispose();
-                    ho_ErrDiff.Dispose();
-                    ho_ErrBin1.Dispose();
-                    ho_ErrImage1.Dispose();
-                    ho_ErrDiff2.Dispose();
-                    ho_RefineNum.Dispose();
-                    ho_RefineImg.Dispose();
-                    ho_RefineImgRegExt.Dispose();
-                    ho_MeanRegion.Dispose();
-                    ho_StdRegion.Dispose();
-                    ho_ThresholdRegAbLight.Dispose();
-                    ho_ThresholdRegAbDark.Dispose();
+                    ho_StdScaled.Dispose();
+                    ho_UpperImage.Dispose();
+                    ho_LowerImage.Dispose();
+                    ho_MeanByte.Dispose();
+                    ho_MeanUpper.Dispose();
+                    ho_MeanLower.Dispose();
+                    ho_CountImageCrop.Dispose();
+                    ho_SumImageCrop.Dispose();
+                    ho_SumSqImageCrop.Dispose();
+                    ho_UpperPart.Dispose();
+                    ho_LowerPart.Dispose();
+                    ho_MeanUpperPart.Dispose();
+                    ho_MeanLowerPart.Dispose();
                     ho_TrainImg.Dispose();
                     ho_TrainImgPart.Dispose();
-                    ho_ThresholdRegDark.Dispose();
-                    ho_ThresholdRegLight.Dispose();
-                    ho_ImageClosing.Dispose();
-                    ho_ThresholdAbnormalImage.Dispose();
-                    ho_ThresholdImage2.Dispose();
-                    ho_ThresholdImage.Dispose();
-                    ho_UnionRegion.Dispose();
+                    ho_RegionLight1.Dispose();
+                    ho_RegionDark1.Dispose();
+                    ho_RegionUnion1.Dispose();
+                    ho_RegionLight2.Dispose();
+                    ho_RegionDark2.Dispose();
+                    ho_RegionUnion2.Dispose();
+                    ho_RegionUnion3.Dispose();
                     ho_ConnectRegion.Dispose();
                     ho_ErrRegion.Dispose();
                     ho_ErrRegionUnion.Dispose();
                     ho_DilRegion.Dispose();
-                    ho_DilBin.Dispose();
-                    ho_RefineImgReg.Dispose();
-                    ho_RefineErrImage.Dispose();
-                    ho_RefineErrBin.Dispose();
-                    ho_ImageSum3.Dispose();
-                    ho_RefineMean.Dispose();
-                    ho_RefineMeanSquare.Dispose();
-                    ho_RefineNumImage.Dispose();
+                    ho_BinImage.Dispose();
+                    ho_BinImageReal.Dispose();
+                    ho_TrainImageReal.Dispose();
+                    ho_ValidImage.Dispose();
+                    ho_ValidImageSq.Dispose();
+                    ho_SumImage.Dispose();
+                    ho_SumSqImage.Dispose();
+                    ho_CountImage.Dispose();
                     ho_LowNumRegion.Dispose();
                     ho_HighNumBin.Dispose();
                     ho_HighNumMask.Dispose();
@@ -289,14 +289,14 @@ namespace LFAOIRecipe.Algorithm
                 HOperatorSet.ScaleImage(ho_i_Img2Sum, out ho_ImageSubMean2, 1.0 / hv_i_TrainSetNum,
                     0);
                 //计算均值和方差
-                ho_MeanImage.Dispose();
+                ho_ImageMeanPow.Dispose();
                 // Variance is E[x²] − mean². With sums 1500 and 226000 over 10 images, E[x²] is
                 // 22600 and mean² is 22500. That gives a variance of 100 and a std of 10.
-                HOperatorSet.MultImage(ho_ImageSubMean, ho_ImageSubMean, out ho_MeanImage, 1,
+                HOperatorSet.MultImage(ho_ImageSubMean, ho_ImageSubMean, out ho_ImageMeanPow, 1,
                     0);
 
                 ho_VarianImage.Dispose();
-                HOperatorSet.SubImage(ho_ImageSubMean2, ho_MeanImage, out ho_VarianImage, 1,
+                HOperatorSet.SubImage(ho_ImageSubMean2, ho_ImageMeanPow, out ho_VarianImage, 1,
                     0);
                 //最后的均值图和方差图
                 ho_StdImage.Dispose();
@@ -372,60 +372,60 @@ namespace LFAOIRecipe.Algorithm
                     // with.
                     HOperatorSet.TileImagesOffset(ho_MeanImage3, out ho_ImageSubMean, tuplerow1, tuplecol1,
                         -1, -1, -1, -1, hv_ImageWidth, hv_ImageHeight);
-                    ho_ErrBin.Dispose();
-                    // ErrImage and ErrDiff form the band mean ± hv_i_RefineThresh·std. With mean
+                    ho_StdScaled.Dispose();
+                    // UpperImage and LowerImage form the band mean ± hv_i_RefineThresh·std. With mean
                     // 150, std 10 and a factor of 3, the band is 120..180.
-                    HOperatorSet.ScaleImage(ho_StdImage, out ho_ErrBin, hv_i_RefineThresh, 0);
-                    ho_ErrImage.Dispose();
-                    HOperatorSet.AddImage(ho_ImageSubMean, ho_ErrBin, out ho_ErrImage, 1.0,
+                    HOperatorSet.ScaleImage(ho_StdImage, out ho_StdScaled, hv_i_RefineThresh, 0);
+                    ho_UpperImage.Dispose();
+                    HOperatorSet.AddImage(ho_ImageSubMean, ho_StdScaled, out ho_UpperImage, 1.0,
                         0);
                     {
                         HObject ExpTmpOutVar_0;
                         // The byte conversion clips the band limits to 0..255, as DynThreshold
                         // needs byte references matching the training images.
-                        HOperatorSet.ConvertImageType(ho_ErrImage, out ExpTmpOutVar_0, "byte");
-                        ho_ErrImage.Dispose();
-                        ho_ErrImage = ExpTmpOutVar_0;
+                        HOperatorSet.ConvertImageType(ho_UpperImage, out ExpTmpOutVar_0, "byte");
+                        ho_UpperImage.Dispose();
+                        ho_UpperImage = ExpTmpOutVar_0;
                     }
-                    ho_ErrDiff.Dispose();
-                    HOperatorSet.SubImage(ho_ImageSubMean, ho_ErrBin, out ho_ErrDiff, 1.0,
+                    ho_LowerImage.Dispose();
+                    HOperatorSet.SubImage(ho_ImageSubMean, ho_StdScaled, out ho_LowerImage, 1.0,
                         0);
                     {
                         HObject ExpTmpOutVar_0;
-                        HOperatorSet.ConvertImageType(ho_ErrDiff, out ExpTmpOutVar_0, "byte");
-                        ho_ErrDiff.Dispose();
-                        ho_ErrDiff = ExpTmpOutVar_0;
+                        HOperatorSet.ConvertImageType(ho_LowerImage, out ExpTmpOutVar_0, "byte");
+                        ho_LowerImage.Dispose();
+                        ho_LowerImage = ExpTmpOutVar_0;
                     }
-                    ho_ErrBin1.Dispose();
-                    HOperatorSet.ConvertImageType(ho_ImageSubMean, out ho_ErrBin1, "byte");
-                    ho_ErrImage1.Dispose();
+                    ho_MeanByte.Dispose();
+                    HOperatorSet.ConvertImageType(ho_ImageSubMean, out ho_MeanByte, "byte");
+                    ho_MeanUpper.Dispose();
                     // A second, relative band from 0.5·mean to 1.5·mean catches pixels far off
                     // where std is small. With mean 100, that band is 50..150.
-                    HOperatorSet.ScaleImage(ho_ErrBin1, out ho_ErrImage1, 1.5, 0);
-                    ho_ErrDiff2.Dispose();
-                    HOperatorSet.ScaleImage(ho_ErrBin1, out ho_ErrDiff2, 0.5, 0);
-                    ho_RefineNum.Dispose();
+                    HOperatorSet.ScaleImage(ho_MeanByte, out ho_MeanUpper, 1.5, 0);
+                    ho_MeanLower.Dispose();
+                    HOperatorSet.ScaleImage(ho_MeanByte, out ho_MeanLower, 0.5, 0);
+                    ho_CountImageCrop.Dispose();
                     // These real-valued accumulators are sized to the bounding rectangle and must
                     // start at zero. They hold the per-pixel sum of x, the sum of x², and the
                     // count of clean samples.
-                    HOperatorSet.GenImageConst(out ho_RefineNum, "real", hv_Width, hv_Height);
-                    ho_RefineImg.Dispose();
-                    HOperatorSet.GenImageConst(out ho_RefineImg, "real", hv_Width, hv_Height);
-                    ho_RefineImgRegExt.Dispose();
-                    HOperatorSet.GenImageConst(out ho_RefineImgRegExt, "real", hv_Width, hv_Height);
-                    ho_MeanRegion.Dispose();
+                    HOperatorSet.GenImageConst(out ho_CountImageCrop, "real", hv_Width, hv_Height);
+                    ho_SumImageCrop.Dispose();
+                    HOperatorSet.GenImageConst(out ho_SumImageCrop, "real", hv_Width, hv_Height);
+                    ho_SumSqImageCrop.Dispose();
+                    HOperatorSet.GenImageConst(out ho_SumSqImageCrop, "real", hv_Width, hv_Height);
+                    ho_UpperPart.Dispose();
                     // All references are cropped to the same rectangle, so each one matches the
                     // cropped training image in size and origin.
-                    HOperatorSet.CropRectangle1(ho_ErrImage, out ho_MeanRegion, tuplerow1, tuplecol1,
+                    HOperatorSet.CropRectangle1(ho_UpperImage, out ho_UpperPart, tuplerow1, tuplecol1,
                         tuplerow2, tuplecol2);
-                    ho_StdRegion.Dispose();
-                    HOperatorSet.CropRectangle1(ho_ErrDiff, out ho_StdRegion, tuplerow1, tuplecol1,
+                    ho_LowerPart.Dispose();
+                    HOperatorSet.CropRectangle1(ho_LowerImage, out ho_LowerPart, tuplerow1, tuplecol1,
                         tuplerow2, tuplecol2);
-                    ho_ThresholdRegAbLight.Dispose();
-                    HOperatorSet.CropRectangle1(ho_ErrImage1, out ho_ThresholdRegAbLight, tuplerow1,
+                    ho_MeanUpperPart.Dispose();
+                    HOperatorSet.CropRectangle1(ho_MeanUpper, out ho_MeanUpperPart, tuplerow1,
                         tuplecol1, tuplerow2, tuplecol2);
-                    ho_ThresholdRegAbDark.Dispose();
-                    HOperatorSet.CropRectangle1(ho_ErrDiff2, out ho_ThresholdRegAbDark, tuplerow1,
+                    ho_MeanLowerPart.Dispose();
+                    HOperatorSet.CropRectangle1(ho_MeanLower, out ho_MeanLowerPart, tuplerow1,
                         tuplecol1, tuplerow2, tuplecol2);
 
                     // SelectObj is 1-based, so j runs from 1 to hv_i_TrainSetNum inclusive.
@@ -438,34 +438,34 @@ namespace LFAOIRecipe.Algorithm
                         ho_TrainImgPart.Dispose();
                         HOperatorSet.CropRectangle1(ho_TrainImg, out ho_TrainImgPart, tuplerow1, tuplecol1,
                             tuplerow2, tuplecol2);
-                        ho_ThresholdRegDark.Dispose();
+                        ho_RegionLight1.Dispose();
                         // An offset of 1 makes "light" select pixels at least 1 above the upper
                         // limit, and "dark" select pixels at least 1 below the lower limit.
-                        HOperatorSet.DynThreshold(ho_TrainImgPart, ho_MeanRegion, out ho_ThresholdRegDark,
+                        HOperatorSet.DynThreshold(ho_TrainImgPart, ho_UpperPart, out ho_RegionLight1,
                             1, "light");
-                        ho_ThresholdRegLight.Dispose();
-                        HOperatorSet.DynThreshold(ho_TrainImgPart, ho_StdRegion, out ho_ThresholdRegLight,
+                        ho_RegionDark1.Dispose();
+                        HOperatorSet.DynThreshold(ho_TrainImgPart, ho_LowerPart, out ho_RegionDark1,
                             1, "dark");
-                        ho_ImageClosing.Dispose();
-                        HOperatorSet.Union2(ho_ThresholdRegDark, ho_ThresholdRegLight, out ho_ImageClosing);
-                        ho_ThresholdAbnormalImage.Dispose();
+                        ho_RegionUnion1.Dispose();
+                        HOperatorSet.Union2(ho_RegionLight1, ho_RegionDark1, out ho_RegionUnion1);
+                        ho_RegionLight2.Dispose();
                         // The same light/dark test is run against the relative 1.5·mean and
                         // 0.5·mean limits.
-                        HOperatorSet.DynThreshold(ho_TrainImgPart, ho_ThresholdRegAbLight, out ho_ThresholdAbnormalImage,
+                        HOperatorSet.DynThreshold(ho_TrainImgPart, ho_MeanUpperPart, out ho_RegionLight2,
                             1, "light");
-                        ho_ThresholdImage2.Dispose();
-                        HOperatorSet.DynThreshold(ho_TrainImgPart, ho_ThresholdRegAbDark, out ho_ThresholdImage2,
+                        ho_RegionDark2.Dispose();
+                        HOperatorSet.DynThreshold(ho_TrainImgPart, ho_MeanLowerPart, out ho_RegionDark2,
                             1, "dark");
-                        ho_ThresholdImage.Dispose();
-                        HOperatorSet.Union2(ho_ThresholdAbnormalImage, ho_ThresholdImage2, out ho_ThresholdImage);
+                        ho_RegionUnion2.Dispose();
+                        HOperatorSet.Union2(ho_RegionLight2, ho_RegionDark2, out ho_RegionUnion2);
 
                         //区域合并
-                        ho_UnionRegion.Dispose();
-                        HOperatorSet.Union2(ho_ImageClosing, ho_ThresholdImage, out ho_UnionRegion);
+                        ho_RegionUnion3.Dispose();
+                        HOperatorSet.Union2(ho_RegionUnion1, ho_RegionUnion2, out ho_RegionUnion3);
 
                         //连通
                         ho_ConnectRegion.Dispose();
-                        HOperatorSet.Connection(ho_UnionRegion, out ho_ConnectRegion);
+                        HOperatorSet.Connection(ho_RegionUnion3, out ho_ConnectRegion);
                         //区域过滤
                         ho_ErrRegion.Dispose();
                         // Only components with an area of 2..9999 pixels count as defects.
@@ -491,70 +491,70 @@ namespace LFAOIRecipe.Algorithm
                             HOperatorSet.GenEmptyRegion(out ho_DilRegion);
                         }
 
-                        ho_DilBin.Dispose();
+                        ho_BinImage.Dispose();
                         // Foreground 0 and background 1 invert the region. The mask is 1 on clean
                         // pixels and 0 on the dilated defects.
-                        HOperatorSet.RegionToBin(ho_DilRegion, out ho_DilBin, 0, 1, hv_Width, hv_Height);
-                        ho_RefineImgReg.Dispose();
-                        HOperatorSet.ConvertImageType(ho_DilBin, out ho_RefineImgReg, "real");
-                        ho_RefineErrImage.Dispose();
-                        HOperatorSet.ConvertImageType(ho_TrainImgPart, out ho_RefineErrImage, "real");
-                        ho_RefineErrBin.Dispose();
+                        HOperatorSet.RegionToBin(ho_DilRegion, out ho_BinImage, 0, 1, hv_Width, hv_Height);
+                        ho_BinImageReal.Dispose();
+                        HOperatorSet.ConvertImageType(ho_BinImage, out ho_BinImageReal, "real");
+                        ho_TrainImageReal.Dispose();
+                        HOperatorSet.ConvertImageType(ho_TrainImgPart, out ho_TrainImageReal, "real");
+                        ho_ValidImage.Dispose();
                         // Masking zeroes defect pixels, so they add nothing to the running sum.
-                        HOperatorSet.MultImage(ho_RefineImgReg, ho_RefineErrImage, out ho_RefineErrBin,
+                        HOperatorSet.MultImage(ho_BinImageReal, ho_TrainImageReal, out ho_ValidImage,
                             1, 0);
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.AddImage(ho_RefineImg, ho_RefineErrBin, out ExpTmpOutVar_0,
+                            HOperatorSet.AddImage(ho_SumImageCrop, ho_ValidImage, out ExpTmpOutVar_0,
                                 1, 0);
-                            ho_RefineImg.Dispose();
-                            ho_RefineImg = ExpTmpOutVar_0;
+                            ho_SumImageCrop.Dispose();
+                            ho_SumImageCrop = ExpTmpOutVar_0;
                         }
-                        ho_ImageSum3.Dispose();
+                        ho_ValidImageSq.Dispose();
                         // Because the mask is 0 or 1, (mask·x)² equals mask·x². This accumulates
                         // the sum of squares over clean samples only.
-                        HOperatorSet.MultImage(ho_RefineErrBin, ho_RefineErrBin, out ho_ImageSum3,
+                        HOperatorSet.MultImage(ho_ValidImage, ho_ValidImage, out ho_ValidImageSq,
                             1, 0);
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.AddImage(ho_RefineImgRegExt, ho_ImageSum3, out ExpTmpOutVar_0,
+                            HOperatorSet.AddImage(ho_SumSqImageCrop, ho_ValidImageSq, out ExpTmpOutVar_0,
                                 1, 0);
-                            ho_RefineImgRegExt.Dispose();
-                            ho_RefineImgRegExt = ExpTmpOutVar_0;
+                            ho_SumSqImageCrop.Dispose();
+                            ho_SumSqImageCrop = ExpTmpOutVar_0;
                         }
 
                         {
                             HObject ExpTmpOutVar_0;
                             // Adding the mask counts how many training images contributed a clean
                             // value at each pixel.
-                            HOperatorSet.AddImage(ho_RefineNum, ho_RefineImgReg, out ExpTmpOutVar_0,
+                            HOperatorSet.AddImage(ho_CountImageCrop, ho_BinImageReal, out ExpTmpOutVar_0,
                                 1, 0);
-                            ho_RefineNum.Dispose();
-                            ho_RefineNum = ExpTmpOutVar_0;
+                            ho_CountImageCrop.Dispose();
+                            ho_CountImageCrop = ExpTmpOutVar_0;
                         }
                     }
-                    ho_RefineMean.Dispose();
+                    ho_SumImage.Dispose();
                     // The accumulators are tiled to full image size at the rectangle offset,
                     // matching ho_ImageSubMean and ho_ImageSubMean2.
-                    HOperatorSet.TileImagesOffset(ho_RefineImg, out ho_RefineMean, tuplerow1, tuplecol1,
+                    HOperatorSet.TileImagesOffset(ho_SumImageCrop, out ho_SumImage, tuplerow1, tuplecol1,
                         -1, -1, -1, -1, hv_ImageWidth, hv_ImageHeight);
-                    ho_RefineMeanSquare.Dispose();
-                    HOperatorSet.TileImagesOffset(ho_RefineImgRegExt, out ho_RefineMeanSquare, tuplerow1,
+                    ho_SumSqImage.Dispose();
+                    HOperatorSet.TileImagesOffset(ho_SumSqImageCrop, out ho_SumSqImage, tuplerow1,
                         tuplecol1, -1, -1, -1, -1, hv_ImageWidth, hv_ImageHeight);
-                    ho_RefineNumImage.Dispose();
-                    HOperatorSet.TileImagesOffset(ho_RefineNum, out ho_RefineNumImage, tuplerow1, tuplecol1,
+                    ho_CountImage.Dispose();
+                    HOperatorSet.TileImagesOffset(ho_CountImageCrop, out ho_CountImage, tuplerow1, tuplecol1,
                         -1, -1, -1, -1, hv_ImageWidth, hv_ImageHeight);
 
                     // The maximum clean count inside the inspection regions sets the cutoff for
                     // trusting the refined statistics.
-                    HOperatorSet.MinMaxGray(ho_i_InspectRegs, ho_RefineNumImage, 0, out hv_Min,
+                    HOperatorSet.MinMaxGray(ho_i_InspectRegs, ho_CountImage, 0, out hv_Min,
                         out hv_Max, out hv_Range);
 
                     // Pixels whose clean count is at most Max/2 + 1 keep the unrefined statistics.
                     // With a maximum of 10, the limit is 6.
                     hv_Threshold = hv_Max / 2 + 1;
                     ho_LowNumRegion.Dispose();
-                    HOperatorSet.Threshold(ho_RefineNumImage, out ho_LowNumRegion, 0, hv_Threshold);
+                    HOperatorSet.Threshold(ho_CountImage, out ho_LowNumRegion, 0, hv_Threshold);
                     ho_HighNumBin.Dispose();
                     // Foreground 0 and background 1 give a mask that is 1 only where the count is
                     // above the limit. The divisor is therefore the clean count there and 0 in the
@@ -564,7 +564,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_HighNumMask.Dispose();
                     HOperatorSet.ConvertImageType(ho_HighNumBin, out ho_HighNumMask, "real");
                     ho_HighNumImage.Dispose();
-                    HOperatorSet.MultImage(ho_HighNumMask, ho_RefineNumImage, out ho_HighNumImage,
+                    HOperatorSet.MultImage(ho_HighNumMask, ho_CountImage, out ho_HighNumImage,
                         1, 0);
                     ho_LowNumBin.Dispose();
                     // Foreground 1 and background 0 give the complementary mask. It keeps the old
@@ -583,9 +583,9 @@ namespace LFAOIRecipe.Algorithm
                     // The refined mean and E[x²] are the clean sum divided by the clean count, for
                     // example 1200 / 8 = 150. They are added to the masked old values, so each
                     // pixel takes exactly one of the two.
-                    HOperatorSet.DivImage(ho_RefineMean, ho_HighNumImage, out ho_NewMean, 1.0, 0);
+                    HOperatorSet.DivImage(ho_SumImage, ho_HighNumImage, out ho_NewMean, 1.0, 0);
                     ho_NewMeanSquare.Dispose();
-                    HOperatorSet.DivImage(ho_RefineMeanSquare, ho_HighNumImage, out ho_NewMeanSquare, 1.0,
+                    HOperatorSet.DivImage(ho_SumSqImage, ho_HighNumImage, out ho_NewMeanSquare, 1.0,
                         0);
                     ho_ImageSubMean.Dispose();
                     HOperatorSet.AddImage(ho_OldMean, ho_NewMean, out ho_ImageSubMean, 1.0,
@@ -594,12 +594,12 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.AddImage(ho_OldMeanSquare, ho_NewMeanSquare, out ho_ImageSubMean2,
                         1.0, 0);
                     //Calculate new variance
-                    ho_MeanImage.Dispose();
+                    ho_ImageMeanPow.Dispose();
                     // Variance is recomputed the same way as before, E[x²] − mean², now from the
                     // mixed statistics.
-                    HOperatorSet.MultImage(ho_ImageSubMean, ho_ImageSubMean, out ho_MeanImage, 1.0, 0);
+                    HOperatorSet.MultImage(ho_ImageSubMean, ho_ImageSubMean, out ho_ImageMeanPow, 1.0, 0);
                     ho_NewVarian.Dispose();
-                    HOperatorSet.SubImage(ho_ImageSubMean2, ho_MeanImage, out ho_NewVarian, 1.0, 0);
+                    HOperatorSet.SubImage(ho_ImageSubMean2, ho_ImageMeanPow, out ho_NewVarian, 1.0, 0);
                     ho_StdImage.Dispose();
                     HOperatorSet.SqrtImage(ho_NewVarian, out ho_StdImage);
                 }
@@ -652,46 +652,46 @@ namespace LFAOIRecipe.Algorithm
                 ho_unionStdImage.Dispose();
                 ho_ImageSubMean.Dispose();
                 ho_ImageSubMean2.Dispose();
-                ho_MeanImage.Dispose();
+                ho_ImageMeanPow.Dispose();
                 ho_VarianImage.Dispose();
                 ho_StdImage.Dispose();
                 ho_Img.Dispose();
                 ho_ImgBelt.Dispose();
                 ho_MeanImage3.Dispose();
-                ho_ErrBin.Dispose();
-                ho_ErrImage.Dispose();
-                ho_ErrDiff.Dispose();
-                ho_ErrBin1.Dispose();
-                ho_ErrImage1.Dispose();
-                ho_ErrDiff2.Dispose();
-                ho_RefineNum.Dispose();
-                ho_RefineImg.Dispose();
-                ho_RefineImgRegExt.Dispose();
-                ho_MeanRegion.Dispose();
-                ho_StdRegion.Dispose();
-                ho_ThresholdRegAbLight.Dispose();
-                ho_ThresholdRegAbDark.Dispose();
+                ho_StdScaled.Dispose();
+                ho_UpperImage.Dispose();
+                ho_LowerImage.Dispose();
+                ho_MeanByte.Dispose();
+                ho_MeanUpper.Dispose();
+                ho_MeanLower.Dispose();
+                ho_CountImageCrop.Dispose();
+                ho_SumImageCrop.Dispose();
+                ho_SumSqImageCrop.Dispose();
+                ho_UpperPart.Dispose();
+                ho_LowerPart.Dispose();
+                ho_MeanUpperPart.Dispose();
+                ho_MeanLowerPart.Dispose();
                 ho_TrainImg.Dispose();
                 ho_TrainImgPart.Dispose();
-                ho_ThresholdRegDark.Dispose();
-                ho_ThresholdRegLight.Dispose();
-                ho_ImageClosing.Dispose();
-                ho_ThresholdAbnormalImage.Dispose();
-                ho_ThresholdImage2.Dispose();
-                ho_ThresholdImage.Dispose();
-                ho_UnionRegion.Dispose();
+                ho_RegionLight1.Dispose();
+                ho_RegionDark1.Dispose();
+                ho_RegionUnion1.Dispose();
+                ho_RegionLight2.Dispose();
+                ho_RegionDark2.Dispose();
+                ho_RegionUnion2.Dispose();
+                ho_RegionUnion3.Dispose();
                 ho_ConnectRegion.Dispose();
                 ho_ErrRegion.Dispose();
                 ho_ErrRegionUnion.Dispose();
                 ho_DilRegion.Dispose();
-                ho_DilBin.Dispose();
-                ho_RefineImgReg.Dispose();
-                ho_RefineErrImage.Dispose();
-                ho_RefineErrBin.Dispose();
-                ho_ImageSum3.Dispose();
-                ho_RefineMean.Dispose();
-                ho_RefineMeanSquare.Dispose();
-                ho_RefineNumImage.Dispose();
+                ho_BinImage.Dispose();
+                ho_BinImageReal.Dispose();
+                ho_TrainImageReal.Dispose();
+                ho_ValidImage.Dispose();
+                ho_ValidImageSq.Dispose();
+                ho_SumImage.Dispose();
+                ho_SumSqImage.Dispose();
+                ho_CountImage.Dispose();
                 ho_LowNumRegion.Dispose();
                 ho_HighNumBin.Dispose();
                 ho_HighNumMask.Dispose();
@@ -714,46 +714,46 @@ namespace LFAOIRecipe.Algorithm
                 ho_unionStdImage.Dispose();
                 ho_ImageSubMean.Dispose();
                 ho_ImageSubMean2.Dispose();
-                ho_MeanImage.Dispose();
+                ho_ImageMeanPow.Dispose();
                 ho_VarianImage.Dispose();
                 ho_StdImage.Dispose();
                 ho_Img.Dispose();
                 ho_ImgBelt.Dispose();
                 ho_MeanImage3.Dispose();
-                ho_ErrBin.Dispose();
-                ho_ErrImage.Dispose();
-                ho_ErrDiff.Dispose();
-                ho_ErrBin1.Dispose();
-                ho_ErrImage1.Dispose();
-                ho_ErrDiff2.Dispose();
-                ho_RefineNum.Dispose();
-                ho_RefineImg.Dispose();
-                ho_RefineImgRegExt.Dispose();
-                ho_MeanRegion.Dispose();
-                ho_StdRegion.Dispose();
-                ho_ThresholdRegAbLight.Dispose();
-                ho_ThresholdRegAbDark.Dispose();
+                ho_StdScaled.Dispose();
+                ho_UpperImage.Dispose();
+                ho_LowerImage.Dispose();
+                ho_MeanByte.Dispose();
+                ho_MeanUpper.Dispose();
+                ho_MeanLower.Dispose();
+                ho_CountImageCrop.Dispose();
+                ho_SumImageCrop.Dispose();
+                ho_SumSqImageCrop.Dispose();
+                ho_UpperPart.Dispose();
+                ho_LowerPart.Dispose();
+                ho_MeanUpperPart.Dispose();
+                ho_MeanLowerPart.Dispose();
                 ho_TrainImg.Dispose();
                 ho_TrainImgPart.Dispose();
-                ho_ThresholdRegDark.Dispose();
-                ho_ThresholdRegLight.Dispose();
-                ho_ImageClosing.Dispose();
-                ho_ThresholdAbnormalImage.Dispose();
-                ho_ThresholdImage2.Dispose();
-                ho_ThresholdImage.Dispose();
-                ho_UnionRegion.Dispose();
+                ho_RegionLight1.Dispose();
+                ho_RegionDark1.Dispose();
+                ho_RegionUnion1.Dispose();
+                ho_RegionLight2.Dispose();
+                ho_RegionDark2.Dispose();
+                ho_RegionUnion2.Dispose();
+                ho_RegionUnion3.Dispose();
                 ho_ConnectRegion.Dispose();
                 ho_ErrRegion.Dispose();
                 ho_ErrRegionUnion.Dispose();
                 ho_DilRegion.Dispose();
-                ho_DilBin.Dispose();
-                ho_RefineImgReg.Dispose();
-                ho_RefineErrImage.Dispose();
-                ho_RefineErrBin.Dispose();
-                ho_ImageSum3.Dispose();
-                ho_RefineMean.Dispose();
-                ho_RefineMeanSquare.Dispose();
-                ho_RefineNumImage.Dispose();
+                ho_BinImage.Dispose();
+                ho_BinImageReal.Dispose();
+                ho_TrainImageReal.Dispose();
+                ho_ValidImage.Dispose();
+                ho_ValidImageSq.Dispose();
+                ho_SumImage.Dispose();
+                ho_SumSqImage.Dispose();
+                ho_CountImage.Dispose();
                 ho_LowNumRegion.Dispose();
                 ho_HighNumBin.Dispose();
                 ho_HighNumMask.Dispose();
