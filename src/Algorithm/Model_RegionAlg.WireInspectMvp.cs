@@ -44,17 +44,17 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_Diameter1 = new HTuple(), hv_Angle = new HTuple();
             HTuple hv_RefPointRow = new HTuple(), hv_RefPointCol = new HTuple();
             HTuple hv_ImgIdx = new HTuple(), hv_WireFailFlag = new HTuple();
-            HTuple hv_WireEnhanceMethod = new HTuple(), hv_WireInspectMethod = new HTuple();
-            HTuple hv_ImgMean = new HTuple(), hv_ImgSdDeviation = new HTuple();
-            HTuple hv_DysonRadius = new HTuple(), hv_WireInspectThreshold = new HTuple();
-            HTuple hv_WireMinSize = new HTuple(), hv_EndOffsetLimit = new HTuple();
+            HTuple hv_WireEnhanceMethod = new HTuple(), hv_ThreshGray = new HTuple();
+            HTuple hv_LightOrDark = new HTuple(), hv_ClosingSize = new HTuple();
+            HTuple hv_WireWidthRange = new HTuple(), hv_WireLengthRange = new HTuple();
+            HTuple hv_WireAreaRange = new HTuple(), hv_EndOffsetLimit = new HTuple();
             HTuple hv_FirstWidth = new HTuple(), hv_SecondWidth = new HTuple();
-            HTuple hv_PointNum = new HTuple(), hv_GaussMethod = new HTuple();
-            HTuple hv_GaussThreshold = new HTuple(), hv_GaussDysonRadius = new HTuple();
-            HTuple hv_GaussFilterSigma = new HTuple(), hv_GaussMaxSize = new HTuple();
-            HTuple hv_GaussMinSize = new HTuple(), hv_FillUpMinSize = new HTuple();
-            HTuple hv_WireRefValue = new HTuple(), hv_OpeningCircleDiameter = new HTuple();
-            HTuple hv_BigOpeningDiameter = new HTuple(), hv_WireMinValue = new HTuple();
+            HTuple hv_PointNum = new HTuple(), hv_WireWidth = new HTuple();
+            HTuple hv_WireContrast = new HTuple(), hv_Transition = new HTuple();
+            HTuple hv_SelMetric = new HTuple(), hv_SelMin = new HTuple();
+            HTuple hv_SelMax = new HTuple(), hv_LinePhiDiff = new HTuple();
+            HTuple hv_MaxWireGap = new HTuple(), hv_IsDoubleLines = new HTuple();
+            HTuple hv_DoubleLinesType = new HTuple(), hv_MiddleLineWidth = new HTuple();
             HTuple hv_TotalFailPix = new HTuple(), hv_StartRow = new HTuple();
             HTuple hv_StartColumn = new HTuple(), hv_StopRow = new HTuple();
             HTuple hv_StopColumn = new HTuple(), hv_StartRadius = new HTuple();
@@ -198,12 +198,12 @@ namespace LFAOIRecipe.Algorithm
                                 hv_ImgIdx = hvec_Paras[1].T.Clone();
                                 ho_Img.Dispose();
                                 HOperatorSet.SelectObj(ho_i_Imgs, out ho_Img, hv_ImgIdx);
-                                hv_WireInspectMethod = hvec_Paras[2].T.Clone();
-                                hv_ImgMean = hvec_Paras[3].T.Clone();
-                                hv_ImgSdDeviation = hvec_Paras[4].T.Clone();
-                                hv_DysonRadius = hvec_Paras[5].T.Clone();
-                                hv_WireInspectThreshold = hvec_Paras[6].T.Clone();
-                                hv_WireMinSize = hvec_Paras[7].T.Clone();
+                                hv_ThreshGray = hvec_Paras[2].T.Clone();
+                                hv_LightOrDark = hvec_Paras[3].T.Clone();
+                                hv_ClosingSize = hvec_Paras[4].T.Clone();
+                                hv_WireWidthRange = hvec_Paras[5].T.Clone();
+                                hv_WireLengthRange = hvec_Paras[6].T.Clone();
+                                hv_WireAreaRange = hvec_Paras[7].T.Clone();
                                 hv_EndOffsetLimit = hvec_Paras[8].T.Clone();
                                 // A limit of 0 means no limit. It becomes 9999, which later
                                 // selects the path that skips the end-distance check.
@@ -225,26 +225,26 @@ namespace LFAOIRecipe.Algorithm
                                 // The group's reference value is overwritten by every wire, so the
                                 // last wire's value is the one kept.
                                 hvec_o_RefValue[(int)(hv_InspectIdx - 1)][0] = new HTupleVector(1).Insert(
-                                    0, new HTupleVector(new HTuple(hv_WireInspectThreshold.TupleSelect(0))));
+                                    0, new HTupleVector(new HTuple(hv_WireLengthRange.TupleSelect(0))));
 
                                 ho_TmpWire.Dispose();
-                                HTV_WireSeg_Inspect_threshold(ho_Img, ho_TransWireReg, out ho_TmpWire, hv_WireInspectMethod,
-                                    hv_ImgMean, hv_ImgSdDeviation, hv_WireInspectThreshold, hv_DysonRadius,
-                                    hv_WireMinSize, out hv_WireFailFlag, out hv_PointNum);
+                                HTV_WireSeg_Inspect_threshold(ho_Img, ho_TransWireReg, out ho_TmpWire, hv_ThreshGray,
+                                    hv_LightOrDark, hv_ClosingSize, hv_WireLengthRange, hv_WireWidthRange,
+                                    hv_WireAreaRange, out hv_WireFailFlag, out hv_PointNum);
                             }
                             else if ((int)(new HTuple(hv_WireEnhanceMethod.TupleEqual(1))) != 0)
                             {
                                 hv_ImgIdx = hvec_Paras[1].T.Clone();
                                 ho_Img.Dispose();
                                 HOperatorSet.SelectObj(ho_i_Imgs, out ho_Img, hv_ImgIdx);
-                                hv_GaussMethod = hvec_Paras[2].T.Clone();
-                                hv_GaussThreshold = hvec_Paras[3].T.Clone();
-                                hv_GaussDysonRadius = hvec_Paras[4].T.Clone();
-                                hv_GaussFilterSigma = hvec_Paras[5].T.Clone();
-                                hv_GaussMaxSize = hvec_Paras[6].T.Clone();
-                                hv_GaussMinSize = hvec_Paras[7].T.Clone();
-                                hv_FillUpMinSize = hvec_Paras[8].T.Clone();
-                                hv_WireRefValue = hvec_Paras[9].T.Clone();
+                                hv_WireWidth = hvec_Paras[2].T.Clone();
+                                hv_WireContrast = hvec_Paras[3].T.Clone();
+                                hv_Transition = hvec_Paras[4].T.Clone();
+                                hv_SelMetric = hvec_Paras[5].T.Clone();
+                                hv_SelMin = hvec_Paras[6].T.Clone();
+                                hv_SelMax = hvec_Paras[7].T.Clone();
+                                hv_LinePhiDiff = hvec_Paras[8].T.Clone();
+                                hv_MaxWireGap = hvec_Paras[9].T.Clone();
                                 hv_EndOffsetLimit = hvec_Paras[10].T.Clone();
                                 if ((int)(new HTuple(hv_EndOffsetLimit.TupleEqual(0))) != 0)
                                 {
@@ -259,14 +259,14 @@ namespace LFAOIRecipe.Algorithm
                                     hv_SecondWidth = hv_EndOffsetLimit.Clone();
                                 }
                                 hvec_o_RefValue[(int)(hv_InspectIdx - 1)][0] = new HTupleVector(1).Insert(
-                                    0, new HTupleVector(hv_WireRefValue));
+                                    0, new HTupleVector(hv_MaxWireGap));
 
                                 ho_TmpWire.Dispose();
                                 HTV_WireSeg_Inspect_guass_sort(ho_Img, ho_TransWireReg, ho_StartReg,
-                                        ho_RefPoint, out ho_TmpWire, hv_Angle, hv_GaussMethod,
-                                        hv_GaussThreshold, hv_GaussDysonRadius, hv_GaussFilterSigma,
-                                        hv_GaussMinSize, hv_GaussMaxSize, hv_Length1, hv_Diameter1,
-                                        hv_WireRefValue, hv_RefPointRow, hv_RefPointCol, hv_FillUpMinSize,
+                                        ho_RefPoint, out ho_TmpWire, hv_Angle, hv_WireWidth,
+                                        hv_WireContrast, hv_Transition, hv_SelMetric,
+                                        hv_SelMax, hv_SelMin, hv_Length1, hv_Diameter1,
+                                        hv_MaxWireGap, hv_RefPointRow, hv_RefPointCol, hv_LinePhiDiff,
                                         out hv_WireFailFlag, out hv_PointNum);
                             }
                             else if ((int)(new HTuple(hv_WireEnhanceMethod.TupleEqual(2))) != 0)
@@ -274,17 +274,17 @@ namespace LFAOIRecipe.Algorithm
                                 hv_ImgIdx = hvec_Paras[1].T.Clone();
                                 ho_Img.Dispose();
                                 HOperatorSet.SelectObj(ho_i_Imgs, out ho_Img, hv_ImgIdx);
-                                hv_GaussMethod = hvec_Paras[2].T.Clone();
-                                hv_GaussThreshold = hvec_Paras[3].T.Clone();
-                                hv_GaussDysonRadius = hvec_Paras[4].T.Clone();
-                                hv_GaussFilterSigma = hvec_Paras[5].T.Clone();
-                                hv_GaussMaxSize = hvec_Paras[6].T.Clone();
-                                hv_GaussMinSize = hvec_Paras[7].T.Clone();
-                                hv_FillUpMinSize = hvec_Paras[8].T.Clone();
-                                hv_WireRefValue = hvec_Paras[9].T.Clone();
-                                hv_OpeningCircleDiameter = hvec_Paras[10].T.Clone();
-                                hv_BigOpeningDiameter = hvec_Paras[11].T.Clone();
-                                hv_WireMinValue = hvec_Paras[12].T.Clone();
+                                hv_WireWidth = hvec_Paras[2].T.Clone();
+                                hv_WireContrast = hvec_Paras[3].T.Clone();
+                                hv_Transition = hvec_Paras[4].T.Clone();
+                                hv_SelMetric = hvec_Paras[5].T.Clone();
+                                hv_SelMin = hvec_Paras[6].T.Clone();
+                                hv_SelMax = hvec_Paras[7].T.Clone();
+                                hv_LinePhiDiff = hvec_Paras[8].T.Clone();
+                                hv_MaxWireGap = hvec_Paras[9].T.Clone();
+                                hv_IsDoubleLines = hvec_Paras[10].T.Clone();
+                                hv_DoubleLinesType = hvec_Paras[11].T.Clone();
+                                hv_MiddleLineWidth = hvec_Paras[12].T.Clone();
                                 hv_EndOffsetLimit = hvec_Paras[13].T.Clone();
 
                                 if ((int)(new HTuple(hv_EndOffsetLimit.TupleEqual(0))) != 0)
@@ -300,14 +300,14 @@ namespace LFAOIRecipe.Algorithm
                                     hv_SecondWidth = hv_EndOffsetLimit.Clone();
                                 }
                                 hvec_o_RefValue[(int)(hv_InspectIdx - 1)][0] = new HTupleVector(1).Insert(
-                                    0, new HTupleVector(hv_WireRefValue));
+                                    0, new HTupleVector(hv_MaxWireGap));
 
                                 ho_TmpWire.Dispose();
                                 PRITAVEL_WireSeg_Inspect_guass_pro(ho_Img, ho_TransWireReg, ho_StartReg,
-                                    ho_RefPoint, out ho_TmpWire, hv_Angle, hv_GaussMethod,
-                                    hv_GaussThreshold, hv_GaussDysonRadius, hv_GaussFilterSigma,
-                                    hv_GaussMinSize, hv_GaussMaxSize, hv_FillUpMinSize, hv_WireRefValue,
-                                    hv_OpeningCircleDiameter, hv_BigOpeningDiameter, hv_WireMinValue,
+                                    ho_RefPoint, out ho_TmpWire, hv_Angle, hv_WireWidth,
+                                    hv_WireContrast, hv_Transition, hv_SelMetric,
+                                    hv_SelMax, hv_SelMin, hv_LinePhiDiff, hv_MaxWireGap,
+                                    hv_IsDoubleLines, hv_DoubleLinesType, hv_MiddleLineWidth,
                                     hv_Length1, hv_Diameter1, hv_RefPointRow, hv_RefPointCol,
                                     out hv_WireFailFlag, out hv_PointNum);
                             }
