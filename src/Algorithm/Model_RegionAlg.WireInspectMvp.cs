@@ -26,7 +26,7 @@ namespace LFAOIRecipe.Algorithm
             HObject ho_RefStartReg = null, ho_RefStopReg = null;
             HObject ho_Wire = null, ho_TransWireRegs = null;
             HObject ho_WireReg = null, ho_TransWireReg = null;
-            HObject ho_RefPoint = null, ho_TmpWire = null;
+            HObject ho_RefEdges = null, ho_TmpWire = null;
             HObject ho_Img = null, ho_StartLine = null;
             HObject ho_StartContour = null, ho_WireContours = null;
             HObject ho_StopLine = null, ho_StopContour = null;
@@ -38,24 +38,24 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_Num = null, hv_RegNum = null;
             HTuple hv_TotalInspectNum = null, hv_InspectIdx = null;
             HTuple hv_HomMat2D = new HTuple(), hv_WireAngle = new HTuple();
-            HTuple hv_ControlFlag = new HTuple(), hv_RefPointRows = new HTuple();
+            HTuple hv_WireFailFlags = new HTuple(), hv_RefPointRows = new HTuple();
             HTuple hv_RefPointCols = new HTuple(), hv_WireNum = new HTuple();
-            HTuple hv_WireIdx = new HTuple(), hv_Length1 = new HTuple();
-            HTuple hv_Diameter1 = new HTuple(), hv_Angle = new HTuple();
+            HTuple hv_WireIdx = new HTuple(), hv_RegStartRow = new HTuple();
+            HTuple hv_RegStartCol = new HTuple(), hv_RegPhi = new HTuple();
             HTuple hv_RefPointRow = new HTuple(), hv_RefPointCol = new HTuple();
             HTuple hv_ImgIdx = new HTuple(), hv_WireFailFlag = new HTuple();
             HTuple hv_WireEnhanceMethod = new HTuple(), hv_ThreshGray = new HTuple();
             HTuple hv_LightOrDark = new HTuple(), hv_ClosingSize = new HTuple();
             HTuple hv_WireWidthRange = new HTuple(), hv_WireLengthRange = new HTuple();
             HTuple hv_WireAreaRange = new HTuple(), hv_EndOffsetLimit = new HTuple();
-            HTuple hv_FirstWidth = new HTuple(), hv_SecondWidth = new HTuple();
-            HTuple hv_PointNum = new HTuple(), hv_WireWidth = new HTuple();
+            HTuple hv_StartEndLimit = new HTuple(), hv_StopEndLimit = new HTuple();
+            HTuple hv_WireErrStr = new HTuple(), hv_WireWidth = new HTuple();
             HTuple hv_WireContrast = new HTuple(), hv_Transition = new HTuple();
             HTuple hv_SelMetric = new HTuple(), hv_SelMin = new HTuple();
             HTuple hv_SelMax = new HTuple(), hv_LinePhiDiff = new HTuple();
             HTuple hv_MaxWireGap = new HTuple(), hv_IsDoubleLines = new HTuple();
             HTuple hv_DoubleLinesType = new HTuple(), hv_MiddleLineWidth = new HTuple();
-            HTuple hv_TotalFailPix = new HTuple(), hv_StartRow = new HTuple();
+            HTuple hv_FailFlagSum = new HTuple(), hv_StartRow = new HTuple();
             HTuple hv_StartColumn = new HTuple(), hv_StopRow = new HTuple();
             HTuple hv_StopColumn = new HTuple(), hv_StartRadius = new HTuple();
             HTuple hv_StopRadius = new HTuple(), hv_Distance = new HTuple();
@@ -80,7 +80,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_TransWireRegs);
             HOperatorSet.GenEmptyObj(out ho_WireReg);
             HOperatorSet.GenEmptyObj(out ho_TransWireReg);
-            HOperatorSet.GenEmptyObj(out ho_RefPoint);
+            HOperatorSet.GenEmptyObj(out ho_RefEdges);
             HOperatorSet.GenEmptyObj(out ho_TmpWire);
             HOperatorSet.GenEmptyObj(out ho_Img);
             HOperatorSet.GenEmptyObj(out ho_StartLine);
@@ -142,7 +142,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_TransWireRegs.Dispose();
                     HOperatorSet.GenEmptyObj(out ho_TransWireRegs);
 
-                    hv_ControlFlag = new HTuple();
+                    hv_WireFailFlags = new HTuple();
                     hv_RefPointRows = new HTuple();
                     hv_RefPointCols = new HTuple();
                     // InspectRegNum gives the number of wires per group. For example, with {3,2}
@@ -164,12 +164,12 @@ namespace LFAOIRecipe.Algorithm
                         ho_TransWireRegs.Dispose();
                         ho_TransWireRegs = ExpTmpOutVar_0;
 
-                        ho_RefPoint.Dispose();
+                        ho_RefEdges.Dispose();
                         // RefPointRows/Cols are passed in and returned, so each call appends this
                         // wire's point. Entry WireIdx-1 therefore belongs to the current wire.
-                        obtain_reference_point_direction(ho_TransWireReg, ho_StartReg, out ho_RefPoint,
+                        obtain_reference_point_direction(ho_TransWireReg, ho_StartReg, out ho_RefEdges,
                             hv_WireIdx, hv_RefPointRows, hv_RefPointCols, out hv_RefPointRows,
-                            out hv_RefPointCols, out hv_Length1, out hv_Diameter1, out hv_Angle);
+                            out hv_RefPointCols, out hv_RegStartRow, out hv_RegStartCol, out hv_RegPhi);
                         hv_RefPointRow = hv_RefPointRows.TupleSelect(hv_WireIdx - 1);
                         hv_RefPointCol = hv_RefPointCols.TupleSelect(hv_WireIdx - 1);
 
@@ -216,11 +216,11 @@ namespace LFAOIRecipe.Algorithm
                                 // never used.
                                 if ((int)(new HTuple(hv_WireIdx.TupleEqual(1))) != 0)
                                 {
-                                    hv_FirstWidth = hv_EndOffsetLimit.Clone();
+                                    hv_StartEndLimit = hv_EndOffsetLimit.Clone();
                                 }
                                 if ((int)(new HTuple(hv_WireIdx.TupleEqual(hv_WireNum))) != 0)
                                 {
-                                    hv_SecondWidth = hv_EndOffsetLimit.Clone();
+                                    hv_StopEndLimit = hv_EndOffsetLimit.Clone();
                                 }
                                 // The group's reference value is overwritten by every wire, so the
                                 // last wire's value is the one kept.
@@ -230,7 +230,7 @@ namespace LFAOIRecipe.Algorithm
                                 ho_TmpWire.Dispose();
                                 HTV_WireSeg_Inspect_threshold(ho_Img, ho_TransWireReg, out ho_TmpWire, hv_ThreshGray,
                                     hv_LightOrDark, hv_ClosingSize, hv_WireLengthRange, hv_WireWidthRange,
-                                    hv_WireAreaRange, out hv_WireFailFlag, out hv_PointNum);
+                                    hv_WireAreaRange, out hv_WireFailFlag, out hv_WireErrStr);
                             }
                             else if ((int)(new HTuple(hv_WireEnhanceMethod.TupleEqual(1))) != 0)
                             {
@@ -252,22 +252,22 @@ namespace LFAOIRecipe.Algorithm
                                 }
                                 if ((int)(new HTuple(hv_WireIdx.TupleEqual(1))) != 0)
                                 {
-                                    hv_FirstWidth = hv_EndOffsetLimit.Clone();
+                                    hv_StartEndLimit = hv_EndOffsetLimit.Clone();
                                 }
                                 if ((int)(new HTuple(hv_WireIdx.TupleEqual(hv_WireNum))) != 0)
                                 {
-                                    hv_SecondWidth = hv_EndOffsetLimit.Clone();
+                                    hv_StopEndLimit = hv_EndOffsetLimit.Clone();
                                 }
                                 hvec_o_RefValue[(int)(hv_InspectIdx - 1)][0] = new HTupleVector(1).Insert(
                                     0, new HTupleVector(hv_MaxWireGap));
 
                                 ho_TmpWire.Dispose();
                                 HTV_WireSeg_Inspect_guass_sort(ho_Img, ho_TransWireReg, ho_StartReg,
-                                        ho_RefPoint, out ho_TmpWire, hv_Angle, hv_WireWidth,
+                                        ho_RefEdges, out ho_TmpWire, hv_RegPhi, hv_WireWidth,
                                         hv_WireContrast, hv_Transition, hv_SelMetric,
-                                        hv_SelMax, hv_SelMin, hv_Length1, hv_Diameter1,
+                                        hv_SelMax, hv_SelMin, hv_RegStartRow, hv_RegStartCol,
                                         hv_MaxWireGap, hv_RefPointRow, hv_RefPointCol, hv_LinePhiDiff,
-                                        out hv_WireFailFlag, out hv_PointNum);
+                                        out hv_WireFailFlag, out hv_WireErrStr);
                             }
                             else if ((int)(new HTuple(hv_WireEnhanceMethod.TupleEqual(2))) != 0)
                             {
@@ -293,23 +293,23 @@ namespace LFAOIRecipe.Algorithm
                                 }
                                 if ((int)(new HTuple(hv_WireIdx.TupleEqual(1))) != 0)
                                 {
-                                    hv_FirstWidth = hv_EndOffsetLimit.Clone();
+                                    hv_StartEndLimit = hv_EndOffsetLimit.Clone();
                                 }
                                 if ((int)(new HTuple(hv_WireIdx.TupleEqual(hv_WireNum))) != 0)
                                 {
-                                    hv_SecondWidth = hv_EndOffsetLimit.Clone();
+                                    hv_StopEndLimit = hv_EndOffsetLimit.Clone();
                                 }
                                 hvec_o_RefValue[(int)(hv_InspectIdx - 1)][0] = new HTupleVector(1).Insert(
                                     0, new HTupleVector(hv_MaxWireGap));
 
                                 ho_TmpWire.Dispose();
                                 PRITAVEL_WireSeg_Inspect_guass_pro(ho_Img, ho_TransWireReg, ho_StartReg,
-                                    ho_RefPoint, out ho_TmpWire, hv_Angle, hv_WireWidth,
+                                    ho_RefEdges, out ho_TmpWire, hv_RegPhi, hv_WireWidth,
                                     hv_WireContrast, hv_Transition, hv_SelMetric,
                                     hv_SelMax, hv_SelMin, hv_LinePhiDiff, hv_MaxWireGap,
                                     hv_IsDoubleLines, hv_DoubleLinesType, hv_MiddleLineWidth,
-                                    hv_Length1, hv_Diameter1, hv_RefPointRow, hv_RefPointCol,
-                                    out hv_WireFailFlag, out hv_PointNum);
+                                    hv_RegStartRow, hv_RegStartCol, hv_RefPointRow, hv_RefPointCol,
+                                    out hv_WireFailFlag, out hv_WireErrStr);
                             }
                             else
                             {
@@ -327,7 +327,7 @@ namespace LFAOIRecipe.Algorithm
                                 ho_TransWireRegs.Dispose();
                                 ho_WireReg.Dispose();
                                 ho_TransWireReg.Dispose();
-                                ho_RefPoint.Dispose();
+                                ho_RefEdges.Dispose();
                                 ho_TmpWire.Dispose();
                                 ho_Img.Dispose();
                                 ho_StartLine.Dispose();
@@ -350,14 +350,14 @@ namespace LFAOIRecipe.Algorithm
 
                         // One flag per wire. A sum of 0 means every wire segmented cleanly, and
                         // the sum picks the branch below.
-                        hv_ControlFlag = hv_ControlFlag.TupleConcat(hv_WireFailFlag);
+                        hv_WireFailFlags = hv_WireFailFlags.TupleConcat(hv_WireFailFlag);
                     }
 
-                    HOperatorSet.TupleSum(hv_ControlFlag, out hv_TotalFailPix);
-                    // FirstWidth and SecondWidth are only set when the first or last wire was
+                    HOperatorSet.TupleSum(hv_WireFailFlags, out hv_FailFlagSum);
+                    // StartEndLimit and StopEndLimit are only set when the first or last wire was
                     // inspected. If those wires were skipped, the values left over from an earlier
                     // group are used.
-                    if ((int)(new HTuple(hv_TotalFailPix.TupleEqual(0))) != 0)
+                    if ((int)(new HTuple(hv_FailFlagSum.TupleEqual(0))) != 0)
                     {
                         HOperatorSet.SmallestCircle(ho_StartReg, out hv_StartRow, out hv_StartColumn,
                             out hv_StartRadius);
@@ -406,7 +406,7 @@ namespace LFAOIRecipe.Algorithm
 
                         // Both end limits at 9999 means no end check. The wire pieces and stubs
                         // are joined and the group passes.
-                        if ((int)((new HTuple(hv_FirstWidth.TupleEqual(9999))).TupleAnd(new HTuple(hv_SecondWidth.TupleEqual(
+                        if ((int)((new HTuple(hv_StartEndLimit.TupleEqual(9999))).TupleAnd(new HTuple(hv_StopEndLimit.TupleEqual(
                             9999)))) != 0)
                         {
                             ho_UnionContours.Dispose();
@@ -458,8 +458,8 @@ namespace LFAOIRecipe.Algorithm
                                 hv_ContourNum - 1), out hv_StopDistance);
                             // If either end's distance exceeds its limit, the group is type 12 and
                             // its fail region is the union of all aligned wire regions.
-                            if ((int)((new HTuple(hv_StartDistance.TupleGreater(hv_FirstWidth))).TupleOr(
-                                new HTuple(hv_StopDistance.TupleGreater(hv_SecondWidth)))) != 0)
+                            if ((int)((new HTuple(hv_StartDistance.TupleGreater(hv_StartEndLimit))).TupleOr(
+                                new HTuple(hv_StopDistance.TupleGreater(hv_StopEndLimit)))) != 0)
                             {
                                 HObject ExpTmpOutVar_4;
                                 HOperatorSet.ConcatObj(ho_o_Wires, ho_Wire, out ExpTmpOutVar_4);
@@ -502,7 +502,7 @@ namespace LFAOIRecipe.Algorithm
                             }
                         }
                     }
-                    else if ((int)(new HTuple(hv_TotalFailPix.TupleGreater(900))) != 0)
+                    else if ((int)(new HTuple(hv_FailFlagSum.TupleGreater(900))) != 0)
                     {
                         HObject ExpTmpOutVar_6;
                         HOperatorSet.ConcatObj(ho_o_Wires, ho_Wire, out ExpTmpOutVar_6);
@@ -563,7 +563,7 @@ namespace LFAOIRecipe.Algorithm
                     ho_TransWireRegs.Dispose();
                     ho_WireReg.Dispose();
                     ho_TransWireReg.Dispose();
-                    ho_RefPoint.Dispose();
+                    ho_RefEdges.Dispose();
                     ho_TmpWire.Dispose();
                     ho_Img.Dispose();
                     ho_StartLine.Dispose();
@@ -589,7 +589,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_TransWireRegs.Dispose();
                 ho_WireReg.Dispose();
                 ho_TransWireReg.Dispose();
-                ho_RefPoint.Dispose();
+                ho_RefEdges.Dispose();
                 ho_TmpWire.Dispose();
                 ho_Img.Dispose();
                 ho_StartLine.Dispose();
@@ -615,7 +615,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_TransWireRegs.Dispose();
                 ho_WireReg.Dispose();
                 ho_TransWireReg.Dispose();
-                ho_RefPoint.Dispose();
+                ho_RefEdges.Dispose();
                 ho_TmpWire.Dispose();
                 ho_Img.Dispose();
                 ho_StartLine.Dispose();
