@@ -15,34 +15,34 @@ namespace LFAOIRecipe.Algorithm
             
             // Local iconic variables 
 
-            HObject ho_InspectRegDiff, ho_ImageReduced1, ho_MorphImage, ho_RegionMoved;
+            HObject ho_InspectRegDilated, ho_ImageCropped, ho_MorphImage, ho_RegionMoved;
             HObject ho_ImageReduced, ho_Lines1, ho_Lines, ho_SingleLine;
             HObject ho_SingleXLD, ho_ConnectedLines, ho_SelectedLines, ho_UnionLines;
             HObject ho_ConnectedLinesSeg;
 
             // Local control variables 
 
-            HTuple hv_Width = null, hv_Height = null;
-            HTuple hv_Area = null, hv_Row = null, hv_Col = null, hv_MinConColNum = null;
-            HTuple hv_MaxConColNum = null;
-            HTuple hv_MinSigma = null;
-            HTuple hv_MaxSigma = null, hv_MinContrast = null, hv_SelMetricDir = null;
-            HTuple hv_SelMetricDeviation = null, hv_Useless = null;
+            HTuple hv_ImgCount = null, hv_RegCount = null;
+            HTuple hv_Area = null, hv_Row = null, hv_Col = null, hv_RegStartRow = null;
+            HTuple hv_RegStartCol = null;
+            HTuple hv_Sigma = null;
+            HTuple hv_Low = null, hv_High = null, hv_DirectionPos = null;
+            HTuple hv_DirectionMask = null, hv_DirectionIndex = null;
             HTuple hv_lineNum = null;
-            HTuple hv_RowBegin = new HTuple(), hv_ColBegin = new HTuple();
+            HTuple hv_RegEndRow = new HTuple(), hv_RegEndCol = new HTuple();
             HTuple hv_CropRow1 = null, hv_CropCol1 = null, hv_CropRow2 = null;
             HTuple hv_CropCol2 = null;
-            HTuple hv_Max = new HTuple(), hv_Max1 = new HTuple();
-            HTuple hv_Max2 = null, hv_Max3 = null;
-            HTuple hv_Max4 = null, hv_Rows = new HTuple(), hv_Cols = new HTuple();
-            HTuple hv_Max0 = null, hv_Max5 = null, hv_Max6 = null, hv_Max7 = null;
-            HTuple hv_Max8 = null, hv_Max9 = null;
+            HTuple hv_PhiMin = new HTuple(), hv_PhiMax = new HTuple();
+            HTuple hv_SelLineNum = null, hv_PathSegNum = null;
+            HTuple hv_LineRowEnd = null, hv_LineRowBegin = new HTuple(), hv_LineColBegin = new HTuple();
+            HTuple hv_LineColEnd = null, hv_LineNr = null, hv_LineNc = null, hv_LineDist = null;
+            HTuple hv_AngleDiffs = null, hv_AngleDiff = null;
             HTuple hv_i = new HTuple(), hv_Row1 = new HTuple();
             HTuple hv_Column1 = new HTuple();
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_WireSeg);
-            HOperatorSet.GenEmptyObj(out ho_InspectRegDiff);
-            HOperatorSet.GenEmptyObj(out ho_ImageReduced1);
+            HOperatorSet.GenEmptyObj(out ho_InspectRegDilated);
+            HOperatorSet.GenEmptyObj(out ho_ImageCropped);
             HOperatorSet.GenEmptyObj(out ho_MorphImage);
             HOperatorSet.GenEmptyObj(out ho_RegionMoved);
             HOperatorSet.GenEmptyObj(out ho_ImageReduced);
@@ -69,14 +69,14 @@ namespace LFAOIRecipe.Algorithm
 
                 // CountObj is used here as an emptiness test: an image object holding no image
                 // gives 0, and the method stops before any operator can fail on it.
-                HOperatorSet.CountObj(ho_i_Image, out hv_Width);
-                if ((int)(new HTuple(hv_Width.TupleEqual(0))) != 0)
+                HOperatorSet.CountObj(ho_i_Image, out hv_ImgCount);
+                if ((int)(new HTuple(hv_ImgCount.TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "input image is empty!";
 
-                    ho_InspectRegDiff.Dispose();
-                    ho_ImageReduced1.Dispose();
+                    ho_InspectRegDilated.Dispose();
+                    ho_ImageCropped.Dispose();
                     ho_MorphImage.Dispose();
                     ho_RegionMoved.Dispose();
                     ho_ImageReduced.Dispose();
@@ -91,14 +91,14 @@ namespace LFAOIRecipe.Algorithm
 
                     return;
                 }
-                HOperatorSet.CountObj(ho_i_InspectReg, out hv_Height);
-                if ((int)(new HTuple(hv_Height.TupleEqual(0))) != 0)
+                HOperatorSet.CountObj(ho_i_InspectReg, out hv_RegCount);
+                if ((int)(new HTuple(hv_RegCount.TupleEqual(0))) != 0)
                 {
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "inspect region is empty!";
 
-                    ho_InspectRegDiff.Dispose();
-                    ho_ImageReduced1.Dispose();
+                    ho_InspectRegDilated.Dispose();
+                    ho_ImageCropped.Dispose();
                     ho_MorphImage.Dispose();
                     ho_RegionMoved.Dispose();
                     ho_ImageReduced.Dispose();
@@ -121,8 +121,8 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "inspect coef i_LineWidth must be above zero!";
 
-                    ho_InspectRegDiff.Dispose();
-                    ho_ImageReduced1.Dispose();
+                    ho_InspectRegDilated.Dispose();
+                    ho_ImageCropped.Dispose();
                     ho_MorphImage.Dispose();
                     ho_RegionMoved.Dispose();
                     ho_ImageReduced.Dispose();
@@ -144,8 +144,8 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = -1;
                     hv_o_ErrStr = "inspect coef i_LineContrast must be above 20!";
 
-                    ho_InspectRegDiff.Dispose();
-                    ho_ImageReduced1.Dispose();
+                    ho_InspectRegDilated.Dispose();
+                    ho_ImageCropped.Dispose();
                     ho_MorphImage.Dispose();
                     ho_RegionMoved.Dispose();
                     ho_ImageReduced.Dispose();
@@ -163,43 +163,42 @@ namespace LFAOIRecipe.Algorithm
                 // Only the centroid of the start region is used. It becomes the starting point for
                 // the path search.
                 HOperatorSet.AreaCenter(ho_i_StartReg, out hv_Area, out hv_Row, out hv_Col);
-                // These four clones hold the reg start and end row/column inputs. Despite their
-                // names, they are used as the endpoints of the reference line in the path search
-                // and the angle check.
-                hv_MinConColNum = hv_i_regStartRow.Clone();
-                hv_MaxConColNum = hv_i_regStartCol.Clone();
-                hv_RowBegin = hv_i_regEndRow.Clone();
-                hv_ColBegin = hv_i_regEndCol.Clone();
+                // These four clones hold the reg start and end row/column inputs. They are used
+                // as the endpoints of the reference line in the path search and the angle check.
+                hv_RegStartRow = hv_i_regStartRow.Clone();
+                hv_RegStartCol = hv_i_regStartCol.Clone();
+                hv_RegEndRow = hv_i_regEndRow.Clone();
+                hv_RegEndCol = hv_i_regEndCol.Clone();
                 // With double lines, a thin wire can show as two parallel edges. Gray morphology
                 // merges the pair into a single bar that LinesGauss can pick up as one line.
                 if ((int)hv_i_DoubleLinesFlag != 0)
                 {
-                    ho_InspectRegDiff.Dispose();
+                    ho_InspectRegDilated.Dispose();
                     // The inspection region is dilated by the morph size before cropping. The
                     // filter then sees real neighbouring pixels at the region border instead of
                     // the crop edge.
-                    HOperatorSet.DilationRectangle1(ho_i_InspectReg, out ho_InspectRegDiff, hv_i_MorphSize,
+                    HOperatorSet.DilationRectangle1(ho_i_InspectReg, out ho_InspectRegDilated, hv_i_MorphSize,
                         hv_i_MorphSize);
                     // SmallestRectangle1 returns the top row, left column, bottom row and right
                     // column. So hv_CropRow1 is the top row offset and hv_CropCol1 is the
                     // left column offset of the crop.
-                    HOperatorSet.SmallestRectangle1(ho_InspectRegDiff, out hv_CropRow1, out hv_CropCol1,
+                    HOperatorSet.SmallestRectangle1(ho_InspectRegDilated, out hv_CropRow1, out hv_CropCol1,
                         out hv_CropRow2, out hv_CropCol2);
-                    ho_ImageReduced1.Dispose();
-                    HOperatorSet.CropRectangle1(ho_i_Image, out ho_ImageReduced1, hv_CropRow1, hv_CropCol1,
+                    ho_ImageCropped.Dispose();
+                    HOperatorSet.CropRectangle1(ho_i_Image, out ho_ImageCropped, hv_CropRow1, hv_CropCol1,
                         hv_CropRow2, hv_CropCol2);
                     // Gray closing removes dark gaps narrower than the mask, which joins two light
                     // edges. Gray opening removes thin light gaps, which joins two dark edges.
                     if ((int)(new HTuple(hv_i_DoubleLinesType.TupleEqual("light_dark_light"))) != 0)
                     {
                         ho_MorphImage.Dispose();
-                        HOperatorSet.GrayClosingRect(ho_ImageReduced1, out ho_MorphImage, hv_i_MorphSize,
+                        HOperatorSet.GrayClosingRect(ho_ImageCropped, out ho_MorphImage, hv_i_MorphSize,
                             hv_i_MorphSize);
                     }
                     else
                     {
                         ho_MorphImage.Dispose();
-                        HOperatorSet.GrayOpeningRect(ho_ImageReduced1, out ho_MorphImage, hv_i_MorphSize,
+                        HOperatorSet.GrayOpeningRect(ho_ImageCropped, out ho_MorphImage, hv_i_MorphSize,
                             hv_i_MorphSize);
                     }
                     ho_RegionMoved.Dispose();
@@ -208,18 +207,18 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.MoveRegion(ho_i_InspectReg, out ho_RegionMoved, -hv_CropRow1, -hv_CropCol1);
                     ho_ImageReduced.Dispose();
                     HOperatorSet.ReduceDomain(ho_MorphImage, ho_RegionMoved, out ho_ImageReduced);
-                    calculate_lines_gauss_parameters(hv_i_WireWidth, hv_i_WireContrast, out hv_MinSigma,
-                        out hv_MaxSigma, out hv_MinContrast);
+                    calculate_lines_gauss_parameters(hv_i_WireWidth, hv_i_WireContrast, out hv_Sigma,
+                        out hv_Low, out hv_High);
                     // With "all", dark and light lines are extracted in separate passes and
                     // concatenated. The later filters then choose among both kinds.
                     if ((int)(new HTuple(hv_i_Transition.TupleEqual("all"))) != 0)
                     {
                         ho_Lines1.Dispose();
-                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines1, hv_MinSigma, hv_MaxSigma,
-                            hv_MinContrast, "dark", "true", "bar-shaped", "true");
+                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines1, hv_Sigma, hv_Low,
+                            hv_High, "dark", "true", "bar-shaped", "true");
                         ho_Lines.Dispose();
-                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines, hv_MinSigma, hv_MaxSigma,
-                            hv_MinContrast, "light", "true", "bar-shaped", "true");
+                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines, hv_Sigma, hv_Low,
+                            hv_High, "light", "true", "bar-shaped", "true");
                         {
                             HObject ExpTmpOutVar_0;
                             HOperatorSet.ConcatObj(ho_Lines1, ho_Lines, out ExpTmpOutVar_0);
@@ -230,8 +229,8 @@ namespace LFAOIRecipe.Algorithm
                     else
                     {
                         ho_Lines1.Dispose();
-                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines1, hv_MinSigma, hv_MaxSigma,
-                            hv_MinContrast, hv_i_Transition, "true", "bar-shaped", "false");
+                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines1, hv_Sigma, hv_Low,
+                            hv_High, hv_i_Transition, "true", "bar-shaped", "false");
                     }
                     ho_Lines.Dispose();
                     HOperatorSet.GenEmptyObj(out ho_Lines);
@@ -263,16 +262,16 @@ namespace LFAOIRecipe.Algorithm
                 {
                     ho_ImageReduced.Dispose();
                     HOperatorSet.ReduceDomain(ho_i_Image, ho_i_InspectReg, out ho_ImageReduced);
-                    calculate_lines_gauss_parameters(hv_i_WireWidth, hv_i_WireContrast, out hv_MinSigma,
-                        out hv_MaxSigma, out hv_MinContrast);
+                    calculate_lines_gauss_parameters(hv_i_WireWidth, hv_i_WireContrast, out hv_Sigma,
+                        out hv_Low, out hv_High);
                     if ((int)(new HTuple(hv_i_Transition.TupleEqual("all"))) != 0)
                     {
                         ho_Lines.Dispose();
-                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines, hv_MinSigma, hv_MaxSigma,
-                            hv_MinContrast, "dark", "true", "bar-shaped", "true");
+                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines, hv_Sigma, hv_Low,
+                            hv_High, "dark", "true", "bar-shaped", "true");
                         ho_Lines1.Dispose();
-                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines1, hv_MinSigma, hv_MaxSigma,
-                            hv_MinContrast, "light", "true", "bar-shaped", "true");
+                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines1, hv_Sigma, hv_Low,
+                            hv_High, "light", "true", "bar-shaped", "true");
                         {
                             HObject ExpTmpOutVar_0;
                             HOperatorSet.ConcatObj(ho_Lines, ho_Lines1, out ExpTmpOutVar_0);
@@ -283,8 +282,8 @@ namespace LFAOIRecipe.Algorithm
                     else
                     {
                         ho_Lines.Dispose();
-                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines, hv_MinSigma, hv_MaxSigma,
-                            hv_MinContrast, hv_i_Transition, "true", "bar-shaped", "true");
+                        HOperatorSet.LinesGauss(ho_ImageReduced, out ho_Lines, hv_Sigma, hv_Low,
+                            hv_High, hv_i_Transition, "true", "bar-shaped", "true");
                     }
                 }
                 ho_ConnectedLines.Dispose();
@@ -294,16 +293,16 @@ namespace LFAOIRecipe.Algorithm
                 // TupleStrstr yields -1 for entries without "direction" and a position of 0 or
                 // more for entries with it. TupleFind then returns the index of the direction
                 // metric, or -1.
-                HOperatorSet.TupleStrstr(hv_i_SelMetric, "direction", out hv_SelMetricDir);
-                HOperatorSet.TupleGreaterEqualElem(hv_SelMetricDir, 0, out hv_SelMetricDeviation);
-                HOperatorSet.TupleFind(hv_SelMetricDeviation, 1, out hv_Useless);
-                if ((int)(new HTuple(hv_Useless.TupleGreaterEqual(0))) != 0)
+                HOperatorSet.TupleStrstr(hv_i_SelMetric, "direction", out hv_DirectionPos);
+                HOperatorSet.TupleGreaterEqualElem(hv_DirectionPos, 0, out hv_DirectionMask);
+                HOperatorSet.TupleFind(hv_DirectionMask, 1, out hv_DirectionIndex);
+                if ((int)(new HTuple(hv_DirectionIndex.TupleGreaterEqual(0))) != 0)
                 {
                     // Direction limits are relative to the reference angle. For example, with
                     // RefPhi 0.5 and SelMin/SelMax of -0.2/0.2, contours between 0.3 and 0.7 rad
                     // pass.
-                    hv_Max = hv_i_RefPhi + (hv_i_SelMin.TupleSelect(hv_Useless));
-                    hv_Max1 = hv_i_RefPhi + (hv_i_SelMax.TupleSelect(hv_Useless));
+                    hv_PhiMin = hv_i_RefPhi + (hv_i_SelMin.TupleSelect(hv_DirectionIndex));
+                    hv_PhiMax = hv_i_RefPhi + (hv_i_SelMax.TupleSelect(hv_DirectionIndex));
                 }
                 ho_SelectedLines.Dispose();
                 // The first filter uses metric 0 with its absolute limits. The second uses metric
@@ -312,17 +311,17 @@ namespace LFAOIRecipe.Algorithm
                     0), hv_i_SelMin.TupleSelect(0), hv_i_SelMax.TupleSelect(0), -0.5, 0.5);
                 ho_UnionLines.Dispose();
                 HOperatorSet.SelectContoursXld(ho_SelectedLines, out ho_UnionLines, hv_i_SelMetric.TupleSelect(
-                    1), hv_Max, hv_Max1, -0.5, 0.5);
-                HOperatorSet.CountObj(ho_UnionLines, out hv_Max2);
+                    1), hv_PhiMin, hv_PhiMax, -0.5, 0.5);
+                HOperatorSet.CountObj(ho_UnionLines, out hv_SelLineNum);
                 // No segment surviving both filters means no wire evidence at all, which is
                 // reported as broken or absent.
-                if ((int)(new HTuple(hv_Max2.TupleLess(1))) != 0)
+                if ((int)(new HTuple(hv_SelLineNum.TupleLess(1))) != 0)
                 {
                     hv_o_ErrCode = 12;
                     hv_o_ErrStr = "broken line or absent line!";
 
-                    ho_InspectRegDiff.Dispose();
-                    ho_ImageReduced1.Dispose();
+                    ho_InspectRegDilated.Dispose();
+                    ho_ImageCropped.Dispose();
                     ho_MorphImage.Dispose();
                     ho_RegionMoved.Dispose();
                     ho_ImageReduced.Dispose();
@@ -342,52 +341,52 @@ namespace LFAOIRecipe.Algorithm
                 // toward the reference endpoints. Links are limited by the maximum wire gap and
                 // the wire width. The result may be empty.
                 PRITAVEL_select_shortest_path(ho_UnionLines, ho_i_RefEdges, out ho_ConnectedLinesSeg, hv_Row,
-                    hv_Col, hv_MinConColNum, hv_MaxConColNum, hv_RowBegin, hv_ColBegin, hv_i_MaxWireGap,
+                    hv_Col, hv_RegStartRow, hv_RegStartCol, hv_RegEndRow, hv_RegEndCol, hv_i_MaxWireGap,
                     hv_i_WireWidth, hv_i_RefPhi);
-                HOperatorSet.CountObj(ho_ConnectedLinesSeg, out hv_Max3);
-                if ((int)(new HTuple(hv_Max3.TupleGreater(0))) != 0)
+                HOperatorSet.CountObj(ho_ConnectedLinesSeg, out hv_PathSegNum);
+                if ((int)(new HTuple(hv_PathSegNum.TupleGreater(0))) != 0)
                 {
                     // A robust Huber fit uses all points (-1), 5 iterations and a clipping factor
                     // of 2. Each path segment gets its own line, so a single outlying point does
                     // not tilt it.
                     HOperatorSet.FitLineContourXld(ho_ConnectedLinesSeg, "huber", -1, 0, 5, 2,
-                        out hv_Rows, out hv_Cols, out hv_Max4, out hv_Max0, out hv_Max5, out hv_Max6,
-                        out hv_Max7);
-                    hv_Max8 = new HTuple();
+                        out hv_LineRowBegin, out hv_LineColBegin, out hv_LineRowEnd, out hv_LineColEnd, out hv_LineNr, out hv_LineNc,
+                        out hv_LineDist);
+                    hv_AngleDiffs = new HTuple();
                     // TupleSelect indices start at 0, so the loop runs from 0 to count-1, giving
                     // one angle per segment.
-                    for (hv_i = 0; hv_i.Continue(hv_Max3 - 1, 1); hv_i = hv_i.TupleAdd(1))
+                    for (hv_i = 0; hv_i.Continue(hv_PathSegNum - 1, 1); hv_i = hv_i.TupleAdd(1))
                     {
                         // AngleLl gives the signed angle from the reference line to the segment's
                         // fitted line, in the range -pi to pi.
-                        HOperatorSet.AngleLl(hv_MinConColNum, hv_MaxConColNum, hv_RowBegin, hv_ColBegin,
-                            hv_Rows.TupleSelect(hv_i), hv_Cols.TupleSelect(hv_i), hv_Max4.TupleSelect(hv_i),
-                            hv_Max0.TupleSelect(hv_i), out hv_Max9);
+                        HOperatorSet.AngleLl(hv_RegStartRow, hv_RegStartCol, hv_RegEndRow, hv_RegEndCol,
+                            hv_LineRowBegin.TupleSelect(hv_i), hv_LineColBegin.TupleSelect(hv_i), hv_LineRowEnd.TupleSelect(hv_i),
+                            hv_LineColEnd.TupleSelect(hv_i), out hv_AngleDiff);
                         // A fitted line has no inherent direction. An angle beyond 1 rad is
                         // treated as the reverse orientation and folded by pi. For example, 3.0
                         // rad becomes -0.14 rad and -3.0 rad becomes 0.14 rad.
-                        if ((int)(new HTuple(((hv_Max9.TupleAbs())).TupleGreater(1))) != 0)
+                        if ((int)(new HTuple(((hv_AngleDiff.TupleAbs())).TupleGreater(1))) != 0)
                         {
-                            if ((int)(new HTuple(hv_Max9.TupleGreater(0))) != 0)
+                            if ((int)(new HTuple(hv_AngleDiff.TupleGreater(0))) != 0)
                             {
-                                hv_Max9 = -((new HTuple(180)).TupleRad() - hv_Max9);
+                                hv_AngleDiff = -((new HTuple(180)).TupleRad() - hv_AngleDiff);
                             }
                             else
                             {
-                                hv_Max9 = (new HTuple(180)).TupleRad() + hv_Max9;
+                                hv_AngleDiff = (new HTuple(180)).TupleRad() + hv_AngleDiff;
                             }
                         }
-                        hv_Max8 = hv_Max8.TupleConcat(hv_Max9);
+                        hv_AngleDiffs = hv_AngleDiffs.TupleConcat(hv_AngleDiff);
                     }
                     // The worst segment decides the result. If any single deviation exceeds
                     // i_LinePhiDiff, in radians, the wire is flagged as curved.
-                    if ((int)(new HTuple(((hv_Max8.TupleAbs())).TupleMax()).TupleGreater(hv_i_LinePhiDiff)) != 0)
+                    if ((int)(new HTuple(((hv_AngleDiffs.TupleAbs())).TupleMax()).TupleGreater(hv_i_LinePhiDiff)) != 0)
                     {
                         hv_o_ErrCode = 13;
                         hv_o_ErrStr = "curve line!";
 
-                        ho_InspectRegDiff.Dispose();
-                        ho_ImageReduced1.Dispose();
+                        ho_InspectRegDilated.Dispose();
+                        ho_ImageCropped.Dispose();
                         ho_MorphImage.Dispose();
                         ho_RegionMoved.Dispose();
                         ho_ImageReduced.Dispose();
@@ -408,8 +407,8 @@ namespace LFAOIRecipe.Algorithm
                     hv_o_ErrCode = 12;
                     hv_o_ErrStr = "broken line or absent line!";
 
-                    ho_InspectRegDiff.Dispose();
-                    ho_ImageReduced1.Dispose();
+                    ho_InspectRegDilated.Dispose();
+                    ho_ImageCropped.Dispose();
                     ho_MorphImage.Dispose();
                     ho_RegionMoved.Dispose();
                     ho_ImageReduced.Dispose();
@@ -438,8 +437,8 @@ namespace LFAOIRecipe.Algorithm
 
                 // Every exit path disposes all local iconic objects, because HALCON objects hold
                 // unmanaged memory that the garbage collector does not promptly free.
-                ho_InspectRegDiff.Dispose();
-                ho_ImageReduced1.Dispose();
+                ho_InspectRegDilated.Dispose();
+                ho_ImageCropped.Dispose();
                 ho_MorphImage.Dispose();
                 ho_RegionMoved.Dispose();
                 ho_ImageReduced.Dispose();
@@ -458,8 +457,8 @@ namespace LFAOIRecipe.Algorithm
             {
                 // The locals are released before the HALCON exception is rethrown to the caller.
                 // The output contour is left to the caller to dispose.
-                ho_InspectRegDiff.Dispose();
-                ho_ImageReduced1.Dispose();
+                ho_InspectRegDilated.Dispose();
+                ho_ImageCropped.Dispose();
                 ho_MorphImage.Dispose();
                 ho_RegionMoved.Dispose();
                 ho_ImageReduced.Dispose();
