@@ -18,7 +18,7 @@ namespace LFAOIRecipe.Algorithm
             // Local iconic variables 
             HObject ho_ImageReduced, ho_Lines1, ho_Lines2, ho_Lines3;
             HObject ho_SelLines, ho_SelLinesArea;
-            HObject ho_AllEdges, ho_Substract, ho_Connection, ho_SelectedContours;
+            HObject ho_FirstRefEdge, ho_SecondRefEdge, ho_Connection, ho_SelectedContours;
             HObject ho_Contour;
 
             // Local control variables 
@@ -28,15 +28,15 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_EndRow = new HTuple(), hv_EndCol = new HTuple();
             HTuple hv_SigmaArray = null, hv_LowerArray = null, hv_UpperArray = null;
             HTuple hv_Area = null, hv_Row = null, hv_Column = null;
-            HTuple hv_DiffPhiMax = new HTuple();
-            HTuple hv_DiffPhiMin = new HTuple(), hv_Exist = null, hv_Index = new HTuple();
-            HTuple hv_Number = new HTuple(), hv_DistanceMin = new HTuple();
-            HTuple hv_ChooseCount = null, hv_ChooseNumber = null, hv_DistanceEnd1 = new HTuple();
-            HTuple hv_DistanceEnd2 = new HTuple(), hv_DistanceMin1 = new HTuple();
-            HTuple hv_DistanceMin2 = new HTuple(), hv_DistanceMinArray = new HTuple();
-            HTuple hv_HLine1Line2 = new HTuple(), hv_Rows1 = new HTuple();
-            HTuple hv_Columns1 = new HTuple(), hv_Rows2 = new HTuple();
-            HTuple hv_Columns2 = new HTuple(), hv_Nr = new HTuple(), hv_Nc = new HTuple();
+            HTuple hv_PhiWindowMin = new HTuple();
+            HTuple hv_PhiWindowMax = new HTuple(), hv_DirectionPos = null, hv_DirectionMask = new HTuple();
+            HTuple hv_DirectionIndex = new HTuple(), hv_SelLineNum = new HTuple();
+            HTuple hv_ChooseCount = null, hv_ChooseNumber = null, hv_EndDist1 = new HTuple();
+            HTuple hv_EndDist2 = new HTuple(), hv_BeginDist1 = new HTuple();
+            HTuple hv_DistanceMax = new HTuple(), hv_DistanceMinArray = new HTuple();
+            HTuple hv_BeginDist2 = new HTuple(), hv_RowBegin = new HTuple();
+            HTuple hv_ColBegin = new HTuple(), hv_RowEnd = new HTuple();
+            HTuple hv_ColEnd = new HTuple(), hv_Nr = new HTuple(), hv_Nc = new HTuple();
             HTuple hv_Dist = new HTuple(), hv_Length = new HTuple();
             HTuple hv_Max = new HTuple(), hv_Indices = new HTuple();
             // Initialize local and output iconic variables 
@@ -47,8 +47,8 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_Lines3);
             HOperatorSet.GenEmptyObj(out ho_SelLines);
             HOperatorSet.GenEmptyObj(out ho_SelLinesArea);
-            HOperatorSet.GenEmptyObj(out ho_AllEdges);
-            HOperatorSet.GenEmptyObj(out ho_Substract);
+            HOperatorSet.GenEmptyObj(out ho_FirstRefEdge);
+            HOperatorSet.GenEmptyObj(out ho_SecondRefEdge);
             HOperatorSet.GenEmptyObj(out ho_Connection);
             HOperatorSet.GenEmptyObj(out ho_SelectedContours);
             HOperatorSet.GenEmptyObj(out ho_Contour);
@@ -77,8 +77,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Lines3.Dispose();
                 ho_SelLines.Dispose();
                 ho_SelLinesArea.Dispose();
-                ho_AllEdges.Dispose();
-                ho_Substract.Dispose();
+                ho_FirstRefEdge.Dispose();
+                ho_SecondRefEdge.Dispose();
                 ho_Connection.Dispose();
                 ho_SelectedContours.Dispose();
                 ho_Contour.Dispose();
@@ -96,8 +96,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Lines3.Dispose();
                 ho_SelLines.Dispose();
                 ho_SelLinesArea.Dispose();
-                ho_AllEdges.Dispose();
-                ho_Substract.Dispose();
+                ho_FirstRefEdge.Dispose();
+                ho_SecondRefEdge.Dispose();
                 ho_Connection.Dispose();
                 ho_SelectedContours.Dispose();
                 ho_Contour.Dispose();
@@ -117,8 +117,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Lines3.Dispose();
                 ho_SelLines.Dispose();
                 ho_SelLinesArea.Dispose();
-                ho_AllEdges.Dispose();
-                ho_Substract.Dispose();
+                ho_FirstRefEdge.Dispose();
+                ho_SecondRefEdge.Dispose();
                 ho_Connection.Dispose();
                 ho_SelectedContours.Dispose();
                 ho_Contour.Dispose();
@@ -137,8 +137,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Lines3.Dispose();
                 ho_SelLines.Dispose();
                 ho_SelLinesArea.Dispose();
-                ho_AllEdges.Dispose();
-                ho_Substract.Dispose();
+                ho_FirstRefEdge.Dispose();
+                ho_SecondRefEdge.Dispose();
                 ho_Connection.Dispose();
                 ho_SelectedContours.Dispose();
                 ho_Contour.Dispose();
@@ -194,18 +194,18 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.SegmentContoursXld(ho_Lines1, out ho_Lines3, "lines_circles",
                 4, 2, 1);
 
-            // Finds which selection metric names "direction"; hv_Number is -1 when none does, and
-            // the window below is then left empty.
-            HOperatorSet.TupleStrstr(hv_i_SelMetric, "direction", out hv_Exist);
-            HOperatorSet.TupleGreaterEqualElem(hv_Exist, 0, out hv_Index);
-            HOperatorSet.TupleFind(hv_Index, 1, out hv_Number);
-            if ((int)(new HTuple(hv_Number.TupleGreaterEqual(0))) != 0)
+            // Finds which selection metric names "direction"; hv_DirectionIndex is -1 when none
+            // does, and the window below is then left empty.
+            HOperatorSet.TupleStrstr(hv_i_SelMetric, "direction", out hv_DirectionPos);
+            HOperatorSet.TupleGreaterEqualElem(hv_DirectionPos, 0, out hv_DirectionMask);
+            HOperatorSet.TupleFind(hv_DirectionMask, 1, out hv_DirectionIndex);
+            if ((int)(new HTuple(hv_DirectionIndex.TupleGreaterEqual(0))) != 0)
             {
                 // The angle window is taken around hv_i_RefPhi, with SelMin giving the bound
                 // passed as the minimum and SelMax the maximum. Example: RefPhi 1.0 with SelMin
                 // -0.2 and SelMax 0.2 keeps contours with angle 0.8 to 1.2.
-                hv_DiffPhiMax = hv_i_RefPhi + hv_i_SelMin.TupleSelect(hv_Number);
-                hv_DiffPhiMin = hv_i_RefPhi + hv_i_SelMax.TupleSelect(hv_Number);
+                hv_PhiWindowMin = hv_i_RefPhi + hv_i_SelMin.TupleSelect(hv_DirectionIndex);
+                hv_PhiWindowMax = hv_i_RefPhi + hv_i_SelMax.TupleSelect(hv_DirectionIndex);
             }
             ho_SelLines.Dispose();
             // The first metric, SelMin and SelMax entries form a size filter. The second metric is
@@ -214,12 +214,12 @@ namespace LFAOIRecipe.Algorithm
                 0), hv_i_SelMin.TupleSelect(0), hv_i_SelMax.TupleSelect(0), -0.5, 0.5);
             ho_SelLinesArea.Dispose();
             HOperatorSet.SelectContoursXld(ho_SelLines, out ho_SelLinesArea, hv_i_SelMetric.TupleSelect(
-                1), hv_DiffPhiMax, hv_DiffPhiMin, -0.5, 0.5);
+                1), hv_PhiWindowMin, hv_PhiWindowMax, -0.5, 0.5);
 
-            HOperatorSet.CountObj(ho_SelLinesArea, out hv_DistanceMin);
+            HOperatorSet.CountObj(ho_SelLinesArea, out hv_SelLineNum);
             // Nothing survived the size and angle filters, so the wire is treated as missing or
             // broken.
-            if ((int)(new HTuple(hv_DistanceMin.TupleLess(1))) != 0)
+            if ((int)(new HTuple(hv_SelLineNum.TupleLess(1))) != 0)
             {
                 hv_o_ErrCode = 12;
                 hv_o_ErrStr = "broken line or absent line!";
@@ -229,8 +229,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Lines3.Dispose();
                 ho_SelLines.Dispose();
                 ho_SelLinesArea.Dispose();
-                ho_AllEdges.Dispose();
-                ho_Substract.Dispose();
+                ho_FirstRefEdge.Dispose();
+                ho_SecondRefEdge.Dispose();
                 ho_Connection.Dispose();
                 ho_SelectedContours.Dispose();
                 ho_Contour.Dispose();
@@ -253,17 +253,17 @@ namespace LFAOIRecipe.Algorithm
             // reported as error 12.
             if ((int)(new HTuple(hv_ChooseCount.TupleGreater(0))) != 0)
             {
-                ho_AllEdges.Dispose();
+                ho_FirstRefEdge.Dispose();
                 // hv_i_RefEdges must hold at least two contours. Object 1 is matched to the wire
                 // start and object 2 to the wire end.
-                HOperatorSet.SelectObj(ho_i_RefEdges, out ho_AllEdges, 1);
-                ho_Substract.Dispose();
-                HOperatorSet.SelectObj(ho_i_RefEdges, out ho_Substract, 2);
+                HOperatorSet.SelectObj(ho_i_RefEdges, out ho_FirstRefEdge, 1);
+                ho_SecondRefEdge.Dispose();
+                HOperatorSet.SelectObj(ho_i_RefEdges, out ho_SecondRefEdge, 2);
 
                 //fit contour line and get distance
 
-                HOperatorSet.FitLineContourXld(ho_Contour, "huber", -1, 0, 5, 2, out hv_Rows1,
-                    out hv_Columns1, out hv_Rows2, out hv_Columns2, out hv_Nr, out hv_Nc,
+                HOperatorSet.FitLineContourXld(ho_Contour, "huber", -1, 0, 5, 2, out hv_RowBegin,
+                    out hv_ColBegin, out hv_RowEnd, out hv_ColEnd, out hv_Nr, out hv_Nc,
                     out hv_Dist);
                 // Holds two entries: the gap at the first reference edge, then the gap at the
                 // second.
@@ -271,27 +271,27 @@ namespace LFAOIRecipe.Algorithm
 
                 //distance ref line1 to fit line startpoint
 
-                HOperatorSet.DistancePc(ho_AllEdges, hv_Rows1.TupleSelect(0), hv_Columns1.TupleSelect(
-                    0), out hv_DistanceMin1, out hv_DistanceMin2);
+                HOperatorSet.DistancePc(ho_FirstRefEdge, hv_RowBegin.TupleSelect(0), hv_ColBegin.TupleSelect(
+                    0), out hv_BeginDist1, out hv_DistanceMax);
 
                 //distance ref line1 to fit line endpoint
 
-                HOperatorSet.DistancePc(ho_AllEdges, hv_Rows2.TupleSelect(0), hv_Columns2.TupleSelect(
-                    0), out hv_DistanceEnd1, out hv_DistanceMin2);
+                HOperatorSet.DistancePc(ho_FirstRefEdge, hv_RowEnd.TupleSelect(0), hv_ColEnd.TupleSelect(
+                    0), out hv_EndDist1, out hv_DistanceMax);
 
                 //distance ref line2 to fit line startpoint
 
-                HOperatorSet.DistancePc(ho_Substract, hv_Rows1.TupleSelect(hv_ChooseCount - 1),
-                    hv_Columns1.TupleSelect(hv_ChooseCount - 1), out hv_HLine1Line2, out hv_DistanceMin2);
+                HOperatorSet.DistancePc(ho_SecondRefEdge, hv_RowBegin.TupleSelect(hv_ChooseCount - 1),
+                    hv_ColBegin.TupleSelect(hv_ChooseCount - 1), out hv_BeginDist2, out hv_DistanceMax);
 
                 //distance ref line2 to fit line endpoint
 
-                HOperatorSet.DistancePc(ho_Substract, hv_Rows2.TupleSelect(hv_ChooseCount - 1),
-                    hv_Columns2.TupleSelect(hv_ChooseCount - 1), out hv_DistanceEnd2, out hv_DistanceMin2);
+                HOperatorSet.DistancePc(ho_SecondRefEdge, hv_RowEnd.TupleSelect(hv_ChooseCount - 1),
+                    hv_ColEnd.TupleSelect(hv_ChooseCount - 1), out hv_EndDist2, out hv_DistanceMax);
                 // For each end, the nearer of the two segment endpoints counts. A gap above
                 // MaxWireGap at either end is reported as a break.
-                hv_DistanceMinArray = hv_DistanceMinArray.TupleConcat(hv_DistanceMin1.TupleMin2(
-                    hv_DistanceEnd1)).TupleConcat(hv_HLine1Line2.TupleMin2(hv_DistanceEnd2));
+                hv_DistanceMinArray = hv_DistanceMinArray.TupleConcat(hv_BeginDist1.TupleMin2(
+                    hv_EndDist1)).TupleConcat(hv_BeginDist2.TupleMin2(hv_EndDist2));
                 HOperatorSet.TupleGreaterElem(hv_DistanceMinArray, hv_i_MaxWireGap, out hv_ChooseNumber);
                 if ((int)(hv_ChooseNumber.TupleSum()) != 0)
                 {
@@ -303,8 +303,8 @@ namespace LFAOIRecipe.Algorithm
                     ho_Lines3.Dispose();
                     ho_SelLines.Dispose();
                     ho_SelLinesArea.Dispose();
-                    ho_AllEdges.Dispose();
-                    ho_Substract.Dispose();
+                    ho_FirstRefEdge.Dispose();
+                    ho_SecondRefEdge.Dispose();
                     ho_Connection.Dispose();
                     ho_SelectedContours.Dispose();
                     ho_Contour.Dispose();
@@ -322,8 +322,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Lines3.Dispose();
                 ho_SelLines.Dispose();
                 ho_SelLinesArea.Dispose();
-                ho_AllEdges.Dispose();
-                ho_Substract.Dispose();
+                ho_FirstRefEdge.Dispose();
+                ho_SecondRefEdge.Dispose();
                 ho_Connection.Dispose();
                 ho_SelectedContours.Dispose();
                 ho_Contour.Dispose();
@@ -357,8 +357,8 @@ namespace LFAOIRecipe.Algorithm
             ho_Lines3.Dispose();
             ho_SelLines.Dispose();
             ho_SelLinesArea.Dispose();
-            ho_AllEdges.Dispose();
-            ho_Substract.Dispose();
+            ho_FirstRefEdge.Dispose();
+            ho_SecondRefEdge.Dispose();
             ho_Connection.Dispose();
             ho_SelectedContours.Dispose();
             ho_Contour.Dispose();
