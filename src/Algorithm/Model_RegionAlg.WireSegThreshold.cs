@@ -18,7 +18,7 @@ namespace LFAOIRecipe.Algorithm
             // Local iconic variables 
 
             HObject ho_ImageReduced, ho_Regions, ho_RegionClosing;
-            HObject ho_RegionOpening = null, ho_Dark = null, ho_Light = null;
+            HObject ho_RegionOpening = null, ho_ConnectedRegions = null, ho_WirePieces = null;
             HObject ho_Single = null;
             HObject ho_SelectedRegions, ho_WireUnion = null;
             HObject skeleton = null, lines = null, lines_coalig = null;
@@ -29,8 +29,8 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_Regions);
             HOperatorSet.GenEmptyObj(out ho_RegionClosing);
             HOperatorSet.GenEmptyObj(out ho_RegionOpening);
-            HOperatorSet.GenEmptyObj(out ho_Dark);
-            HOperatorSet.GenEmptyObj(out ho_Light);
+            HOperatorSet.GenEmptyObj(out ho_ConnectedRegions);
+            HOperatorSet.GenEmptyObj(out ho_WirePieces);
             HOperatorSet.GenEmptyObj(out ho_Single);
             HOperatorSet.GenEmptyObj(out ho_SelectedRegions);
             HOperatorSet.GenEmptyObj(out ho_WireUnion);
@@ -41,7 +41,7 @@ namespace LFAOIRecipe.Algorithm
             // early return.
             ho_o_WireSeg.Dispose();
             HOperatorSet.GenEmptyObj(out ho_o_WireSeg);
-            HTuple ImageCount, WireSegments, ThreshMin, ThreshMax, RegionMpty;
+            HTuple ImageCount, WireSegments, ThreshMin, ThreshMax, RegionCount;
             // -2 stays only if no later branch sets a code; every return path below overwrites it.
             hv_o_ErrCode = -2;
             hv_o_ErrStr = "initializing";
@@ -55,8 +55,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Regions.Dispose();
                 ho_RegionClosing.Dispose();
                 ho_RegionOpening.Dispose();
-                ho_Dark.Dispose();
-                ho_Light.Dispose();
+                ho_ConnectedRegions.Dispose();
+                ho_WirePieces.Dispose();
                 ho_Single.Dispose();
                 ho_SelectedRegions.Dispose();
                 ho_WireUnion.Dispose();
@@ -74,8 +74,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Regions.Dispose();
                 ho_RegionClosing.Dispose();
                 ho_RegionOpening.Dispose();
-                ho_Dark.Dispose();
-                ho_Light.Dispose();
+                ho_ConnectedRegions.Dispose();
+                ho_WirePieces.Dispose();
                 ho_Single.Dispose();
                 ho_SelectedRegions.Dispose();
                 ho_WireUnion.Dispose();
@@ -86,8 +86,8 @@ namespace LFAOIRecipe.Algorithm
             }
             // An inspection region tuple with no objects would leave nothing to reduce the domain
             // to.
-            HOperatorSet.CountObj(ho_i_InspectReg, out RegionMpty);
-            if ((int)(new HTuple(RegionMpty.TupleLess(1))) != 0)
+            HOperatorSet.CountObj(ho_i_InspectReg, out RegionCount);
+            if ((int)(new HTuple(RegionCount.TupleLess(1))) != 0)
             {
                 hv_o_ErrCode = -1;
                 hv_o_ErrStr = "Wire inspect region empty";
@@ -95,8 +95,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Regions.Dispose();
                 ho_RegionClosing.Dispose();
                 ho_RegionOpening.Dispose();
-                ho_Dark.Dispose();
-                ho_Light.Dispose();
+                ho_ConnectedRegions.Dispose();
+                ho_WirePieces.Dispose();
                 ho_Single.Dispose();
                 ho_SelectedRegions.Dispose();
                 ho_WireUnion.Dispose();
@@ -116,8 +116,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Regions.Dispose();
                 ho_RegionClosing.Dispose();
                 ho_RegionOpening.Dispose();
-                ho_Dark.Dispose();
-                ho_Light.Dispose();
+                ho_ConnectedRegions.Dispose();
+                ho_WirePieces.Dispose();
                 ho_Single.Dispose();
                 ho_SelectedRegions.Dispose();
                 ho_WireUnion.Dispose();
@@ -137,8 +137,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Regions.Dispose();
                 ho_RegionClosing.Dispose();
                 ho_RegionOpening.Dispose();
-                ho_Dark.Dispose();
-                ho_Light.Dispose();
+                ho_ConnectedRegions.Dispose();
+                ho_WirePieces.Dispose();
                 ho_Single.Dispose();
                 ho_SelectedRegions.Dispose();
                 ho_WireUnion.Dispose();
@@ -157,8 +157,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Regions.Dispose();
                 ho_RegionClosing.Dispose();
                 ho_RegionOpening.Dispose();
-                ho_Dark.Dispose();
-                ho_Light.Dispose();
+                ho_ConnectedRegions.Dispose();
+                ho_WirePieces.Dispose();
                 ho_Single.Dispose();
                 ho_SelectedRegions.Dispose();
                 ho_WireUnion.Dispose();
@@ -177,8 +177,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Regions.Dispose();
                 ho_RegionClosing.Dispose();
                 ho_RegionOpening.Dispose();
-                ho_Dark.Dispose();
-                ho_Light.Dispose();
+                ho_ConnectedRegions.Dispose();
+                ho_WirePieces.Dispose();
                 ho_Single.Dispose();
                 ho_SelectedRegions.Dispose();
                 ho_WireUnion.Dispose();
@@ -214,15 +214,15 @@ namespace LFAOIRecipe.Algorithm
                 ho_RegionClosing.Dispose();
                 ho_RegionClosing = ho_Regions.CopyObj(1, -1);
             }
-            ho_Dark.Dispose();
+            ho_ConnectedRegions.Dispose();
             // Pieces are split into connected components so each can be filtered by size on its
             // own.
-            HOperatorSet.Connection(ho_RegionClosing, out ho_Dark);
-            ho_Light.Dispose();
+            HOperatorSet.Connection(ho_RegionClosing, out ho_ConnectedRegions);
+            ho_WirePieces.Dispose();
             // Region width is checked against the length limits and region height against the
             // width limits, so the wire is expected to run along the image rows. The lower length
             // limit is relaxed by 2 pixels: WireLenth {50, 300} accepts widths from 48 to 300.
-            HOperatorSet.SelectShape(ho_Dark, out ho_Light, (((new HTuple("width")).TupleConcat(
+            HOperatorSet.SelectShape(ho_ConnectedRegions, out ho_WirePieces, (((new HTuple("width")).TupleConcat(
                 "height")).TupleConcat("area")), "and", ((((hv_i_WireLenth.TupleSelect(
                 0)) - 2)).TupleConcat(hv_i_WireWideth.TupleSelect(0))).TupleConcat(hv_i_WireArea.TupleSelect(
                 0)), ((hv_i_WireLenth.TupleSelect(1))).TupleConcat(hv_i_WireWideth.TupleSelect(
@@ -230,7 +230,7 @@ namespace LFAOIRecipe.Algorithm
             ho_Single.Dispose();
             // All surviving pieces are merged into one region, so the following area test applies
             // to their combined area, not to each piece.
-            HOperatorSet.Union1(ho_Light, out ho_Single);
+            HOperatorSet.Union1(ho_WirePieces, out ho_Single);
             ho_SelectedRegions.Dispose();
             // The count after this selection is 0 or 1, because the input is a single merged
             // region.
@@ -248,8 +248,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_Regions.Dispose();
                 ho_RegionClosing.Dispose();
                 ho_RegionOpening.Dispose();
-                ho_Dark.Dispose();
-                ho_Light.Dispose();
+                ho_ConnectedRegions.Dispose();
+                ho_WirePieces.Dispose();
                 ho_Single.Dispose();
                 ho_SelectedRegions.Dispose();
                 ho_WireUnion.Dispose();
@@ -286,8 +286,8 @@ namespace LFAOIRecipe.Algorithm
             ho_Regions.Dispose();
             ho_RegionClosing.Dispose();
             ho_RegionOpening.Dispose();
-            ho_Dark.Dispose();
-            ho_Light.Dispose();
+            ho_ConnectedRegions.Dispose();
+            ho_WirePieces.Dispose();
             ho_Single.Dispose();
             ho_SelectedRegions.Dispose();
             ho_WireUnion.Dispose();
