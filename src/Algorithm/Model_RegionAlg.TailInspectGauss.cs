@@ -18,8 +18,8 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
             // Local iconic variables 
 
             HObject ho_esLine, ho_esLine2, ho_RegionDilation;
-            HObject ho_ddLine2, ho_RegionIntersection1, ho_srcReg = null;
-            HObject ho_sRefBall, ho_Lines1_destroy = null, ho_Lines2_destroy = null;
+            HObject ho_ddLine2, ho_BandImage, ho_TailImage = null;
+            HObject ho_TailGrayReg, ho_RawLines = null, ho_LightLines = null;
             HObject ho_Lines = null, ho_Contours = null;
             HObject ho_TailRegion = null;
 
@@ -31,22 +31,22 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
             HTuple hv_RefLength1 = null, hv_RefLength2 = null, hv_RefDistance = null;
             HTuple hv_Sigma = null, hv_Low = null, hv_High = null;
             HTuple hv_Area = null, hv_Row = null, hv_Column = null;
-            HTuple hv_Distance = null, hv_i = null, hv_Rows1_destroy = null;
-            HTuple hv_Columns1_destroy = null, hv_Rows12 = null, hv_Columns12 = null;
-            HTuple hv_Rows2_destroy = null, hv_Columns2 = null, hv_Rows22 = null;
+            HTuple hv_DistMax = null, hv_i = null, hv_RowBegin = null;
+            HTuple hv_ColBegin = null, hv_Nr = null, hv_Nc = null;
+            HTuple hv_RowEnd = null, hv_ColEnd = null, hv_Dist = null;
             HTuple hv_Dist1 = null, hv_Dist2 = null, hv_Dist12 = null;
-            HTuple hv_AllDist = null, hv_AngleLx = null, hv_ResultAreaR = null;
-            HTuple hv_ResultAreaC = null;
+            HTuple hv_AllDist = null, hv_AngleLx = null, hv_TailLineArea = null;
+            HTuple hv_TailLineRow = null;
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_esLine);
             HOperatorSet.GenEmptyObj(out ho_esLine2);
             HOperatorSet.GenEmptyObj(out ho_RegionDilation);
             HOperatorSet.GenEmptyObj(out ho_ddLine2);
-            HOperatorSet.GenEmptyObj(out ho_RegionIntersection1);
-            HOperatorSet.GenEmptyObj(out ho_srcReg);
-            HOperatorSet.GenEmptyObj(out ho_sRefBall);
-            HOperatorSet.GenEmptyObj(out ho_Lines1_destroy);
-            HOperatorSet.GenEmptyObj(out ho_Lines2_destroy);
+            HOperatorSet.GenEmptyObj(out ho_BandImage);
+            HOperatorSet.GenEmptyObj(out ho_TailImage);
+            HOperatorSet.GenEmptyObj(out ho_TailGrayReg);
+            HOperatorSet.GenEmptyObj(out ho_RawLines);
+            HOperatorSet.GenEmptyObj(out ho_LightLines);
             HOperatorSet.GenEmptyObj(out ho_Lines);
             HOperatorSet.GenEmptyObj(out ho_Contours);
             HOperatorSet.GenEmptyObj(out ho_o_TailReg);
@@ -73,11 +73,11 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                     ho_esLine2.Dispose();
                     ho_RegionDilation.Dispose();
                     ho_ddLine2.Dispose();
-                    ho_RegionIntersection1.Dispose();
-                    ho_srcReg.Dispose();
-                    ho_sRefBall.Dispose();
-                    ho_Lines1_destroy.Dispose();
-                    ho_Lines2_destroy.Dispose();
+                    ho_BandImage.Dispose();
+                    ho_TailImage.Dispose();
+                    ho_TailGrayReg.Dispose();
+                    ho_RawLines.Dispose();
+                    ho_LightLines.Dispose();
                     ho_Lines.Dispose();
                     ho_Contours.Dispose();
                     ho_TailRegion.Dispose();
@@ -93,11 +93,11 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                     ho_esLine2.Dispose();
                     ho_RegionDilation.Dispose();
                     ho_ddLine2.Dispose();
-                    ho_RegionIntersection1.Dispose();
-                    ho_srcReg.Dispose();
-                    ho_sRefBall.Dispose();
-                    ho_Lines1_destroy.Dispose();
-                    ho_Lines2_destroy.Dispose();
+                    ho_BandImage.Dispose();
+                    ho_TailImage.Dispose();
+                    ho_TailGrayReg.Dispose();
+                    ho_RawLines.Dispose();
+                    ho_LightLines.Dispose();
                     ho_Lines.Dispose();
                     ho_Contours.Dispose();
                     ho_TailRegion.Dispose();
@@ -115,11 +115,11 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                     ho_esLine2.Dispose();
                     ho_RegionDilation.Dispose();
                     ho_ddLine2.Dispose();
-                    ho_RegionIntersection1.Dispose();
-                    ho_srcReg.Dispose();
-                    ho_sRefBall.Dispose();
-                    ho_Lines1_destroy.Dispose();
-                    ho_Lines2_destroy.Dispose();
+                    ho_BandImage.Dispose();
+                    ho_TailImage.Dispose();
+                    ho_TailGrayReg.Dispose();
+                    ho_RawLines.Dispose();
+                    ho_LightLines.Dispose();
                     ho_Lines.Dispose();
                     ho_Contours.Dispose();
                     ho_TailRegion.Dispose();
@@ -137,11 +137,11 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                     ho_esLine2.Dispose();
                     ho_RegionDilation.Dispose();
                     ho_ddLine2.Dispose();
-                    ho_RegionIntersection1.Dispose();
-                    ho_srcReg.Dispose();
-                    ho_sRefBall.Dispose();
-                    ho_Lines1_destroy.Dispose();
-                    ho_Lines2_destroy.Dispose();
+                    ho_BandImage.Dispose();
+                    ho_TailImage.Dispose();
+                    ho_TailGrayReg.Dispose();
+                    ho_RawLines.Dispose();
+                    ho_LightLines.Dispose();
                     ho_Lines.Dispose();
                     ho_Contours.Dispose();
                     ho_TailRegion.Dispose();
@@ -158,11 +158,11 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                     ho_esLine2.Dispose();
                     ho_RegionDilation.Dispose();
                     ho_ddLine2.Dispose();
-                    ho_RegionIntersection1.Dispose();
-                    ho_srcReg.Dispose();
-                    ho_sRefBall.Dispose();
-                    ho_Lines1_destroy.Dispose();
-                    ho_Lines2_destroy.Dispose();
+                    ho_BandImage.Dispose();
+                    ho_TailImage.Dispose();
+                    ho_TailGrayReg.Dispose();
+                    ho_RawLines.Dispose();
+                    ho_LightLines.Dispose();
                     ho_Lines.Dispose();
                     ho_Contours.Dispose();
                     ho_TailRegion.Dispose();
@@ -192,13 +192,13 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                 // caller allows.
                 HOperatorSet.Intersection(ho_RegionDilation, ho_i_InspectReg, out ho_esLine2);
 
-                HObject RegionIntersection;
+                HObject WidenedBand;
                 // The band is widened again by a quarter width plus one (width 8 gives radius 3).
                 // The next intersection clips the widened band back to the inspect region.
-                HOperatorSet.DilationCircle(ho_esLine2, out RegionIntersection, (hv_i_LineWidth / 4) + 1);
+                HOperatorSet.DilationCircle(ho_esLine2, out WidenedBand, (hv_i_LineWidth / 4) + 1);
 
                 ho_esLine2.Dispose(); //dispose last results
-                ho_esLine2 = RegionIntersection;
+                ho_esLine2 = WidenedBand;
 
                 ho_ddLine2.Dispose();
                 HOperatorSet.Intersection(ho_esLine2, ho_i_InspectReg, out ho_ddLine2);
@@ -206,8 +206,8 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                 // CopyObj(1, -1) copies every object, so the returned region survives when
                 // ho_ddLine2 is disposed at the end.
                 ho_o_TailReg = ho_ddLine2.CopyObj(1, -1);
-                ho_RegionIntersection1.Dispose();
-                HOperatorSet.ReduceDomain(ho_i_Image, ho_ddLine2, out ho_RegionIntersection1);
+                ho_BandImage.Dispose();
+                HOperatorSet.ReduceDomain(ho_i_Image, ho_ddLine2, out ho_BandImage);
                 calculate_lines_gauss_parameters(hv_i_LineWidth, hv_i_LineContrast, out hv_Sigma,
                     out hv_Low, out hv_High);
                 // Only the first element of i_Transition is read. "all" runs both the dark and the
@@ -215,30 +215,30 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                 // to LinesGauss as the line polarity.
                 if ((int)(new HTuple(hv_i_Transition.TupleSelect(0).TupleEqual("all"))) != 0)
                 {
-                    ho_Lines1_destroy.Dispose();
-                    HOperatorSet.LinesGauss(ho_RegionIntersection1, out ho_Lines1_destroy, hv_Sigma,
+                    ho_RawLines.Dispose();
+                    HOperatorSet.LinesGauss(ho_BandImage, out ho_RawLines, hv_Sigma,
                         hv_Low, hv_High, "dark", "true", "bar-shaped", "true");
-                    ho_Lines2_destroy.Dispose();
-                    HOperatorSet.LinesGauss(ho_RegionIntersection1, out ho_Lines2_destroy, hv_Sigma,
+                    ho_LightLines.Dispose();
+                    HOperatorSet.LinesGauss(ho_BandImage, out ho_LightLines, hv_Sigma,
                         hv_Low, hv_High, "light", "true", "bar-shaped", "true");
 
                     HObject ConcatObj;
-                    // The merged tuple replaces ho_Lines1_destroy, so only the old handle is
+                    // The merged tuple replaces ho_RawLines, so only the old handle is
                     // disposed here. The dark and light results are now held in ConcatObj.
-                    HOperatorSet.ConcatObj(ho_Lines1_destroy, ho_Lines2_destroy, out ConcatObj);
-                    ho_Lines1_destroy.Dispose();
-                    ho_Lines1_destroy = ConcatObj;
+                    HOperatorSet.ConcatObj(ho_RawLines, ho_LightLines, out ConcatObj);
+                    ho_RawLines.Dispose();
+                    ho_RawLines = ConcatObj;
                 }
                 else
                 {
-                    ho_Lines1_destroy.Dispose();
-                    HOperatorSet.LinesGauss(ho_RegionIntersection1, out ho_Lines1_destroy, hv_Sigma,
+                    ho_RawLines.Dispose();
+                    HOperatorSet.LinesGauss(ho_BandImage, out ho_RawLines, hv_Sigma,
                         hv_Low, hv_High, hv_i_Transition.TupleSelect(0), "true", "bar-shaped", "true");
                 }
                 ho_Lines.Dispose();
                 // Contours are split into straight pieces so that each piece can be judged and
                 // fitted as one line.
-                HOperatorSet.SegmentContoursXld(ho_Lines1_destroy, out ho_Lines, "lines", 2, 1,
+                HOperatorSet.SegmentContoursXld(ho_RawLines, out ho_Lines, "lines", 2, 1,
                     1);
                 ho_Contours.Dispose();
                 // Only the first element of each selection parameter is used. Contours outside
@@ -257,24 +257,24 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                     ho_esLine2.Dispose();
                     ho_RegionDilation.Dispose();
                     ho_ddLine2.Dispose();
-                    ho_RegionIntersection1.Dispose();
-                    ho_srcReg.Dispose();
-                    ho_sRefBall.Dispose();
-                    ho_Lines1_destroy.Dispose();
-                    ho_Lines2_destroy.Dispose();
+                    ho_BandImage.Dispose();
+                    ho_TailImage.Dispose();
+                    ho_TailGrayReg.Dispose();
+                    ho_RawLines.Dispose();
+                    ho_LightLines.Dispose();
                     ho_Lines.Dispose();
                     ho_Contours.Dispose();
                     ho_TailRegion.Dispose();
 
                     return;
                 }
-                hv_Rows1_destroy = new HTuple();
-                hv_Columns1_destroy = new HTuple();
-                hv_Rows12 = new HTuple();
-                hv_Columns12 = new HTuple();
-                hv_Rows2_destroy = new HTuple();
-                hv_Columns2 = new HTuple();
-                hv_Rows22 = new HTuple();
+                hv_RowBegin = new HTuple();
+                hv_ColBegin = new HTuple();
+                hv_Nr = new HTuple();
+                hv_Nc = new HTuple();
+                hv_RowEnd = new HTuple();
+                hv_ColEnd = new HTuple();
+                hv_Dist = new HTuple();
                 hv_AllDist = new HTuple();
                 HTuple end_val149 = hv_number - 1;
                 HTuple step_val149 = 1;
@@ -283,16 +283,16 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                     // A Huber line fit is run over all selected contours. Each output tuple holds
                     // one value per contour, and index i picks the current one. The first two
                     // outputs are used as one end point and the third and fourth as the other.
-                    HOperatorSet.FitLineContourXld(ho_Contours, "huber", -1, 0, 5, 2, out hv_Rows1_destroy,
-                        out hv_Columns1_destroy, out hv_Rows2_destroy, out hv_Columns2, out hv_Rows12,
-                        out hv_Columns12, out hv_Rows22);
+                    HOperatorSet.FitLineContourXld(ho_Contours, "huber", -1, 0, 5, 2, out hv_RowBegin,
+                        out hv_ColBegin, out hv_RowEnd, out hv_ColEnd, out hv_Nr,
+                        out hv_Nc, out hv_Dist);
                     // DistancePr returns the minimum and maximum distance from the point to the
                     // ball region. Only the minimum is kept. It is 0 when the point lies inside
                     // the ball.
-                    HOperatorSet.DistancePr(ho_i_RefBall, hv_Rows1_destroy.TupleSelect(hv_i), hv_Columns1_destroy.TupleSelect(
-                        hv_i), out hv_Dist1, out hv_Distance);
-                    HOperatorSet.DistancePr(ho_i_RefBall, hv_Rows2_destroy.TupleSelect(hv_i), hv_Columns2.TupleSelect(
-                        hv_i), out hv_Dist2, out hv_Distance);
+                    HOperatorSet.DistancePr(ho_i_RefBall, hv_RowBegin.TupleSelect(hv_i), hv_ColBegin.TupleSelect(
+                        hv_i), out hv_Dist1, out hv_DistMax);
+                    HOperatorSet.DistancePr(ho_i_RefBall, hv_RowEnd.TupleSelect(hv_i), hv_ColEnd.TupleSelect(
+                        hv_i), out hv_Dist2, out hv_DistMax);
                     // The contour counts by whichever end is nearer the ball. For end distances of
                     // 4 and 30, the value 4 is stored.
                     hv_Dist12 = hv_Dist1.TupleMin2(hv_Dist2);
@@ -302,31 +302,31 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                 // i_LineGap. A distance equal to the gap counts as no tail.
                 if ((int)(new HTuple(((hv_AllDist.TupleMin())).TupleLess(hv_i_LineGap))) != 0)
                 {
-                    ho_srcReg.Dispose();
+                    ho_TailImage.Dispose();
                     // The tail is measured by gray level inside the same clipped probe band that
                     // was searched for lines.
-                    HOperatorSet.ReduceDomain(ho_i_Image, ho_ddLine2, out ho_srcReg);
+                    HOperatorSet.ReduceDomain(ho_i_Image, ho_ddLine2, out ho_TailImage);
 
-                    ho_sRefBall.Dispose();
+                    ho_TailGrayReg.Dispose();
                     // i_GrayThresh must hold exactly two values, min then max, which the earlier
                     // length check enforces.
-                    HOperatorSet.Threshold(ho_srcReg, out ho_sRefBall, hv_i_GrayThresh.TupleSelect(0),
+                    HOperatorSet.Threshold(ho_TailImage, out ho_TailGrayReg, hv_i_GrayThresh.TupleSelect(0),
                         hv_i_GrayThresh.TupleSelect(1));
 
                     HObject OpeningCircle;
                     // An opening with radius 1 removes specks and one-pixel bridges. The following
                     // dilation with radius 1 restores roughly the original outline of what
                     // remains.
-                    HOperatorSet.OpeningCircle(ho_sRefBall, out OpeningCircle, 1);
-                    ho_sRefBall.Dispose();
-                    ho_sRefBall = OpeningCircle;
+                    HOperatorSet.OpeningCircle(ho_TailGrayReg, out OpeningCircle, 1);
+                    ho_TailGrayReg.Dispose();
+                    ho_TailGrayReg = OpeningCircle;
 
                     HObject DilationCircle;
-                    HOperatorSet.DilationCircle(ho_sRefBall, out DilationCircle, 1);
-                    ho_sRefBall.Dispose();
-                    ho_sRefBall = DilationCircle;
+                    HOperatorSet.DilationCircle(ho_TailGrayReg, out DilationCircle, 1);
+                    ho_TailGrayReg.Dispose();
+                    ho_TailGrayReg = DilationCircle;
 
-                    HOperatorSet.AreaCenter(ho_sRefBall, out hv_Area, out hv_Row, out hv_Column);
+                    HOperatorSet.AreaCenter(ho_TailGrayReg, out hv_Area, out hv_Row, out hv_Column);
                     // The angle runs from the ball centre to the centre of gravity of the
                     // thresholded area. The new probe line therefore follows the actual tail
                     // rather than i_RefDirection. Only the first region's centre is used.
@@ -339,7 +339,7 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                         )), hv_RefCol + (hv_RefDistance * (hv_AngleLx.TupleCos())));
 
                     HObject Intersection;
-                    HOperatorSet.Intersection(ho_sRefBall, ho_esLine, out Intersection);
+                    HOperatorSet.Intersection(ho_TailGrayReg, ho_esLine, out Intersection);
                     ho_esLine.Dispose();
                     ho_esLine = Intersection;
 
@@ -347,22 +347,22 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                     // The first AreaCenter output is the pixel count of the line inside the tail
                     // region. For a one-pixel-wide line, that is roughly the tail's extent in
                     // pixels along the ball-to-tail direction.
-                    HOperatorSet.AreaCenter(ho_esLine, out hv_ResultAreaR, out hv_ResultAreaC,
+                    HOperatorSet.AreaCenter(ho_esLine, out hv_TailLineArea, out hv_TailLineRow,
                         out _);
                     // Code 1 means a tail was found, and o_TailLength holds the pixel count from
                     // above.
-                    hv_o_TailLength = hv_ResultAreaR.Clone();
+                    hv_o_TailLength = hv_TailLineArea.Clone();
                     hv_o_ErrCode = 1;
                     hv_o_ErrStr = "Tail is exist!";
                     ho_esLine.Dispose();
                     ho_esLine2.Dispose();
                     ho_RegionDilation.Dispose();
                     ho_ddLine2.Dispose();
-                    ho_RegionIntersection1.Dispose();
-                    ho_srcReg.Dispose();
-                    ho_sRefBall.Dispose();
-                    ho_Lines1_destroy.Dispose();
-                    ho_Lines2_destroy.Dispose();
+                    ho_BandImage.Dispose();
+                    ho_TailImage.Dispose();
+                    ho_TailGrayReg.Dispose();
+                    ho_RawLines.Dispose();
+                    ho_LightLines.Dispose();
                     ho_Lines.Dispose();
                     ho_Contours.Dispose();
                     ho_TailRegion.Dispose();
@@ -380,11 +380,11 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                 ho_esLine2.Dispose();
                 ho_RegionDilation.Dispose();
                 ho_ddLine2.Dispose();
-                ho_RegionIntersection1.Dispose();
-                ho_srcReg.Dispose();
-                ho_sRefBall.Dispose();
-                ho_Lines1_destroy.Dispose();
-                ho_Lines2_destroy.Dispose();
+                ho_BandImage.Dispose();
+                ho_TailImage.Dispose();
+                ho_TailGrayReg.Dispose();
+                ho_RawLines.Dispose();
+                ho_LightLines.Dispose();
                 ho_Lines.Dispose();
                 ho_Contours.Dispose();
                 ho_TailRegion.Dispose();
@@ -401,11 +401,11 @@ HObject ho_i_Image, HObject ho_i_InspectReg, HObject ho_i_RefBall, out HObject h
                 ho_esLine2.Dispose();
                 ho_RegionDilation.Dispose();
                 ho_ddLine2.Dispose();
-                ho_RegionIntersection1.Dispose();
-                ho_srcReg.Dispose();
-                ho_sRefBall.Dispose();
-                ho_Lines1_destroy.Dispose();
-                ho_Lines2_destroy.Dispose();
+                ho_BandImage.Dispose();
+                ho_TailImage.Dispose();
+                ho_TailGrayReg.Dispose();
+                ho_RawLines.Dispose();
+                ho_LightLines.Dispose();
                 ho_Lines.Dispose();
                 ho_Contours.Dispose();
                 ho_TailRegion.Dispose();
