@@ -11,7 +11,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
             HObject ho_TailWire, ho_RegionReduce, ho_ImgGauss;
-            HObject ho_Lines_Bright, ho_Lines_Dark, ho_Lines, ho_Cross;
+            HObject ho_RawLines, ho_LightLines, ho_Lines, ho_Segment;
             HObject ho_Edges, ho_edge_cand;
 
             // Local control variables 
@@ -39,12 +39,12 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_TailWire);
             HOperatorSet.GenEmptyObj(out ho_RegionReduce);
             HOperatorSet.GenEmptyObj(out ho_ImgGauss);
-            HOperatorSet.GenEmptyObj(out ho_Lines_Bright);
-            HOperatorSet.GenEmptyObj(out ho_Lines_Dark);
+            HOperatorSet.GenEmptyObj(out ho_RawLines);
+            HOperatorSet.GenEmptyObj(out ho_LightLines);
             HOperatorSet.GenEmptyObj(out ho_Lines);
             HOperatorSet.GenEmptyObj(out ho_Edges);
             HOperatorSet.GenEmptyObj(out ho_edge_cand);
-            HOperatorSet.GenEmptyObj(out ho_Cross);
+            HOperatorSet.GenEmptyObj(out ho_Segment);
             // Flag values: -2 means not yet evaluated, -1 means invalid input, 0 means no tail
             // wire, 1 means tail wire found.
             hv_o_TailWireFlag = -2;
@@ -59,12 +59,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_TailWire.Dispose();
                 ho_RegionReduce.Dispose();
                 ho_ImgGauss.Dispose();
-                ho_Lines_Bright.Dispose();
-                ho_Lines_Dark.Dispose();
+                ho_RawLines.Dispose();
+                ho_LightLines.Dispose();
                 ho_Lines.Dispose();
                 ho_Edges.Dispose();
                 ho_edge_cand.Dispose();
-                ho_Cross.Dispose();
+                ho_Segment.Dispose();
 
                 return;
             }
@@ -76,12 +76,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_TailWire.Dispose();
                 ho_RegionReduce.Dispose();
                 ho_ImgGauss.Dispose();
-                ho_Lines_Bright.Dispose();
-                ho_Lines_Dark.Dispose();
+                ho_RawLines.Dispose();
+                ho_LightLines.Dispose();
                 ho_Lines.Dispose();
                 ho_Edges.Dispose();
                 ho_edge_cand.Dispose();
-                ho_Cross.Dispose();
+                ho_Segment.Dispose();
 
                 return;
             }
@@ -95,12 +95,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_TailWire.Dispose();
                 ho_RegionReduce.Dispose();
                 ho_ImgGauss.Dispose();
-                ho_Lines_Bright.Dispose();
-                ho_Lines_Dark.Dispose();
+                ho_RawLines.Dispose();
+                ho_LightLines.Dispose();
                 ho_Lines.Dispose();
                 ho_Edges.Dispose();
                 ho_edge_cand.Dispose();
-                ho_Cross.Dispose();
+                ho_Segment.Dispose();
 
                 return;
             }
@@ -115,12 +115,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_TailWire.Dispose();
                 ho_RegionReduce.Dispose();
                 ho_ImgGauss.Dispose();
-                ho_Lines_Bright.Dispose();
-                ho_Lines_Dark.Dispose();
+                ho_RawLines.Dispose();
+                ho_LightLines.Dispose();
                 ho_Lines.Dispose();
                 ho_Edges.Dispose();
                 ho_edge_cand.Dispose();
-                ho_Cross.Dispose();
+                ho_Segment.Dispose();
 
                 return;
             }
@@ -138,29 +138,29 @@ namespace LFAOIRecipe.Algorithm
             // other first entry is passed straight to LinesGauss as the polarity.
             if ((int)(new HTuple(((hv_i_Transition.TupleSelect(0))).TupleEqual("all"))) != 0)
             {
-                ho_Lines_Bright.Dispose();
-                HOperatorSet.LinesGauss(ho_RegionReduce, out ho_Lines_Bright, hv_Sigma, hv_Low,
+                ho_RawLines.Dispose();
+                HOperatorSet.LinesGauss(ho_RegionReduce, out ho_RawLines, hv_Sigma, hv_Low,
                     hv_High, "dark", "true", "bar-shaped", "true");
-                ho_Lines_Dark.Dispose();
-                HOperatorSet.LinesGauss(ho_RegionReduce, out ho_Lines_Dark, hv_Sigma, hv_Low,
+                ho_LightLines.Dispose();
+                HOperatorSet.LinesGauss(ho_RegionReduce, out ho_LightLines, hv_Sigma, hv_Low,
                     hv_High, "light", "true", "bar-shaped", "true");
                 {
                     HObject ExpTmpOutVar_0;
-                    HOperatorSet.ConcatObj(ho_Lines_Bright, ho_Lines_Dark, out ExpTmpOutVar_0);
-                    ho_Lines_Bright.Dispose();
-                    ho_Lines_Bright = ExpTmpOutVar_0;
+                    HOperatorSet.ConcatObj(ho_RawLines, ho_LightLines, out ExpTmpOutVar_0);
+                    ho_RawLines.Dispose();
+                    ho_RawLines = ExpTmpOutVar_0;
                 }
             }
             else
             {
-                ho_Lines_Bright.Dispose();
-                HOperatorSet.LinesGauss(ho_RegionReduce, out ho_Lines_Bright, hv_Sigma, hv_Low,
+                ho_RawLines.Dispose();
+                HOperatorSet.LinesGauss(ho_RegionReduce, out ho_RawLines, hv_Sigma, hv_Low,
                     hv_High, hv_i_Transition.TupleSelect(0), "true", "bar-shaped", "true");
             }
             ho_Lines.Dispose();
             // The contours are split into straight pieces so that each fitted line below describes
             // one straight part.
-            HOperatorSet.SegmentContoursXld(ho_Lines_Bright, out ho_Lines, "lines", 2,
+            HOperatorSet.SegmentContoursXld(ho_RawLines, out ho_Lines, "lines", 2,
                 1, 1);
 
             HOperatorSet.TupleStrstr(hv_i_SelMetric, "direction", out hv_IsDirection);
@@ -211,9 +211,9 @@ namespace LFAOIRecipe.Algorithm
             HTuple step_val49 = 1;
             for (hv_Index = 0; hv_Index.Continue(end_val49, step_val49); hv_Index = hv_Index.TupleAdd(step_val49))
             {
-                ho_Cross.Dispose();
+                ho_Segment.Dispose();
                 // SelectObj counts from 1 while tuple indices count from 0, hence the +1.
-                HOperatorSet.SelectObj(ho_edge_cand, out ho_Cross, hv_Index + 1);
+                HOperatorSet.SelectObj(ho_edge_cand, out ho_Segment, hv_Index + 1);
                 HOperatorSet.DistancePl(hv_RowBegin.TupleSelect(hv_Index), hv_ColBegin.TupleSelect(
                     hv_Index), hv_AxisRow1, hv_AxisCol1, hv_AxisRow2, hv_AxisCol2, out hv_DistBegin);
                 HOperatorSet.DistancePl(hv_RowEnd.TupleSelect(hv_Index), hv_ColEnd.TupleSelect(
@@ -226,7 +226,7 @@ namespace LFAOIRecipe.Algorithm
                 if ((int)(new HTuple(hv_DistMean.TupleLess(hv_RectLength2))) != 0)
                 {
                     HObject ExpTmpOutVar_0;
-                    HOperatorSet.ConcatObj(ho_TailWire, ho_Cross, out ExpTmpOutVar_0);
+                    HOperatorSet.ConcatObj(ho_TailWire, ho_Segment, out ExpTmpOutVar_0);
                     ho_TailWire.Dispose();
                     ho_TailWire = ExpTmpOutVar_0;
                 }
@@ -240,12 +240,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_TailWire.Dispose();
                 ho_RegionReduce.Dispose();
                 ho_ImgGauss.Dispose();
-                ho_Lines_Bright.Dispose();
-                ho_Lines_Dark.Dispose();
+                ho_RawLines.Dispose();
+                ho_LightLines.Dispose();
                 ho_Lines.Dispose();
                 ho_Edges.Dispose();
                 ho_edge_cand.Dispose();
-                ho_Cross.Dispose();
+                ho_Segment.Dispose();
 
                 return;
             }
@@ -292,12 +292,12 @@ namespace LFAOIRecipe.Algorithm
                 ho_TailWire.Dispose();
                 ho_RegionReduce.Dispose();
                 ho_ImgGauss.Dispose();
-                ho_Lines_Bright.Dispose();
-                ho_Lines_Dark.Dispose();
+                ho_RawLines.Dispose();
+                ho_LightLines.Dispose();
                 ho_Lines.Dispose();
                 ho_Edges.Dispose();
                 ho_edge_cand.Dispose();
-                ho_Cross.Dispose();
+                ho_Segment.Dispose();
 
                 return;
             }
@@ -305,12 +305,12 @@ namespace LFAOIRecipe.Algorithm
             ho_TailWire.Dispose();
             ho_RegionReduce.Dispose();
             ho_ImgGauss.Dispose();
-            ho_Lines_Bright.Dispose();
-            ho_Lines_Dark.Dispose();
+            ho_RawLines.Dispose();
+            ho_LightLines.Dispose();
             ho_Lines.Dispose();
             ho_Edges.Dispose();
             ho_edge_cand.Dispose();
-            ho_Cross.Dispose();
+            ho_Segment.Dispose();
 
             return;
         }
