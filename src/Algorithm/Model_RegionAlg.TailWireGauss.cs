@@ -417,53 +417,53 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_DirectedContour, ho_Edges, ho_EdgesA;
-            HObject ho_Cross, ho_EdgesB, ho_EmptyLine;
+            HObject ho_DirectedContour, ho_FirstRefEdge, ho_SecondRefEdge;
+            HObject ho_Cross, ho_LinkedLine, ho_EmptyLine;
 
             // Local control variables 
 
-            HTuple hv_Distance = new HTuple(), hv_Row = null;
-            HTuple hv_Column = null, hv_Index = null;
-            HTuple hv_Row1 = null, hv_Column1 = null, hv_Dia1 = new HTuple();
-            HTuple hv_Dia2 = new HTuple(), hv_I = null, hv_J = new HTuple();
+            HTuple hv_Distance = new HTuple(), hv_RowBegin = null;
+            HTuple hv_ColBegin = null, hv_SortIndices = null;
+            HTuple hv_RowEnd = null, hv_ColEnd = null, hv_EdgeDistMin = new HTuple();
+            HTuple hv_EdgeDistMax = new HTuple(), hv_I = null, hv_J = new HTuple();
             HTuple hv_BeginRows = null, hv_BeginCols = null, hv_EndRows = null, hv_EndCols = null;
 
             // Initialize local and output iconic variables 
             HOperatorSet.GenEmptyObj(out ho_o_Lines);
             HOperatorSet.GenEmptyObj(out ho_DirectedContour);
-            HOperatorSet.GenEmptyObj(out ho_Edges);
-            HOperatorSet.GenEmptyObj(out ho_EdgesA);
+            HOperatorSet.GenEmptyObj(out ho_FirstRefEdge);
+            HOperatorSet.GenEmptyObj(out ho_SecondRefEdge);
             HOperatorSet.GenEmptyObj(out ho_Cross);
-            HOperatorSet.GenEmptyObj(out ho_EdgesB);
+            HOperatorSet.GenEmptyObj(out ho_LinkedLine);
             HOperatorSet.GenEmptyObj(out ho_EmptyLine);
             //This procedure chains the sorted lines, starting at the
             //region start point, as long as the gap between the end of
             //one line and the begin of the next is below i_LineGap.
             //It stops when the chain comes close to the second reference edge.
-            fit_line_contour_sort(ho_i_Lines, hv_i_RefRow, hv_i_RefCol, out hv_Row, out hv_Column,
-                out hv_Row1, out hv_Column1, out hv_Index);
+            fit_line_contour_sort(ho_i_Lines, hv_i_RefRow, hv_i_RefCol, out hv_RowBegin, out hv_ColBegin,
+                out hv_RowEnd, out hv_ColEnd, out hv_SortIndices);
             ho_DirectedContour.Dispose();
             // DirectedContour holds the lines in the sorted order, so object J of it matches point
             // index J.
-            HOperatorSet.SelectObj(ho_i_Lines, out ho_DirectedContour, hv_Index + 1);
+            HOperatorSet.SelectObj(ho_i_Lines, out ho_DirectedContour, hv_SortIndices + 1);
             // Index 0 is the region start point itself, used as both begin and end, so the chain
             // starts there. Line k of the sorted order sits at index k+1.
             hv_BeginRows = new HTuple();
             hv_BeginRows = hv_BeginRows.TupleConcat(hv_i_RegStartRow);
-            hv_BeginRows = hv_BeginRows.TupleConcat(hv_Row);
+            hv_BeginRows = hv_BeginRows.TupleConcat(hv_RowBegin);
             hv_BeginCols = new HTuple();
             hv_BeginCols = hv_BeginCols.TupleConcat(hv_i_RegStartCol);
-            hv_BeginCols = hv_BeginCols.TupleConcat(hv_Column);
+            hv_BeginCols = hv_BeginCols.TupleConcat(hv_ColBegin);
             hv_EndRows = new HTuple();
             hv_EndRows = hv_EndRows.TupleConcat(hv_i_RegStartRow);
-            hv_EndRows = hv_EndRows.TupleConcat(hv_Row1);
+            hv_EndRows = hv_EndRows.TupleConcat(hv_RowEnd);
             hv_EndCols = new HTuple();
             hv_EndCols = hv_EndCols.TupleConcat(hv_i_RegStartCol);
-            hv_EndCols = hv_EndCols.TupleConcat(hv_Column1);
-            ho_Edges.Dispose();
-            HOperatorSet.SelectObj(ho_i_RefEdges, out ho_Edges, 1);
-            ho_EdgesA.Dispose();
-            HOperatorSet.SelectObj(ho_i_RefEdges, out ho_EdgesA, 2);
+            hv_EndCols = hv_EndCols.TupleConcat(hv_ColEnd);
+            ho_FirstRefEdge.Dispose();
+            HOperatorSet.SelectObj(ho_i_RefEdges, out ho_FirstRefEdge, 1);
+            ho_SecondRefEdge.Dispose();
+            HOperatorSet.SelectObj(ho_i_RefEdges, out ho_SecondRefEdge, 2);
             ho_o_Lines.Dispose();
             HOperatorSet.GenEmptyObj(out ho_o_Lines);
             for (hv_I = 0; (int)hv_I <= (int)((new HTuple(hv_BeginRows.TupleLength())) - 1); hv_I = (int)hv_I + 1)
@@ -482,13 +482,13 @@ namespace LFAOIRecipe.Algorithm
                         hv_BeginRows.TupleSelect(hv_J), hv_BeginCols.TupleSelect(hv_J), out hv_Distance);
                     if ((int)(new HTuple(hv_Distance.TupleLess(hv_i_LineGap))) != 0)
                     {
-                        ho_EdgesB.Dispose();
+                        ho_LinkedLine.Dispose();
                         // SelectObj counts from 1, so index J (with the start point at 0) selects
                         // sorted line J.
-                        HOperatorSet.SelectObj(ho_DirectedContour, out ho_EdgesB, hv_J);
+                        HOperatorSet.SelectObj(ho_DirectedContour, out ho_LinkedLine, hv_J);
                         {
                             HObject ExpTmpOutVar_0;
-                            HOperatorSet.ConcatObj(ho_o_Lines, ho_EdgesB, out ExpTmpOutVar_0);
+                            HOperatorSet.ConcatObj(ho_o_Lines, ho_LinkedLine, out ExpTmpOutVar_0);
                             ho_o_Lines.Dispose();
                             ho_o_Lines = ExpTmpOutVar_0;
                         }
@@ -513,11 +513,11 @@ namespace LFAOIRecipe.Algorithm
                 if ((int)(new HTuple(hv_J.TupleNotEqual(new HTuple(hv_BeginRows.TupleLength()))
                     )) != 0)
                 {
-                    HOperatorSet.DistancePc(ho_EdgesA, hv_EndRows.TupleSelect(hv_J), hv_EndCols.TupleSelect(
-                        hv_J), out hv_Dia1, out hv_Dia2);
+                    HOperatorSet.DistancePc(ho_SecondRefEdge, hv_EndRows.TupleSelect(hv_J), hv_EndCols.TupleSelect(
+                        hv_J), out hv_EdgeDistMin, out hv_EdgeDistMax);
                     // The chain stops once it comes within 0.8 of the line gap of the second
                     // reference edge.
-                    if ((int)(new HTuple(hv_Dia1.TupleLess(hv_i_LineGap * 0.8))) != 0)
+                    if ((int)(new HTuple(hv_EdgeDistMin.TupleLess(hv_i_LineGap * 0.8))) != 0)
                     {
                         break;
                     }
@@ -528,10 +528,10 @@ namespace LFAOIRecipe.Algorithm
                 }
             }
             ho_DirectedContour.Dispose();
-            ho_Edges.Dispose();
-            ho_EdgesA.Dispose();
+            ho_FirstRefEdge.Dispose();
+            ho_SecondRefEdge.Dispose();
             ho_Cross.Dispose();
-            ho_EdgesB.Dispose();
+            ho_LinkedLine.Dispose();
             ho_EmptyLine.Dispose();
 
             return;
