@@ -175,17 +175,17 @@ namespace LFAOIRecipe.Algorithm
                     hv_SelMin_COPY_INP_TMP = new HTuple();
                 // Direction limits are given relative to the region's orientation, so i_RefPhi is
                 // added to each limit whose metric name contains "direction"; the other metrics
-                // keep their absolute limits. Only the first index found is shifted, because
-                // TupleFind returns a single index here when one entry matches.
+                // keep their absolute limits. TupleFind returns every matching index, so each
+                // directional limit is shifted.
                 hv_SelMin_COPY_INP_TMP[hv_DirectionIndex] = hv_i_RefPhi + hv_SelMin_COPY_INP_TMP.TupleSelect(hv_DirectionIndex);
                 if (hv_SelMax_COPY_INP_TMP == null)
                     hv_SelMax_COPY_INP_TMP = new HTuple();
                 hv_SelMax_COPY_INP_TMP[hv_DirectionIndex] = hv_i_RefPhi + hv_SelMax_COPY_INP_TMP.TupleSelect(hv_DirectionIndex);
             }
             ho_Edges.Dispose();
-            // The first metric's lower limit is raised by 1, so a contour exactly at SelMin plus
-            // up to one unit above it is still dropped. With metric "contlength" and SelMin 10,
-            // only contours longer than 11 pass.
+            // The first metric's lower limit is raised by 1, so a contour less than one unit
+            // above SelMin is still dropped. With metric "contlength" and SelMin 10, only
+            // contours of length 11 or more pass.
             HOperatorSet.SelectContoursXld(ho_Lines, out ho_Edges, hv_i_SelMetric.TupleSelect(
                 0), (hv_SelMin_COPY_INP_TMP.TupleSelect(0)) + 1, hv_SelMax_COPY_INP_TMP.TupleSelect(
                 0), -0.5, 0.5);
@@ -397,9 +397,9 @@ namespace LFAOIRecipe.Algorithm
             // Sigma is half the width divided by sqrt(3). A width of 6 gives a half width of 3 and
             // a sigma of about 1.732.
             hv_Sigma = hv_HalfWidth / (new HTuple(3.0).TupleSqrt());
-            // This is the second derivative of a Gaussian for an ideal bar, evaluated at its edge.
-            // 6.283185307178 is 2*pi. The thresholds are contrast times this response, taken as
-            // absolute values because the response is negative.
+            // This is the second-derivative response to an ideal bar of this half width, taken at
+            // the bar centre. 6.283185307178 is 2*pi. The thresholds are contrast times this
+            // response, taken as absolute values because the response is negative.
             hv_ResponseMax = ((new HTuple(-2.0) * hv_HalfWidth) / ((new HTuple(6.283185307178).TupleSqrt()
                 ) * (hv_Sigma.TuplePow(3.0)))) * ((new HTuple(-0.5) * ((hv_HalfWidth / hv_Sigma).TuplePow(
                 2.0))).TupleExp());
