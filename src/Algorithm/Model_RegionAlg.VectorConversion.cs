@@ -90,9 +90,9 @@ namespace LFAOIRecipe.Algorithm
           for (hv_Index = 0; hv_Index.Continue(hv_hvec_i_VectorLengthIndex, hv_hvec_i_VectorLengthStep); hv_Index = hv_Index.TupleAdd(hv_hvec_i_VectorLengthStep))
           {
             // The inner bound is read per row, because each row carries its own length.
-            HTuple hv_Index2 = new HTuple(hvec_i_Vector[hv_Index].Length) - 1;
-            HTuple hv_Index2Step = 1;
-            for (hv_Index1 = 0; hv_Index1.Continue(hv_Index2, hv_Index2Step); hv_Index1 = hv_Index1.TupleAdd(hv_Index2Step))
+            HTuple hv_Index1End = new HTuple(hvec_i_Vector[hv_Index].Length) - 1;
+            HTuple hv_Index1Step = 1;
+            for (hv_Index1 = 0; hv_Index1.Continue(hv_Index1End, hv_Index1Step); hv_Index1 = hv_Index1.TupleAdd(hv_Index1Step))
             {
               ho_ResultObj.Dispose();
               using (HDevDisposeHelper dh = new HDevDisposeHelper())
@@ -306,9 +306,9 @@ namespace LFAOIRecipe.Algorithm
           HalconDotNet.HTuple hv_hvec_i_VectorLengthStep = 1;
           for (hv_Index = 0; hv_Index.Continue(hv_hvec_i_VectorLengthIndex, hv_hvec_i_VectorLengthStep); hv_Index = hv_Index.TupleAdd(hv_hvec_i_VectorLengthStep))
           {
-            HTuple hv_Index2 = new HTuple(hvec_i_Vector[hv_Index].Length) - 1;
-            HTuple hv_Index2Step = 1;
-            for (hv_Index1 = 0; hv_Index1.Continue(hv_Index2, hv_Index2Step); hv_Index1 = hv_Index1.TupleAdd(hv_Index2Step))
+            HTuple hv_Index1End = new HTuple(hvec_i_Vector[hv_Index].Length) - 1;
+            HTuple hv_Index1Step = 1;
+            for (hv_Index1 = 0; hv_Index1.Continue(hv_Index1End, hv_Index1Step); hv_Index1 = hv_Index1.TupleAdd(hv_Index1Step))
             {
               hv_tupleTemp = hvec_i_Vector[hv_Index][hv_Index1].T.Clone();
               hv_o_Tuple = hv_o_Tuple.TupleConcat(hv_tupleTemp);
