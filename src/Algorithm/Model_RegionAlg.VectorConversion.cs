@@ -414,13 +414,13 @@ namespace LFAOIRecipe.Algorithm
 
           // Local control variables
           HalconDotNet.HTuple hv_AllDirectory = new HalconDotNet.HTuple();
-          HalconDotNet.HTuple hv_Exception = new HalconDotNet.HTuple(), hv_Strs = new HalconDotNet.HTuple();
+          HalconDotNet.HTuple hv_FoundFiles = new HalconDotNet.HTuple(), hv_Strs = new HalconDotNet.HTuple();
           HalconDotNet.HTuple hv_Substrings = new HalconDotNet.HTuple();
           HalconDotNet.HTuple hv_StrsUni = new HalconDotNet.HTuple(), hv_i = new HalconDotNet.HTuple();
           HalconDotNet.HTuple hv_FovIndex = new HalconDotNet.HTuple();
           HalconDotNet.HTuple hv_FovName2 = new HalconDotNet.HTuple(), hv_imageDir = new HalconDotNet.HTuple();
           HalconDotNet.HTuple hv_imageDirFilter = new HalconDotNet.HTuple(), hv_Index = new HalconDotNet.HTuple();
-          HalconDotNet.HTuple hv_imageChannelSum = new HalconDotNet.HTuple();
+          HalconDotNet.HTuple hv_ImageObjNum = new HalconDotNet.HTuple();
 
           HalconDotNet.HOperatorSet.GenEmptyObj(out ho_o_MultiImage);
           HalconDotNet.HOperatorSet.GenEmptyObj(out ho_MultiImageTemp);
@@ -508,18 +508,18 @@ namespace LFAOIRecipe.Algorithm
           // number of images.
           hv_o_ImageVerifyNum = new HTuple(hv_imageDirFilter.TupleLength());
           // Files in these extensions are listed recursively, so images in subfolders of the
-          // chosen directory count too. Despite its name, hv_Exception holds the file paths.
+          // chosen directory count too.
           list_image_files(hv_imageDirFilter.TupleSelect(hv_i_ImageIdx), ((((((new HTuple(".bmp")).TupleConcat(".tiff")).TupleConcat(".tif")).TupleConcat(".jpg")).TupleConcat(
-            ".jpeg")).TupleConcat(".png")), "recursive", out hv_Exception);
+            ".jpeg")).TupleConcat(".png")), "recursive", out hv_FoundFiles);
           ho_MultiImageTemp.Dispose();
           HOperatorSet.GenEmptyObj(out ho_MultiImageTemp);
           // Files are read in list order, so channel order follows the listed path order.
           // AppendChannel needs all images to have the same size, so a mismatched file makes the
           // operator fail.
-          for (hv_Index = 0; (int)hv_Index <= (int)((new HTuple(hv_Exception.TupleLength())) - 1); hv_Index = (int)hv_Index + 1)
+          for (hv_Index = 0; (int)hv_Index <= (int)((new HTuple(hv_FoundFiles.TupleLength())) - 1); hv_Index = (int)hv_Index + 1)
           {
             ho_ImageTemp.Dispose();
-            HOperatorSet.ReadImage(out ho_ImageTemp, hv_Exception.TupleSelect(hv_Index));
+            HOperatorSet.ReadImage(out ho_ImageTemp, hv_FoundFiles.TupleSelect(hv_Index));
             HObject temp;
             if ((int)hv_Index == 0)
             {
@@ -534,10 +534,10 @@ namespace LFAOIRecipe.Algorithm
           }
           // CountObj counts objects, not channels. A value above 0 means at least one image was
           // read.
-          HOperatorSet.CountObj(ho_MultiImageTemp, out hv_imageChannelSum);
-          if ((int)(new HTuple(hv_imageChannelSum.TupleGreater(0))) != 0)
+          HOperatorSet.CountObj(ho_MultiImageTemp, out hv_ImageObjNum);
+          if ((int)(new HTuple(hv_ImageObjNum.TupleGreater(0))) != 0)
           {
-            hv_o_ImageFiles = hv_Exception.Clone();
+            hv_o_ImageFiles = hv_FoundFiles.Clone();
             ho_o_MultiImage.Dispose();
             // The result is copied out because the working image is disposed below on every path.
             ho_o_MultiImage = ho_MultiImageTemp.CopyObj(1, -1);
