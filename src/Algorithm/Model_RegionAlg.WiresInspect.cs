@@ -50,7 +50,7 @@ namespace LFAOIRecipe.Algorithm
             // Local control variables 
 
             HTuple hv_Index = null, hv_BallTypes = null;
-            HTuple hv_RealBallsNum = null, hv_RealBallsLen = null;
+            HTuple hv_RealBallsErrCode = null, hv_RealBallsErrStr = null;
             HTuple hv_UnionRealBallsNum = null;
             HTuple hv_StartBallNums = null, hv_StopBallNums = null;
             HTuple hv_ObjOnWhatName = new HTuple(), hv_StartOnWhatFlag = new HTuple();
@@ -227,8 +227,8 @@ namespace LFAOIRecipe.Algorithm
                 ho_UnionRealBalls.Dispose();
                 // All real balls are merged only to check that at least one was detected. The
                 // per-type vector hvec_i_RealBalls is what gets used later.
-                HTV_Vector_to_ObjectConcat_1d(hvec_i_RealBalls, out ho_UnionRealBalls, out hv_RealBallsNum,
-                    out hv_RealBallsLen);
+                HTV_Vector_to_ObjectConcat_1d(hvec_i_RealBalls, out ho_UnionRealBalls, out hv_RealBallsErrCode,
+                    out hv_RealBallsErrStr);
                 HOperatorSet.CountObj(ho_UnionRealBalls, out hv_UnionRealBallsNum);
                 if ((int)(new HTuple(hv_UnionRealBallsNum.TupleEqual(0))) != 0)
                 {
