@@ -75,7 +75,7 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_AreaStart = new HTuple(), hv_Row = new HTuple();
             HTuple hv_Column = new HTuple(), hv_StopRegsNum = new HTuple();
             HTuple hv_HomMat2D_StopGroup = new HTuple(), hv_AreaStop = new HTuple();
-            HTuple hv_WireInspectParas = new HTuple();
+            HTuple hv_InspectRegNum = new HTuple();
             HTuple hv_Errcode_Wire_Inspect_MVP = new HTuple(), hv_Errstr_Wire_Inspect_MVP = new HTuple();
 
             // Local control vectors
@@ -285,8 +285,8 @@ namespace LFAOIRecipe.Algorithm
                     hv_StartBallNums = new HTuple();
                     hv_StopBallNums = new HTuple();
                     // Layout of hvec_i_WireInspectParas[0][0][wire]: [0] flags (start, stop), [1]
-                    // start names, [2] stop names, [3] wire parameters, [4]/[5] start/stop sort
-                    // vectors, [6]/[7] start/stop sort flags.
+                    // start names, [2] stop names, [3] wire counts per group, [4]/[5] start/stop
+                    // sort vectors, [6]/[7] start/stop sort flags.
                     hvec_WireInspectPara = hvec_i_WireInspectParas[0][0][(int)hv_Index];
                     hv_ObjOnWhatName = hvec_i_ObjOnWhatName.ConvertVectorToTuple();
 
@@ -1009,7 +1009,7 @@ namespace LFAOIRecipe.Algorithm
                     {
                         ho_WireRegs = hvec_WireObj[2].O.CopyObj(1, -1);
                     }
-                    hv_WireInspectParas = hvec_WireInspectPara[3].T.Clone();
+                    hv_InspectRegNum = hvec_WireInspectPara[3].T.Clone();
                     // The region parameters for this wire come from the second top-level entry of
                     // hvec_i_WireInspectParas, indexed by wire.
                     hvec_RegionInspectParas = hvec_i_WireInspectParas[1][(int)hv_Index];
@@ -1021,7 +1021,7 @@ namespace LFAOIRecipe.Algorithm
                     // reference regions are passed in. The -2 defaults are passed as the initial
                     // defect values.
                     HTV_Wire_Inspect_MVP(ho_i_Imgs, ho_StartRegsInspect, ho_StopRegsInspect, ho_StartRegs, ho_StopRegs,
-                        ho_WireRegs, out ho_Wire, out hvec_FailReg, hv_WireInspectParas, hvec_RegionInspectParas,
+                        ho_WireRegs, out ho_Wire, out hvec_FailReg, hv_InspectRegNum, hvec_RegionInspectParas,
                         hvec_DefectValueInit, out hvec_DefectTypes, out hvec_DefectImgIdx, out hvec_DefectValue,
                         out hvec_RefValue, out hv_Errcode_Wire_Inspect_MVP, out hv_Errstr_Wire_Inspect_MVP);
                     // Clones and copies decouple the stored results from locals that are disposed
