@@ -383,7 +383,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_Image = null, ho_TarRegion = null, ho_Image_Gray_ForMatch = null;
+            HObject ho_Image = null, ho_MatchRegion = null, ho_Image_Gray_ForMatch = null;
 
             // Local control variables 
 
@@ -395,7 +395,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_MeanImage);
             HOperatorSet.GenEmptyObj(out ho_o_StdImage);
             HOperatorSet.GenEmptyObj(out ho_Image);
-            HOperatorSet.GenEmptyObj(out ho_TarRegion);
+            HOperatorSet.GenEmptyObj(out ho_MatchRegion);
             HOperatorSet.GenEmptyObj(out ho_Image_Gray_ForMatch);
             try
             {
@@ -431,10 +431,10 @@ namespace LFAOIRecipe.Algorithm
                 hv_i = 1;
                 for (; hv_i.Continue(end_val31, step_val31); hv_i = hv_i.TupleAdd(step_val31))
                 {
-                    ho_TarRegion.Dispose();
-                    HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_TarRegion, hv_i);
+                    ho_MatchRegion.Dispose();
+                    HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_MatchRegion, hv_i);
                     //建模型参数
-                    HTV_create_model_recipe(ho_i_Image, ho_TarRegion, hv_i_ModelType, hv_AngleStart, hv_AngleExt,
+                    HTV_create_model_recipe(ho_i_Image, ho_MatchRegion, hv_i_ModelType, hv_AngleStart, hv_AngleExt,
                         out hv_ModelID);
                     // IDs are appended in match-region order. Model i-1 of the tuple belongs to
                     // match region i.
@@ -488,22 +488,22 @@ namespace LFAOIRecipe.Algorithm
                     hv_i = 1;
                     for (; hv_i.Continue(end_val59, step_val59); hv_i = hv_i.TupleAdd(step_val59))
                     {
-                        ho_TarRegion.Dispose();
-                        HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_TarRegion, hv_i);
+                        ho_MatchRegion.Dispose();
+                        HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_MatchRegion, hv_i);
                         //生成match模板
-                        HTV_create_model_recipe(ho_Image_Gray_ForMatch, ho_TarRegion, hv_i_ModelType, hv_AngleStart, hv_AngleExt,
+                        HTV_create_model_recipe(ho_Image_Gray_ForMatch, ho_MatchRegion, hv_i_ModelType, hv_AngleStart, hv_AngleExt,
                             out hv_ModelID);
                         hv_o_ModelID = hv_o_ModelID.TupleConcat(hv_ModelID);
                     }
                 }
 
                 // The outputs belong to the caller. Only the locals are disposed here.
-                ho_Image.Dispose(); ho_TarRegion.Dispose(); ho_Image_Gray_ForMatch.Dispose();
+                ho_Image.Dispose(); ho_MatchRegion.Dispose(); ho_Image_Gray_ForMatch.Dispose();
                 return;
             }
             catch (HalconException HDevExpDefaultException)
             {
-                ho_Image.Dispose(); ho_TarRegion.Dispose(); ho_Image_Gray_ForMatch.Dispose();
+                ho_Image.Dispose(); ho_MatchRegion.Dispose(); ho_Image_Gray_ForMatch.Dispose();
                 throw HDevExpDefaultException;
             }
         }
@@ -546,7 +546,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local iconic variables 
 
-            HObject ho_Image = null, ho_TarRegion = null, ho_Image_Gray_ForMatch = null;
+            HObject ho_Image = null, ho_MatchRegion = null, ho_Image_Gray_ForMatch = null;
 
             // Local control variables 
 
@@ -558,7 +558,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_MeanImage);
             HOperatorSet.GenEmptyObj(out ho_o_StdImage);
             HOperatorSet.GenEmptyObj(out ho_Image);
-            HOperatorSet.GenEmptyObj(out ho_TarRegion);
+            HOperatorSet.GenEmptyObj(out ho_MatchRegion);
             HOperatorSet.GenEmptyObj(out ho_Image_Gray_ForMatch);
             try
             {
@@ -589,10 +589,10 @@ namespace LFAOIRecipe.Algorithm
                 hv_i = 1;
                 for (; hv_i.Continue(end_val31, step_val31); hv_i = hv_i.TupleAdd(step_val31))
                 {
-                    ho_TarRegion.Dispose();
-                    HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_TarRegion, hv_i);
+                    ho_MatchRegion.Dispose();
+                    HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_MatchRegion, hv_i);
                     //建模型参数
-                    HTV_create_model_recipe(ho_i_Image, ho_TarRegion, hv_i_ModelType, hv_AngleStart, hv_AngleExt,
+                    HTV_create_model_recipe(ho_i_Image, ho_MatchRegion, hv_i_ModelType, hv_AngleStart, hv_AngleExt,
                         out hv_ModelID);
                     // IDs are appended in match-region order. Model i-1 belongs to match region i.
                     hv_o_ModelID = hv_o_ModelID.TupleConcat(hv_ModelID);
@@ -636,22 +636,22 @@ namespace LFAOIRecipe.Algorithm
                     hv_i = 1;
                     for (; hv_i.Continue(end_val59, step_val59); hv_i = hv_i.TupleAdd(step_val59))
                     {
-                        ho_TarRegion.Dispose();
-                        HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_TarRegion, hv_i);
+                        ho_MatchRegion.Dispose();
+                        HOperatorSet.SelectObj(ho_i_MatchRegs, out ho_MatchRegion, hv_i);
                         //生成match模板
-                        HTV_create_model_recipe(ho_Image_Gray_ForMatch, ho_TarRegion, hv_i_ModelType, hv_AngleStart, hv_AngleExt,
+                        HTV_create_model_recipe(ho_Image_Gray_ForMatch, ho_MatchRegion, hv_i_ModelType, hv_AngleStart, hv_AngleExt,
                             out hv_ModelID);
                         hv_o_ModelID = hv_o_ModelID.TupleConcat(hv_ModelID);
                     }
                 }
 
-                ho_Image.Dispose(); ho_TarRegion.Dispose(); ho_Image_Gray_ForMatch.Dispose();
+                ho_Image.Dispose(); ho_MatchRegion.Dispose(); ho_Image_Gray_ForMatch.Dispose();
                 return;
             }
             catch (HalconException HDevExpDefaultException)
             {
                 // Locals are released before the HALCON exception is rethrown unchanged.
-                ho_Image.Dispose(); ho_TarRegion.Dispose(); ho_Image_Gray_ForMatch.Dispose();
+                ho_Image.Dispose(); ho_MatchRegion.Dispose(); ho_Image_Gray_ForMatch.Dispose();
                 throw HDevExpDefaultException;
             }
         }
