@@ -468,7 +468,7 @@ namespace LFAOIRecipe.Algorithm
             HOperatorSet.GenEmptyObj(out ho_o_Lines);
             for (hv_I = 0; (int)hv_I <= (int)((new HTuple(hv_BeginRows.TupleLength())) - 1); hv_I = (int)hv_I + 1)
             {
-                for (hv_J = (HTuple)hv_I + 1; (int)hv_J <= (int)((new HTuple(hv_BeginRows.TupleLength())) - 1); hv_J = (int)hv_J + 1)
+                for (hv_J = hv_I + 1; (int)hv_J <= (int)((new HTuple(hv_BeginRows.TupleLength())) - 1); hv_J = (int)hv_J + 1)
                 {
                     ho_Cross.Dispose();
                     // These crosses are only built and then dropped, so they do not affect the
