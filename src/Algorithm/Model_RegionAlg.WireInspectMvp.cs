@@ -35,7 +35,7 @@ namespace LFAOIRecipe.Algorithm
 
             // Local control variables 
 
-            HTuple hv_Num = null, hv_RegNum = null;
+            HTuple hv_WireOffset = null, hv_RegNum = null;
             HTuple hv_TotalInspectNum = null, hv_InspectIdx = null;
             HTuple hv_HomMat2D = new HTuple(), hv_WireAngle = new HTuple();
             HTuple hv_WireFailFlags = new HTuple(), hv_RefPointRows = new HTuple();
@@ -116,7 +116,7 @@ namespace LFAOIRecipe.Algorithm
 
                 hv_o_ErrCode = -2;
                 hv_o_ErrStr = "Initializing";
-                hv_Num = 0;
+                hv_WireOffset = 0;
                 // The group count comes from StartRegs. StopRegs and both reference pad sets must
                 // hold at least this many objects, or SelectObj fails inside the try.
                 HOperatorSet.CountObj(ho_i_StartRegs, out hv_RegNum);
@@ -146,16 +146,16 @@ namespace LFAOIRecipe.Algorithm
                     hv_RefPointRows = new HTuple();
                     hv_RefPointCols = new HTuple();
                     // InspectRegNum gives the number of wires per group. For example, with {3,2}
-                    // group 1 uses wires 1..3 and group 2 uses wires 4..5, because Num carries the
-                    // running offset.
+                    // group 1 uses wires 1..3 and group 2 uses wires 4..5, because WireOffset
+                    // carries the running offset.
                     hv_WireNum = hv_i_InspectRegNum.TupleSelect(hv_InspectIdx - 1);
 
                     for (hv_WireIdx = 1; hv_WireIdx.Continue(hv_WireNum, 1); hv_WireIdx = hv_WireIdx.TupleAdd(1))
                     {
                         ho_WireReg.Dispose();
-                        // SelectObj is 1-based. Num + WireIdx is the global wire index, counted
-                        // from the first wire of this group.
-                        HOperatorSet.SelectObj(ho_i_WireRegs, out ho_WireReg, hv_Num + hv_WireIdx);
+                        // SelectObj is 1-based. WireOffset + WireIdx is the global wire index,
+                        // counted from the first wire of this group.
+                        HOperatorSet.SelectObj(ho_i_WireRegs, out ho_WireReg, hv_WireOffset + hv_WireIdx);
                         ho_TransWireReg.Dispose();
                         HOperatorSet.AffineTransRegion(ho_WireReg, out ho_TransWireReg, hv_HomMat2D,
                             "nearest_neighbor");
@@ -175,7 +175,7 @@ namespace LFAOIRecipe.Algorithm
 
                         // The parameter vector is 0-based, so the global wire index is shifted by
                         // one.
-                        hvec_Paras = hvec_i_WireInspect_Paras[(int)(hv_Num + hv_WireIdx - 1)];
+                        hvec_Paras = hvec_i_WireInspect_Paras[(int)(hv_WireOffset + hv_WireIdx - 1)];
                         // Slot 1 equal to -1 marks a wire that is not inspected. Its flag of 999
                         // is over 900 once summed, so the group is reported as type 32 with no
                         // segmentation.
@@ -536,7 +536,7 @@ namespace LFAOIRecipe.Algorithm
                     }
                     // Advance the global wire offset so the next group's wire and parameter
                     // indices start after this group.
-                    hv_Num = hv_Num + hv_WireNum;
+                    hv_WireOffset = hv_WireOffset + hv_WireNum;
                 }
                 hv_tmp_DefectType = new HTuple();
                 // The group results are flattened and summed. Pass is 0, so any non-zero code in
