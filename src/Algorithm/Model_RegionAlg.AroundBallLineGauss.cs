@@ -249,6 +249,14 @@ namespace LFAOIRecipe.Algorithm
                     ho_RefConnect.Dispose();
                     HOperatorSet.Connection(ho_NeedCheckRegion, out ho_RefConnect);
                     HOperatorSet.CountObj(ho_RefConnect, out hv_NumConnect);
+                    // Without any wire piece one empty region stands in, so its overlap area 0
+                    // leads to the gray-value fallback below.
+                    if ((int)(hv_NumConnect.TupleEqual(0)) != 0)
+                    {
+                        ho_RefConnect.Dispose();
+                        HOperatorSet.GenEmptyRegion(out ho_RefConnect);
+                        hv_NumConnect = 1;
+                    }
 
                     hv_AreaSomeAround = new HTuple();
                     HTuple end_val90 = hv_NumConnect - 1;
@@ -401,6 +409,13 @@ namespace LFAOIRecipe.Algorithm
                         // Splitting into blobs lets the largest one be chosen as the wire and the
                         // rest ignored.
                         HOperatorSet.Connection(ho_WireAroundBall, out ho_ConnectedNeedCheckRegion);
+                        // Without any blob one empty region stands in, as for the wire pieces above.
+                        HOperatorSet.CountObj(ho_ConnectedNeedCheckRegion, out HTuple hv_BlobCount);
+                        if ((int)(hv_BlobCount.TupleEqual(0)) != 0)
+                        {
+                            ho_ConnectedNeedCheckRegion.Dispose();
+                            HOperatorSet.GenEmptyRegion(out ho_ConnectedNeedCheckRegion);
+                        }
                         HOperatorSet.AreaCenter(ho_ConnectedNeedCheckRegion, out hv_Area2, out hv_Row0,
                             out hv_Column0);
                         // The largest blob stands in for the wire. It overwrites NeedCheckRegion1,

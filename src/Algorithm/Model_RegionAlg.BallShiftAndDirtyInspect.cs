@@ -160,6 +160,14 @@ namespace LFAOIRecipe.Algorithm
 
                     ho_ConnectedRegions.Dispose();
                     HOperatorSet.Connection(ho_RegionOpening, out ho_ConnectedRegions);
+                    // Without any blob one empty region stands in, so that its area 0 is reported
+                    // below as a missing ball.
+                    HOperatorSet.CountObj(ho_ConnectedRegions, out HTuple hv_BlobCount);
+                    if ((int)(hv_BlobCount.TupleEqual(0)) != 0)
+                    {
+                        ho_ConnectedRegions.Dispose();
+                        HOperatorSet.GenEmptyRegion(out ho_ConnectedRegions);
+                    }
                     HOperatorSet.AreaCenter(ho_ConnectedRegions, out hv_Area, out hv_Row1,
                         out hv_Column1);
 

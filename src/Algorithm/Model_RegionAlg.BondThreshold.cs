@@ -420,9 +420,15 @@ namespace LFAOIRecipe.Algorithm
                 // opening disc separates blobs; the area is then judged on the largest remaining
                 // piece alone.
                 HOperatorSet.Connection(ho_OpenedBondRegions, out ho_ConnectedBondRegions);
+                // If no pixel passes the threshold, Connection gives no region. One empty region
+                // stands in for it, so Area is [0] and the check below returns code 1 (bond missing).
+                HOperatorSet.CountObj(ho_ConnectedBondRegions, out HTuple hv_BlobCount);
+                if ((int)(hv_BlobCount.TupleEqual(0)) != 0)
+                {
+                    ho_ConnectedBondRegions.Dispose();
+                    HOperatorSet.GenEmptyRegion(out ho_ConnectedBondRegions);
+                }
                 HOperatorSet.AreaCenter(ho_ConnectedBondRegions, out hv_Area, out HTuple hv_I, out HTuple hv_J);
-                // If no pixel passes the threshold, Connection gives one empty region, so Area is
-                // [0] and the check below returns code 1 (bond missing).
                 HOperatorSet.TupleMax(hv_Area, out HTuple hv_MaxArea);
                 HOperatorSet.TupleFind(hv_Area, hv_MaxArea, out HTuple hv_Indices);
                 ho_MaxBondReg.Dispose();

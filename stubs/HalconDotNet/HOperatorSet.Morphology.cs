@@ -31,13 +31,10 @@ namespace HalconDotNet
             regionIntersection = RegionOps.EachRegion(region1, x => x.Intersection(other));
         }
 
-        /// <summary>
-        /// 8-connected components of each region, ordered by their first pixel (row, then column). An empty
-        /// region gives one empty region: the callers read its area 0 as "nothing found" (HTV_Bond_Threshold).
-        /// </summary>
+        /// <summary>8-connected components of each region, ordered by their first pixel (row, then column).</summary>
         public static void Connection(HObject region, out HObject connectedRegions)
         {
-            connectedRegions = new HObject(region.Regions.SelectMany(x => x.IsEmpty ? new List<RegionData> { x } : RegionOps.Components(x)).ToList());
+            connectedRegions = new HObject(region.Regions.SelectMany(RegionOps.Components).ToList());
         }
 
         /// <summary>Fills the holes: background parts not 4-connected to the outside.</summary>

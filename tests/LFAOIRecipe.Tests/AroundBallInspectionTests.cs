@@ -124,6 +124,19 @@ namespace LFAOIRecipe.Tests
             Assert.Equal(new double[] { StainRow, StainCol }, new[] { row.D, col.D });
         }
 
+        /// <summary>HTV_ball_measure_lacation_shift on pad A with its ball painted over: no blob passes the ball threshold, a missing ball (14).</summary>
+        [Fact]
+        public void Ball_shift_reports_a_missing_ball()
+        {
+            HObject img = WireScene.Image(false, (WireScene.Pad, WireScene.BallRegion()));
+
+            Model_RegionAlg.HTV_ball_measure_lacation_shift(img, WireScene.Rect(WireScene.PadA, WireScene.Dr, WireScene.Dc),
+                WireScene.BallRegion(WireScene.Dr, WireScene.Dc), out _, 1, new HTuple(215, 255), "circle", 8, 30, "all", 0.3, 20,
+                out _, out _, out HTuple err, out _);
+
+            Assert.Equal(14, err.I);
+        }
+
         /// <summary>
         /// HTV_pad_threshold_location finds pad A near a taught position 3 pixels off and returns a
         /// rectangle of the given half size (15, 10) on it.
