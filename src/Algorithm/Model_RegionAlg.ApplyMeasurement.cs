@@ -508,7 +508,7 @@ namespace LFAOIRecipe.Algorithm
             //判定矩阵是否无效
             HOperatorSet.TupleSum(hv_i_HomMatMod2ImgStart, out hv_StartSum);
             HOperatorSet.TupleSum(hv_i_HomMatMod2ImgStop, out hv_StopSum);
-            // A matrix whose six values sum to -12, such as six -1 values, is treated as invalid
+            // A matrix whose six values sum to -12, such as six -2 values, is treated as invalid
             // for either the start or the stop mapping.
             if ((int)((new HTuple(hv_StartSum.TupleEqual(-12))).TupleOr(new HTuple(hv_StopSum.TupleEqual(
                 -12)))) != 0)

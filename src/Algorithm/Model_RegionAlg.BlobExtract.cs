@@ -207,8 +207,8 @@ namespace LFAOIRecipe.Algorithm
 
 
             ho_SegComponents.Dispose();
-            // The segmented image is split into its connected components once. Both branches below
-            // select from these components.
+            // The segmented image is split into its connected components once. The sub-region
+            // branch below selects from these components.
             HOperatorSet.Connection(ho_i_SegImage, out ho_SegComponents);
 
             HOperatorSet.CountObj(ho_i_SubReg, out hv_Number1);            
@@ -301,8 +301,8 @@ namespace LFAOIRecipe.Algorithm
                     ho_Region.Dispose();
                     // The closing bridges gaps up to i_CloseSize between pieces inside one area
                     // before they are split into blobs again, so nearby fragments are measured as
-                    // a single blob.
-                    HOperatorSet.ClosingCircle(ho_ConnectedRegions, out ho_Region, hv_i_CloseSize);
+                    // a single blob. A CloseSize of 0 closes with the smallest disc, radius 0.5.
+                    HOperatorSet.ClosingCircle(ho_ConnectedRegions, out ho_Region, hv_i_CloseSize.TupleMax2(0.5));
                     ho_ConnectedRegions.Dispose();
                     HOperatorSet.Connection(ho_Region, out ho_ConnectedRegions);
 
@@ -315,7 +315,7 @@ namespace LFAOIRecipe.Algorithm
                         "rect2_len2").TupleConcat("area"), hv_i_SelOperation, ((hv_i_MinLength2_COPY_INP_TMP.TupleSelect(
                         hv_Number)) - 0.5).TupleConcat((hv_i_MinWidth2_COPY_INP_TMP.TupleSelect(
                         hv_Number)) - 0.5).TupleConcat(hv_i_MinArea2_COPY_INP_TMP.TupleSelect(
-                        hv_Number)), new HTuple(99999).TupleConcat(99999).TupleConcat(99999));
+                        hv_Number)), new HTuple(999999).TupleConcat(999999).TupleConcat(999999));
                     HObject ho_ConcatTemp;
                     HOperatorSet.ConcatObj(ho_SelectedRegions2, ho_SubRegion, out ho_ConcatTemp);
                     ho_SelectedRegions2.Dispose();
@@ -328,10 +328,15 @@ namespace LFAOIRecipe.Algorithm
             }
             else
             {
+                ho_Region.Dispose();
+                HOperatorSet.Intersection(ho_i_SegImage, ho_i_InspectReg, out ho_Region);
+                ho_ConnectedRegions.Dispose();
+                HOperatorSet.Connection(ho_Region, out ho_ConnectedRegions);
                 ho_o_Targets.Dispose();
                 // Without sub-regions, each feature uses the smallest value in its tuple, so the
-                // loosest limit applies to every blob of the segmented image.
-                HOperatorSet.SelectShape(ho_SegComponents, out ho_o_Targets, new HTuple("rect2_len1").TupleConcat(
+                // loosest limit applies to every blob of the segmented image inside the inspect
+                // region.
+                HOperatorSet.SelectShape(ho_ConnectedRegions, out ho_o_Targets, new HTuple("rect2_len1").TupleConcat(
                     "rect2_len2").TupleConcat("area"), hv_i_SelOperation, ((hv_i_MinLength2_COPY_INP_TMP.TupleMin()).TupleConcat(
                     hv_i_MinWidth2_COPY_INP_TMP.TupleMin())).TupleConcat(hv_i_MinArea2_COPY_INP_TMP.TupleMin()), 
                     new HTuple(999999).TupleConcat(999999).TupleConcat(999999));

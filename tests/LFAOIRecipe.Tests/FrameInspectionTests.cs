@@ -196,6 +196,28 @@ namespace LFAOIRecipe.Tests
             Assert.Equal(new double[] { Area(kept) }, Areas(targets));
         }
 
+        /// <summary>
+        /// HTV_BLOB_Extract as HTV_Frame_Surface_ExistRejectReg calls it: without sub-regions a blob
+        /// outside the inspect region is left out; with one, a blob of more than 99999 pixels in the
+        /// rest of the inspect region is kept.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void BlobExtract_KeepsEveryBlobInsideTheInspectRegion(bool sub)
+        {
+            int[] inside = sub ? new[] { 0, 0, 319, 319 } : new[] { 10, 10, 19, 19 };
+            HOperatorSet.Union2(Rect(inside), Rect(new[] { 400, 400, 409, 409 }), out HObject seg);
+            HOperatorSet.GenEmptyObj(out HObject subReg);
+            if (sub) subReg = Rect(new[] { 330, 0, 339, 9 });
+
+            Model_RegionAlg.HTV_BLOB_Extract(seg, Rect(new[] { 0, 0, 349, 349 }), subReg, out HObject targets, 1, 2, 2, 5, "and",
+                out HTuple err, out _);
+
+            Assert.Equal(0, err.I);
+            Assert.Equal(new double[] { Area(inside) }, Areas(targets));
+        }
+
         // ---- Job 2: result analysis ----
 
         [Fact]
