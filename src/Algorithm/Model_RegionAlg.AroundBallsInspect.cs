@@ -208,6 +208,14 @@ namespace LFAOIRecipe.Algorithm
                     {
                         ho_RefRejectPad = hvec_i_RefRejectPads[hv_i].O.CopyObj(1, -1);
                     }
+                    // Unless the bond stage refines them, the pad stage takes this object's balls
+                    // and reference pads less the reject pads, not an earlier object's regions.
+                    ho_BondContour.Dispose();
+                    ho_BondContour = ho_Ball.CopyObj(1, -1);
+                    ho_BondInspectReg.Dispose();
+                    HOperatorSet.Difference(ho_RefPad, ho_RefRejectPad, out ho_BondInspectReg);
+                    ho_PadContour.Dispose();
+                    HOperatorSet.GenEmptyObj(out ho_PadContour);
                     //**设置参数
                     hvec_InspectParas = hvec_i_AroundBallRegInspectParas[hv_i];
                     hvec_DefectValue = hvec_i_DefectValue[hv_i];

@@ -17,9 +17,9 @@ namespace LFAOIRecipe.Tests
         static string[] Block(string name, params string[] lines) => new[] { "<" + name + ">" }.Concat(lines).Concat(new[] { "</" + name + ">" }).ToArray();
 
         /// <summary>One Region of AroundBallRegionRecipe.xml with every check on; surface method 0 adaptive, 1 global.</summary>
-        static string[] Region(int surfaceMethod) => Block("Region", new[]
+        static string[] Region(int surfaceMethod, int ballShift = 1) => Block("Region", new[]
         {
-            "<IsInspect>1</IsInspect>", "<IsBallShiftInspect>1</IsBallShiftInspect>", "<ShiftInspectMethodIndex>0</ShiftInspectMethodIndex>",
+            "<IsInspect>1</IsInspect>", "<IsBallShiftInspect>" + ballShift + "</IsBallShiftInspect>", "<ShiftInspectMethodIndex>0</ShiftInspectMethodIndex>",
             "<IsTailInspect>1</IsTailInspect>", "<TailInspectMethodIndex>0</TailInspectMethodIndex>", "<IsSurfaceInspect>1</IsSurfaceInspect>",
             "<SurfaceInspectMethodIndex>" + surfaceMethod + "</SurfaceInspectMethodIndex>",
         }.Concat(Block("BallShiftInspectParameter",
@@ -100,6 +100,32 @@ namespace LFAOIRecipe.Tests
             // A shifted ball fails its whole pad.
             if (defect == "shift") Assert.Equal(40 * 40, area.I);
             if (expected == 0) Assert.All(WireScene.Nums(area), a => Assert.Equal(0, a));
+        }
+
+        /// <summary>
+        /// With the ball shift check off, the pad surface check still inspects this object's own pad
+        /// around its ball: the stain is dirt (31).
+        /// </summary>
+        [Fact]
+        public void Pad_surface_without_ball_shift_check_inspects_the_objects_own_pad()
+        {
+            using var s = new WireScene();
+            HObject img = WireScene.Image(false, (70, WireScene.Rect(Stain)));
+            WireScene.Bonds bonds = s.InspectBonds(img);
+            WireScene.Wires wires = s.InspectWires(img, bonds, WireScene.Method("threshold"));
+            string dir = s.Dir("Recipe", "AroundBallRegion");
+            System.IO.File.WriteAllLines(dir + "AroundBallRegionRecipe.xml", Region(0, ballShift: 0));
+            Model_RegionAlg.HTV_read_AroundBall_recipe(dir, 1, out HTupleVector paras, out _, out _);
+            Model_RegionAlg.PRITAVEL_dilation_reject_contour(wires.Contours, out HObject rejectReg, 1);
+
+            Model_RegionAlg.HTV_aroundBalls_inspect(img, bonds.Balls, wires.Contours, bonds.Pads, bonds.Rejects, rejectReg,
+                out HObjectVector fails, out _, out _, 1, paras, bonds.Values, out HTupleVector types, out _,
+                out _, out _, out HTuple err, out _);
+
+            Assert.Equal(1, err.I);
+            Assert.Equal(new double[] { 31 }, WireScene.Nums(types[0][0].T));
+            HOperatorSet.AreaCenter(fails[0][0].O, out _, out HTuple row, out HTuple col);
+            Assert.Equal(new double[] { StainRow, StainCol }, new[] { row.D, col.D });
         }
 
         /// <summary>HTV_around_ball_dirty_inspect: the ring around the ball on pad A, clean (0) or with the stain (31 and its area).</summary>
