@@ -75,6 +75,7 @@ namespace LFAOIRecipe.Algorithm
             HTuple hv_i = null;
             HTuple hv_FrNum = null;
             HTuple hv_FrErrCode = null, hv_FrErrStr = null;
+            HTuple hv_FrInspErrCode = null, hv_FrInspErrStr = null;
             HTuple hv_IcNum = null;
             HTuple hv_IcErrCode = null, hv_IcErrStr = null;
             HTuple hv_EpoxyNum = null;
@@ -371,12 +372,12 @@ namespace LFAOIRecipe.Algorithm
 
                 //Frame尺寸测量
                 hvec_FrInspFailRegs.Dispose();
-                // This call overwrites hv_FrErrCode and hv_FrErrStr from the locate step. It also
-                // needs ho_InspectCutReg, so it must run after the cut region is built.
+                // This call keeps its own error code beside the locate step's. It needs
+                // ho_InspectCutReg, so it must run after the cut region is built.
                 HTV_frames_inspect(ho_i_Imgs, hvec_i_FrameObjs, ho_InspectCutReg, out hvec_FrInspFailRegs,
                     hv_FrNum, hvec_i_FrameInspectParas, hvec_FrHomMatMod2Img, out hvec_FrInspDefectType,
                     out hvec_FrInspDefectValue, out hvec_FrInspDefectImgIdx, out hvec_FrInspRefValue,
-                    out hv_FrErrCode, out hv_FrErrStr);
+                    out hv_FrInspErrCode, out hv_FrInspErrStr);
 
                 ho_EmptySeedReg.Dispose();
                 HOperatorSet.GenEmptyObj(out ho_EmptySeedReg);
@@ -597,10 +598,63 @@ namespace LFAOIRecipe.Algorithm
                     out hvec_o_DefectType, out hvec_o_DefectImgIdx, out hvec_o_RefValue, out hv_o_OKorNG,
                     out hv_SelectErrCode, out hv_SelectErrStr);
                 // Success is reported only after every step has returned without a
-                // HalconException. The sub-steps' own error codes are not combined into this
-                // result.
+                // HalconException. The error code of the first sub-step that returned a negative
+                // code is passed on instead. Without wires the wire step's -1 for missing bond
+                // balls is no error; the ball step's only negative code is that one, which follows
+                // from the bond step's result.
                 hv_o_ErrCode = 0;
                 hv_o_ErrStr = "inspect all items suceessful";
+                if ((int)(new HTuple(hv_FrErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_FrErrCode.Clone();
+                    hv_o_ErrStr = hv_FrErrStr.Clone();
+                }
+                else if ((int)(new HTuple(hv_IcErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_IcErrCode.Clone();
+                    hv_o_ErrStr = hv_IcErrStr.Clone();
+                }
+                else if ((int)(new HTuple(hv_EpoxyErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_EpoxyErrCode.Clone();
+                    hv_o_ErrStr = hv_EpoxyErrStr.Clone();
+                }
+                else if ((int)(new HTuple(hv_BondErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_BondErrCode.Clone();
+                    hv_o_ErrStr = hv_BondErrStr.Clone();
+                }
+                else if ((int)((new HTuple(hv_WireNum.TupleGreater(0))).TupleAnd(new HTuple(
+                    hv_WireErrCode.TupleLess(0)))) != 0)
+                {
+                    hv_o_ErrCode = hv_WireErrCode.Clone();
+                    hv_o_ErrStr = hv_WireErrStr.Clone();
+                }
+                else if ((int)(new HTuple(hv_CutErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_CutErrCode.Clone();
+                    hv_o_ErrStr = hv_CutErrStr.Clone();
+                }
+                else if ((int)(new HTuple(hv_FrInspErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_FrInspErrCode.Clone();
+                    hv_o_ErrStr = hv_FrInspErrStr.Clone();
+                }
+                else if ((int)(new HTuple(hv_IcCutErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_IcCutErrCode.Clone();
+                    hv_o_ErrStr = hv_IcCutErrStr.Clone();
+                }
+                else if ((int)(new HTuple(hv_IcCombErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_IcCombErrCode.Clone();
+                    hv_o_ErrStr = hv_IcCombErrStr.Clone();
+                }
+                else if ((int)(new HTuple(hv_SelectErrCode.TupleLess(0))) != 0)
+                {
+                    hv_o_ErrCode = hv_SelectErrCode.Clone();
+                    hv_o_ErrStr = hv_SelectErrStr.Clone();
+                }
 
                 ho_EmptyObj.Dispose();
                 ho_InspectCutReg.Dispose();

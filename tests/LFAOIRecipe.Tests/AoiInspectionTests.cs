@@ -168,6 +168,29 @@ namespace LFAOIRecipe.Tests
             Assert.Equal(new[] { 1, 0 }, Enumerable.Range(0, 2).Select(d => verdicts[d].I));
         }
 
+        /// <summary>
+        /// SELBEMEX_AOI_Inspect_Unit as SELBEMEX_AOI_Inspect_Die calls it: 0 for the die's recipe; cut
+        /// region parameters without the four margins are the cut step's error (-1), passed on.
+        /// </summary>
+        [Theory]
+        [InlineData(4, 0)]
+        [InlineData(3, -1)]
+        public void InspectUnit_PassesOnTheErrorOfAStep(int cutMargins, int expected)
+        {
+            Model_RegionAlg.SELBEMEX_AOI_Read_ConfigFiles(out HObjectVector regions, out HObjectVector objs, WriteDieRecipe(root),
+                out _, out _, out HTupleVector itemNum, out HTupleVector itemName, out HTupleVector paras, out _, out _);
+            HOperatorSet.SelectObj(regions[0].O, out HObject search, 1);
+            HObjectVector o = objs[0];
+            HTupleVector p = paras[0], cut = new HTupleVector(1);
+            for (int i = 0; i < cutMargins; i++) cut[i] = p[5][0][0][0][i];
+
+            Model_RegionAlg.SELBEMEX_AOI_Inspect_Unit(Images(6, -4, true), search, o[0], o[1], o[2], o[3], o[4],
+                out _, out _, out _, itemNum[0].T, itemName[0], p[0][0], p[1][0], p[2], p[3], p[4], cut, p[5][1],
+                out _, out _, out _, out _, out _, out _, out _, out _, out _, out HTuple err, out HTuple errStr);
+
+            Assert.True(expected == err.I, errStr.ToString());
+        }
+
         [Fact]
         public void RegionUnits_GiveTheRecipeRegionsMovedWithTheLocatedFrame()
         {
