@@ -50,6 +50,7 @@ namespace LFAOIRecipe.Algorithm
             HObject ho_MeanKeep = null, ho_MeanSqKeep = null, ho_MeanRefine = null;
             HObject ho_MeanSqRefine = null, ho_VarianceRefine = null;
             HObjectVector hvec_TrainImages = new HObjectVector(1);
+            HObjectVector hvec_MultiChannelImages = new HObjectVector(1);
 
             // Local control variables 
 
@@ -217,9 +218,9 @@ namespace LFAOIRecipe.Algorithm
                 // regions.
                 HOperatorSet.PaintRegion(ho_i_InspectRegs, ho_i_StdImageAll, out ho_StdImage,
                     0.0, "fill");
-                // This counter is set to 0 only once, before all target regions. The multi-channel
-                // stack below therefore gains one channel for every accepted crop from every
-                // target region, not per region.
+                // This counter is set to 0 before all target regions, and in multi-model mode again
+                // for each one. The multi-channel stack below therefore gains one channel for every
+                // accepted crop of the region, or of every region when pooled.
                 hv_J_ImageFile_Count = 0;
                 // The accumulators work on the bounding box of the inspection regions, not the
                 // whole image. For example, columns 100 to 299 give Width = 200.
@@ -268,6 +269,10 @@ namespace LFAOIRecipe.Algorithm
                     HOperatorSet.GenImageConst(out ho_SumSqImageCrop, "real", hv_Width, hv_Height);
                     ho_TrainImages.Dispose();
                     HOperatorSet.GenEmptyObj(out ho_TrainImages);
+                    if ((int)hv_i_MultiModelMode != 0)
+                    {
+                        hv_J_ImageFile_Count = 0;
+                    }
                     for (hv_j = 1; (int)hv_j <= (int)(new HTuple(hv_i_ImageFiles.TupleLength())); hv_j = (int)hv_j + 1)
                     {
                         ho_GoldenImage.Dispose();
@@ -448,6 +453,7 @@ namespace LFAOIRecipe.Algorithm
                     // This target region's accepted images are stored at slot k-1, matching the
                     // counter index.
                     hvec_TrainImages[(int)(hv_k - 1)] = new HObjectVector(ho_TrainImages.CopyObj(1, -1));
+                    hvec_MultiChannelImages[(int)(hv_k - 1)] = new HObjectVector(ho_MultiChannelImage.CopyObj(1, -1));
                 }
                 // In multi-model mode each target region keeps its own sums and gets its own
                 // output pair. Otherwise all regions are pooled into a single model.
@@ -548,6 +554,7 @@ namespace LFAOIRecipe.Algorithm
                         ho_MeanSqRefine.Dispose();
                         ho_VarianceRefine.Dispose();
                         hvec_TrainImages.Dispose();
+                        hvec_MultiChannelImages.Dispose();
 
                         // All locals are released before returning, so a shortfall leaves the
                         // error code at -1 and returns no images.
@@ -702,6 +709,7 @@ namespace LFAOIRecipe.Algorithm
                         ho_MeanSqRefine.Dispose();
                         ho_VarianceRefine.Dispose();
                         hvec_TrainImages.Dispose();
+                        hvec_MultiChannelImages.Dispose();
 
                         return;
                     }
@@ -734,6 +742,11 @@ namespace LFAOIRecipe.Algorithm
                     // fall outside the resulting bounds.
                     if ((int)(hv_i_IsRefine) != 0)
                     {
+                        if ((int)hv_i_MultiModelMode != 0)
+                        {
+                            ho_MultiChannelImage.Dispose();
+                            ho_MultiChannelImage = hvec_MultiChannelImages[(int)hv_Index1].O.CopyObj(1, -1);
+                        }
                         HOperatorSet.CountChannels(ho_MultiChannelImage, out hv_Channels);
                         // With more than 5 channels the two lowest and two highest values per
                         // pixel are dropped. For 10 channels, Rank runs 2 to 7, RankN takes ranks
@@ -1149,6 +1162,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_MeanSqRefine.Dispose();
                 ho_VarianceRefine.Dispose();
                 hvec_TrainImages.Dispose();
+                hvec_MultiChannelImages.Dispose();
 
                 return;
 
@@ -1236,6 +1250,7 @@ namespace LFAOIRecipe.Algorithm
                 ho_MeanSqRefine.Dispose();
                 ho_VarianceRefine.Dispose();
                 hvec_TrainImages.Dispose();
+                hvec_MultiChannelImages.Dispose();
 
                 // The locals are released and the original exception is rethrown unchanged. Output
                 // images made so far are not released here.

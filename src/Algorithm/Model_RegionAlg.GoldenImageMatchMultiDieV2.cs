@@ -63,6 +63,7 @@ namespace LFAOIRecipe.Algorithm
                 HObjectVector hvec_GrayImages = new HObjectVector(2);
                 HObjectVector hvec_ReadImages = new HObjectVector(1);
                 HObjectVector hvec_AffineImages = new HObjectVector(1);
+                HObjectVector hvec_DieChannels = new HObjectVector(1);
                 HObjectVector hvec_ImageSet = new HObjectVector(1);
 
                 // Local control variables 
@@ -345,6 +346,11 @@ namespace LFAOIRecipe.Algorithm
                         // again in the refine pass.
                         ho_AffineImages.Dispose();
                         HOperatorSet.GenEmptyObj(out ho_AffineImages);
+                        // In multi-model mode each die stacks only its own samples.
+                        if ((int)hv_i_MultiModelMode != 0)
+                        {
+                            hv_ChannelCount = 0;
+                        }
 
                         HTuple end_val_Img = new HTuple(hvec_i_ImageFiles.Length);
                         HTuple step_val_Img = 1;
@@ -500,9 +506,9 @@ namespace LFAOIRecipe.Algorithm
                                     ho_AffineImages.Dispose();
                                     ho_AffineImages = ExpTmpOutVar_0;
                                 }
-                                // ChannelCount is never reset between dies. ImageChannels
-                                // therefore stacks every accepted crop of every die, one channel
-                                // per sample. The rank filter below works over all of them.
+                                // ImageChannels stacks every accepted crop, one channel per
+                                // sample: of this die in multi-model mode, of every die when
+                                // pooled. The rank filter below works over them.
                                 if ((int)(new HTuple(hv_ChannelCount.TupleLess(1))) != 0)
                                 {
                                     ho_ImageChannels.Dispose();
@@ -548,6 +554,7 @@ namespace LFAOIRecipe.Algorithm
                         // A copy is stored because ho_AffineImages is disposed and rebuilt for the
                         // next die.
                         hvec_AffineImages[(int)(hv_DieIndex - 1)] = new HObjectVector(ho_AffineImages.CopyObj(1, -1));
+                        hvec_DieChannels[(int)(hv_DieIndex - 1)] = new HObjectVector(ho_ImageChannels.CopyObj(1, -1));
                     }
                     // In multi-model mode every target region keeps its own sums and its own
                     // count.
@@ -646,6 +653,7 @@ namespace LFAOIRecipe.Algorithm
                             hvec_GrayImages.Dispose();
                             hvec_ReadImages.Dispose();
                             hvec_AffineImages.Dispose();
+                            hvec_DieChannels.Dispose();
                             hvec_ImageSet.Dispose();
 
                             return;
@@ -808,6 +816,7 @@ namespace LFAOIRecipe.Algorithm
                             hvec_GrayImages.Dispose();
                             hvec_ReadImages.Dispose();
                             hvec_AffineImages.Dispose();
+                            hvec_DieChannels.Dispose();
                             hvec_ImageSet.Dispose();
 
                             return;
@@ -837,6 +846,11 @@ namespace LFAOIRecipe.Algorithm
                         HOperatorSet.SqrtImage(ho_VarImage, out ho_StdImage);
                         if ((int)(hv_i_IsRefine) != 0)
                         {
+                            if ((int)hv_i_MultiModelMode != 0)
+                            {
+                                ho_ImageChannels.Dispose();
+                                ho_ImageChannels = hvec_DieChannels[(int)hv_DieIdx].O.CopyObj(1, -1);
+                            }
                             HOperatorSet.CountChannels(ho_ImageChannels, out hv_ChannelNum);
                             // With more than 5 samples, the two lowest and two highest ranks are
                             // left out of the robust mean. For 8 channels, RankIndex runs from 2
@@ -1273,6 +1287,7 @@ namespace LFAOIRecipe.Algorithm
                     hvec_GrayImages.Dispose();
                     hvec_ReadImages.Dispose();
                     hvec_AffineImages.Dispose();
+                    hvec_DieChannels.Dispose();
                     hvec_ImageSet.Dispose();
 
                     // The caller receives the original HALCON exception.
@@ -1362,6 +1377,7 @@ namespace LFAOIRecipe.Algorithm
                 hvec_GrayImages.Dispose();
                 hvec_ReadImages.Dispose();
                 hvec_AffineImages.Dispose();
+                hvec_DieChannels.Dispose();
                 hvec_ImageSet.Dispose();
 
                 return;

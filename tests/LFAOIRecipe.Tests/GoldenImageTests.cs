@@ -272,14 +272,17 @@ namespace LFAOIRecipe.Tests
         /// <summary>
         /// Several dies per image (TarRegs): each die is found through the frame mapping (the IC
         /// route first finds the IC as position mark on its frame), then aligned onto the first die.
-        /// Pooled mode gives one mean of all dies, multi-model mode one mean per die.
+        /// Pooled mode gives one mean of all dies, multi-model mode one mean per die, refined or not
+        /// (the refined mean of three samples is their plain mean).
         /// </summary>
         [Theory]
         [InlineData(false, "Frame1", 0)]
         [InlineData(true, "Frame1", 1)]
         [InlineData(false, "IC1", 1)]
         [InlineData(true, "IC1", 0)]
-        public void GenModels_MultiDie_DiesFoundThroughTheirFrame(bool v2, string onWhat, int multiModelMode)
+        [InlineData(false, "Frame1", 1, 1)]
+        [InlineData(true, "Frame1", 1, 1)]
+        public void GenModels_MultiDie_DiesFoundThroughTheirFrame(bool v2, string onWhat, int multiModelMode, int isRefine = 0)
         {
             HObject template = TwoDies(Dies[0]);
             HObject icMatch = Rect(40, 40, 119, 129), inspect = Rect(45, 45, 114, 124), ic = Rect(55, 55, 104, 114);
@@ -302,10 +305,10 @@ namespace LFAOIRecipe.Tests
             HTuple err;
             if (v2)
                 Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe_V2(template, meanAll, stdAll, tarRegs, icMatch, inspect, none, none,
-                    out mean, out _, sets, dir + "Models/", dir + "Recipe/", onWhat, 0, multiModelMode, 1, 1, 3, 0, 1, 0, out _, out err, out _);
+                    out mean, out _, sets, dir + "Models/", dir + "Recipe/", onWhat, 0, multiModelMode, 1, 1, 3, isRefine, 1, 0, out _, out err, out _);
             else
                 Model_RegionAlg.HTV_GenModels_TargetInspect_Recipe(template, meanAll, stdAll, tarRegs, icMatch, inspect, none, none,
-                    out mean, out _, files, dir + "Models/", dir + "Recipe/", onWhat, 0, multiModelMode, 1, 1, 3, 0, 1, 0, out _, out err, out _);
+                    out mean, out _, files, dir + "Models/", dir + "Recipe/", onWhat, 0, multiModelMode, 1, 1, 3, isRefine, 1, 0, out _, out err, out _);
 
             Assert.Equal(0, err.I);
             HOperatorSet.CountObj(mean, out HTuple n);
