@@ -186,9 +186,9 @@ namespace LFAOIRecipe.Tests
 
             Model_RegionAlg.SELBEMEX_AOI_Inspect_Unit(Images(6, -4, true), search, o[0], o[1], o[2], o[3], o[4],
                 out _, out _, out _, itemNum[0].T, itemName[0], p[0][0], p[1][0], p[2], p[3], p[4], cut, p[5][1],
-                out _, out _, out _, out _, out _, out _, out _, out _, out _, out HTuple err, out HTuple errStr);
+                out _, out _, out _, out _, out _, out _, out _, out _, out _, out HTuple err, out _);
 
-            Assert.True(expected == err.I, errStr.ToString());
+            Assert.Equal(expected, err.I);
         }
 
         [Fact]
